@@ -1,0 +1,155 @@
+using DLib.v2;
+using DLib.v2.Filter;
+using selmcrmi.Clustering;
+using selmcrmi.DataStructure;
+using selmcrmi.FilteringConfig;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using selmcrmi.ComputersSettings;
+using Logger;
+
+namespace EvtMgrs
+{
+    // Set of methods to build the cache of descriptions for a particular window of events
+    public static class DescriptionsHelper
+    {
+        /// <summary>
+        /// Serializes query add and run on description tables across all callers.
+        /// </summary>
+        private static object lockObj = new Object();
+
+        public class DescriptionInfo
+        {
+            [System.ComponentModel.DefaultValue("")]
+            public string Description { get; set; }
+            [System.ComponentModel.DefaultValue("")]
+            public string OSVersion { get; set; }
+        }
+
+        //mass retrieval works only for one column and is sorted by key
+        public static void UpdateDescriptionCache(ref Dictionary<int, DescriptionInfo> descCache, DTable descTable, ref long numRecords)
+        {
+            int descFilterBlockID;
+            string descFilterUID;
+
+            // Adds and runs a filterless query each call, then fetches only rows past numRecords.
+            lock (lockObj)
+            {
+                DQuery descQuery = new DQuery(descTable, new List<selmcrmi.FilteringConfig.FilterLine>(), null, DLib.v2.Filter.EvaluationPolicy.ReturnAllEvenOnExceptions);
+                string descFilterName = descTable.AddQuery(descQuery, out descFilterBlockID, out descFilterUID);
+                descTable.RunQuery(descFilterName, true);
+                //we only want to add descriptions that are not present in the cache
+                long resultsCount = descTable.GetResultsCountForQuery(descFilterName);
+                LANDETROLog.LogInfo("Fetching {0} descriptions ...", resultsCount - numRecords);
+
+                // Batch size: each pass reads rows endRowNumber..endRowNumber+1000 inclusive, e.g.
+                // with 2500 results and numRecords 0 the ranges are 0-1000, 1001-2001, 2002-2499.
+                long startRowNumber = 1000;
+                long endRowNumber = numRecords;
+                while (endRowNumber < resultsCount)
+                {
+                    //maxId can't be bigger than result count -1 since getresultforquery is 0 based
+                    long maxId = Math.Min(resultsCount - 1, endRowNumber + startRowNumber);
+
+                    List<DRow> descriptions = descTable.GetResultsForQueryWithoutAnon(descFilterName, endRowNumber, maxId);
+
+                    foreach (DRow row in descriptions)
+                    {
+                        DataRow drow = row.ToDataRow();
+                        // A repeated description id overwrites the earlier cache entry.
+                        descCache[(int)drow.GetValue("description id")] = new DescriptionInfo
+                        {
+                            Description = (string)drow.GetValue("description"),
+                            OSVersion = (string)drow.GetValue("os version")
+                        };
+                    }
+                    endRowNumber = maxId + 1;
+                }
+                LANDETROLog.LogInfo("Descriptions fetched ...");
+                // Records how many rows are cached so the next call fetches only the new ones.
+                numRecords = resultsCount;
+            }
+        }
+
+        //replaces placeholders for descriptions with real data
+        public static string FormatDescription(string description, string osVersion, DataRow row)
+        {
+            // Collapses doubled carriage returns in templates to plain CRLF.
+            description = description.Replace("\r\r\n", "\r\n");
+            const string fieldPlaceHolder = "%{0}";
+            bool done = false;
+
+            if (string.IsNullOrEmpty(osVersion))
+                osVersion = "6.0";
+            // Runs from field 27 down to 0 so %28 is replaced before %2, stopping %2 from eating
+            // the start of %28; field n fills placeholder %n+1.
+            int nIndex = 27;
+            while (!done)
+            {
+                if (nIndex >= 0)
+                {
+                    string fieldNumber = "field ";
+
+                    if (nIndex < 10)
+                    {
+                        // Column names are zero-padded to two digits, e.g. "field 05".
+                        fieldNumber += "0";
+                    }
+
+                    fieldNumber += nIndex.ToString();
+
+                    string fieldValue = null;
+                    if (row.HasCol(fieldNumber))
+                        fieldValue = row.GetValue(fieldNumber).ToString();
+                    else if (string.Empty != osVersion)
+                        //lookup in translation table
+                    {
+                        // Without a numbered column the tag name is taken from the event id, OS
+                        // version and index, then used as a column name.
+                        fieldNumber = EvtManagers.GetExtTagsMgr().GetTagName((int)row.GetValue("event id"), osVersion, nIndex);
+                        if (!string.IsNullOrEmpty(fieldNumber))
+                        {
+                            fieldNumber = FieldMappings.SanitizeFieldName(fieldNumber);
+                            if (row.HasCol(fieldNumber))
+                            {
+                                DataValue val = row.GetValue(fieldNumber);
+                                if (val.IsString)
+                                    fieldValue = (string)val;
+                            }
+                            // try in the new mode, we add a suffix
+                            if (fieldValue == null)
+                            {
+                                // Newer rows may hold the string form under the same name with a "
+                                // str" suffix.
+                                if (row.HasCol(fieldNumber + " str"))
+                                    fieldNumber += " str";
+                                if (row.HasCol(fieldNumber))
+                                    fieldValue = row.GetValue(fieldNumber).ToString();
+                            }
+                        }
+
+                    }
+
+                    if (fieldValue != null)
+                    {
+                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), fieldValue);
+                    }
+                    else
+                    {
+                        // Placeholders with no value are removed rather than left in the text.
+                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), string.Empty);
+                    }
+
+                }
+                else
+                {
+                    done = true;
+                }
+
+                nIndex--;
+            }
+            return description;
+        }
+    }
+}

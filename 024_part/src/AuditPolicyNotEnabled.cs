@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+using LANDETROBaseStructMgr;
+using EvtMgrs;
+using PropBag = System.Collections.Generic.Dictionary<string, object>;
+using cInputParameters = System.Collections.Generic.List<string>;
+
+/// <summary>
+/// Holds only an empty parameterless constructor and sets no state.
+/// </summary>
+public class AuditPolicyNotEnabled : ICheckInterface
+{
+    public AuditPolicyNotEnabled()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace CalvaTro
+{
+    /// <summary>
+    /// Defines the various types (icons) for the bottom bar.
+    /// </summary>
+    public enum BottomNoteType
+    {
+        /// <summary>
+        /// Values run 0 to 3 in this order; inserting a member renumbers the ones after it.
+        /// </summary>
+        Error = 0,
+        Warning,
+        Information,
+        Help
+    }
+}

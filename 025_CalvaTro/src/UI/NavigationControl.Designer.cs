@@ -1,0 +1,48 @@
+namespace CalvaTro.UI
+{
+    partial class NavigationControl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(NavigationControl));
+            this.SuspendLayout();
+            // 
+            // NavigationControl
+            // 
+            resources.ApplyResources(this, "$this");
+            this.BackColor = System.Drawing.SystemColors.Window;
+            this.DoubleBuffered = true;
+            this.MaximumSize = new System.Drawing.Size(500, 0);
+            this.MinimumSize = new System.Drawing.Size(150, 0);
+            this.Name = "NavigationControl";
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace monitorop.MonitorData
+{
+    [Serializable]
+    public enum JobState
+    {
+        Running,
+        Finished,
+        Queued
+    }
+}

@@ -1,0 +1,13 @@
+namespace DLibCommon.Query
+{
+	/// <summary>
+	/// Chooses which deletion condition QueryAdd adds to the filter; AddNoCondition matches both
+	/// deleted and undeleted rows.
+	/// </summary>
+	public enum QueryCompileMode
+	{
+		AddNotDeletedCondition,
+		AddDeletedCondition,
+		AddNoCondition
+	}
+}
