@@ -154,7 +154,9 @@ namespace GarreNo
 						// This gives "log" plus the process module name, e.g. "logFoo.exe" becomes
 						// "logFoo". If ".exe" is absent, Remove throws and the name stays
 						// "Log.csv".
-						logFileName = "log" + Process.GetCurrentProcess().MainModule.ModuleName;
+						// Under Mono the main module is the runtime itself, so the program's file
+						// name is taken from the domain.
+						logFileName = "log" + AppDomain.CurrentDomain.FriendlyName;
 						logFileName = logFileName.Remove(logFileName.IndexOf(".exe"), 4);
 					}
 					catch
@@ -163,6 +165,12 @@ namespace GarreNo
 					// The path is cached after the first call. A later change to debugFolder has
 					// no effect unless LogFile is set to null.
 					logFile = logDir + "\\" + logFileName + ".csv";
+					try 
+					{
+						Directory.CreateDirectory(logDir);
+					} 
+					catch 
+					{}
 				}
 
 				return logFile;

@@ -25,7 +25,15 @@ namespace GarreNo
 		/// <summary>
 		/// Informational message.
 		/// </summary>
-		gfilogInformation
+		gfilogInformation,
+
+		/// <summary>
+		/// Names other callers use for the same three types.
+		/// </summary>
+		Error = gfilogError,
+		Warning = gfilogWarning,
+		Information = gfilogInformation,
+		Info = gfilogInformation
 	}
 
 	/// <summary>
@@ -356,6 +364,34 @@ namespace GarreNo
 		public static void LogInfo(string message, params Object[] param)
 		{
 			m_logApi.LogInfo(message, param);
+		}
+
+		/// <summary>
+		/// Writes an exception to the log file as an error.
+		/// </summary>
+		/// <param name="ex"></param>
+		public static void LogException(Exception ex)
+		{
+			m_logApi.LogError("Exception: {0}", ex);
+		}
+
+		/// <summary>
+		/// Writes a message and an exception to the log file as an error.
+		/// </summary>
+		/// <param name="message"></param>
+		/// <param name="ex"></param>
+		public static void LogExceptionEx(string message, Exception ex)
+		{
+			m_logApi.LogError("{0} Exception: {1}", message, ex);
+		}
+
+		/// <summary>
+		/// Writes an exception to the log file as a warning.
+		/// </summary>
+		/// <param name="ex"></param>
+		public static void LogExceptionAsWarning(Exception ex)
+		{
+			m_logApi.LogWarning("Exception: {0}", ex);
 		}
 	}
 }

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using GarreNo;
+using Xunit;
+
+namespace ESMTests
+{
+    /// <summary>
+    /// 016's LogApiImpl as the back end named in crmiini.xml; its LogEntry routes through
+    /// LANDETROLog back into these overrides, which keep what they receive.
+    /// </summary>
+    public class RecordingLogApi : LogApiImpl
+    {
+        public static string Received = "";
+        public override void LogError(string message, params object[] p) { Received += "E:" + string.Format(message, p) + ";"; }
+        public override void LogWarning(string message, params object[] p) { Received += "W:" + string.Format(message, p) + ";"; }
+        public override void LogInfo(string message, params object[] p) { Received += "I:" + string.Format(message, p) + ";"; }
+    }
+
+    public class LogApiProbe : MarshalByRefObject
+    {
+        public string Run()
+        {
+            LANDETROLog.LogEntry(LANDETROLogType.Info, "info {0}", 1);
+            LANDETROLog.LogEntry(LANDETROLogType.gfilogWarning, "warn");
+            LANDETROLog.LogException(new InvalidOperationException("boom"));
+            return RecordingLogApi.Received;
+        }
+    }
+
+    [Collection("log")]
+    public class LoggingTests
+    {
+        static string ReadLog()
+        {
+            using (var fs = new FileStream(LANDETROLog.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                return new StreamReader(fs).ReadToEnd();
+        }
+
+        [Fact]
+        public void WritesEntriesToCsvUnderDebugLogs()
+        {
+            string mark = Guid.NewGuid().ToString();
+            LANDETROLog.LogInfo("entry {0}", mark);
+            Assert.Contains("DebugLogs", LANDETROLog.LogFile);
+            Assert.EndsWith(".csv", LANDETROLog.LogFile);
+            Assert.Contains("information, ", ReadLog().Substring(ReadLog().IndexOf(mark) - 80));
+        }
+
+        [Fact]
+        public void BufferedLinesAreWrittenWhenAnErrorComes()
+        {
+            string mark = Guid.NewGuid().ToString();
+            LANDETROLog.IsDebugEnabled = false;
+            try
+            {
+                LANDETROLog.LogInfo("buffered {0}", mark);
+                Assert.DoesNotContain(mark, ReadLog());
+                LANDETROLog.LogException(new Exception("failed " + mark));
+                string log = ReadLog();
+                Assert.True(log.IndexOf("buffered " + mark) >= 0 && log.IndexOf("buffered " + mark) < log.IndexOf("failed " + mark));
+            }
+            finally
+            {
+                LANDETROLog.IsDebugEnabled = true;
+            }
+        }
+
+        [Fact]
+        public void RollsOverIntoCompressedBackups()
+        {
+            string backup = Path.Combine(Path.GetDirectoryName(typeof(LANDETROLog).Assembly.Location), "DebugLogs",
+                Path.GetFileNameWithoutExtension(LANDETROLog.LogFile.Replace('\\', '/')) + "_1.bak.gz");
+            File.Delete(backup);
+            int old = LANDETROLog.MaxFileSize;
+            string mark = Guid.NewGuid().ToString();
+            try
+            {
+                LANDETROLog.LogInfo("before {0}", mark);
+                LANDETROLog.MaxFileSize = 10;
+                LANDETROLog.LogInfo("after {0}", mark);
+            }
+            finally
+            {
+                LANDETROLog.MaxFileSize = old;
+            }
+            using (var gz = new GZipStream(File.OpenRead(backup), CompressionMode.Decompress))
+                Assert.Contains("before " + mark, new StreamReader(gz).ReadToEnd());
+            Assert.DoesNotContain("before " + mark, ReadLog());
+            Assert.Contains("after " + mark, ReadLog());
+        }
+
+        [Fact]
+        public void LoadsTheLogApiNamedInCrmiIni()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "crmi" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string here = Path.GetDirectoryName(typeof(LoggingTests).Assembly.Location);
+            foreach (string f in Directory.GetFiles(here, "*.dll"))
+                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+            File.WriteAllText(Path.Combine(dir, "crmiini.xml"),
+                "<Initialization><LogApi>" + Path.GetFileName(typeof(LoggingTests).Assembly.Location) + "</LogApi></Initialization>");
+
+            AppDomain domain = AppDomain.CreateDomain("crmi", null, new AppDomainSetup { ApplicationBase = dir });
+            try
+            {
+                var probe = (LogApiProbe)domain.CreateInstanceAndUnwrap(typeof(LogApiProbe).Assembly.FullName, typeof(LogApiProbe).FullName);
+                string received = probe.Run();
+                Assert.StartsWith("I:info 1;W:warn;E:Exception: System.InvalidOperationException: boom", received);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+    }
+}
