@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+
+namespace selmcrmi.UsersSettings
+{
+    /// <summary>
+    /// A user alerts are sent to.
+    /// </summary>
+    public class User
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string EmailAddress { get; set; }
+    }
+
+    public class Group
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+
+    /// <summary>
+    /// Users and groups, kept in the settings objects "ESM Settings.Users And Groups.Users" and
+    /// "...Groups" with one child per id. Until other users are stored there is the administrator
+    /// (NSUsersAndGroups.O_UsersAndGroups.EventsManagerAdministrator) in the group
+    /// EventsManagerAdministrators, with ids fixed so that every program names them alike.
+    /// </summary>
+    public class UsersManager
+    {
+        private static readonly Guid AdministratorId = new Guid("6e0ad9a4-1f3b-4c52-9d1e-2a7f3c5b8e01");
+        private static readonly Guid AdministratorsId = new Guid("6e0ad9a4-1f3b-4c52-9d1e-2a7f3c5b8e02");
+
+        private static DObj Users
+        {
+            get { return ConfigMgr.GetObject("ESM Settings.Users And Groups.Users"); }
+        }
+
+        private static DObj Groups
+        {
+            get { return ConfigMgr.GetObject("ESM Settings.Users And Groups.Groups"); }
+        }
+
+        public List<User> GetUsers()
+        {
+            List<User> users = new List<User>();
+            if (Users.Objs.Count == 0)
+                users.Add(new User() { Id = AdministratorId, Name = NSESMSettings.NSAdvancedSettings.NSUsersAndGroups.O_UsersAndGroups.EventsManagerAdministrator, EmailAddress = "" });
+            foreach (DObj obj in Users.Objs.Values)
+                users.Add(new User() { Id = obj.Id, Name = obj.Get("Name", ""), EmailAddress = obj.Get("EmailAddress", "") });
+            return users;
+        }
+
+        public List<Group> GetGroups()
+        {
+            List<Group> groups = new List<Group>();
+            if (Groups.Objs.Count == 0)
+                groups.Add(new Group() { Id = AdministratorsId, Name = "EventsManagerAdministrators" });
+            foreach (DObj obj in Groups.Objs.Values)
+                groups.Add(new Group() { Id = obj.Id, Name = obj.Get("Name", "") });
+            return groups;
+        }
+
+        public User GetUserById(Guid id)
+        {
+            return GetUsers().Find(u => u.Id == id);
+        }
+
+        public User GetUserByName(string name)
+        {
+            return GetUsers().Find(u => string.Compare(u.Name, name, true) == 0);
+        }
+
+        public Group GetGroupById(Guid id)
+        {
+            return GetGroups().Find(g => g.Id == id);
+        }
+
+        public Group GetGroupByName(string name)
+        {
+            return GetGroups().Find(g => string.Compare(g.Name, name, true) == 0);
+        }
+
+        /// <summary>
+        /// Stores the user's name and address under its id; FlushSettings writes them.
+        /// </summary>
+        public void UpdateUser(User user)
+        {
+            DObj obj = Users.GetObj(user.Id.ToString());
+            obj.Id = user.Id;
+            obj.Set("Name", user.Name);
+            obj.Set("EmailAddress", user.EmailAddress);
+        }
+    }
+}
