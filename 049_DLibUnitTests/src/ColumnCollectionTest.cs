@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
-using DLib.v2;
+using DLibCommon;
 
 namespace DLibUnitTests
 {

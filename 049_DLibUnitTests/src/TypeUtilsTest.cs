@@ -1,7 +1,7 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
-using DLib.Common;
+using DLibCommon;
 
 namespace DLibUnitTests
 {

@@ -1,6 +1,6 @@
 using System;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using DLib.Common;
+using DLibCommon;
 
 namespace DLibUnitTests
 {

@@ -90,6 +90,30 @@ namespace DLibCommon.Interfaces
 
 	}
 
+	/// <summary>
+	/// An open database on the server, as IServer.DBaseOpen hands it out.
+	/// </summary>
+	public interface IDBase
+	{
+		/// <summary>
+		/// The id that tells databases apart, as IServer.DBaseGetId gives it for a path and name.
+		/// </summary>
+		string Id { get; }
+		DBMeta Metadata { get; }
+		long RowsCount { get; }
+		/// <summary>
+		/// The size of the database's files, in bytes.
+		/// </summary>
+		long Size { get; }
+
+		IDTable GetTable(string name);
+
+		/// <summary>
+		/// Gives a new database its tables: per table its name, fixed columns and further columns.
+		/// </summary>
+		void AssignToDBaseMeta(List<Tuple<string, List<DColInfo>, List<DColInfo>>> tablesInfo);
+	}
+
 			/// <summary>
 	/// This is the common interface for all type of DTable implementation, for the
 	/// client side and the server side as well. Some methods will assert if

@@ -38,6 +38,12 @@ namespace DLibCommon.Meta
             m_number    = -1;
             m_isVirtual = false;
         }
+        /// <summary>
+        /// A dynamic column that is not flat, so indexed.
+        /// </summary>
+        public DColInfo(string name, TypeCode type) : this(name, type, false)
+        {
+        }
         public DColInfo()
         {
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Logger;
+using GarreNo;
 
 namespace DLibCommon.Query {
   /// <summary>

@@ -7,6 +7,7 @@ namespace DLibCommon.Query
 	{
 		Reevaluate,
 		EvaluateOnce,
-		Isolated
+		Isolated,
+		Default = Reevaluate
 	}
 }

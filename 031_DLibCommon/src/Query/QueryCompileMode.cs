@@ -8,6 +8,8 @@ namespace DLibCommon.Query
 	{
 		AddNotDeletedCondition,
 		AddDeletedCondition,
-		AddNoCondition
+		AddNoCondition,
+		// No mode chosen: the default, the not-deleted condition.
+		None = AddNotDeletedCondition
 	}
 }
