@@ -4,6 +4,7 @@ using Nagware;
 using General;
 using selmcrmi;
 using NSESMSettings;
+using NSAdvancedSettings = NSESMSettings.NSAdvancedSettings;
 using selmcrmi.ComputersSettings;
 
 namespace Initializer

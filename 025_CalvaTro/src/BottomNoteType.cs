@@ -6,11 +6,23 @@ namespace CalvaTro
     public enum BottomNoteType
     {
         /// <summary>
-        /// Values run 0 to 3 in this order; inserting a member renumbers the ones after it.
+        /// Values run 0 to 6 in this order; inserting a member renumbers the ones after it.
         /// </summary>
         Error = 0,
         Warning,
         Information,
-        Help
+        Help,
+        /// <summary>
+        /// No icon.
+        /// </summary>
+        None,
+        /// <summary>
+        /// An error on a coloured band.
+        /// </summary>
+        ErrorBand,
+        /// <summary>
+        /// Information on a coloured band.
+        /// </summary>
+        InformationBand
     }
 }

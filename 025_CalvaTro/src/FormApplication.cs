@@ -98,6 +98,10 @@ namespace CalvaTro
         public void Run()
         {
             CreateMainForm();
+            // The worker's Invoke on the main menu runs on this thread only once the menu has a
+            // handle (under Mono it otherwise runs on the worker), so the handles of the menu and
+            // of the main form are made here.
+            IntPtr mainMenuHandle = FrmMain.MainMenuStrip.Handle;
             // Subscribed before the message loop starts so library preloading and hiding the
             // splash screen happen when the main form first loads.
             FrmMain.Load += FrmMain_Load;

@@ -16,6 +16,22 @@ namespace CalvaTro.UI
         /// <summary>
         /// A 1px border with a small exclamation mark in upper right corner.
         /// </summary>
-        Error
+        Error,
+        /// <summary>
+        /// No border.
+        /// </summary>
+        None,
+        /// <summary>
+        /// The plain 1px border.
+        /// </summary>
+        Standard,
+        /// <summary>
+        /// A border with a red band down the left side.
+        /// </summary>
+        ErrorBand,
+        /// <summary>
+        /// A border with a blue band down the left side.
+        /// </summary>
+        InfoBand
     }
 }

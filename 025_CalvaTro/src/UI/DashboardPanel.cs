@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using CalvaTro.UI.ToolStrips.DisplayInformation;
+using static CalvaTro.UI.ToolStrips.DisplayInformation;
 
 namespace CalvaTro.UI
 {

@@ -1,6 +1,5 @@
 using System.Drawing;
 
-using CalvaTro.UI.PageTemplates;
 
 namespace CalvaTro.UI
 {

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
-using CalvaTro.UI.ToolStrips.DisplayInformation;
+using static CalvaTro.UI.ToolStrips.DisplayInformation;
 
 namespace CalvaTro.UI
 {

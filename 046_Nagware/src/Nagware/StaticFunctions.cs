@@ -4,9 +4,12 @@ using System.Runtime.InteropServices;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using selmcrmi;
+using ComputersSettings = selmcrmi.ComputersSettings;
+using SQLServerAudit = selmcrmi.SQLServerAudit;
 using NSESMSettings.NSAdvancedSettings;
 using NSESMSettings.NSAdvancedSettings.NSAdvancedRequests;
 using monitorop;
+using MonitorData = monitorop.MonitorData;
 using System.Globalization;
 
 namespace Nagware
