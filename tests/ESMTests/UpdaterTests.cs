@@ -12,6 +12,7 @@ namespace ESMTests
         public void UpdateHistoryListsTheInstalledUpdatesOfTheProduct()
         {
             Configuration cfg = new Configuration();
+            Directory.CreateDirectory(cfg.AutoUpdatePath);
             File.Delete(cfg.UpdateHistoryFilePath);
             Assert.Empty(new UpdaterProcess().LoadUpdateHistory("ESM11"));
 
