@@ -102,6 +102,15 @@ namespace selmcrmi
         }
 
         /// <summary>
+        /// Drops one loaded object, so that the next use reads its file again.
+        /// </summary>
+        public static void RefreshObject(string path)
+        {
+            lock (s_objects)
+                s_objects.Remove(path);
+        }
+
+        /// <summary>
         /// Merges loaded objects (keyed by path, as LoadObjects gives them) into the store: values
         /// and children of each imported object overwrite those of the stored one and the rest
         /// stays. With replaceObjects an imported object replaces the stored one whole; with
