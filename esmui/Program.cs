@@ -4,7 +4,9 @@ using System.Resources;
 using System.Windows.Forms;
 using CalvaTro;
 using CalvaTro.Exceptions;
+using CommonUtils;
 using selmcrmi;
+using selmcrmi.Authentication;
 
 namespace esmui
 {
@@ -35,6 +37,13 @@ namespace esmui
             application.ResourceManager = resources;
             application.SplashScreen = CreateSplashScreen();
             application.ApplicationInitializer = new Initializer.AppInitializer();
+            // The console logs in with the stored login (as importsettings does without /user:);
+            // the pages read the login's rights from the shared policy.
+            AuthenticationSettings.LoginUser(AuthenticationSettings.DefaultUser, AuthenticationSettings.DefaultPass);
+            UserRightsPolicy rightsPolicy = new UserRightsPolicy();
+            rightsPolicy.CreateUserRightsPolicy((Rights)AuthenticationSettings.Rights, AuthenticationSettings.UserId);
+            application.Framework.SetSharedObject("loginUserRightsPolicy", rightsPolicy);
+            application.Framework.SetSharedObject("backup_loginUserRightsPolicy", rightsPolicy);
             application.Run();
         }
 

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using CommonUtils.CE_Controls;
 using ConfigAutoDiscoveryCredentials.Properties;
 using System.Drawing;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using CommonUtils.CE_Controls;
 using CommonUtils.PropertyPage;
 using CommonUtils;
 using selmcrmi.Authentication;

@@ -23,23 +23,27 @@ namespace CommonUtils.Panels
             linkHelp.Text = "Help";
             linkQLConsole.Name = "linkQLConsole";
             linkQLConsole.Text = "Quick Launch Console";
+            FlowLayoutPanel links = new FlowLayoutPanel();
+            links.Dock = DockStyle.Right;
+            links.AutoSize = true;
+            links.WrapContents = false;
+            links.Padding = new Padding(0, 6, 6, 0);
             foreach (LinkLabel link in new LinkLabel[] { linkHelp, linkQLConsole })
             {
                 link.AutoSize = true;
-                link.Dock = DockStyle.Right;
-                link.Padding = new Padding(4, 7, 4, 0);
                 link.LinkColor = Color.RoyalBlue;
-                Controls.Add(link);
+                links.Controls.Add(link);
             }
+            Label line = new Label();
+            line.Dock = DockStyle.Bottom;
+            line.Height = 1;
+            line.BackColor = SystemColors.ControlDark;
+            // The line docks first, so the links stand above it.
+            Controls.Add(links);
+            Controls.Add(line);
             linkHelp.LinkClicked += delegate { if (ShowHelpClick != null) ShowHelpClick(this, EventArgs.Empty); };
             linkQLConsole.LinkClicked += delegate { if (ShowQLConsoleClick != null) ShowQLConsoleClick(this, EventArgs.Empty); };
             Height = 28;
-        }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            e.Graphics.DrawLine(SystemPens.ControlDark, 0, Height - 1, Width, Height - 1);
         }
     }
 }

@@ -86,7 +86,8 @@ namespace selmcrmi.Authentication
 
         /// <summary>
         /// With authentication enabled only the stored login (DefaultUser, DefaultPass) is accepted.
-        /// A user accepted gets full rights and, when the users settings know the name, its id.
+        /// A user accepted gets the stored Rights (full rights, 7, when none are stored) and, when
+        /// the users settings know the name, its id.
         /// </summary>
         public static bool LoginUser(string user, string password)
         {
@@ -94,7 +95,7 @@ namespace selmcrmi.Authentication
                 (string.Compare(user, DefaultUser, true) == 0 && password == DefaultPass);
             User known = valid ? new UsersManager().GetUserByName(user) : null;
             UserId = known != null ? known.Id : Guid.Empty;
-            Rights = valid ? (int)(Authentication.Rights.Read | Authentication.Rights.Write | Authentication.Rights.Update) : 0;
+            Rights = valid ? Data.Get("Rights", (int)(Authentication.Rights.Read | Authentication.Rights.Write | Authentication.Rights.Update)) : 0;
             return valid;
         }
     }

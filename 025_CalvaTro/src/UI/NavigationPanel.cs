@@ -39,9 +39,10 @@ namespace CalvaTro.UI
     }
 
     /// <summary>
-    /// A navigation panel listing action links (ActionsList) one under the other; a link that
-    /// StartsGroup gets a gap before it. The list is laid out again whenever it changes, and by
-    /// RefreshList after links were changed.
+    /// A navigation panel listing action links (ActionsList) one under the other, below the title
+    /// (a link's Location is relative to the area under the title); a link that StartsGroup gets a
+    /// gap before it. The list is laid out again whenever it changes, and by RefreshList after
+    /// links were changed.
     /// </summary>
     [ToolboxItem(false)]
     public class ActionsNavigationPanel : NavigationPanel
@@ -51,9 +52,13 @@ namespace CalvaTro.UI
         private const int GroupSpacing = 8;
 
         private CollectionEx<ActionLinkLabel> actionsList = new CollectionEx<ActionLinkLabel>();
+        private Panel panelLinks = new Panel();
 
         public ActionsNavigationPanel()
         {
+            panelLinks.Dock = DockStyle.Fill;
+            this.Controls.Add(panelLinks);
+            panelLinks.BringToFront();
             actionsList.Change += delegate { RefreshList(); };
         }
 
@@ -66,24 +71,24 @@ namespace CalvaTro.UI
         public void RefreshList()
         {
             this.SuspendLayout();
-            Control[] controls = new Control[this.Controls.Count];
-            this.Controls.CopyTo(controls, 0);
+            Control[] controls = new Control[panelLinks.Controls.Count];
+            panelLinks.Controls.CopyTo(controls, 0);
             foreach (Control control in controls)
             {
                 if (control is ActionLinkLabel && !actionsList.Contains((ActionLinkLabel)control))
-                    this.Controls.Remove(control);
+                    panelLinks.Controls.Remove(control);
             }
-            int y = labelTitle.Bottom + LinkSpacing;
+            int y = LinkSpacing;
             foreach (ActionLinkLabel link in actionsList)
             {
                 if (link.StartsGroup)
                     y += GroupSpacing;
-                if (link.Parent != this)
-                    this.Controls.Add(link);
+                if (link.Parent != panelLinks)
+                    panelLinks.Controls.Add(link);
                 link.Location = new Point(LinkIndent, y);
                 y += link.Height + LinkSpacing;
             }
-            this.Height = y + LinkSpacing;
+            this.Height = labelTitle.Height + y + LinkSpacing;
             this.ResumeLayout(true);
         }
     }
