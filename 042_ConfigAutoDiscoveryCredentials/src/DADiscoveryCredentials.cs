@@ -102,8 +102,9 @@ namespace ConfigAutoDiscoveryCredentials
             //set the new auto-discovery username
             AuthenticationSettings.AutoDiscoveryUser = txtBoxUsername.Text;
 
-            //set the new auto-discovery password
-            AuthenticationSettings.AutoDiscoveryPass = txtBoxPass.Text;
+            //set the new auto-discovery password; the dummy text shown for it leaves it unchanged
+            if (txtBoxPass.Text != pass)
+                AuthenticationSettings.AutoDiscoveryPass = txtBoxPass.Text;
         }
     }
 }

@@ -139,10 +139,21 @@ namespace ESMTests
                 return false;
             });
 
+            // Changing only the user keeps the password.
+            Dialogs.Drive(() => page.OnRequest("test", "select", "properties"), () =>
+            {
+                DADiscoveryCredentials dialog = UiThread.Form<DADiscoveryCredentials>();
+                if (dialog == null)
+                    return false;
+                UiThread.Find<TextBox>(dialog, "txtBoxUsername").Text = "CORP\\collector";
+                UiThread.Find<Button>(dialog, "btnOK").PerformClick();
+                return true;
+            });
+
             Assert.Equal("The username can not be empty!", refusal);
             Assert.True(stayedOpen);
             DObj stored = ConfigMgr.LoadObjects(AuthenticationSettings.FileName)["Authentication"];
-            Assert.Equal("CORP\\scanner", stored.Get("AutoDiscoveryUser", ""));
+            Assert.Equal("CORP\\collector", stored.Get("AutoDiscoveryUser", ""));
             Assert.NotEqual("s3cret", stored.Get("AutoDiscoveryPass", ""));
             Assert.Equal("s3cret", EncryptionModule.Encrypter.Decrypt(stored.Get("AutoDiscoveryPass", "")));
         }
