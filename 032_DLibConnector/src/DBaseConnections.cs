@@ -5,7 +5,7 @@ using selmcrmi.DbConnections;
 using DLibCommon;
 using MiscUtils;
 using System.Windows.Forms;
-using Logger;
+using GarreNo;
 
 namespace DLibConnector
 {

@@ -253,7 +253,7 @@ namespace DLibConnector
                 }
 
                 Operations operationsExe = new Operations();
-                Dependencies dependencies = operationsExe.GetDependenciesOfInstalledUpdates(Configuration.UpdateHistoryFilePath);
+                Dependencies dependencies = operationsExe.GetDependenciesOfInstalledUpdates(new Configuration().UpdateHistoryFilePath);
 
                 List<string> installedUpdates = Server.GetInstalledUpdates();
                 string DLibVersion = Server.GetDatabaseBuildNumber();

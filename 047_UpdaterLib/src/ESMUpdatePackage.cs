@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace UpdaterLib
 {
@@ -153,5 +154,15 @@ namespace UpdaterLib
             get { return _updateDescription; }
             set { _updateDescription = value; }
         }   
+
+        /// <summary>
+        /// The lowest database server build this update works with (empty: any).
+        /// </summary>
+        public string MinRequiredDLibBuild { get; set; }
+
+        /// <summary>
+        /// Database server updates (their patch ids) this update needs installed on the server.
+        /// </summary>
+        public List<string> DLibDependencies { get; set; }
     }
 }

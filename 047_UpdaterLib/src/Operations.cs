@@ -367,6 +367,31 @@ namespace UpdaterLib
             return config;
         }
 
+        /// <summary>
+        /// What the installed updates (the update history file) need from the database server: the
+        /// highest of their minimum builds and all their server updates. No history file: nothing
+        /// needed; an unreadable one gives null.
+        /// </summary>
+        public Dependencies GetDependenciesOfInstalledUpdates(string updateHistoryFilePath)
+        {
+            Dependencies dependencies = new Dependencies();
+            if (!File.Exists(updateHistoryFilePath))
+                return dependencies;
+            List<ESMUpdatePackage> installed = LoadMissingUpdates(updateHistoryFilePath, null);
+            if (installed == null)
+                return null;
+            foreach (ESMUpdatePackage package in installed)
+            {
+                if (!string.IsNullOrEmpty(package.MinRequiredDLibBuild) && package.MinRequiredDLibBuild.CompareTo(dependencies.MinRequiredDLibBuild) > 0)
+                    dependencies.MinRequiredDLibBuild = package.MinRequiredDLibBuild;
+                foreach (string update in package.DLibDependencies ?? new List<string>())
+                {
+                    if (!dependencies.DLibDependencies.Contains(update))
+                        dependencies.DLibDependencies.Add(update);
+                }
+            }
+            return dependencies;
+        }
     }
 
   }

@@ -5,6 +5,7 @@ namespace UpdaterLib
     /// <summary>
     /// Persistent updater state for updaterState.xml. Property names are the XML element names.
     /// </summary>
+    [Serializable]
     public class UpdaterState
     {
         private DateTime _lastUpdate;

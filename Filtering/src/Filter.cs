@@ -6,6 +6,21 @@ namespace Filtering
     [Serializable]
     public class Filter
     {
+        public Filter()
+        {
+            Lines = new List<FilterLine>();
+        }
+
+        public List<FilterLine> Lines { get; set; }
+
+        /// <summary>
+        /// The filter's lines in order, in a new list.
+        /// </summary>
+        public List<FilterLine> GetAllLines()
+        {
+            return new List<FilterLine>(Lines);
+        }
+
         /// <summary>
         /// Copies every line, and each line's value list, so that changing the copies (their
         /// bracket counts, say) leaves the given lines as they were.

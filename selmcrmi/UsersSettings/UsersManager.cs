@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using Filtering;
 
 namespace selmcrmi.UsersSettings
 {
@@ -11,6 +14,20 @@ namespace selmcrmi.UsersSettings
         public Guid Id { get; set; }
         public string Name { get; set; }
         public string EmailAddress { get; set; }
+
+        /// <summary>
+        /// The events this user may see (stored as XML in the user's value "EventsFilter"); none
+        /// set means all events.
+        /// </summary>
+        public Filter EventsFilter { get; set; }
+
+        /// <summary>
+        /// The filter every query of the user on the events table is ANDed with.
+        /// </summary>
+        public Filter GetUserFilter()
+        {
+            return EventsFilter ?? new Filter();
+        }
     }
 
     public class Group
@@ -46,8 +63,13 @@ namespace selmcrmi.UsersSettings
             if (Users.Objs.Count == 0)
                 users.Add(new User() { Id = AdministratorId, Name = NSESMSettings.NSAdvancedSettings.NSUsersAndGroups.O_UsersAndGroups.EventsManagerAdministrator, EmailAddress = "" });
             foreach (DObj obj in Users.Objs.Values)
-                users.Add(new User() { Id = obj.Id, Name = obj.Get("Name", ""), EmailAddress = obj.Get("EmailAddress", "") });
+                users.Add(new User() { Id = obj.Id, Name = obj.Get("Name", ""), EmailAddress = obj.Get("EmailAddress", ""), EventsFilter = ReadFilter(obj.Get("EventsFilter", "")) });
             return users;
+        }
+
+        private static Filter ReadFilter(string xml)
+        {
+            return xml.Length == 0 ? null : (Filter)new XmlSerializer(typeof(Filter)).Deserialize(new StringReader(xml));
         }
 
         public List<Group> GetGroups()
@@ -81,7 +103,7 @@ namespace selmcrmi.UsersSettings
         }
 
         /// <summary>
-        /// Stores the user's name and address under its id; FlushSettings writes them.
+        /// Stores the user's name, address and events filter under its id; FlushSettings writes them.
         /// </summary>
         public void UpdateUser(User user)
         {
@@ -89,6 +111,7 @@ namespace selmcrmi.UsersSettings
             obj.Id = user.Id;
             obj.Set("Name", user.Name);
             obj.Set("EmailAddress", user.EmailAddress);
+            obj.Set("EventsFilter", user.EventsFilter == null ? "" : Utils.ObjectToXMLStr(user.EventsFilter));
         }
     }
 }
