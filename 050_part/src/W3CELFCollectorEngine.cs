@@ -6,7 +6,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DLib.v2;
+using DLibCommon.Row;
+using DLibConnector;
+using DBase = DLibCommon.Interfaces.IDBase;
+using DTable = DLibCommon.Interfaces.IDTable;
 
 public partial class W3CELFCollectorEngine : IDisposable
 {
