@@ -475,7 +475,7 @@ namespace GarreNo
 				lock(listener) 
 				{
 					// Retrieve the address of the caller.
-					MethodBase mb = (new StackFrame(2)).GetMethod();
+					MethodBase mb = (new StackFrame(3)).GetMethod();
 
 					// Retrieve the name of the assembly the method is located in.
 					string assemblyName = mb.ReflectedType.Assembly.FullName;
@@ -503,8 +503,8 @@ namespace GarreNo
 					// Should we log the stack trace?
 					if (logType == LANDETROLogType.gfilogError && logStackTraceOnErrors) 
 					{
-						// Skipping 2 frames omits the logging frames from the dumped stack.
-						StackTrace st = new StackTrace(2);
+						// Skipping 3 frames (this method, the api method and LANDETROLog) omits the logging frames from the dumped stack.
+						StackTrace st = new StackTrace(3);
 						listener.WriteLine("Call Stack listing:");
 						string calStack = st.ToString();
 						listener.Write(calStack);

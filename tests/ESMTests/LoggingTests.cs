@@ -46,7 +46,8 @@ namespace ESMTests
             LANDETROLog.LogInfo("entry {0}", mark);
             Assert.Contains("DebugLogs", LANDETROLog.LogFile);
             Assert.EndsWith(".csv", LANDETROLog.LogFile);
-            Assert.Contains("information, ", ReadLog().Substring(ReadLog().IndexOf(mark) - 80));
+            // The line names the level and the calling class and method.
+            Assert.Contains("information, ESMTests, LoggingTests, WritesEntriesToCsvUnderDebugLogs, entry " + mark, ReadLog());
         }
 
         [Fact]
