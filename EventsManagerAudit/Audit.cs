@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using DLibCommon.Row;
+using DLibConnector;
 using selmcrmi;
 
 namespace EventsManagerAudit
@@ -21,13 +24,40 @@ namespace EventsManagerAudit
 
     /// <summary>
     /// The console's audit trail of configuration changes: LogInfo adds a line to
-    /// DebugLogs\audit.csv.
+    /// DebugLogs\audit.csv, LogInfoDB an event to the main event database.
     /// </summary>
     public static class Audit
     {
         public static void LogInfo(string format, string arg)
         {
             Write("audit.csv", string.Format(format, arg));
+        }
+
+        /// <summary>
+        /// Adds an event of log format "audit", log name "EventsManager" to the events table of
+        /// the main database: the category as its event id, the text as its message, the user as
+        /// its source. A database that can't be reached is logged; the caller goes on.
+        /// </summary>
+        public static void LogInfoDB(int category, string text)
+        {
+            try
+            {
+                List<DRow> rows = DLibAPI.MainDBaseCreateNRows("events", 1);
+                rows[0].SetValue("date", DateTime.Today);
+                rows[0].SetValue("time", DateTime.Now);
+                rows[0].SetValue("monitored machine", Environment.MachineName);
+                rows[0].SetValue("log format", "audit");
+                rows[0].SetValue("log name", "EventsManager");
+                rows[0].SetValue("event id", category);
+                rows[0].SetValue("source", Environment.UserName);
+                rows[0].SetValue("message", text);
+                if (!DLibAPI.MainDBaseInsertNRows("events", rows))
+                    LANDETROLog.LogError("Audit event not written: {0}", text);
+            }
+            catch (Exception ex)
+            {
+                LANDETROLog.LogError("Audit event not written: {0}, {1}", text, ex.Message);
+            }
         }
 
         /// <summary>

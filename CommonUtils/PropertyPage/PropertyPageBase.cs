@@ -89,11 +89,13 @@ namespace CommonUtils.PropertyPage
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            btnOK.Enabled = !IsReadOnly;
+            if (!IsReadOnly)
+                return;
+            btnOK.Enabled = false;
             foreach (TabPage page in tabProperties.TabPages)
             {
                 foreach (Control control in page.Controls)
-                    control.Enabled = !IsReadOnly;
+                    control.Enabled = false;
             }
         }
 

@@ -1,14 +1,25 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using CommonUtils;
 using ConfigAutoDiscoveryCredentials;
+using ConfigCustomLogs;
+using ConfigDatabase;
 using ConfigUpdater;
 using Configurations;
+using DLibCommon;
+using DLibCommon.Interfaces;
+using DLibCommon.Query;
+using DLibConnector;
+using Filtering;
 using selmcrmi;
 using selmcrmi.Authentication;
+using selmcrmi.DbConnections;
+using selmcrmi.DbStructure;
 using UpdaterLib;
 using Xunit;
 
@@ -64,10 +75,47 @@ namespace ESMTests
     }
 
     /// <summary>
-    /// The configuration page parts 040-043 in the Configurations tab.
+    /// The configuration page parts 040-043 in the Configurations tab, with the event database
+    /// server the audit events go to.
     /// </summary>
+    [Collection("DLib server")]
     public class ConfigPagesTests
     {
+        public ConfigPagesTests(DLibServerFixture server)
+        {
+        }
+
+        /// <summary>
+        /// The messages of the audit events in the main database.
+        /// </summary>
+        static List<string> AuditEvents()
+        {
+            IDTable table = DLibAPI.MainDBaseGetTable("events");
+            int errorCode;
+            string errorMessage;
+            FilterLine line = new FilterLine { FieldName = "log format", FieldOperator = FieldOperator.EQUAL, FieldType = FieldType.STRING, StringValue = "audit" };
+            string queryId = DLibAPI.TableAddQuery(table, new List<FilterLine> { line }, null, out errorCode, out errorMessage, EvaluationPolicy.Default);
+            return DLibAPI.TableGetRows(table, 0, 1000, queryId).Select(r => ByteConverter.ToString(r.GetValue("message"))).ToList();
+        }
+
+        /// <summary>
+        /// Opens the custom logs dialog from its page and hands it to act, which must close it.
+        /// </summary>
+        static void EditCustomLogs(RecordingFramework framework, Func<DCustomLogsProperties, bool> act)
+        {
+            CustomLogsConfigPage page = new CustomLogsConfigPage();
+            page.Framework = framework;
+            Dialogs.Drive(() => page.OnRequest("test", "select", "properties"), () =>
+            {
+                DCustomLogsProperties dialog = UiThread.Form<DCustomLogsProperties>();
+                return dialog != null && act(dialog);
+            });
+        }
+
+        static ListView Logs(Form dialog)
+        {
+            return UiThread.Find<ListView>(dialog, "lvLogs");
+        }
         [Fact]
         public void TheConsoleOpensTheSectionsWithTheLoginsRights()
         {
@@ -86,7 +134,7 @@ namespace ESMTests
                     if (main == null || reminder != null)
                         return false;
                     ConfigurationsPage page = UiThread.Find<ConfigurationsPage>(main);
-                    parts = new[] { "idConfigADiscovery", "idConfigUpdater" }.Select(id =>
+                    parts = new[] { "idConfigCustomLogs", "idConfigDatabase", "idConfigADiscovery", "idConfigUpdater" }.Select(id =>
                     {
                         page.SelectPagePart(id);
                         return page.ActivePagePart.GetType().Name;
@@ -99,7 +147,7 @@ namespace ESMTests
             });
 
             Assert.Null(failure);
-            Assert.Equal(new[] { "ConfigADiscoveryCredentialsPage", "UpdaterConfigPage" }, parts);
+            Assert.Equal(new[] { "CustomLogsConfigPage", "DatabaseConfigPage", "ConfigADiscoveryCredentialsPage", "UpdaterConfigPage" }, parts);
             Assert.Equal(PolicyStatus.Writable, rights & PolicyStatus.Writable);
         }
 
@@ -189,14 +237,143 @@ namespace ESMTests
         }
 
         [Fact]
+        public void CustomLogsAreAddedRenamedAndRemovedWithAnAuditEntryEach()
+        {
+            RecordingFramework framework = Dialogs.Framework(Rights.Read | Rights.Write);
+            string name = "App " + Guid.NewGuid().ToString("N"), newName = name + " renamed";
+            int nextIndex = Math.Max(DbStructureInfo.GetMaxIndexForType(LogType.ltCustom), DbStructureInfo.GetMaxIndexForType((LogType)8)) + 1;
+            int stage = 0;
+            EditCustomLogs(framework, dialog =>
+            {
+                DNewCustomLog newLog = UiThread.Form<DNewCustomLog>();
+                if (stage == 0)
+                {
+                    Dialogs.ClickLater(dialog, "btnAdd");
+                    stage = 1;
+                }
+                else if (stage == 1 && newLog != null)
+                {
+                    UiThread.Find<TextBox>(newLog, "txtLogName").Text = name;
+                    UiThread.Find<Button>(newLog, "btnOK").PerformClick();
+                    stage = 2;
+                }
+                else if (stage == 2 && newLog == null)
+                {
+                    UiThread.Find<Button>(dialog, "btnOK").PerformClick();
+                    return true;
+                }
+                return false;
+            });
+
+            // Kept: listed again once the settings are read anew, as after a restart.
+            ConfigMgr.RefreshSettings();
+            LogTableInfo added = DbStructureInfo.GetLogTablesInfo(LogType.ltCustom).Single(l => l.LogName == name);
+            Assert.Equal("CUSTOM_LOGS", added.TableName);
+            Assert.Equal(nextIndex, added.Index);
+            stage = 0;
+            bool listed = false;
+            EditCustomLogs(framework, dialog =>
+            {
+                DNewCustomLog rename = UiThread.Form<DNewCustomLog>();
+                if (stage == 0)
+                {
+                    ListViewItem item = Logs(dialog).Items.Cast<ListViewItem>().FirstOrDefault(i => i.Text == name);
+                    listed = item != null;
+                    item.Selected = true;
+                    Dialogs.ClickLater(dialog, "btnEdit");
+                    stage = 1;
+                }
+                else if (stage == 1 && rename != null)
+                {
+                    UiThread.Find<TextBox>(rename, "txtLogName").Text = newName;
+                    UiThread.Find<Button>(rename, "btnOK").PerformClick();
+                    stage = 2;
+                }
+                else if (stage == 2 && rename == null)
+                {
+                    UiThread.Find<Button>(dialog, "btnOK").PerformClick();
+                    return true;
+                }
+                return false;
+            });
+            Assert.True(listed);
+            Assert.Equal(newName, DbStructureInfo.GetLogTableInfoById(added.Id).LogName);
+
+            stage = 0;
+            EditCustomLogs(framework, dialog =>
+            {
+                Form question = Dialogs.MessageBox();
+                if (stage == 0)
+                {
+                    Logs(dialog).Items.Cast<ListViewItem>().First(i => i.Text == newName).Selected = true;
+                    Dialogs.ClickLater(dialog, "btnRemove");
+                    stage = 1;
+                }
+                else if (stage == 1 && question != null)
+                {
+                    question.DialogResult = DialogResult.Yes;
+                    stage = 2;
+                }
+                else if (stage == 2 && question == null)
+                {
+                    UiThread.Find<Button>(dialog, "btnOK").PerformClick();
+                    return true;
+                }
+                return false;
+            });
+            Assert.Null(DbStructureInfo.GetLogTableInfoById(added.Id).LogName);
+
+            List<string> audit = AuditEvents();
+            Assert.Contains("Custom event logs added: " + name, audit);
+            Assert.Contains("Custom event logs updated: " + newName, audit);
+            Assert.Contains("Custom event logs removed: " + newName, audit);
+            Assert.Contains("Custom event logs removed: " + newName, File.ReadAllText(Path.Combine(Config.DebugFolder, "audit.csv")));
+            Assert.Contains("idWinBrowser refreshCustomLogs ", framework.Requests);
+        }
+
+        [Fact]
+        public void TheFileStorageFolderIsShownChangedAndKept()
+        {
+            DbConnInfo before = DBaseConnections.MainFileStorage;
+            string folder = Path.Combine(DLibServerFixture.Folder, "Data", "Storage-" + Guid.NewGuid().ToString("N"));
+            RecordingFramework framework = Dialogs.Framework(Rights.Read | Rights.Write);
+            DatabaseConfigPage page = new DatabaseConfigPage();
+            page.Framework = framework;
+            string shown = null;
+            try
+            {
+                Dialogs.Drive(() => page.OnRequest("test", "select", "config_file_storage"), () =>
+                {
+                    DArchiveFolder dialog = UiThread.Form<DArchiveFolder>();
+                    if (dialog == null)
+                        return false;
+                    TextBox path = UiThread.Find<TextBox>(dialog, "txtPath");
+                    shown = path.Text;
+                    path.Text = folder;
+                    UiThread.Find<Button>(dialog, "btnOK").PerformClick();
+                    return true;
+                });
+                ConfigMgr.RefreshSettings();
+                Assert.Equal(DbConnsMgr.MainFileStorage.Path, folder);
+            }
+            finally
+            {
+                DbConnsMgr.MainFileStorage = before;
+            }
+            Assert.Equal(before.Path, shown);
+            Assert.Contains("idBrowser refresh ", framework.Requests);
+        }
+
+        [Fact]
         public void AUserWithoutWriteRightsSeesTheDialogsReadOnly()
         {
-            CalvaTro.UI.PageControl[] pages = { new ConfigADiscoveryCredentialsPage(), new UpdaterConfigPage() };
+            CalvaTro.UI.PageControl[] pages = { new CustomLogsConfigPage(), new DatabaseConfigPage(), new ConfigADiscoveryCredentialsPage(), new UpdaterConfigPage() };
             foreach (CalvaTro.UI.PageControl page in pages)
             {
                 page.Framework = Dialogs.Framework(Rights.Read);
                 bool readOnly = false;
-                Dialogs.Drive(() => page.OnRequest("test", "select", "properties"), () =>
+                string what = page is DatabaseConfigPage ? "config_file_storage" : "properties";
+                Dialogs.Drive(() => page.OnRequest("test", "select", what), () =>
                 {
                     Form dialog = UiThread.Form<CommonUtils.PropertyPage.PropertyPageBase>();
                     if (dialog == null)

@@ -155,7 +155,7 @@ namespace ESMTests
                     ConfigurationsPage page = UiThread.Find<ConfigurationsPage>(main);
                     TreeView tree = UiThread.Find<TreeView>(page);
                     sections = tree.GetNodeCount(true);
-                    tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "idConfigDatabase");
+                    tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "idConfigAlerts");
                     emptyPane = page.ActivePagePart;
                     toConfigurations = page.Framework.SendRequest("test", "idConfigurations", "refresh", false);
                     toMissingPage = page.Framework.SendRequest("test", "idGeneral", "select", false);
@@ -174,7 +174,7 @@ namespace ESMTests
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);
-            // No page part of the build answers to the database section: the pane stays empty.
+            // No page part of the build answers to the alerting section: the pane stays empty.
             Assert.Null(emptyPane);
             Assert.Null(toConfigurations);
             Assert.IsAssignableFrom<Exception>(toMissingPage);
