@@ -337,13 +337,14 @@ namespace GarreNo
 		}
 
 		/// <summary>
-		/// Writes an error message to the log file.
+		/// Writes an error message to the log file. A null param (callers write
+		/// LogInfo(text, null)) stands for no parameters, as in LogWarning and LogInfo.
 		/// </summary>
 		/// <param name="message"></param>
 		/// <param name="param"></param>
 		public static void LogError(string message, params Object[] param)
 		{
-			m_logApi.LogError(message, param);
+			m_logApi.LogError(message, param ?? new object[0]);
 		}
 
 		/// <summary>
@@ -353,7 +354,7 @@ namespace GarreNo
 		/// <param name="param"></param>
 		public static void LogWarning(string message, params Object[] param)
 		{
-			m_logApi.LogWarning(message, param);
+			m_logApi.LogWarning(message, param ?? new object[0]);
 		}
 
 		/// <summary>
@@ -363,7 +364,7 @@ namespace GarreNo
 		/// <param name="param"></param>
 		public static void LogInfo(string message, params Object[] param)
 		{
-			m_logApi.LogInfo(message, param);
+			m_logApi.LogInfo(message, param ?? new object[0]);
 		}
 
 		/// <summary>

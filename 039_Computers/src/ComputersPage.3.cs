@@ -9,15 +9,13 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using CalvaTro;
+using CalvaTro.UI;
 
 using selmcrmi;
 using selmcrmi.ComputersSettings;
-using selmcrmi.SNMPSettings;
 using selmcrmi.SQLServerAudit;
-using selmcrmi.LoggingSettings;
 using selmcrmi.ServiceState;
 
-using plqsdiag;
 
 using CommonUtils;
 using System.Diagnostics;

@@ -11,13 +11,8 @@ using CalvaTro;
 using CalvaTro.UI;
 using CommonUtils;
 using Computers.Properties;
-using CollectionCore;
 using selmcrmi.ComputersSettings;
 using selmcrmi.SQLServerAudit;
-using SelmService;
-using BaseAppTypes;
-using BaseAppDataPorter;
-using plimportexport;
 #endregion
 
 namespace Computers

@@ -6,24 +6,18 @@ using CalvaTro;
 using CalvaTro.UI;
 using CalvaTro.UI.ToolStrips;
 using selmcrmi;
-using selmcrmi.Import;
-using PLUtils;
 using CommonUtils;
-using CommonUtils.Timing;
 using CommonUtils.Panels;
 
 using UpdaterLib;
 using System.Threading;
 using System.ComponentModel;
 using System.Timers;
-using CmdLineUtils = CommonUtils.CmdLineUtils;
 using DGroupProperties = Computers.DGroupProperties;
 using DDatabaseServerGroupProperties = Computers.DDatabaseServerGroupProperties;
 using DComputerProperties = Computers.DComputerProperties;
 using DSQLServerProperties = Computers.DSQLServerProperties;
 using DEditSyncProperties = Computers.PropertyPages.DEditSyncProperties;
-using LANDETROUtils = CommonUtils.LANDETROUtils;
-using IPAddress = CommonUtils.IPAddress;
 
 namespace Computers
 {

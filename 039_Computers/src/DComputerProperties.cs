@@ -10,6 +10,11 @@ using selmcrmi;
 using CommonUtils;
 using Computers.Data;
 using General;
+using ComputersSettings = selmcrmi.ComputersSettings;
+using DbStructure = selmcrmi.DbStructure;
+using Authentication = selmcrmi.Authentication;
+using SyslogConfig = selmcrmi.SyslogConfig;
+using TextLogsConfig = selmcrmi.TextLogsConfig;
 
 namespace Computers
 {

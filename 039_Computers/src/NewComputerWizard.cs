@@ -12,14 +12,12 @@ namespace Computers {
     using CommonUtils.Wizard;
     using Computers.Data;
     using Computers.Properties;
-    using Computers.WindowsEventsManager;
     using EventsManagerAudit;
     using General;
     using selmcrmi;
     using selmcrmi.Authentication;
     using selmcrmi.ComputersSettings;
     using selmcrmi.SQLServerAudit;
-    using Computers.WindowsEventsManager.Configuration;
 
     /// <summary>
     /// Wizard page that collects machine names, checks them against the licence and saves the new

@@ -9,7 +9,7 @@ using System.ComponentModel;
 using CalvaTro;
 using CalvaTro.UI.ToolStrips;
 
-namespace Computers
+namespace Computers.UserControls
 {
   class ProfilesTree : TreeView
   {    

@@ -26,6 +26,7 @@ namespace CommonUtils.PropertyPage
         protected TabControl tabProperties;
         protected Button btnOK;
         protected Button btnCancel;
+        protected Button btnApply;
         private bool isNew;
 
         public PropertyPageBase()
@@ -33,6 +34,7 @@ namespace CommonUtils.PropertyPage
             tabProperties = new TabControl();
             btnOK = new Button();
             btnCancel = new Button();
+            btnApply = new Button();
             SuspendLayout();
             ClientSize = new Size(399, 408);
             tabProperties.Name = "tabProperties";
@@ -52,6 +54,13 @@ namespace CommonUtils.PropertyPage
             Controls.Add(tabProperties);
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
+            // Apply saves and keeps the dialog open; a page that offers it shows it.
+            btnApply.Name = "btnApply";
+            btnApply.Text = "Apply";
+            btnApply.Visible = false;
+            btnApply.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btnApply.Click += new EventHandler(btnApply_Click);
+            Controls.Add(btnApply);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
@@ -118,6 +127,24 @@ namespace CommonUtils.PropertyPage
                 IsDirty = false;
             }
             DialogResult = DialogResult.OK;
+        }
+
+        private void btnApply_Click(object sender, EventArgs e)
+        {
+            if (!IsDirty)
+                return;
+            if (ValidateData != null)
+            {
+                foreach (ValidateDataDelegate validate in ValidateData.GetInvocationList())
+                {
+                    if (!validate())
+                        return;
+                }
+            }
+            if (SaveData != null)
+                SaveData(isNew, this);
+            isNew = false;
+            IsDirty = false;
         }
     }
 }

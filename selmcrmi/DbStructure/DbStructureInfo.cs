@@ -5,6 +5,8 @@ namespace selmcrmi.DbStructure
 {
     public enum LogType
     {
+        // Windows event logs (Application, Security, System, ...).
+        EventLog = 1,
         // Custom event logs; the extended custom logs, (LogType)8, share their index sequence.
         ltCustom = 7
     }

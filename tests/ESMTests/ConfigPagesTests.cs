@@ -133,6 +133,13 @@ namespace ESMTests
                         UiThread.Find<Button>(reminder, "btnOK").PerformClick();
                     if (main == null || reminder != null)
                         return false;
+                    // The event sources page's quick setup opens after the reminder.
+                    Form quickSetup = UiThread.Form<Form>(f => f.Name == "DQuickStartDialog");
+                    if (quickSetup != null)
+                    {
+                        quickSetup.Close();
+                        return false;
+                    }
                     ConfigurationsPage page = UiThread.Find<ConfigurationsPage>(main);
                     parts = new[] { "idConfigCustomLogs", "idConfigDatabase", "idConfigADiscovery", "idConfigUpdater" }.Select(id =>
                     {

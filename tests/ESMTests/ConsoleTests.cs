@@ -122,6 +122,7 @@ namespace ESMTests
             string shortName = new Branding().GetProperty("ProductNameShort");
             bool splashFirst = false;
             string reminderStatus = null;
+            bool quickSetupShown = false;
             string[] tabs = null, menus = null, fileMenu = null;
             int sections = 0;
             object emptyPane = "not selected", toConfigurations = null, toMissingPage = null, licIsExpired = null;
@@ -147,6 +148,16 @@ namespace ESMTests
                     }
                     if (reminder != null)
                         return false;
+                    // Then the event sources page opens its quick setup (ShowAtStartup is "1").
+                    Form quickSetup = UiThread.Form<Form>(f => f.Name == "DQuickStartDialog");
+                    if (!quickSetupShown)
+                    {
+                        if (quickSetup == null)
+                            return false;
+                        quickSetupShown = true;
+                        UiThread.Find<Button>(quickSetup, "btnClose").PerformClick();
+                        return false;
+                    }
                     tabs = UiThread.Find<ToolStrip>(main, "toolStrip").Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
                     menus = main.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
                     ToolStripMenuItem file = (ToolStripMenuItem)main.MainMenuStrip.Items[0];
@@ -170,7 +181,8 @@ namespace ESMTests
             Assert.Null(failure);
             Assert.True(splashFirst);
             Assert.Equal("The license key is not valid.", reminderStatus);
-            Assert.Equal(new[] { "C&onfigurations" }, tabs);
+            Assert.True(quickSetupShown);
+            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups" }, tabs);
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);

@@ -1,11 +1,5 @@
 using System.Windows.Forms;
 
-using DraroRoMetaFramework.Wizards;
-using DraroRoMetaFramework.Logging;
-using DraroRoMetaFramework.Utils;
-using DraroRoMetaFramework.SupportedPackages;
-using DevExpress.Utils;
-using DraroRoMetaFramework.Configuration;
 
 namespace Computers.Wizards
 {

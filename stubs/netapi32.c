@@ -1,0 +1,28 @@
+/*
+ * Stand-in for netapi32.dll, the Windows network management API (server information, the
+ * browser's list of a domain's machines), which Linux lacks. NetServerGetInfo answers
+ * ERROR_BAD_NETPATH (53) and NetServerEnum ERROR_NO_BROWSER_SERVERS_FOUND (6118), with no buffer
+ * to free; NetApiBufferFree accepts any pointer.
+ * Built by 039_Computers/Computers.csproj into bin/libnetapi32.so, where Mono finds netapi32.dll
+ * (and, through bin/plcomputers.dll.config, the code's other spelling Netapi32.dll).
+ */
+
+int NetServerGetInfo(const void *serverName, int level, void **buffer)
+{
+    *buffer = 0;
+    return 53;
+}
+
+int NetServerEnum(const void *serverName, int level, void **buffer, int prefMaxLen, int *entriesRead,
+    int *totalEntries, int serverType, const void *domain, int *resumeHandle)
+{
+    *buffer = 0;
+    *entriesRead = 0;
+    *totalEntries = 0;
+    return 6118;
+}
+
+int NetApiBufferFree(void *buffer)
+{
+    return 0;
+}
