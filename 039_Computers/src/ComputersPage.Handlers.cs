@@ -51,6 +51,10 @@ namespace Computers
         // The column texts of the all-computers list, before a sort mark is added to one.
         private string[] allComputersHeaders;
 
+        // The sort of the all-servers list, which the designer leaves without a column click.
+        private int sortColumnIndexAllSqlServers = -1;
+        private bool sortAscendingAllSqlServers = true;
+
         #region Requests and layout
 
         /// <summary>
@@ -79,6 +83,7 @@ namespace Computers
         /// </summary>
         private void InitEvent()
         {
+            lvAllSqlServers.ColumnClick += new ColumnClickEventHandler(lvAllSqlServers_ColumnClick);
             allComputersHeaders = new string[lvAllComputers.Columns.Count];
             for (int i = 0; i < allComputersHeaders.Length; i++)
                 allComputersHeaders[i] = lvAllComputers.Columns[i].Text;
@@ -666,12 +671,21 @@ namespace Computers
         #region Computers and servers
 
         /// <summary>
-        /// Tells the other programs that the event sources changed.
+        /// Tells the other programs that the event sources changed; the groups show their new
+        /// counts.
         /// </summary>
         private void NotifyComputerListChange()
         {
             ConfigMgr.LastEventSourcesChange = DateTime.Now;
             m_lastChange = ConfigMgr.LastEventSourcesChange;
+            if (cbGroupType.SelectedIndex == 1 || navGroups.Nodes.Count == 0)
+                return;
+            foreach (TreeNode node in navGroups.Nodes[0].Nodes)
+            {
+                ComputerGroupInfo group = node.Tag as ComputerGroupInfo;
+                if (group != null)
+                    node.Text = group.Name + " (" + crmiComputersManager.GetComputers(group.Id).Count + ")";
+            }
         }
 
         private void BuildAllComputersList()
@@ -876,7 +890,6 @@ namespace Computers
                 NotifyComputerListChange();
                 if (DlgNewComputerWizard.ComputersIds.Count > 0 && !WriteResetFile(DlgNewComputerWizard.ComputersIds, true))
                     LANDETROLog.LogWarning("The new computers are scanned on the service's next round");
-                node.Text = group.Name + " (" + crmiComputersManager.GetComputers(group.Id).Count + ")";
                 BuildComputersList(group);
             }
             else
@@ -1134,6 +1147,32 @@ namespace Computers
             return sortAscendingDatabaseServers ? result : -result;
         }
 
+        /// <summary>
+        /// The servers of all groups of a kind sort by a clicked column as the other lists do.
+        /// </summary>
+        private void lvAllSqlServers_ColumnClick(object sender, ColumnClickEventArgs e)
+        {
+            sortAscendingAllSqlServers = sortColumnIndexAllSqlServers != e.Column || !sortAscendingAllSqlServers;
+            sortColumnIndexAllSqlServers = e.Column;
+            listAllSqlServers.Sort(delegate(SqlServerDataGroup x, SqlServerDataGroup y)
+            {
+                int result = string.Compare(GetAllSqlServersText(x, e.Column), GetAllSqlServersText(y, e.Column), StringComparison.CurrentCultureIgnoreCase);
+                return sortAscendingAllSqlServers ? result : -result;
+            });
+            lvAllSqlServers.Refresh();
+        }
+
+        private string GetAllSqlServersText(SqlServerDataGroup server, int column)
+        {
+            switch (column)
+            {
+                case 0: return server.ServerName;
+                case 1: return server.GroupName;
+                case 2: return server.Type == SQLType.SqlServer ? Resources.MicrosoftSqlServerString : Resources.OracleServerString;
+                default: return server.State ? Resources.Enabled : Resources.Disabled;
+            }
+        }
+
         private bool FindSQLServer(SQLServerInfo server)
         {
             return server.Name.StartsWith(sqlServerToFind, StringComparison.CurrentCultureIgnoreCase);
@@ -1208,10 +1247,7 @@ namespace Computers
                     EventsManagerAudit.Audit.LogInfo(Resources.AuditMoveComputer, computer.Name + " -> " + group.Name);
                 }
                 NotifyComputerListChange();
-                TreeNode source = navGroups.SelectedNode;
-                foreach (TreeNode node in new TreeNode[] { source, target })
-                    node.Text = ((ComputerGroupInfo)node.Tag).Name + " (" + crmiComputersManager.GetComputers(((ComputerGroupInfo)node.Tag).Id).Count + ")";
-                BuildComputersList(source.Tag as ComputerGroupInfo);
+                BuildComputersList(navGroups.SelectedNode.Tag as ComputerGroupInfo);
             }
             else
             {

@@ -892,7 +892,6 @@ namespace Computers
         {
             LANDETROLog.LogInfo(">>");
            
-            lvDatabaseServers.Items.Clear();
             lvDatabaseServers.VirtualListSize = 0;
             // sqlServersList points at the group's own list, not a copy, so the sort below
             // reorders group.Servers too.
