@@ -63,7 +63,8 @@ namespace ESMTests
                 {
                     timer.Stop();
                     failed(ex);
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    // The last opened first, so that no window is closed under a modal one.
+                    foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToArray())
                         form.Close();
                 }
             };

@@ -1,0 +1,625 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CmdLineCommon;
+using CommonUtils;
+using CommonUtils.Computers;
+using Computers;
+using selmcrmi;
+using selmcrmi.Authentication;
+using selmcrmi.ComputersSettings;
+using selmcrmi.DbStructure;
+using selmcrmi.SQLServerAudit;
+using Xunit;
+
+namespace ESMTests
+{
+    /// <summary>
+    /// Runs what is posted to it on the thread of its window.
+    /// </summary>
+    class HostContext : System.Threading.SynchronizationContext
+    {
+        private readonly Control m_host;
+
+        public HostContext(Control host)
+        {
+            m_host = host;
+            IntPtr handle = host.Handle;
+        }
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state)
+        {
+            m_host.BeginInvoke(d, state);
+        }
+
+        public override void Send(System.Threading.SendOrPostCallback d, object state)
+        {
+            m_host.Invoke(d, state);
+        }
+    }
+
+    /// <summary>
+    /// The event sources page (039) in a window of its own, driven as a user drives it.
+    /// </summary>
+    public class ComputersTests : IDisposable
+    {
+        const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// Leaves no event sources to the other tests.
+        /// </summary>
+        public void Dispose()
+        {
+            Settings();
+        }
+
+        static string ResetFile
+        {
+            get { return Path.Combine(Config.DataFolder, "reset.dat"); }
+        }
+
+        /// <summary>
+        /// Empty settings, and the groups and computers given as "group:computer,computer".
+        /// </summary>
+        static ComputersManager Settings(params string[] groups)
+        {
+            if (Directory.Exists(ConfigMgr.SettingsFolder))
+                Directory.Delete(ConfigMgr.SettingsFolder, true);
+            ConfigMgr.RefreshSettings();
+            File.Delete(ResetFile);
+            ComputersManager manager = new ComputersManager();
+            foreach (string text in groups)
+            {
+                ComputerGroupInfo group = new ComputerGroupInfo { Name = text.Split(':')[0] };
+                manager.AddGroup(group);
+                foreach (string name in text.Split(':')[1].Split(','))
+                    manager.AddComputer(new ComputerInfo { Name = name, GroupId = group.Id });
+            }
+            return manager;
+        }
+
+        static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, Private);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        static void Call(object owner, string method, params object[] args)
+        {
+            owner.GetType().GetMethod(method, Private).Invoke(owner, args);
+        }
+
+        /// <summary>
+        /// Shows the page with full rights and runs the steps one after the other, each until it
+        /// returns true; the last one closes the window.
+        /// </summary>
+        static void Run(Func<ComputersPage, Form, bool>[] steps)
+        {
+            UserRightsPolicy rights = new UserRightsPolicy();
+            rights.CreateUserRightsPolicy(Rights.Read | Rights.Write | Rights.Update, Guid.Empty);
+            RecordingFramework framework = new RecordingFramework();
+            framework.SetSharedObject("loginUserRightsPolicy", rights);
+            framework.SetSharedObject("licHasSyslog", true);
+            framework.SetSharedObject("licHasW3C", true);
+            ComputersPage page = null;
+            Form host = null;
+            int step = 0;
+            Dialogs.Drive(() =>
+            {
+                // The page's workers report back through the thread's context. Mono's own posts
+                // to the thread that first used it, which may be another test's; here the window
+                // of the page takes the posts.
+                bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                host = new Form { Size = new System.Drawing.Size(1000, 700) };
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new HostContext(host));
+                try
+                {
+                    page = new ComputersPage { Framework = framework, Dock = DockStyle.Fill };
+                    host.Controls.Add(page);
+                    host.ShowDialog();
+                    host.Dispose();
+                }
+                finally
+                {
+                    WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+                }
+            }, () =>
+            {
+                if (host == null || !host.Visible || Field<BackgroundWorker>(page, "backgroundWorkerLoadSQLSettings").IsBusy)
+                    return false;
+                if (steps[step](page, host))
+                    step++;
+                return step == steps.Length;
+            });
+        }
+
+        static void Later(Form host, Action action)
+        {
+            host.BeginInvoke(action);
+        }
+
+        static void Answer(Form box, DialogResult answer)
+        {
+            box.DialogResult = answer;
+        }
+
+        static TreeNode GroupNode(ComputersPage page)
+        {
+            TreeNode root = Field<CalvaTro.UI.TreeNavigationPanel>(page, "navGroups").Nodes[0];
+            return root.Nodes.Count > 0 ? root.Nodes[0] : null;
+        }
+
+        /// <summary>
+        /// Selects the first group and waits for its list to hold count computers.
+        /// </summary>
+        static bool SelectGroup(ComputersPage page, int count)
+        {
+            CalvaTro.UI.TreeNavigationPanel tree = Field<CalvaTro.UI.TreeNavigationPanel>(page, "navGroups");
+            if (tree.SelectedNode != GroupNode(page))
+                tree.SelectedNode = GroupNode(page);
+            return !Field<BackgroundWorker>(page, "backgroundWorkerFillComputers").IsBusy
+                && Field<ListView>(page, "lvComputers").VirtualListSize == count;
+        }
+
+        static string[] Texts(ListView list)
+        {
+            return Enumerable.Range(0, list.VirtualListSize).Select(i => list.Items[i].Text).ToArray();
+        }
+
+        [Fact]
+        public void AGroupIsCreatedAndTheWizardAddsTypedAndImportedComputersBehindTheLicenceCheck()
+        {
+            Settings();
+            string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers.txt");
+            File.WriteAllLines(namesFile, new[] { "PC02", "   " });
+            string groupRefused = null, emptyRefused = null, licenceRefused = null, nodeText = null;
+            int typed = 0, listed = 0;
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) => { Later(host, () => Call(page, "menuCreateGroup_Click", null, EventArgs.Empty)); return true; },
+                (page, host) =>
+                {
+                    DGroupProperties dialog = UiThread.Form<DGroupProperties>();
+                    if (dialog == null)
+                        return false;
+                    UiThread.Find<TextBox>(dialog, "edName").Text = "  ";
+                    Dialogs.ClickLater(dialog, "btnOK");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    groupRefused = Dialogs.MessageText(box);
+                    box.Close();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    DGroupProperties dialog = UiThread.Form<DGroupProperties>();
+                    if (Dialogs.MessageBox() != null || dialog == null)
+                        return false;
+                    UiThread.Find<TextBox>(dialog, "edName").Text = "Office";
+                    Dialogs.ClickLater(dialog, "btnOK");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (UiThread.Form<DGroupProperties>() != null || !SelectGroup(page, 0))
+                        return false;
+                    Later(host, () => Call(page, "menuGroupNewComputer_Click", null, EventArgs.Empty));
+                    return true;
+                },
+                (page, host) =>
+                {
+                    NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
+                    if (wizard == null)
+                        return false;
+                    Dialogs.ClickLater(wizard, "btnNext");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    emptyRefused = Dialogs.MessageText(box);
+                    box.Close();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
+                    if (Dialogs.MessageBox() != null)
+                        return false;
+                    TextBox name = UiThread.Find<TextBox>(wizard, "edComputer");
+                    name.Text = "PC01";
+                    UiThread.Find<Button>(wizard, "btnAdd").PerformClick();
+                    name.Text = "   ";
+                    UiThread.Find<Button>(wizard, "btnAdd").PerformClick();
+                    typed = UiThread.Find<ListView>(wizard, "lvComputers").VirtualListSize;
+                    Dialogs.ClickLater(wizard, "btnImport");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    OpenFileDialog files = Field<OpenFileDialog>(UiThread.Form<NewComputerWizard>(), "openFileDialog");
+                    ComboBox fileName = Field<ComboBox>(files, "fileNameComboBox");
+                    if (fileName == null || !fileName.Visible)
+                        return false;
+                    fileName.Text = namesFile;
+                    Field<Button>(files, "openSaveButton").PerformClick();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
+                    listed = UiThread.Find<ListView>(wizard, "lvComputers").VirtualListSize;
+                    if (listed < 2)
+                        return false;
+                    Dialogs.ClickLater(wizard, "btnNext");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    licenceRefused = Dialogs.MessageText(box);
+                    box.Close();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    // The wizard stays open; what it does behind the licence check is run as
+                    // Next runs it once the check passes.
+                    NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
+                    if (Dialogs.MessageBox() != null || wizard == null)
+                        return false;
+                    Field<BackgroundWorker>(wizard, "backgroundWorkerComputers").RunWorkerAsync();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (UiThread.Form<NewComputerWizard>() != null || !SelectGroup(page, 2))
+                        return false;
+                    nodeText = GroupNode(page).Text;
+                    host.Close();
+                    return true;
+                } });
+
+            Assert.Equal("Enter a name for the group.", groupRefused);
+            Assert.Equal("Add at least one computer to the list.", emptyRefused);
+            Assert.Equal(1, typed);
+            Assert.Equal(2, listed);
+            Assert.Equal("The license allows -1 servers and -1 workstations: 4 licenses are missing.", licenceRefused);
+            ComputersManager manager = new ComputersManager();
+            ComputerGroupInfo office = manager.GetGroupByName("Office");
+            List<ComputerInfo> computers = manager.GetComputers(office.Id);
+            Assert.Equal(new[] { "PC01", "PC02" }, computers.Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal("Office (2)", nodeText);
+            // The new computers are scanned at once.
+            Assert.Equal(computers.Select(c => c.Id + ";1").OrderBy(l => l), File.ReadAllLines(ResetFile).OrderBy(l => l));
+        }
+
+        [Fact]
+        public void AComputersCredentialsAndLogsAreKeptAndALicenceTypeBeyondTheLicenceIsRefused()
+        {
+            ComputersManager manager = Settings("Lab:PC01");
+            string licenceRefused = null;
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) =>
+                {
+                    if (!SelectGroup(page, 1))
+                        return false;
+                    Field<ListView>(page, "lvComputers").SelectedIndices.Add(0);
+                    Later(host, () => Call(page, "actionEditComputer_LinkClicked", null, null));
+                    return true;
+                },
+                (page, host) =>
+                {
+                    DComputerProperties dialog = UiThread.Form<DComputerProperties>();
+                    if (dialog == null)
+                        return false;
+                    UiThread.Find<CheckBox>(dialog, "chkInheritEvSourceType").Checked = false;
+                    UiThread.Find<RadioButton>(dialog, "rbServer").Checked = true;
+                    Dialogs.ClickLater(dialog, "btnOK");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    licenceRefused = Dialogs.MessageText(box);
+                    box.Close();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    DComputerProperties dialog = UiThread.Form<DComputerProperties>();
+                    if (Dialogs.MessageBox() != null)
+                        return false;
+                    UiThread.Find<CheckBox>(dialog, "chkInheritEvSourceType").Checked = true;
+                    UiThread.Find<CheckBox>(dialog, "chkInheritCredentials").Checked = false;
+                    UiThread.Find<CheckBox>(dialog, "chkLogonCredentials").Checked = true;
+                    UiThread.Find<TextBox>(dialog, "edLogonUserName").Text = "CORP\\admin";
+                    UiThread.Find<TextBox>(dialog, "edLogonPassword").Text = "s3cret-pw";
+                    UiThread.Find<CheckBox>(dialog, "chkInheritEventLogs").Checked = false;
+                    Field<TabControl>(dialog, "tabProperties").SelectedTab = Field<TabPage>(dialog, "tabPageProfiles");
+                    Dialogs.ClickLater(dialog, "btnAddEvtLog");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    DSelectEvtLog logs = UiThread.Form<DSelectEvtLog>();
+                    if (logs == null)
+                        return false;
+                    UiThread.Find<TextBox>(logs, "edNewLog").Text = "Application";
+                    UiThread.Find<Button>(logs, "btnAddLog").PerformClick();
+                    UiThread.Find<Button>(logs, "btnOK").PerformClick();
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (UiThread.Form<DSelectEvtLog>() != null)
+                        return false;
+                    Dialogs.ClickLater(UiThread.Form<DComputerProperties>(), "btnOK");
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (UiThread.Form<DComputerProperties>() != null)
+                        return false;
+                    host.Close();
+                    return true;
+                } });
+
+            Assert.Equal("The license allows -1 servers, and all of them are in use.", licenceRefused);
+            // Read again from the files, as after a restart.
+            ConfigMgr.RefreshSettings();
+            ComputerInfo computer = manager.GetComputerByName("PC01");
+            Assert.False(computer.InheritCredentials);
+            Assert.Equal("CORP\\admin", computer.UserName);
+            Assert.Equal("s3cret-pw", computer.Password);
+            Assert.DoesNotContain("s3cret-pw", File.ReadAllText(Path.Combine(ConfigMgr.SettingsFolder, "ESM Settings.Computers.xml")));
+            Assert.False(computer.WindowsEventsInheritSettings);
+            Assert.Equal(new[] { "Application" }, computer.WindowsEventsLogs.Select(id => DbStructureInfo.GetLogTableInfoById(id).LogName));
+            Assert.True(computer.InheritIsServer);
+        }
+
+        [Fact]
+        public void ComputersAndGroupsAreDisabledEnabledAndDeletedAfterAsking()
+        {
+            ComputersManager manager = Settings("Lab:PC01,PC02");
+            List<bool> states = new List<bool>();
+            List<string> questions = new List<string>();
+            int afterNo = 0;
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) =>
+                {
+                    if (!SelectGroup(page, 2))
+                        return false;
+                    Field<ListView>(page, "lvComputers").SelectedIndices.Add(0);
+                    Call(page, "menuComputerDisable_Click", Field<ToolStripMenuItem>(page, "menuComputerDisable"), EventArgs.Empty);
+                    states.Add(manager.GetComputerByName("PC01").Enabled);
+                    Call(page, "menuComputerEnable_Click", Field<ToolStripMenuItem>(page, "menuComputerEnable"), EventArgs.Empty);
+                    states.Add(manager.GetComputerByName("PC01").Enabled);
+                    Later(host, () => Call(page, "menuComputerDelete_Click", null, EventArgs.Empty));
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    questions.Add(Dialogs.MessageText(box));
+                    Answer(box, DialogResult.No);
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (Dialogs.MessageBox() != null)
+                        return false;
+                    afterNo = manager.GetAllComputers().Count;
+                    Later(host, () => Call(page, "menuComputerDelete_Click", null, EventArgs.Empty));
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    Answer(box, DialogResult.Yes);
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (Dialogs.MessageBox() != null || Field<BackgroundWorker>(page, "backgroundWorkerDeleteComputers").IsBusy || !SelectGroup(page, 1))
+                        return false;
+                    Call(page, "menuGroupEnable_Click", Field<ToolStripMenuItem>(page, "menuGroupDisable"), EventArgs.Empty);
+                    states.Add(manager.GetGroupByName("Lab").Enabled);
+                    Later(host, () => Call(page, "menuGroupDelete_Click", null, EventArgs.Empty));
+                    return true;
+                },
+                (page, host) =>
+                {
+                    Form box = Dialogs.MessageBox();
+                    if (box == null)
+                        return false;
+                    questions.Add(Dialogs.MessageText(box));
+                    Answer(box, DialogResult.Yes);
+                    return true;
+                },
+                (page, host) =>
+                {
+                    if (Dialogs.MessageBox() != null || GroupNode(page) != null)
+                        return false;
+                    host.Close();
+                    return true;
+                } });
+
+            Assert.Equal(new[] { false, true, false }, states);
+            Assert.Equal(new[] { "Delete the selected computers?", "Delete the selected group and everything in it?" }, questions);
+            Assert.Equal(2, afterNo);
+            ConfigMgr.RefreshSettings();
+            Assert.Empty(ComputersManager.GetGroups());
+            Assert.Empty(manager.GetAllComputers());
+        }
+
+        [Fact]
+        public void TheListsOfAllComputersAndAllServersSortByTheClickedColumn()
+        {
+            Settings("B-group:b-pc,c-pc", "A-group:a-pc");
+            SQLServerAuditSettings sql = SQLServerAuditSettingsMgr.LoadSettings();
+            SQLGroupInfo databases = new SQLGroupInfo { Name = "Databases" };
+            databases.Servers.Add(new SQLServerInfo { Name = "SQL2" });
+            databases.Servers.Add(new SQLServerInfo { Name = "SQL1" });
+            sql.Groups.Add(databases);
+            SQLGroupInfo oracles = new SQLGroupInfo { Name = "Oracles", SqlServerType = SQLType.Oracle };
+            oracles.Servers.Add(new SQLServerInfo { Name = "ORA1" });
+            sql.Groups.Add(oracles);
+            SQLServerAuditSettingsMgr.SaveSettings(sql);
+            List<string[]> orders = new List<string[]>();
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) =>
+                {
+                    ListView all = Field<ListView>(page, "lvAllComputers");
+                    if (Field<BackgroundWorker>(page, "backgroundWorkerFillAllComputers").IsBusy || all.VirtualListSize != 3)
+                        return false;
+                    foreach (int column in new[] { 0, 0, 1 })
+                    {
+                        Call(page, "lvAllComputers_ColumnClick", all, new ColumnClickEventArgs(column));
+                        orders.Add(Texts(all));
+                    }
+                    Field<ComboBox>(page, "cbGroupType").SelectedIndex = 1;
+                    return true;
+                },
+                (page, host) =>
+                {
+                    ListView all = Field<ListView>(page, "lvAllSqlServers");
+                    if (Field<BackgroundWorker>(page, "backgroundWorkerFillSqlAllServers").IsBusy || all.VirtualListSize != 2)
+                        return false;
+                    foreach (int column in new[] { 0, 0 })
+                    {
+                        Call(page, "lvAllSqlServers_ColumnClick", all, new ColumnClickEventArgs(column));
+                        orders.Add(Texts(all));
+                    }
+                    host.Close();
+                    return true;
+                } });
+
+            Assert.Equal(new[] { "a-pc", "b-pc", "c-pc" }, orders[0]);
+            Assert.Equal(new[] { "c-pc", "b-pc", "a-pc" }, orders[1]);
+            Assert.Equal("a-pc", orders[2][0]);
+            Assert.Equal(new[] { "SQL1", "SQL2" }, orders[3]);
+            Assert.Equal(new[] { "SQL2", "SQL1" }, orders[4]);
+        }
+
+        [Fact]
+        public void ScanNowWritesTheScanRequestsAndTheReportStartsTheViewerWithEsmreport()
+        {
+            ComputersManager manager = Settings("Lab:PC01,PC02");
+            string home = Path.GetDirectoryName(typeof(ComputersPage).Assembly.Location);
+            string viewer = Path.Combine(home, "ProcessOutputViewer.exe");
+            string argsFile = Path.Combine(Path.GetTempPath(), "esm-viewer-args.txt");
+            File.Delete(argsFile);
+            // A viewer that keeps its arguments, one a line.
+            File.WriteAllText(viewer, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
+            List<string[]> requests = new List<string[]>();
+            try
+            {
+                Run(new Func<ComputersPage, Form, bool>[] {
+                    (page, host) =>
+                    {
+                        if (!SelectGroup(page, 2))
+                            return false;
+                        Field<ListView>(page, "lvComputers").SelectedIndices.Add(1);
+                        foreach (string action in new[] { "menuComputerScanNow_Click", "menuComputerResetAndScan_Click", "menuGroupScanNow_Click" })
+                        {
+                            Call(page, action, null, EventArgs.Empty);
+                            requests.Add(File.ReadAllLines(ResetFile));
+                            File.Delete(ResetFile);
+                        }
+                        Call(page, "menuComputerReport_Click", null, EventArgs.Empty);
+                        return true;
+                    },
+                    (page, host) =>
+                    {
+                        if (Field<BackgroundWorker>(page, "bwReport").IsBusy)
+                            return false;
+                        host.Close();
+                        return true;
+                    } });
+            }
+            finally
+            {
+                File.Delete(viewer);
+            }
+
+            string pc02 = manager.GetComputerByName("PC02").Id.ToString();
+            Assert.Equal(new[] { pc02 + ";0" }, requests[0]);
+            Assert.Equal(new[] { pc02 + ";1" }, requests[1]);
+            Assert.Equal(manager.GetAllComputers().Select(c => c.Id + ";0").OrderBy(l => l), requests[2].OrderBy(l => l));
+            string[] args = File.ReadAllLines(argsFile);
+            Assert.Equal("/title:Export Configuration For: PC02", args[0]);
+            Assert.Equal("/process:" + home + "\\esmreport.exe ", args[1]);
+            Assert.Equal("/type:configuration /format:HTML /source:\"PC02\" /DisplayProgress",
+                new Params(new string[0]).DecodeParam(args[2].Substring("/argumentsEncoded:".Length)));
+        }
+
+        [Fact]
+        public void RemoteWindowsCallsFailAsTheCodeHandlesThem()
+        {
+            Type helper = typeof(ComputersPage).Assembly.GetType("Computers.Data.GetOSHelper");
+            // No share of another computer can be reached: the OS version and the machine type
+            // are unknown (-1).
+            Assert.Equal(-1, helper.GetMethod("GetOsVersion").Invoke(null, new object[] { "winhost", null, null }));
+            Assert.Equal(-1, helper.GetMethod("GetMachineType").Invoke(null, new object[] { "winhost", "user", "pass", false }));
+            // The network lists no machines; the search tells why.
+            Win32Exception browse = Assert.Throws<Win32Exception>(() => new Domains().BrowseDomain("WORKGROUP"));
+            Assert.Equal(6118, browse.NativeErrorCode);
+            // The remote registry is not reached; the exception reaches the caller, as the code says.
+            Assert.ThrowsAny<Exception>(() => helper.GetMethod("IsISAServer").Invoke(null, new object[] { "winhost" }));
+        }
+
+        [Fact]
+        public void LicenceCountsTakeTheGroupsTypeAScanAndEachDatabaseServersHostOnce()
+        {
+            ComputersManager manager = Settings("Desks:PC01,PC02", "Servers:SRV1");
+            ComputerGroupInfo servers = manager.GetGroupByName("Servers");
+            servers.IsServer = true;
+            manager.UpdateGroup(servers);
+            ComputerInfo detected = manager.GetComputerByName("PC02");
+            detected.MachineFunctionalType = 0x20000 + ComputerTypes.IsServer;
+            manager.UpdateComputer(detected);
+            Assert.Equal(2, ComputerTypes.ServersCount);
+            Assert.Equal(1, ComputerTypes.WorkstationsCount);
+
+            // A SQL Server on a monitored workstation makes it a server; a named instance on a
+            // host with another instance takes no second licence.
+            SQLServerAuditSettings sql = SQLServerAuditSettingsMgr.LoadSettings();
+            SQLGroupInfo group = new SQLGroupInfo { Name = "Databases" };
+            group.Servers.Add(new SQLServerInfo { Name = "pc01\\SALES" });
+            group.Servers.Add(new SQLServerInfo { Name = "DB1" });
+            group.Servers.Add(new SQLServerInfo { Name = "DB1\\HR" });
+            sql.Groups.Add(group);
+            SQLServerAuditSettingsMgr.SaveSettings(sql);
+            Assert.Equal(4, ComputerTypes.ServersCount);
+            Assert.Equal(0, ComputerTypes.WorkstationsCount);
+            Assert.Equal(4, ComputerTypes.ComputersCount);
+        }
+    }
+}
