@@ -17,7 +17,6 @@ using Monitor;
 using Nagware;
 
 using CommonUtils;
-using CommonUtils.APIs;
 using CommonUtils.Panels;
 
 using EventsManagerAudit;
@@ -1313,8 +1312,6 @@ namespace General
         {
             e.Item = new ListViewItem();
             e.Item = this.computersList[e.ItemIndex];
-            if (e.ItemIndex == 9)
-                e.Item.Text = "N/A";
         }
 
         #endregion

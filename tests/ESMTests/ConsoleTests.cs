@@ -158,7 +158,7 @@ namespace ESMTests
                     tree.SelectedNode = tree.Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "idConfigAlerts");
                     emptyPane = page.ActivePagePart;
                     toConfigurations = page.Framework.SendRequest("test", "idConfigurations", "refresh", false);
-                    toMissingPage = page.Framework.SendRequest("test", "idGeneral", "select", false);
+                    toMissingPage = page.Framework.SendRequest("test", "idMonitor", "select", false);
                     licIsExpired = page.Framework.GetSharedObject("licIsExpired");
 
                     file.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "E&xit").PerformClick();
@@ -170,7 +170,7 @@ namespace ESMTests
             Assert.Null(failure);
             Assert.True(splashFirst);
             Assert.Equal("The license key is not valid.", reminderStatus);
-            Assert.Equal(new[] { "C&onfigurations" }, tabs);
+            Assert.Equal(new[] { "C&onfigurations", "&General" }, tabs);
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);
