@@ -6,24 +6,18 @@ using CalvaTro;
 using CalvaTro.UI;
 using CalvaTro.UI.ToolStrips;
 using selmcrmi;
-using selmcrmi.Import;
-using PLUtils;
 using CommonUtils;
-using CommonUtils.Timing;
 using CommonUtils.Panels;
 
 using UpdaterLib;
 using System.Threading;
 using System.ComponentModel;
 using System.Timers;
-using CmdLineUtils = CommonUtils.CmdLineUtils;
 using DGroupProperties = Computers.DGroupProperties;
 using DDatabaseServerGroupProperties = Computers.DDatabaseServerGroupProperties;
 using DComputerProperties = Computers.DComputerProperties;
 using DSQLServerProperties = Computers.DSQLServerProperties;
 using DEditSyncProperties = Computers.PropertyPages.DEditSyncProperties;
-using LANDETROUtils = CommonUtils.LANDETROUtils;
-using IPAddress = CommonUtils.IPAddress;
 
 namespace Computers
 {
@@ -898,7 +892,6 @@ namespace Computers
         {
             LANDETROLog.LogInfo(">>");
            
-            lvDatabaseServers.Items.Clear();
             lvDatabaseServers.VirtualListSize = 0;
             // sqlServersList points at the group's own list, not a copy, so the sort below
             // reorders group.Servers too.
