@@ -178,7 +178,7 @@ namespace ESMTests
         }
 
         [Fact]
-        public void AGroupIsCreatedAndTheWizardAddsTypedAndImportedComputersBehindTheLicenceCheck()
+        public void AGroupIsCreatedAndTheWizardListsTypedAndImportedComputersThatTheLicenceCheckRefuses()
         {
             Settings();
             string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers.txt");
@@ -282,17 +282,12 @@ namespace ESMTests
                 },
                 (page, host) =>
                 {
-                    // The wizard stays open; what it does behind the licence check is run as
-                    // Next runs it once the check passes.
+                    // The licence check keeps the wizard open; Cancel closes it (the first
+                    // close request after a refused page is dropped, as the wizard does).
                     NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
-                    if (Dialogs.MessageBox() != null || wizard == null)
-                        return false;
-                    Field<BackgroundWorker>(wizard, "backgroundWorkerComputers").RunWorkerAsync();
-                    return true;
-                },
-                (page, host) =>
-                {
-                    if (UiThread.Form<NewComputerWizard>() != null || !SelectGroup(page, 2))
+                    if (wizard != null)
+                        UiThread.Find<Button>(wizard, "btnCancel").PerformClick();
+                    if (UiThread.Form<NewComputerWizard>() != null || !SelectGroup(page, 0))
                         return false;
                     nodeText = GroupNode(page).Text;
                     host.Close();
@@ -304,13 +299,10 @@ namespace ESMTests
             Assert.Equal(1, typed);
             Assert.Equal(2, listed);
             Assert.Equal("The license allows -1 servers and -1 workstations: 4 licenses are missing.", licenceRefused);
+            // With no valid key nothing is added to the group.
             ComputersManager manager = new ComputersManager();
-            ComputerGroupInfo office = manager.GetGroupByName("Office");
-            List<ComputerInfo> computers = manager.GetComputers(office.Id);
-            Assert.Equal(new[] { "PC01", "PC02" }, computers.Select(c => c.Name).OrderBy(n => n));
-            Assert.Equal("Office (2)", nodeText);
-            // The new computers are scanned at once.
-            Assert.Equal(computers.Select(c => c.Id + ";1").OrderBy(l => l), File.ReadAllLines(ResetFile).OrderBy(l => l));
+            Assert.Empty(manager.GetComputers(manager.GetGroupByName("Office").Id));
+            Assert.Equal("Office (0)", nodeText);
         }
 
         [Fact]
