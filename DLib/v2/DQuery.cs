@@ -158,8 +158,14 @@ namespace DLib.v2
 
         public DQueryProgressOperationSummary GetSummary()
         {
-            DQueryProgressOperationSummary summary = m_progress.operationsSummaryData.Clone();
-            summary.m_overallProgress = m_progress.GetProgress();
+            // One look at the tree, under its lock, so that a run that ends meanwhile is not seen half.
+            DQueryProgressNode progress = m_progress;
+            DQueryProgressOperationSummary summary;
+            lock (progress)
+            {
+                summary = progress.operationsSummaryData.Clone();
+                summary.m_overallProgress = progress.GetProgress();
+            }
             summary.m_recordsCount = Count;
             return summary;
         }

@@ -23,6 +23,8 @@ namespace ESMTests
     static class UiThread
     {
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static readonly List<System.Windows.Forms.Timer> timers = new List<System.Windows.Forms.Timer>();
+        static bool stuck;
 
         static UiThread()
         {
@@ -32,41 +34,68 @@ namespace ESMTests
             thread.Start();
         }
 
+        /// <summary>
+        /// Runs action on the thread; its timers end with it. An action that does not come back
+        /// within five minutes fails its test and every later one, so that none waits for ever.
+        /// </summary>
         public static void Run(Action action)
         {
+            if (stuck)
+                throw new TimeoutException("An earlier test left the UI thread busy.");
             Exception error = null;
             ManualResetEventSlim done = new ManualResetEventSlim();
-            work.Add(() => { try { action(); } catch (Exception ex) { error = ex; } finally { done.Set(); } });
-            done.Wait();
+            work.Add(() =>
+            {
+                try { action(); }
+                catch (Exception ex) { error = ex; }
+                finally
+                {
+                    timers.ForEach(t => t.Dispose());
+                    timers.Clear();
+                    done.Set();
+                }
+            });
+            if (!done.Wait(TimeSpan.FromMinutes(5)))
+            {
+                stuck = true;
+                throw new TimeoutException("The UI thread did not come back.");
+            }
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         /// <summary>
         /// Calls step every 100 ms from the thread's message loop until it returns true; after a
-        /// minute, or when step throws, closes every window so the test ends.
+        /// minute, or when step throws, closes every window at each tick so the test ends.
         /// </summary>
         public static void Every(Func<bool> step, Action<Exception> failed)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timers.Add(timer);
             DateTime deadline = DateTime.Now.AddMinutes(1);
+            bool failing = false;
             timer.Tick += delegate
             {
-                try
+                if (!failing)
                 {
-                    if (DateTime.Now > deadline)
-                        throw new TimeoutException();
-                    if (step())
-                        timer.Stop();
+                    try
+                    {
+                        if (DateTime.Now > deadline)
+                            throw new TimeoutException();
+                        if (step())
+                            timer.Stop();
+                        return;
+                    }
+                    catch (Exception ex)
+                    {
+                        failing = true;
+                        failed(ex);
+                    }
                 }
-                catch (Exception ex)
-                {
-                    timer.Stop();
-                    failed(ex);
-                    // The last opened first, so that no window is closed under a modal one.
-                    foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToArray())
-                        form.Close();
-                }
+                // The last opened first, so that no window is closed under a modal one; a window
+                // that closing opens goes at the next tick.
+                foreach (Form form in Application.OpenForms.Cast<Form>().Reverse().ToArray())
+                    form.Close();
             };
             timer.Start();
         }
