@@ -110,41 +110,36 @@ namespace CommonUtils.PropertyPage
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (IsDirty)
-            {
-                if (ValidateData != null)
-                {
-                    foreach (ValidateDataDelegate validate in ValidateData.GetInvocationList())
-                    {
-                        if (!validate())
-                            return;
-                    }
-                }
-                if (SaveData != null)
-                    SaveData(isNew, this);
-                // Saved once, the object is no longer new.
-                isNew = false;
-                IsDirty = false;
-            }
-            DialogResult = DialogResult.OK;
+            if (Apply())
+                DialogResult = DialogResult.OK;
         }
 
         private void btnApply_Click(object sender, EventArgs e)
         {
+            Apply();
+        }
+
+        /// <summary>
+        /// Checks and saves what changed; false when a check refuses it.
+        /// </summary>
+        private bool Apply()
+        {
             if (!IsDirty)
-                return;
+                return true;
             if (ValidateData != null)
             {
                 foreach (ValidateDataDelegate validate in ValidateData.GetInvocationList())
                 {
                     if (!validate())
-                        return;
+                        return false;
                 }
             }
             if (SaveData != null)
                 SaveData(isNew, this);
+            // Saved once, the object is no longer new.
             isNew = false;
             IsDirty = false;
+            return true;
         }
     }
 }

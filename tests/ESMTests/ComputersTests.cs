@@ -154,6 +154,23 @@ namespace ESMTests
             box.DialogResult = answer;
         }
 
+        /// <summary>
+        /// A step that waits for a message box, hands its text to keep and answers it; Cancel
+        /// closes it.
+        /// </summary>
+        static Func<ComputersPage, Form, bool> MessageStep(Action<string> keep, DialogResult answer = DialogResult.Cancel)
+        {
+            return (page, host) =>
+            {
+                Form box = Dialogs.MessageBox();
+                if (box == null)
+                    return false;
+                keep(Dialogs.MessageText(box));
+                Answer(box, answer);
+                return true;
+            };
+        }
+
         static TreeNode GroupNode(ComputersPage page)
         {
             TreeNode root = Field<CalvaTro.UI.TreeNavigationPanel>(page, "navGroups").Nodes[0];
@@ -196,15 +213,7 @@ namespace ESMTests
                     Dialogs.ClickLater(dialog, "btnOK");
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    groupRefused = Dialogs.MessageText(box);
-                    box.Close();
-                    return true;
-                },
+                MessageStep(text => groupRefused = text),
                 (page, host) =>
                 {
                     DGroupProperties dialog = UiThread.Form<DGroupProperties>();
@@ -229,15 +238,7 @@ namespace ESMTests
                     Dialogs.ClickLater(wizard, "btnNext");
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    emptyRefused = Dialogs.MessageText(box);
-                    box.Close();
-                    return true;
-                },
+                MessageStep(text => emptyRefused = text),
                 (page, host) =>
                 {
                     NewComputerWizard wizard = UiThread.Form<NewComputerWizard>();
@@ -271,15 +272,7 @@ namespace ESMTests
                     Dialogs.ClickLater(wizard, "btnNext");
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    licenceRefused = Dialogs.MessageText(box);
-                    box.Close();
-                    return true;
-                },
+                MessageStep(text => licenceRefused = text),
                 (page, host) =>
                 {
                     // The licence check keeps the wizard open; Cancel closes it (the first
@@ -329,15 +322,7 @@ namespace ESMTests
                     Dialogs.ClickLater(dialog, "btnOK");
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    licenceRefused = Dialogs.MessageText(box);
-                    box.Close();
-                    return true;
-                },
+                MessageStep(text => licenceRefused = text),
                 (page, host) =>
                 {
                     DComputerProperties dialog = UiThread.Form<DComputerProperties>();
@@ -411,15 +396,7 @@ namespace ESMTests
                     Later(host, () => Call(page, "menuComputerDelete_Click", null, EventArgs.Empty));
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    questions.Add(Dialogs.MessageText(box));
-                    Answer(box, DialogResult.No);
-                    return true;
-                },
+                MessageStep(text => questions.Add(text), DialogResult.No),
                 (page, host) =>
                 {
                     if (Dialogs.MessageBox() != null)
@@ -428,14 +405,7 @@ namespace ESMTests
                     Later(host, () => Call(page, "menuComputerDelete_Click", null, EventArgs.Empty));
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    Answer(box, DialogResult.Yes);
-                    return true;
-                },
+                MessageStep(text => { }, DialogResult.Yes),
                 (page, host) =>
                 {
                     if (Dialogs.MessageBox() != null || Field<BackgroundWorker>(page, "backgroundWorkerDeleteComputers").IsBusy || !SelectGroup(page, 1))
@@ -445,15 +415,7 @@ namespace ESMTests
                     Later(host, () => Call(page, "menuGroupDelete_Click", null, EventArgs.Empty));
                     return true;
                 },
-                (page, host) =>
-                {
-                    Form box = Dialogs.MessageBox();
-                    if (box == null)
-                        return false;
-                    questions.Add(Dialogs.MessageText(box));
-                    Answer(box, DialogResult.Yes);
-                    return true;
-                },
+                MessageStep(text => questions.Add(text), DialogResult.Yes),
                 (page, host) =>
                 {
                     if (Dialogs.MessageBox() != null || GroupNode(page) != null)
