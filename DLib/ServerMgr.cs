@@ -63,6 +63,9 @@ namespace DLib
             IDictionary props = new Hashtable();
             props["name"] = "DLibServer";
             props["port"] = SettingsMgr.Settings.Port;
+            // The objects handed to clients are reached at the host the clients use, not at an
+            // address Mono picks from the machine's name.
+            props["machineName"] = SettingsMgr.Settings.Hostname;
             TcpChannel channel = new TcpChannel(props, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
             RemotingServices.Marshal(new Server(), SettingsMgr.Settings.Uri, typeof(IServer));
