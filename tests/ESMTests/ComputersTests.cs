@@ -19,7 +19,8 @@ using Xunit;
 namespace ESMTests
 {
     /// <summary>
-    /// Runs what is posted to it on the thread of its window.
+    /// Runs what is posted to it on the thread of its window. Mono's WinForms context posts to the
+    /// thread that made the process's first control, which in a test run need not be UiThread's.
     /// </summary>
     class HostContext : System.Threading.SynchronizationContext
     {

@@ -17,17 +17,6 @@ using Xunit;
 namespace ESMTests
 {
     /// <summary>
-    /// Posts to the thread of a control. Mono's WinForms context posts to the thread that made the
-    /// process's first control, which in a test run need not be UiThread's.
-    /// </summary>
-    class ControlContext : SynchronizationContext
-    {
-        readonly Control control;
-        public ControlContext(Control control) { this.control = control; }
-        public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
-    }
-
-    /// <summary>
     /// The licence page idGeneral (018) in the console and on its own, with the stand-in licence
     /// validator that accepts no key.
     /// </summary>
@@ -200,7 +189,7 @@ namespace ESMTests
                         .Select(i => list.Items[i].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToList();
                     if (stage++ == 0)
                     {
-                        SynchronizationContext.SetSynchronizationContext(new ControlContext(host));
+                        SynchronizationContext.SetSynchronizationContext(new HostContext(host));
                         UiThread.Click(UiThread.Find<LinkLabel>(page, "lnkLabelShowDetailsInvalid"));
                     }
                     if (list.VirtualListSize == 0)
@@ -215,6 +204,7 @@ namespace ESMTests
             }
             finally
             {
+                UiThread.Run(() => SynchronizationContext.SetSynchronizationContext(null));
                 Directory.Delete(ConfigMgr.SettingsFolder, true);
                 ConfigMgr.RefreshSettings();
             }
