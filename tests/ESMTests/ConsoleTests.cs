@@ -50,7 +50,8 @@ namespace ESMTests
                 catch (Exception ex) { error = ex; }
                 finally
                 {
-                    timers.ForEach(t => t.Dispose());
+                    try { timers.ForEach(t => t.Dispose()); }
+                    catch (Exception ex) { error = error ?? ex; }
                     timers.Clear();
                     done.Set();
                 }
