@@ -251,6 +251,9 @@ namespace ESMTests
                     name.Text = "   ";
                     UiThread.Find<Button>(wizard, "btnAdd").PerformClick();
                     typed = UiThread.Find<ListView>(wizard, "lvComputers").VirtualListSize;
+                    // Mono's dialog otherwise opens its last folder or the desktop, and tells in a
+                    // message box of its own when that folder does not exist.
+                    Field<OpenFileDialog>(wizard, "openFileDialog").InitialDirectory = Path.GetDirectoryName(namesFile);
                     Dialogs.ClickLater(wizard, "btnImport");
                     return true;
                 },
