@@ -158,7 +158,8 @@ namespace DLib.v2
 
         public DQueryProgressOperationSummary GetSummary()
         {
-            // One look at the tree, under its lock, so that a run that ends meanwhile is not seen half.
+            // One look at the tree, under its lock, so that a run that ends meanwhile is not seen
+            // half done.
             DQueryProgressNode progress = m_progress;
             DQueryProgressOperationSummary summary;
             lock (progress)

@@ -182,7 +182,13 @@ namespace ESMTests
             {
                 Form host = new Form();
                 int stage = 0;
-                Dialogs.Drive(() => { host.Controls.Add(page); page.OnSelect(); host.ShowDialog(); }, () =>
+                Dialogs.Drive(() =>
+                {
+                    host.Controls.Add(page);
+                    page.OnSelect();
+                    try { host.ShowDialog(); }
+                    finally { SynchronizationContext.SetSynchronizationContext(null); }
+                }, () =>
                 {
                     ListView list = UiThread.Find<ListView>(page, "lvComputers");
                     Func<List<string[]>> read = () => Enumerable.Range(0, list.VirtualListSize)
@@ -204,7 +210,6 @@ namespace ESMTests
             }
             finally
             {
-                UiThread.Run(() => SynchronizationContext.SetSynchronizationContext(null));
                 Directory.Delete(ConfigMgr.SettingsFolder, true);
                 ConfigMgr.RefreshSettings();
             }
