@@ -243,9 +243,8 @@ namespace ESMUpdateInstaller
             try
             {
                 ProcessStartInfo pInfoUpdater = new ProcessStartInfo();
-                // The path is wrapped in quotes so a home folder with spaces is passed as a single
-                // file name.
-                pInfoUpdater.FileName = @"""" + homeFolder + @"\updater.exe""";
+                // Without quotes or a backslash, which Mono takes as part of the file name.
+                pInfoUpdater.FileName = Path.Combine(homeFolder, "updater.exe");
 
                 LANDETROLog.LogInfo("Starting {0} ", pInfoUpdater.FileName);
                 Process.Start(pInfoUpdater);

@@ -1,7 +1,7 @@
 using System;
 using UpdaterLib;
 using CmdLineCommon;
-using Logger;
+using GarreNo;
 
 namespace Updater
 {

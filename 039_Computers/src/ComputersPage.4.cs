@@ -509,7 +509,7 @@ namespace Computers
         {
             System.Diagnostics.Process reportProcess = new System.Diagnostics.Process();
             string workingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            reportProcess.StartInfo.FileName = workingDirectory + "\\ProcessOutputViewer.exe";
+            reportProcess.StartInfo.FileName = Path.Combine(workingDirectory, "ProcessOutputViewer.exe");
             string source = e.Argument.ToString();
             string sourceTmp = source;
             string[] vars = sourceTmp.Split(new char[1] { ':' });

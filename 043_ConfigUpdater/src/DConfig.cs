@@ -157,7 +157,7 @@ namespace ConfigUpdater
             // Both ProcessOutputViewer.exe and Updater.exe are expected in the folder of this
             // assembly.
             string currDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            proc.StartInfo.FileName = currDir + "\\ProcessOutputViewer.exe";
+            proc.StartInfo.FileName = Path.Combine(currDir, "ProcessOutputViewer.exe");
             proc.StartInfo.Arguments = "/title:\"Auto Update\" /process:\"" + currDir + "\\Updater.exe \" /arguments:\"/InstallNow /DisplayProgress\"";
             proc.Start();
             // The worker stays busy until the viewer exits, so completion and re-enabling the

@@ -490,12 +490,12 @@ namespace ESMTests
         {
             ComputersManager manager = Settings("Lab:PC01,PC02");
             string home = Path.GetDirectoryName(typeof(ComputersPage).Assembly.Location);
-            string viewer = Path.Combine(home, "ProcessOutputViewer.exe");
-            string argsFile = Path.Combine(Path.GetTempPath(), "esm-viewer-args.txt");
+            string report = Path.Combine(home, "esmreport.exe");
+            string argsFile = Path.Combine(Path.GetTempPath(), "esm-report-args.txt");
             File.Delete(argsFile);
-            // A viewer that keeps its arguments, one a line.
-            File.WriteAllText(viewer, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
+            // A report program that keeps its arguments, one a line, run by the viewer.
+            File.WriteAllText(report, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + report).WaitForExit();
             List<string[]> requests = new List<string[]>();
             try
             {
@@ -524,18 +524,14 @@ namespace ESMTests
             }
             finally
             {
-                File.Delete(viewer);
+                File.Delete(report);
             }
 
             string pc02 = manager.GetComputerByName("PC02").Id.ToString();
             Assert.Equal(new[] { pc02 + ";0" }, requests[0]);
             Assert.Equal(new[] { pc02 + ";1" }, requests[1]);
             Assert.Equal(manager.GetAllComputers().Select(c => c.Id + ";0").OrderBy(l => l), requests[2].OrderBy(l => l));
-            string[] args = File.ReadAllLines(argsFile);
-            Assert.Equal("/title:Export Configuration For: PC02", args[0]);
-            Assert.Equal("/process:" + home + "\\esmreport.exe ", args[1]);
-            Assert.Equal("/type:configuration /format:HTML /source:\"PC02\" /DisplayProgress",
-                new Params(new string[0]).DecodeParam(args[2].Substring("/argumentsEncoded:".Length)));
+            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, File.ReadAllLines(argsFile));
         }
 
         [Fact]
