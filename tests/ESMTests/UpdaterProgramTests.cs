@@ -245,7 +245,25 @@ namespace ESMTests
             UpdaterConfigPage page = new UpdaterConfigPage();
             page.Framework = Dialogs.Framework(Rights.Read | Rights.Write);
             int stage = 0;
-            Dialogs.Drive(() => page.OnRequest("test", "select", "properties"), () =>
+            Dialogs.Drive(() =>
+            {
+                // The updater's worker ends through the thread's context, as in ComputersTests.Run.
+                bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                using (Form host = new Form())
+                {
+                    SynchronizationContext.SetSynchronizationContext(new HostContext(host));
+                    try
+                    {
+                        page.OnRequest("test", "select", "properties");
+                    }
+                    finally
+                    {
+                        WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
+                        SynchronizationContext.SetSynchronizationContext(null);
+                    }
+                }
+            }, () =>
             {
                 DConfig dialog = UiThread.Form<DConfig>();
                 Form question = Dialogs.MessageBox();
