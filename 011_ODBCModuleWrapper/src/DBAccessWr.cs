@@ -2,7 +2,7 @@ using System;
 
 namespace ODBCModuleWrapper
 {
-    public unsafe class DBAccessWr : IDisposable
+    public unsafe partial class DBAccessWr : IDisposable
     {
         private IDBAccess* m_pDbAccess = null;
 
