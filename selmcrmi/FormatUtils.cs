@@ -1,11 +1,13 @@
 using System;
 using System.Globalization;
+using selmcrmi.FilteringConfig;
 
 namespace selmcrmi
 {
     /// <summary>
     /// Reading dates and times typed in filters, culture-independent ("2020-05-01",
-    /// "2020-05-01 23:00", "23:00"); a text that is no date or time throws FormatException.
+    /// "2020-05-01 23:00", "23:00"); a text that is no date or time throws FormatException. Also
+    /// the texts of filter operators.
     /// </summary>
     public static class FormatUtils
     {
@@ -25,6 +27,28 @@ namespace selmcrmi
         public static DateTime ParseTimeStamp(string text)
         {
             return DateTime.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The texts the filter dialogs show for the operators, by FieldOperator value. "Not equal
+        /// to" is Equal to with the line's NegateResult set.
+        /// </summary>
+        private static readonly string[] OperatorTexts = { "Equal to", "Less than", "Greater than", "Contains", "Like",
+            "Value in list", "Occurred", "Matches", "In local range", "In IP range" };
+
+        public static string FormatFieldOperator(FieldOperator fieldOperator)
+        {
+            return OperatorTexts[(int)fieldOperator];
+        }
+
+        /// <summary>
+        /// The operator a dialog's text stands for, in any case; an unknown text (also "Not equal
+        /// to") is Equal to.
+        /// </summary>
+        public static FieldOperator FormatFieldOperator(string text)
+        {
+            int index = Array.FindIndex(OperatorTexts, t => string.Compare(t, text, true) == 0);
+            return index < 0 ? FieldOperator.EQUAL : (FieldOperator)index;
         }
     }
 }

@@ -1,40 +1,9 @@
 namespace Filtering
 {
-    public enum FieldOperator
-    {
-        EQUAL,
-        LESS_THAN,
-        GREATER_THAN,
-        CONTAINS,
-        LIKE,
-        EQ_TO_SET,
-        INTERVAL
-    }
-
-    public enum FieldType
-    {
-        STRING,
-        INT,
-        DOUBLE,
-        DATE,
-        TIME,
-        TIMESTAMP
-    }
-
-    /// <summary>
-    /// Joins a line to the next one. AND is 0: a line whose operator is set to 0 is ANDed with
-    /// what follows.
-    /// </summary>
-    public enum LineLinkOperator
-    {
-        AND,
-        OR,
-        AND_NOT,
-        OR_NOT
-    }
-
     /// <summary>
     /// The periods an INTERVAL line tests a date against, counted back from the current UTC time.
+    /// The lines themselves (selmcrmi.FilteringConfig.FilterLine, its operators and field types)
+    /// are kept with the rest of the filter model in selmcrmi.
     /// </summary>
     public enum TimeInterval
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using Filtering;
+using selmcrmi.FilteringConfig;
 
 namespace selmcrmi.UsersSettings
 {

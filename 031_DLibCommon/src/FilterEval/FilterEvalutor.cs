@@ -545,7 +545,7 @@ namespace DLibCommon.FilterEval
         {
             return m_lineLinkOp;
         }
-        public override void SetLineLinkOperator(Filtering.LineLinkOperator lineLinkOp)
+        public override void SetLineLinkOperator(LineLinkOperator lineLinkOp)
         {
             m_lineLinkOp = lineLinkOp;
         }

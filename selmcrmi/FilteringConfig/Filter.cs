@@ -1,17 +1,41 @@
 using System;
 using System.Collections.Generic;
+using System.Xml.Serialization;
 
-namespace Filtering
+namespace selmcrmi.FilteringConfig
 {
+    /// <summary>
+    /// A named set of filter lines: a query of the events browser (with its sub-queries), a colour
+    /// rule, a rule's conditions or a user's events filter. Stored as XML (XmlSerializer).
+    /// </summary>
     [Serializable]
     public class Filter
     {
         public Filter()
         {
+            Id = Guid.NewGuid();
+            Name = "";
             Lines = new List<FilterLine>();
+            SubFilters = new List<Filter>();
         }
 
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Orders filters of one level (queries in the browser's tree, colour rules); lower first.
+        /// </summary>
+        public int Priority { get; set; }
+
         public List<FilterLine> Lines { get; set; }
+        public List<Filter> SubFilters { get; set; }
+
+        /// <summary>
+        /// What a user of the filter keeps with it at run time (a rule's compiled evaluator); not
+        /// stored.
+        /// </summary>
+        [XmlIgnore]
+        public object UserData { get; set; }
 
         /// <summary>
         /// The filter's lines in order, in a new list.
@@ -41,6 +65,10 @@ namespace Filtering
                 clone.LineLinkOperator = line.LineLinkOperator;
                 clone.OpenedBracketsCount = line.OpenedBracketsCount;
                 clone.ClosedBracketsCount = line.ClosedBracketsCount;
+                clone.DisplayName = line.DisplayName;
+                clone.DisplayValue = line.DisplayValue;
+                clone.SubFieldName = line.SubFieldName;
+                clone.SubFieldType = line.SubFieldType;
                 clones.Add(clone);
             }
             return clones;
