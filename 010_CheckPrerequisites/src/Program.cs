@@ -73,7 +73,8 @@ namespace CheckPrerequisites
             // 64-bit Windows sees "x86" here, and the real value, such as "AMD64", appears in
             // PROCESSOR_ARCHITEW6432. That variable is null on 32-bit Windows, hence the null
             // check.
-            if (Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE").Contains("64"))
+            // Outside Windows PROCESSOR_ARCHITECTURE is not set either: then no 64.
+            if ((Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE") ?? "").Contains("64"))
             {
                 return true;
             }
@@ -328,10 +329,27 @@ namespace CheckPrerequisites
         }
 
         /// <summary>
+        /// A step whose program cannot be started (the installers, msiexec, regedit and gacinstall
+        /// are Windows programs) or whose folder is missing fails the run as a failed install does.
+        /// </summary>
+        static int Main(string[] args)
+        {
+            try
+            {
+                return Run(args);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("This step cannot run: " + ex.Message);
+                return -1;
+            }
+        }
+
+        /// <summary>
         /// Returns 0 when all steps finish, or -1 at the first prerequisite that fails to install.
         /// Steps run in order, and a failure stops all later ones.
         /// </summary>
-        static int Main(string[] args)
+        static int Run(string[] args)
         {
             bool result = true;
 

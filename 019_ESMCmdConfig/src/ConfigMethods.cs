@@ -79,7 +79,8 @@ namespace ESMCmdConfig
                 server.Port = lPort;
                 server.LogonRequired = usingAuth;
                 server.Username = username;
-                server.Password = password;
+                // Stored encrypted: the alerter (020) and AlertUtils (021) decrypt it.
+                server.Password = EncryptionModule.Encrypter.Encrypt(password);
                 server.SenderEmail = senderMail;
             }
             catch (Exception ex)
@@ -293,7 +294,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't start service", ex.Message); 
+                LANDETROLog.LogError("Couldn't start service: {0}", ex.Message); 
                 result = -1;
             }
             return result;
@@ -364,7 +365,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't set esm state : ", ex.Message);
+                LANDETROLog.LogError("Couldn't set esm state : {0}", ex.Message);
                 result = -1;
             }
 
@@ -417,7 +418,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = false;
-                LANDETROLog.LogError("Couldn't stop service.", ex.Message);
+                LANDETROLog.LogError("Couldn't stop service: {0}", ex.Message);
             }
             return result;
         }
@@ -468,7 +469,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't kill ESM UI.", ex.Message); 
+                LANDETROLog.LogError("Couldn't kill ESM UI: {0}", ex.Message); 
                 result = false;
             }
             return result;
@@ -555,7 +556,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = -1;
-                LANDETROLog.LogError("Couldn't create shorcuts: ", ex.Message);
+                LANDETROLog.LogError("Couldn't create shorcuts: {0}", ex.Message);
             }
             return result;
         }
@@ -629,7 +630,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = -1;
-                LANDETROLog.LogError("Couldn't remove shorcuts: ", ex.Message);
+                LANDETROLog.LogError("Couldn't remove shorcuts: {0}", ex.Message);
             }
             return result;
         }
@@ -674,7 +675,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 
-                LANDETROLog.LogError("Error on Get Number of Computers",ex.Message);
+                LANDETROLog.LogError("Error on Get Number of Computers: {0}", ex.Message);
                 return -1;
             }
             return 0;

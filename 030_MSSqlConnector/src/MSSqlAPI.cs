@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DLib;
-using DLib.v2;
+using DLibCommon.Meta;
 
 namespace MSSqlConnector
 {

@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace ESMTests
+{
+    /// <summary>
+    /// The setup bootstrapper (010) run in a setup folder, as the installer runs it.
+    /// </summary>
+    public class CheckPrerequisitesTests
+    {
+        [Fact]
+        public void RunInASetupFolderPrintsEachCheckAndFailsAtTheInstallerThatCannotRun()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "esmsetup-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Prerequisites"));
+            try
+            {
+                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(selmcrmi.Config.HomeFolder, "CheckPrerequisites.exe") + "\"");
+                psi.UseShellExecute = false;
+                psi.RedirectStandardOutput = true;
+                psi.WorkingDirectory = folder;
+                Process p = Process.Start(psi);
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+
+                // -1: the VC++ runtime is not in the registry, and its installer is a Windows program.
+                Assert.Equal(255, p.ExitCode);
+                Assert.Contains("Prerequisites paths are:", output);
+                Assert.Contains("Installing C Runtime.", output);
+                Assert.Contains("This step cannot run: ", output);
+                Assert.True(Directory.Exists(Path.Combine(folder, "Prerequisites", "MSSQL")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
