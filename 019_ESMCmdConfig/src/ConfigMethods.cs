@@ -436,13 +436,29 @@ namespace ESMCmdConfig
             {
                 // This is a substring match, so any process whose name contains "esmui" counts as
                 // the console.
-                if (pr.ProcessName.Contains("esmui"))
+                if (ProcessNameOf(pr).Contains("esmui"))
                 {
                     result = true;
                     break;
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The name of a listed process, or "" when it has ended since it was listed: Mono reads
+        /// the name only when asked, and throws for a process that is gone.
+        /// </summary>
+        private static string ProcessNameOf(System.Diagnostics.Process pr)
+        {
+            try
+            {
+                return pr.ProcessName;
+            }
+            catch (InvalidOperationException)
+            {
+                return "";
+            }
         }
 
         /// <summary>
@@ -457,7 +473,7 @@ namespace ESMCmdConfig
                 System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcesses();
                 foreach (System.Diagnostics.Process pr in pro)
                 {
-                    if (pr.ProcessName.Contains("esmui"))
+                    if (ProcessNameOf(pr).Contains("esmui"))
                     {
                         Console.WriteLine("Landetro EventsManager Console Management is running. Proccess will be killed.");
                         // Only the first matching process is killed. Returns true when no matching
