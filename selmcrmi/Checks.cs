@@ -20,6 +20,19 @@ namespace selmcrmi
     {
         public int resultType;
 
+        /// <summary>Identifies the check in the dashboard's check results.</summary>
+        public ulong checkID;
+
+        /// <summary>The set of checks the check belongs to.</summary>
+        public uint setID;
+
+        /// <summary>The event a raised check writes: its id, category and text.</summary>
+        public int eventID;
+        public int eventCategory;
+        public string eventDescription;
+
+        public string CheckCategory { get; set; }
+
         public string CheckInfo { get; set; }
 
         [XmlIgnore]

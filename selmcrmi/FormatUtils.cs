@@ -11,6 +11,14 @@ namespace selmcrmi
     /// </summary>
     public static class FormatUtils
     {
+        /// <summary>
+        /// How dates and times are written for people (alerts, reports): a date, a time, a date
+        /// with its time.
+        /// </summary>
+        public const string DateFormatShort = "yyyy-MM-dd";
+        public const string TimeFormatShort = "HH:mm:ss";
+        public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+
         public static DateTime ParseDate(string text)
         {
             return DateTime.Parse(text, CultureInfo.InvariantCulture);

@@ -26,3 +26,36 @@ int NetApiBufferFree(void *buffer)
 {
     return 0;
 }
+
+/* The domain of a machine, the controller of a domain, the members of a machine's local group or
+ * of a domain's group: none of them is reachable, ERROR_BAD_NETPATH (53) and NERR_DCNotFound
+ * (2453), no buffer. Used by 001_CheckAdmin. */
+int NetWkstaGetInfo(const void *serverName, int level, void **buffer)
+{
+    *buffer = 0;
+    return 53;
+}
+
+int NetGetDCName(const void *serverName, const void *domainName, void **buffer)
+{
+    *buffer = 0;
+    return 2453;
+}
+
+int NetLocalGroupGetMembers(const void *serverName, const void *groupName, int level, void **buffer, int prefMaxLen,
+    int *entriesRead, int *totalEntries, void *resumeHandle)
+{
+    *buffer = 0;
+    *entriesRead = 0;
+    *totalEntries = 0;
+    return 53;
+}
+
+int NetGroupGetUsers(const void *serverName, const void *groupName, int level, void **buffer, int prefMaxLen,
+    int *entriesRead, int *totalEntries, void *resumeHandle)
+{
+    *buffer = 0;
+    *entriesRead = 0;
+    *totalEntries = 0;
+    return 53;
+}

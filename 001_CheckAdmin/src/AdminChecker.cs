@@ -4,7 +4,6 @@ using System.Collections;
 using System.Threading;
 using System.IO;
 using System.Globalization;
-using Logger;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 

@@ -1,5 +1,3 @@
-using SelmCrmi;
-using Logger;
 
 namespace CheckAdmin
 {

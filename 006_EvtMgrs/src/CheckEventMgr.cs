@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Xml.Serialization;
 
-using Shared;
 using selmcrmi;
 using System.IO;
 

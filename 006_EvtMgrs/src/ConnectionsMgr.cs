@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.ComponentModel;
 using Microsoft.Win32;
-using Logger;
-using ADMINCHECKERENGINELib;
 using selmcrmi.ComputersSettings;
 
 namespace EvtMgrs

@@ -1,13 +1,14 @@
-using DLib.v2;
-using DLib.v2.Filter;
-using selmcrmi.Clustering;
+using DLibCommon;
+using DLibCommon.Row;
+using DLibCommon.Query;
+using DBase = DLibCommon.Interfaces.IDBase;
+using DTable = DLibCommon.Interfaces.IDTable;
 using selmcrmi.DataStructure;
 using selmcrmi.FilteringConfig;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using selmcrmi.ComputersSettings;
-using Logger;
 
 namespace EvtMgrs
 {
@@ -30,17 +31,16 @@ namespace EvtMgrs
         //mass retrieval works only for one column and is sorted by key
         public static void UpdateDescriptionCache(ref Dictionary<int, DescriptionInfo> descCache, DTable descTable, ref long numRecords)
         {
-            int descFilterBlockID;
-            string descFilterUID;
 
             // Adds and runs a filterless query each call, then fetches only rows past numRecords.
             lock (lockObj)
             {
-                DQuery descQuery = new DQuery(descTable, new List<selmcrmi.FilteringConfig.FilterLine>(), null, DLib.v2.Filter.EvaluationPolicy.ReturnAllEvenOnExceptions);
-                string descFilterName = descTable.AddQuery(descQuery, out descFilterBlockID, out descFilterUID);
+                int errorCode;
+                string errorMessage;
+                string descFilterName = descTable.QueryAdd(new List<selmcrmi.FilteringConfig.FilterLine>(), null, out errorCode, out errorMessage, EvaluationPolicy.Default);
                 descTable.RunQuery(descFilterName, true);
                 //we only want to add descriptions that are not present in the cache
-                long resultsCount = descTable.GetResultsCountForQuery(descFilterName);
+                long resultsCount = descTable.QueryGetResultsCount(descFilterName);
                 LANDETROLog.LogInfo("Fetching {0} descriptions ...", resultsCount - numRecords);
 
                 // Batch size: each pass reads rows endRowNumber..endRowNumber+1000 inclusive, e.g.
@@ -52,7 +52,7 @@ namespace EvtMgrs
                     //maxId can't be bigger than result count -1 since getresultforquery is 0 based
                     long maxId = Math.Min(resultsCount - 1, endRowNumber + startRowNumber);
 
-                    List<DRow> descriptions = descTable.GetResultsForQueryWithoutAnon(descFilterName, endRowNumber, maxId);
+                    List<DRow> descriptions = descTable.QueryGetResults(descFilterName, endRowNumber, maxId);
 
                     foreach (DRow row in descriptions)
                     {

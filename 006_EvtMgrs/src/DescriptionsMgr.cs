@@ -3,8 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlServerCe;
-using DLib.v2;
-using DLib.Common;
+using DLibCommon;
+using DLibCommon.Row;
+using DLibCommon.Query;
+using DBase = DLibCommon.Interfaces.IDBase;
+using DTable = DLibCommon.Interfaces.IDTable;
 
 namespace EvtMgrs
 {
@@ -107,17 +110,17 @@ namespace EvtMgrs
                             else
                                 i_incr = restRows;
 
-                            List<DRow> lstRows = table.GetRows(i_end + 1, i_end + i_incr);
+                            List<DRow> lstRows = DLibConnector.DLibAPI.TableGetRows(table, i_end + 1, i_end + i_incr, null);
                             i_end += i_incr;
                             for (int j = 0; j < lstRows.Count; j++)
                             {
                                 DRow row = lstRows[j];
                                 DescriptionEntry entry = new DescriptionEntry();
-                                entry.eventID = ByteConverter.ToInt32(row.GetValue("event_id"));
+                                entry.eventID = ByteConverter.ToInt32(row.GetValue("event id"));
                                 entry.descriptionID = ByteConverter.ToInt32(row.GetValue("description id"));
                                 entry.flags = ByteConverter.ToInt32(row.GetValue("flags"));
                                 entry.osVersion = ByteConverter.ToString(row.GetValue("os version"));
-                                entry.sourceHash = ByteConverter.ToString(row.GetValue("source_hash"));
+                                entry.sourceHash = ByteConverter.ToString(row.GetValue("source hash"));
                                 entry.description = ByteConverter.ToString(row.GetValue("description"));
 
                                 // Counted before the duplicate check, so skipped duplicates still

@@ -4,7 +4,6 @@ using System.IO;
 using selmcrmi;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Shared;
 
 using CheckAdmin;
 

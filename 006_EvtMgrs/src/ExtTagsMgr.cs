@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Collections;
 using ODBCModuleWrapper;
-using AdminCheckerEngine;
 using Encryption;
-using DLib;
 using selmcrmi;
 
 namespace EvtMgrs

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DLib;
 using System.Text;
 using ODBCModuleWrapper;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Logger;
 
 namespace EvtMgrs
 {

@@ -4,7 +4,8 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 
-using DLib.v2;
+using DLibCommon.Row;
+using DTable = DLibCommon.Interfaces.IDTable;
 using monitorop.MonitorData;
 using monitorop;
 using selmcrmi;
@@ -12,7 +13,9 @@ using selmcrmi.RulesConfig;
 using selmcrmi.Performance;
 using EvtMgrs;
 using DLibConnector;
-using DLib.Common;
+using DLibCommon;
+using DLibCommon.FilterEval;
+using Utils = DLibCommon.Utils;
 using selmcrmi.ComputersSettings;
 using Filtering;
 using selmcrmi.ProfilesSettings;
@@ -159,7 +162,7 @@ namespace Logic
                 LANDETROLog.LogInfo("Extracting rules & initializing filter evaluators.");
 
                 List<Rule> tmpRules = RulesConfig.GetRulesForLogFormat(profiles, LogFormat, false, false);
-                DTable eventsTable = DLibAPI.GetMainDBaseTable("events");
+                DTable eventsTable = DLibAPI.MainDBaseGetTable("events");
 
                 foreach (Rule rule in tmpRules)
                 {
@@ -200,7 +203,7 @@ namespace Logic
                 LANDETROLog.LogInfo("Extracting rules & initializing filter evaluators.");
 
                 List<Rule> tmpRules = RulesConfig.GetRulesForLogFormat(profiles, LogFormat, false, false);
-                DTable eventsTable = DLibAPI.GetMainDBaseTable("events");
+                DTable eventsTable = DLibAPI.MainDBaseGetTable("events");
 
                 foreach (Rule rule in tmpRules)
                 {
@@ -650,7 +653,8 @@ namespace Logic
             LANDETROLog.LogInfo(string.Format("Running {0} commands ...", commands.Count));
             foreach (CommandInfo command in commands)
             {
-                Process.Start(command.Command, command.Args);
+                // The program stands in quotes; Mono starts it by its bare path only.
+                Process.Start(command.Command.Trim('"'), command.Args);
             }
 
             LANDETROLog.LogInfo(string.Format("Sending {0} alerts ...", alertStrings.Count));

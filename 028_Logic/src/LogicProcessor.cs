@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DLib.v2;
-using DLib.Common;
+using DLibCommon.Row;
+using DTable = DLibCommon.Interfaces.IDTable;
+using DLibCommon;
+using DLibCommon.FilterEval;
+using Utils = DLibCommon.Utils;
 using DLibConnector;
 
 using selmcrmi;
@@ -417,7 +420,7 @@ namespace Logic
                 LANDETROLog.LogInfo("Packing rows");
                 try
                 {
-                    Utils.PackRows(events);
+                    RowUtils.PackRows(events);
                 }
                 catch (Exception ex)
                 {
@@ -456,7 +459,7 @@ namespace Logic
                 m_descriptionsCache.Clear();
             }
 
-            DTable descriptionTable = DLibAPI.GetMainDBaseTable(TABLE_NAME_DESCRIPTIONS);
+            DTable descriptionTable = DLibAPI.MainDBaseGetTable(TABLE_NAME_DESCRIPTIONS);
             // This is the number of rows added since the last update. The cache is rebuilt from
             // zero after a database change.
             long rowsToFetch = descriptionTable.RowCount - m_numDescriptions;
@@ -468,7 +471,7 @@ namespace Logic
             {
                 // The start index is m_numDescriptions - 1 + i. With m_numDescriptions = 0, the
                 // first call asks for rows -1 through 999.
-                List<DRow> newRows = descriptionTable.GetRows(m_numDescriptions - 1 + i, m_numDescriptions - 1 + (i + 1000));
+                List<DRow> newRows = DLibAPI.TableGetRows(descriptionTable, m_numDescriptions - 1 + i, m_numDescriptions - 1 + (i + 1000), null);
                 foreach (DRow row in newRows)
                 {
                     DataRow dataRow = row.ToDataRow();

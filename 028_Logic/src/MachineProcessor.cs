@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DLib.v2;
+using DLibCommon.Row;
+using DTable = DLibCommon.Interfaces.IDTable;
 using selmcrmi;
 using selmcrmi.Performance;
 using DLibConnector;
-using DLib.Common;
+using DLibCommon;
+using DLibCommon.FilterEval;
+using Utils = DLibCommon.Utils;
 using ComputersSettings = selmcrmi.ComputersSettings;
 using SQLServerAudit = selmcrmi.SQLServerAudit;
 using ProfilesSettings = selmcrmi.ProfilesSettings;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
-using DLib.v2;
+using DLibCommon.Row;
+using DTable = DLibCommon.Interfaces.IDTable;
 
 namespace Logic
 {

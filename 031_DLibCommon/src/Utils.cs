@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -13,6 +14,14 @@ namespace DLibCommon
         public static bool ValueInRange(int value, int a, int b)
         {
             return value >= a && value <= b;
+        }
+
+        /// <summary>
+        /// The strings in lower case, in a new list.
+        /// </summary>
+        public static List<string> StringArrayToLower(List<string> strings)
+        {
+            return strings.ConvertAll(s => s.ToLowerInvariant());
         }
 
         /// <summary>

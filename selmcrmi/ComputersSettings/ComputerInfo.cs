@@ -116,6 +116,7 @@ namespace selmcrmi.ComputersSettings
         public ComputerGroupInfo()
         {
             DomainName = "";
+            NormalOperationTime = "";
         }
 
         /// <summary>The domain whose machines the synchronization adds to the group.</summary>
@@ -126,6 +127,9 @@ namespace selmcrmi.ComputersSettings
 
         /// <summary>An EventSourcesSyncType.</summary>
         public int SyncType { get; set; }
+
+        /// <summary>The work hours of the group's computers (NormalOpTimeEncoder).</summary>
+        public string NormalOperationTime { get; set; }
     }
 
     public enum EventSourcesSyncType

@@ -192,6 +192,37 @@ namespace selmcrmi.ComputersSettings
         {
             ConfigMgr.FlushSettings();
         }
+
+        /// <summary>
+        /// The audit checks the computer runs (its own or, inheriting, its group's; none while
+        /// they are disabled); null for an unknown computer.
+        /// </summary>
+        public static List<string> GetChecksForComputer(string name)
+        {
+            ComputersManager manager = new ComputersManager();
+            ComputerInfo computer = manager.GetComputerByName(name);
+            if (computer == null)
+                return null;
+            EventSourceSettings settings = computer.InheritChecks ? (EventSourceSettings)manager.GetGroup(computer.GroupId) : computer;
+            return settings != null && settings.ChecksEnabled ? new List<string>(settings.Checks) : new List<string>();
+        }
+
+        /// <summary>
+        /// The names (lower case) of the computers whose syslog messages are taken (enabled, in an
+        /// enabled group, processing syslog by their own or their group's settings) and of the
+        /// others.
+        /// </summary>
+        public static void GetBlackWhiteListForSyslog(ref List<string> whiteList, ref List<string> blackList)
+        {
+            ComputersManager manager = new ComputersManager();
+            foreach (ComputerInfo computer in manager.GetAllComputers())
+            {
+                ComputerGroupInfo group = manager.GetGroup(computer.GroupId);
+                bool takes = computer.Enabled && group != null && group.Enabled
+                    && (computer.SyslogInheritSettings ? group.SyslogProcessEvents : computer.SyslogProcessEvents);
+                (takes ? whiteList : blackList).Add(computer.Name.ToLowerInvariant());
+            }
+        }
     }
 
     /// <summary>

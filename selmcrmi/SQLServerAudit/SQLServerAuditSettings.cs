@@ -135,6 +135,8 @@ namespace selmcrmi.SQLServerAudit
             Password = "";
             Databases = new List<string>();
             Servers = new List<SQLServerInfo>();
+            ProfilesList = new List<Guid>();
+            NormalOperationTime = "";
         }
 
         public Guid Id { get; set; }
@@ -154,6 +156,12 @@ namespace selmcrmi.SQLServerAudit
         /// <summary>Only archive the audit records, do not process them with rules.</summary>
         public bool ArchiveAll { get; set; }
 
+        /// <summary>The rule folders (profiles) that process the audit records.</summary>
+        public List<Guid> ProfilesList { get; set; }
+
+        /// <summary>The work hours of the group's servers (NormalOpTimeEncoder).</summary>
+        public string NormalOperationTime { get; set; }
+
         public List<SQLServerInfo> Servers { get; private set; }
     }
 
@@ -168,6 +176,8 @@ namespace selmcrmi.SQLServerAudit
             UserName = "";
             Password = "";
             Databases = new List<string>();
+            InheritProcessing = true;
+            ProfilesList = new List<Guid>();
         }
 
         public Guid Id { get; set; }
@@ -185,5 +195,9 @@ namespace selmcrmi.SQLServerAudit
         public bool InheritSettings { get; set; }
         public List<string> Databases { get; set; }
         public bool ArchiveAll { get; set; }
+
+        /// <summary>Rule folders (ProfilesList) from the group.</summary>
+        public bool InheritProcessing { get; set; }
+        public List<Guid> ProfilesList { get; set; }
     }
 }
