@@ -106,6 +106,8 @@ namespace CheckAdmin
         {
             // Create the maintenance thread - the timer
             managementThread = new Thread(ManageSnapshotsThreadFunction);
+            // Nothing ends its loop, so it must not keep the program from ending.
+            managementThread.IsBackground = true;
             // The list with domain groups which contain a machine which is admin locally
             groupDomainsThatAreAdminLocally = Hashtable.Synchronized(new Hashtable());
             // THe library with domain snapshots

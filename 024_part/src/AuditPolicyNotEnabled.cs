@@ -13,4 +13,12 @@ public class AuditPolicyNotEnabled : ICheckInterface
     public AuditPolicyNotEnabled()
     {
     }
+
+    /// <summary>
+    /// The audit policy is not read: the check is never raised.
+    /// </summary>
+    public virtual CheckResults ProcessCheck(CheckInfo check, cInputParameters inputParameters)
+    {
+        return null;
+    }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Net.NetworkInformation;
