@@ -1,6 +1,6 @@
 using System;
-using LANDETROLogLevel = Logger.Log.ResultType;
-using NSMLog = global::LANDETROLog;
+using LANDETROLogLevel = GarreNo.LANDETROLogType;
+using NSMLog = GarreNo.LANDETROLog;
 namespace landetro.NSM
 {
     /// <summary>

@@ -30,6 +30,10 @@ namespace selmcrmi.ComputersSettings
             SNMPTrapsProcessEvents = true;
             SNMPTrapsDecodePassword = "";
             Checks = new List<string>();
+            EnableMonitoring = true;
+            SSHUser = "";
+            SSHPrivateKey = "";
+            SSHKeyPassphrase = "";
         }
 
         public Guid Id { get; set; }
@@ -79,6 +83,13 @@ namespace selmcrmi.ComputersSettings
         public bool AuditThresholdEnabled { get; set; }
         /// <summary>Seconds.</summary>
         public int AuditThresholdInterval { get; set; }
+
+        // Active monitoring (034): whether the checks run on the machines, and the SSH login of
+        // Linux machines (user, private key file, its passphrase; without a key, UserName/Password).
+        public bool EnableMonitoring { get; set; }
+        public string SSHUser { get; set; }
+        public string SSHPrivateKey { get; set; }
+        public string SSHKeyPassphrase { get; set; }
     }
 
     public class ComputerInfo : EventSourceSettings
@@ -92,6 +103,7 @@ namespace selmcrmi.ComputersSettings
             SyslogInheritSettings = true;
             SNMPTrapsInheritSettings = true;
             InheritChecks = true;
+            InheritMonitoring = true;
         }
 
         public Guid GroupId { get; set; }
@@ -103,6 +115,7 @@ namespace selmcrmi.ComputersSettings
         public bool SyslogInheritSettings { get; set; }
         public bool SNMPTrapsInheritSettings { get; set; }
         public bool InheritChecks { get; set; }
+        public bool InheritMonitoring { get; set; }
 
         /// <summary>
         /// What a scan found the machine to be; the low 16 bits equal ComputerTypes.IsServer for a

@@ -8,8 +8,8 @@ using landetro.NSM.Attributes;
 using landetro.NSM.Checks;
 using landetro.NSM.Interfaces;
 using landetro.NSM.Properties;
-using LANDETROLogLevel = Logger.Log.ResultType;
-using NSMLog = global::LANDETROLog;
+using LANDETROLogLevel = GarreNo.LANDETROLogType;
+using NSMLog = GarreNo.LANDETROLog;
 using PropertiesRoot = landetro.NSM.Properties.PropertiesRoot;
 using landetro.NSM.CustomProperties;
 namespace landetro.NSM.CheckScheduler_DashboardCollector

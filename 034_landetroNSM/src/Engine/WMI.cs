@@ -2,7 +2,7 @@ using System;
 using System.Management;
 using System.Collections.Generic;
 
-using Logger;
+using GarreNo;
 using DLibCommon;
 
 using landetro.NSM.Checks;
@@ -903,7 +903,7 @@ namespace landetro.NSM.Engine
             string serviceNotFound = Ex.Translate("Service not found");
             string serviceFound = Ex.Translate("service state: {0}");
                 
-            string nameRule = cust.NameRule;
+            string nameRule = cust.NameRule.ToString();
             string serviceName = cust.ServiceName;
             bool found = false;
             bool running = false;

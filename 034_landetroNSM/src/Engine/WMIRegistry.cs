@@ -4,7 +4,6 @@ using System.Linq;
 using System.Management;
 using landetro.NSM.Checks;
 using landetro.NSM.CustomProperties;
-using landetro.NSM.WMI;
 using System.Windows.Forms;
 
 namespace landetro.NSM.Engine {
