@@ -1,6 +1,7 @@
 /*
  * Stand-in for netapi32.dll, the Windows network management API (server information, the
- * browser's list of a domain's machines), which Linux lacks. NetServerGetInfo answers
+ * browser's list of a domain's machines, its users), which Linux lacks. NetServerGetInfo,
+ * NetQueryDisplayInformation and NetUserGetInfo answer
  * ERROR_BAD_NETPATH (53) and NetServerEnum ERROR_NO_BROWSER_SERVERS_FOUND (6118), with no buffer
  * to free; NetApiBufferFree accepts any pointer.
  * Built by 039_Computers/Computers.csproj into bin/libnetapi32.so, where Mono finds netapi32.dll
@@ -25,4 +26,19 @@ int NetServerEnum(const void *serverName, int level, void **buffer, int prefMaxL
 int NetApiBufferFree(void *buffer)
 {
     return 0;
+}
+
+/* The user list and a user's information of a computer (034's inactive users check). */
+int NetQueryDisplayInformation(const void *serverName, int level, int index, int entriesRequested,
+                               int prefMaxLen, int *returnedEntryCount, void **buffer)
+{
+    *returnedEntryCount = 0;
+    *buffer = 0;
+    return 53;
+}
+
+int NetUserGetInfo(const void *serverName, const void *userName, int level, void **buffer)
+{
+    *buffer = 0;
+    return 53;
 }

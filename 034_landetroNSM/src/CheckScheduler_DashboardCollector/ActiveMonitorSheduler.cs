@@ -31,7 +31,8 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// </summary>
         private readonly Queue<stackItem> workingQueue = new Queue<stackItem>();
         
-        private readonly AutoResetEvent stop = new AutoResetEvent(false);
+        // Both threads wait on it, so it stays set once Stop is called.
+        private readonly ManualResetEvent stop = new ManualResetEvent(false);
 
         private ActiveMonitorSheduler()
         {
@@ -185,7 +186,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                     if (child.CustomPropertiesObject != null)
                     {
                         var type = child.CustomPropertiesObject.GetType();
-                        if (type == typeof(PerformanceCounter_Check))
+                        if (type == typeof(PerformanceCounter_CustomProperties))
                         {
                             isWmiAttribute = true;
                         }

@@ -1,0 +1,362 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using landetro.NSM;
+using landetro.NSM.CheckScheduler_DashboardCollector;
+using landetro.NSM.CustomProperties;
+using landetro.NSM.Properties;
+using selmcrmi;
+using selmcrmi.ComputersSettings;
+using SqliteCacheRepositories.Data;
+using SqliteCacheRepositories.Model;
+using Xunit;
+
+namespace ESMTests
+{
+    /// <summary>
+    /// Stops the engine's background threads (dashboard flush, scheduler) when the tests end.
+    /// </summary>
+    public class MonitoringFixture : IDisposable
+    {
+        public void Dispose()
+        {
+            ActiveMonitorSheduler.Instance.Stop();
+            DashboardCollectorNew.Instance.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Active monitoring (034, 036): the checks file, network and Windows checks, test runs, the
+    /// scheduler and the dashboard database. Servers the checks ask are started here on free ports.
+    /// </summary>
+    public class MonitoringTests : IClassFixture<MonitoringFixture>
+    {
+        static readonly string ChecksFile = Path.Combine(PropertiesRoot.DATA_PATH, "GFINSM_Checks_Properties.xml");
+
+        /// <summary>
+        /// The messages the engine raises (test runs' results), collected while an action runs,
+        /// until one matches.
+        /// </summary>
+        internal static string WaitForMessage(Action action, Func<string, bool> match)
+        {
+            List<string> messages = new List<string>();
+            EventHandler<MessagesEventArgs> handler = (s, e) => { lock (messages) messages.Add(e.Message); };
+            ApplicationServices.Instance.NewMessage += handler;
+            try
+            {
+                action();
+                for (int i = 0; i < 300; i++)
+                {
+                    lock (messages)
+                    {
+                        string found = messages.FirstOrDefault(match);
+                        if (found != null)
+                            return found;
+                    }
+                    Thread.Sleep(100);
+                }
+                lock (messages)
+                    throw new Exception("No such message among: " + string.Join(" | ", messages));
+            }
+            finally
+            {
+                ApplicationServices.Instance.NewMessage -= handler;
+            }
+        }
+
+        /// <summary>
+        /// Fresh settings with one group holding computers of the names given; returns the group.
+        /// </summary>
+        static ComputerGroupInfo Computers(params string[] names)
+        {
+            if (Directory.Exists(ConfigMgr.SettingsFolder))
+                Directory.Delete(ConfigMgr.SettingsFolder, true);
+            ConfigMgr.RefreshSettings();
+            ComputersManager manager = new ComputersManager();
+            ComputerGroupInfo group = new ComputerGroupInfo { Name = "Monitored" };
+            manager.AddGroup(group);
+            foreach (string name in names)
+                manager.AddComputer(new ComputerInfo { Name = name, GroupId = group.Id });
+            return group;
+        }
+
+        /// <summary>
+        /// Saves the checks as the checks file and has the service's copy read it again.
+        /// </summary>
+        static void SaveChecks(params AllProperties[] checks)
+        {
+            PropertiesRoot root = new PropertiesRoot();
+            foreach (AllProperties check in checks)
+                root.AddChildren(check);
+            root.Save();
+            typeof(PropertiesRoot).GetField("_lastRead", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        static PropertiesRoot ReadChecksFile()
+        {
+            return (PropertiesRoot)typeof(PropertiesRoot).GetMethod("Read", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
+        static TCPIP_AllProperties TcpCheck(int port, string name)
+        {
+            TCPIP_AllProperties check = new TCPIP_AllProperties();
+            check.GeneralPropeties.Name = name;
+            check.CustomProperties.Port = port;
+            check.CustomProperties.TimeoutMs = 2000;
+            return check;
+        }
+
+        static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// A port on this machine that counts the connections it accepts (and answers with the
+        /// text given, then closes).
+        /// </summary>
+        sealed class CountingServer : IDisposable
+        {
+            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            public int Connections;
+
+            public CountingServer(string answer = "")
+            {
+                listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            using (TcpClient client = listener.AcceptTcpClient())
+                            {
+                                Interlocked.Increment(ref Connections);
+                                StreamReader request = new StreamReader(client.GetStream());
+                                string line;
+                                while (answer != "" && !string.IsNullOrEmpty(line = request.ReadLine()))
+                                {
+                                }
+                                byte[] data = Encoding.ASCII.GetBytes(answer);
+                                client.GetStream().Write(data, 0, data.Length);
+                            }
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+            }
+
+            public int Port
+            {
+                get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+            }
+
+            public void Dispose()
+            {
+                listener.Stop();
+            }
+        }
+
+        static MonitoringDashboardItem[] DashboardRows(AllProperties check)
+        {
+            return MonitoringRepository.GetData().Where(i => i.CheckId == check.Id.ToString()).ToArray();
+        }
+
+        /// <summary>
+        /// The dashboard flushes every 5 s.
+        /// </summary>
+        static void WaitForDashboard(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                Thread.Sleep(200);
+        }
+
+        public MonitoringTests()
+        {
+            Directory.CreateDirectory(Config.DataFolder_OperationalDashboard);
+        }
+
+        [Fact]
+        public void ChecksFileKeepsFoldersChecksTargetsAndSchedules_FirstStartTakesTheDefaults()
+        {
+            string shipped = File.ReadAllText(ChecksFile);
+            try
+            {
+                File.Delete(ChecksFile);
+                PropertiesRoot first = ReadChecksFile();
+                Assert.True(File.Exists(ChecksFile));
+                Assert.IsType<FolderAllProperties>(first.Find(PropertiesRoot.EXCHANGE_2010_FOLDER_ID));
+                Assert.IsType<ExchangeServer_AllProperties>(first.Find(PropertiesRoot.EXCHANGE_2013_FOLDER_ID).Children.Single());
+                Assert.False(first.Find(new Guid("90f9522c-2053-4c47-afcc-5408932e9ed1")).GeneralPropeties.Enable);
+
+                FolderAllProperties folder = new FolderAllProperties();
+                folder.GeneralPropeties.Name = "Web";
+                folder.TargetComputers.InheritFromParent = false;
+                Guid computer = Guid.NewGuid();
+                folder.TargetComputers.SelectedList.Add(computer);
+                TCPIP_AllProperties check = TcpCheck(8080, "Intranet");
+                check.GeneralPropeties.FailAfter = 3;
+                check.ScheduleScaning.InheritFromParent = false;
+                check.ScheduleScaning.ScheduleEvery = ScheduleEvery.Hours;
+                check.ScheduleScaning.SheduleInterval = 2;
+                check.CustomProperties.TestPassword = "secret";
+                folder.AddChildren(check);
+                first.AddChildren(folder);
+                first.Save();
+
+                PropertiesRoot again = ReadChecksFile();
+                FolderAllProperties folderAgain = (FolderAllProperties)again.Find(folder.Id);
+                Assert.Equal("Web", folderAgain.GeneralPropeties.Name);
+                Assert.Equal(new[] { computer }, folderAgain.TargetComputers.SelectedList);
+                TCPIP_AllProperties checkAgain = (TCPIP_AllProperties)folderAgain.Children.Single();
+                Assert.Equal(check.Id, checkAgain.Id);
+                Assert.Equal(8080, checkAgain.CustomProperties.Port);
+                Assert.Equal(3, checkAgain.GeneralPropeties.FailAfter);
+                Assert.False(checkAgain.ScheduleScaning.InheritFromParent);
+                Assert.Equal(ScheduleEvery.Hours, checkAgain.ScheduleScaning.ScheduleEvery);
+                Assert.Equal(2, checkAgain.ScheduleScaning.SheduleInterval);
+                Assert.Equal("secret", checkAgain.CustomProperties.TestPassword);
+                Assert.DoesNotContain("secret", File.ReadAllText(ChecksFile));
+                Assert.Same(folderAgain, PropertiesRoot.GetAllPropertiesParent(checkAgain));
+            }
+            finally
+            {
+                File.WriteAllText(ChecksFile, shipped);
+            }
+        }
+
+        [Fact]
+        public void TcpCheckPassesOnAListeningPort_FailsOnAClosedOneAfterItsTries()
+        {
+            ComputerGroupInfo group = Computers("127.0.0.1");
+            Guid computer = new ComputersManager().GetComputers(group.Id).Single().Id;
+            using (CountingServer server = new CountingServer())
+            {
+                TCPIP_AllProperties open = TcpCheck(server.Port, "Open port");
+                open.GeneralPropeties.FailAfter = 3;
+                TCPIP_AllProperties closed = TcpCheck(FreePort(), "Closed port");
+                closed.GeneralPropeties.FailAfter = 2;
+                SaveChecks(open, closed);
+
+                open.CreateCheck(computer).Run();
+                closed.CreateCheck(computer).Run();
+
+                Assert.Equal(3, server.Connections);
+                WaitForDashboard(() => DashboardRows(open).Length > 0 && DashboardRows(closed).Length > 0);
+                MonitoringDashboardItem passed = DashboardRows(open).Single();
+                Assert.Equal(new[] { 1, 0 }, new[] { passed.SucceedCount, passed.FailedCount });
+                Assert.Equal("127.0.0.1", passed.Computer);
+                Assert.Equal("TCP/IP", passed.CheckType);
+                MonitoringDashboardItem failed = DashboardRows(closed).Single();
+                Assert.Equal(new[] { 0, 1 }, new[] { failed.SucceedCount, failed.FailedCount });
+            }
+        }
+
+        [Fact]
+        public void HttpCheckFindsOrMissesAStringOnALocalPage()
+        {
+            using (CountingServer server = new CountingServer("HTTP/1.0 200 OK\r\nContent-Type: text/html\r\n\r\n<html>Welcome to the intranet</html>"))
+            {
+                CheckHTTP_AllProperties check = new CheckHTTP_AllProperties();
+                check.CustomProperties.Host = "http://127.0.0.1:" + server.Port + "/";
+                check.CustomProperties.CheckType = CheckHTTP_CheckTypes.CheckPage;
+                check.CustomProperties.CheckStringOperator = CheckHTTP_CheckStringOnPage_Operators.Contains;
+                check.CustomProperties.StringToCheck = "Welcome";
+                check.CustomProperties.TestHostName = "127.0.0.1";
+                WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check succeeded"));
+
+                check.CustomProperties.StringToCheck = "Goodbye";
+                WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m == "Check failed: Goodbye: string not found");
+            }
+        }
+
+        [Fact]
+        public void PingOfThisMachinePasses()
+        {
+            Ping_AllProperties check = new Ping_AllProperties();
+            check.CustomProperties.SendCount = 2;
+            check.CustomProperties.Receive_Count = 2;
+            check.CustomProperties.TestHostName = "127.0.0.1";
+            WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check succeeded"));
+        }
+
+        [Fact]
+        public void SnmpCheckWithNoAgentFailsWithTheSocketError()
+        {
+            SNMP_AllProperties check = new SNMP_AllProperties();
+            check.CustomProperties.Port = FreePort();
+            check.CustomProperties.TimeoutMs = 2000;
+            check.CustomProperties.TestHostName = "127.0.0.1";
+            WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check failed: Socket error"));
+        }
+
+        [Fact]
+        public void WindowsServiceCheckFailsWithTheErrorOfTheWindowsCall()
+        {
+            Services_AllProperties check = new Services_AllProperties();
+            check.CustomProperties.ServiceName = "Spooler";
+            check.CustomProperties.TestHostName = "127.0.0.1";
+            WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m == "Check failed: The method or operation is not implemented.");
+        }
+
+        [Fact]
+        public void TestRunGivesItsResultAndStoresNothing()
+        {
+            using (CountingServer server = new CountingServer())
+            {
+                TCPIP_AllProperties check = TcpCheck(server.Port, "Tested");
+                check.GeneralPropeties.FailAfter = 3;
+                check.CustomProperties.TestHostName = "127.0.0.1";
+                WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m == "Check succeeded: connected");
+                Assert.Equal(1, server.Connections);
+                Thread.Sleep(6000);
+                Assert.Empty(DashboardRows(check));
+            }
+        }
+
+        [Fact]
+        public void SchedulerRunsADueCheckOnEachTargetComputerAgainAfterItsInterval_DashboardKeepsAndDeletesTheCounts()
+        {
+            ComputerGroupInfo group = Computers("127.0.0.1", "localhost");
+            using (CountingServer server = new CountingServer())
+            {
+                FolderAllProperties folder = new FolderAllProperties();
+                folder.TargetComputers.InheritFromParent = false;
+                folder.TargetComputers.SelectedList.Add(group.Id);
+                TCPIP_AllProperties check = TcpCheck(server.Port, "Scheduled");
+                check.ScheduleScaning.InheritFromParent = false;
+                check.ScheduleScaning.ScheduleEvery = ScheduleEvery.Seconds;
+                check.ScheduleScaning.SheduleInterval = 2;
+                folder.AddChildren(check);
+                SaveChecks(folder);
+
+                ActiveMonitorSheduler.Instance.Start();
+                WaitForDashboard(() => DashboardRows(check).Length == 2 && DashboardRows(check).All(r => r.SucceedCount >= 2));
+                ActiveMonitorSheduler.Instance.Stop();
+
+                Assert.True(server.Connections >= 4);
+                MonitoringDashboardItem[] rows = DashboardRows(check);
+                Assert.Equal(new[] { "127.0.0.1", "localhost" }, rows.Select(r => r.Computer).OrderBy(c => c));
+                Assert.All(rows, r => Assert.True(r.SucceedCount >= 2 && r.FailedCount == 0));
+                Assert.All(rows, r => Assert.Equal(DateTime.Today.AddHours(12), r.Event_Date));
+
+                MonitoringRepository.DeleteExpiredEvents(DateTime.Today);
+                Assert.Equal(2, DashboardRows(check).Length);
+                MonitoringRepository.DeleteExpiredEvents(DateTime.Today.AddDays(1));
+                Assert.Empty(MonitoringRepository.GetData());
+            }
+        }
+    }
+}
