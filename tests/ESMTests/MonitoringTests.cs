@@ -20,7 +20,8 @@ using Xunit;
 namespace ESMTests
 {
     /// <summary>
-    /// Stops the engine's background threads (dashboard flush, scheduler) when the tests end.
+    /// Stops the engine's background threads (dashboard flush, scheduler) when the tests end, and
+    /// leaves no computers in the settings.
     /// </summary>
     public class MonitoringFixture : IDisposable
     {
@@ -28,6 +29,9 @@ namespace ESMTests
         {
             ActiveMonitorSheduler.Instance.Stop();
             DashboardCollectorNew.Instance.Stop();
+            if (Directory.Exists(ConfigMgr.SettingsFolder))
+                Directory.Delete(ConfigMgr.SettingsFolder, true);
+            ConfigMgr.RefreshSettings();
         }
     }
 
