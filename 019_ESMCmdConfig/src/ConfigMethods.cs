@@ -79,7 +79,8 @@ namespace ESMCmdConfig
                 server.Port = lPort;
                 server.LogonRequired = usingAuth;
                 server.Username = username;
-                server.Password = password;
+                // Stored encrypted: the alerter (020) and AlertUtils (021) decrypt it.
+                server.Password = EncryptionModule.Encrypter.Encrypt(password);
                 server.SenderEmail = senderMail;
             }
             catch (Exception ex)
@@ -293,7 +294,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't start service", ex.Message); 
+                LANDETROLog.LogError("Couldn't start service: {0}", ex.Message); 
                 result = -1;
             }
             return result;
@@ -364,7 +365,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't set esm state : ", ex.Message);
+                LANDETROLog.LogError("Couldn't set esm state : {0}", ex.Message);
                 result = -1;
             }
 
@@ -417,7 +418,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = false;
-                LANDETROLog.LogError("Couldn't stop service.", ex.Message);
+                LANDETROLog.LogError("Couldn't stop service: {0}", ex.Message);
             }
             return result;
         }
@@ -435,13 +436,29 @@ namespace ESMCmdConfig
             {
                 // This is a substring match, so any process whose name contains "esmui" counts as
                 // the console.
-                if (pr.ProcessName.Contains("esmui"))
+                if (ProcessNameOf(pr).Contains("esmui"))
                 {
                     result = true;
                     break;
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The name of a listed process, or "" when it has ended since it was listed: Mono reads
+        /// the name only when asked, and throws for a process that is gone.
+        /// </summary>
+        private static string ProcessNameOf(System.Diagnostics.Process pr)
+        {
+            try
+            {
+                return pr.ProcessName;
+            }
+            catch (InvalidOperationException)
+            {
+                return "";
+            }
         }
 
         /// <summary>
@@ -456,7 +473,7 @@ namespace ESMCmdConfig
                 System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcesses();
                 foreach (System.Diagnostics.Process pr in pro)
                 {
-                    if (pr.ProcessName.Contains("esmui"))
+                    if (ProcessNameOf(pr).Contains("esmui"))
                     {
                         Console.WriteLine("Landetro EventsManager Console Management is running. Proccess will be killed.");
                         // Only the first matching process is killed. Returns true when no matching
@@ -468,7 +485,7 @@ namespace ESMCmdConfig
             }
             catch (Exception ex)
             {
-                LANDETROLog.LogError("Couldn't kill ESM UI.", ex.Message); 
+                LANDETROLog.LogError("Couldn't kill ESM UI: {0}", ex.Message); 
                 result = false;
             }
             return result;
@@ -555,7 +572,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = -1;
-                LANDETROLog.LogError("Couldn't create shorcuts: ", ex.Message);
+                LANDETROLog.LogError("Couldn't create shorcuts: {0}", ex.Message);
             }
             return result;
         }
@@ -629,7 +646,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 result = -1;
-                LANDETROLog.LogError("Couldn't remove shorcuts: ", ex.Message);
+                LANDETROLog.LogError("Couldn't remove shorcuts: {0}", ex.Message);
             }
             return result;
         }
@@ -674,7 +691,7 @@ namespace ESMCmdConfig
             catch (Exception ex)
             {
                 
-                LANDETROLog.LogError("Error on Get Number of Computers",ex.Message);
+                LANDETROLog.LogError("Error on Get Number of Computers: {0}", ex.Message);
                 return -1;
             }
             return 0;
