@@ -20,6 +20,7 @@ namespace landetro.NSM.CustomProperties
     [CD("Check that the services of an Exchange server are running")]
     [CT("Exchange server")]
     [CH("The check lists the services of the server and fails when one of the services to check is not there.\n Separate the names of a custom list with a comma (,).")]
+    [WMI]
     [Serializable, DataContract]
     public class ExchangeServer_CustomProperties : CustomCheckPropeties
     {
@@ -62,7 +63,6 @@ namespace landetro.NSM.CustomProperties
     }
 
     [CheckType(typeof(ExchangeServer_Check))]
-    [WMI]
     [Serializable, DataContract]
     public class ExchangeServer_AllProperties : CheckAllProperties<ExchangeServer_CustomProperties> { }
 
