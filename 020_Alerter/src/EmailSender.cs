@@ -191,7 +191,7 @@ namespace Alerter
 
                     if (m_useInternalServer)
                     {
-                        m_emailSender = new MailSender(m_smtpServer);
+                        m_emailSender = new MailSender(m_smtpServer, m_smtpServerPort);
 
                         if (m_useSmptAuthentication)
                         {
@@ -210,7 +210,8 @@ namespace Alerter
                         }
                         else
                         {
-                            m_smtpClient.UseDefaultCredentials = true;
+                            // The default credentials, as UseDefaultCredentials = true would set
+                            // them; Mono refuses that property.
                             m_smtpClient.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
                         }
                     }
@@ -253,7 +254,7 @@ namespace Alerter
 
                     if (m_useInternalServer)
                     {
-                        m_emailSender = new MailSender(m_smtpServer);
+                        m_emailSender = new MailSender(m_smtpServer, m_smtpServerPort);
 
                         if (m_useSmptAuthentication)
                         {
@@ -272,7 +273,8 @@ namespace Alerter
                         }
                         else
                         {
-                            m_smtpClient.UseDefaultCredentials = true;
+                            // The default credentials, as UseDefaultCredentials = true would set
+                            // them; Mono refuses that property.
                             m_smtpClient.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
                         }
                     }
@@ -305,7 +307,10 @@ namespace Alerter
 
                         if (m_useInternalServer)
                         {
-                            m_emailSender.Send(msg);
+                            if (false == m_emailSender.Send(msg))
+                            {
+                                retVal = 4294967295UL;
+                            }
                         }
                         else
                         {

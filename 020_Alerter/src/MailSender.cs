@@ -7,16 +7,20 @@ namespace Alerter
 {
     internal class MailSender
     {
+        // SMTP ends every line with CR LF, whatever the line end of the system.
+        const String CrLf = "\r\n";
         String m_serverIp;
+        int m_port;
         String m_user;
         String m_pass;
         Boolean m_authenticate;
         Boolean m_sendUnicode;
         Socket m_socket;
 
-        public MailSender(String serverIp)
+        public MailSender(String serverIp, int port)
         {
             m_serverIp = serverIp;
+            m_port = port;
         }
 
         public void SetCredentials(String user, String pass)
@@ -37,14 +41,10 @@ namespace Alerter
             try
             {
                 m_socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                m_socket.Connect(new IPEndPoint(IPAddress.Parse(m_serverIp), 25));
+                m_socket.Connect(new IPEndPoint(IPAddress.Parse(m_serverIp), m_port));
 
                 String strSendData;
-                Byte[] receiveData = new Byte[1000];
-
-                m_socket.Receive(receiveData);
-
-                String response = Encoding.ASCII.GetString(receiveData).Trim();
+                String response = ReceiveResponse();
 
                 if( response.StartsWith( "220" ) )
                 {
@@ -54,11 +54,9 @@ namespace Alerter
                 if( retVal )
                 {
                     Boolean authExists = false;
-                    strSendData = "EHLO " + Environment.MachineName + Environment.NewLine;
+                    strSendData = "EHLO " + Environment.MachineName + CrLf;
                     m_socket.Send(Encoding.ASCII.GetBytes(strSendData));
-                    m_socket.Receive(receiveData);
-
-                    response = Encoding.ASCII.GetString(receiveData).Trim();
+                    response = ReceiveResponse();
 
                     if (response.StartsWith("250"))
                     {
@@ -75,7 +73,7 @@ namespace Alerter
                         {
                             if (m_authenticate)
                             {
-                                String[] lines = response.Split(new String[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                                String[] lines = response.Split(new String[] { CrLf }, StringSplitOptions.RemoveEmptyEntries);
                                 retVal = false;
                                 foreach (String line in lines)
                                 {
@@ -87,14 +85,14 @@ namespace Alerter
                                         }
                                         else
                                         {
-                                            if (SendData("AUTH LOGIN" + Environment.NewLine, "334 VXNlcm5hbWU6", null))
+                                            if (SendData("AUTH LOGIN" + CrLf, "334 VXNlcm5hbWU6", null))
                                             {
-                                                retVal = SendData(Convert.ToBase64String(Encoding.ASCII.GetBytes(m_user)) + Environment.NewLine, "334 UGFzc3dvcmQ6", null);
+                                                retVal = SendData(Convert.ToBase64String(Encoding.ASCII.GetBytes(m_user)) + CrLf, "334 UGFzc3dvcmQ6", null);
                                                 if (false == retVal)
                                                 {
                                                     break;
                                                 }
-                                                retVal = SendData(Convert.ToBase64String(Encoding.ASCII.GetBytes(m_pass)) + Environment.NewLine, "235", null);
+                                                retVal = SendData(Convert.ToBase64String(Encoding.ASCII.GetBytes(m_pass)) + CrLf, "235", null);
                                                 break;
                                             }
                                             else
@@ -122,6 +120,27 @@ namespace Alerter
             return retVal;
         }
 
+        /// <summary>
+        /// A whole reply of the server, which may come in several pieces: it ends with the line
+        /// whose code is followed by a space.
+        /// </summary>
+        private String ReceiveResponse()
+        {
+            Byte[] receiveData = new Byte[1000];
+            String response = "";
+            while (true)
+            {
+                int count = m_socket.Receive(receiveData);
+                response += Encoding.ASCII.GetString(receiveData, 0, count);
+                String[] lines = response.Split(new String[] { CrLf }, StringSplitOptions.RemoveEmptyEntries);
+                String last = lines.Length > 0 ? lines[lines.Length - 1] : "";
+                if (0 == count || (response.EndsWith(CrLf) && (last.Length < 4 || '-' != last[3])))
+                {
+                    return response.Trim();
+                }
+            }
+        }
+
         private bool SendData(String dataToSend, String expectedResponse, Encoding encoding)
         {
             Boolean retVal = false;
@@ -137,10 +156,7 @@ namespace Alerter
                 }
                 if (null != expectedResponse)
                 {
-                    byte[] receiveData = new byte[1000];
-                    m_socket.Receive(receiveData);
-
-                    String response = Encoding.ASCII.GetString(receiveData).Trim();
+                    String response = ReceiveResponse();
 
                     retVal = response.StartsWith(expectedResponse);
                 }
@@ -175,10 +191,7 @@ namespace Alerter
 
                 if (null != expectedResponse)
                 {
-                    byte[] receiveData = new byte[1000];
-                    m_socket.Receive(receiveData);
-
-                    String response = Encoding.ASCII.GetString(receiveData).Trim();
+                    String response = ReceiveResponse();
                     retVal = response.StartsWith(expectedResponse);
                 }
                 else
@@ -203,54 +216,54 @@ namespace Alerter
                 String str;
                 if( retVal )
                 {
-                    str = "MAIL FROM:<" + msg.From.Address + ">" + Environment.NewLine;
+                    str = "MAIL FROM:<" + msg.From.Address + ">" + CrLf;
                     retVal = SendData(str, "250", null);
                 }
                 if( retVal )
                 {
-                    str = "RCPT TO:<" + msg.To[0].Address + ">" + Environment.NewLine;
+                    str = "RCPT TO:<" + msg.To[0].Address + ">" + CrLf;
                     retVal = SendData(str, "250", null);
                 }
                 if( retVal )
                 {
-                    str = "DATA" + Environment.NewLine;
+                    str = "DATA" + CrLf;
                     retVal = SendData(str, "354", null);
                 }
                 if( retVal )
                 {
-                    str = "From: <" + msg.From.Address + ">" + Environment.NewLine;
-                    str += "To: <" + msg.To[0].Address + ">" + Environment.NewLine;
+                    str = "From: <" + msg.From.Address + ">" + CrLf;
+                    str += "To: <" + msg.To[0].Address + ">" + CrLf;
                     
                     SendData(str, null, null);
 
-                    str = "Subject: " + (msg.Subject ?? String.Empty).Replace("\r", " ").Replace("\n", " ") + Environment.NewLine;
+                    str = "Subject: " + (msg.Subject ?? String.Empty).Replace("\r", " ").Replace("\n", " ") + CrLf;
                     
                     SendData(str, null, msg.SubjectEncoding);
 
-                    str = "Mime-Version: 1.0;" + Environment.NewLine;
+                    str = "Mime-Version: 1.0;" + CrLf;
                     if (m_sendUnicode)
                     {
                         if (msg.IsBodyHtml)
                         {
-                            str += "Content-Type: text/html; charset=UNICODE-1-1;" + Environment.NewLine;
+                            str += "Content-Type: text/html; charset=UNICODE-1-1;" + CrLf;
                         }
                         else
                         {
-                            str += "Content-Type: text/plain; charset=UNICODE-1-1;" + Environment.NewLine;
+                            str += "Content-Type: text/plain; charset=UNICODE-1-1;" + CrLf;
                         }
-                        str += "Content-Transfer-Encoding: base64;" + Environment.NewLine + Environment.NewLine;
+                        str += "Content-Transfer-Encoding: base64;" + CrLf + CrLf;
                     }
                     else
                     {
                         if (msg.IsBodyHtml)
                         {
-                            str += "Content-Type: text/html;" + Environment.NewLine;
+                            str += "Content-Type: text/html;" + CrLf;
                         }
                         else
                         {
-                            str += "Content-Type: text/plain;" + Environment.NewLine;
+                            str += "Content-Type: text/plain;" + CrLf;
                         }
-                        str += "Content-Transfer-Encoding: 7bit;" + Environment.NewLine + Environment.NewLine;
+                        str += "Content-Transfer-Encoding: 7bit;" + CrLf + CrLf;
                     }
 
                     SendData(str, null, null);
@@ -266,7 +279,7 @@ namespace Alerter
                         SendData(DotStuff(str), null, null);
                     }
 
-                    str = Environment.NewLine + "." + Environment.NewLine;
+                    str = CrLf + "." + CrLf;
                     retVal = SendData(str, "250", null);
                 }
             }

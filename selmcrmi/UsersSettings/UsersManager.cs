@@ -35,6 +35,11 @@ namespace selmcrmi.UsersSettings
     {
         public Guid Id { get; set; }
         public string Name { get; set; }
+
+        /// <summary>
+        /// The ids of the group's users (stored as the group's value "UsersIds", separated by '|').
+        /// </summary>
+        public List<Guid> UsersIds { get; set; } = new List<Guid>();
     }
 
     /// <summary>
@@ -77,9 +82,13 @@ namespace selmcrmi.UsersSettings
         {
             List<Group> groups = new List<Group>();
             if (Groups.Objs.Count == 0)
-                groups.Add(new Group() { Id = AdministratorsId, Name = "EventsManagerAdministrators" });
+                groups.Add(new Group() { Id = AdministratorsId, Name = "EventsManagerAdministrators", UsersIds = new List<Guid>() { AdministratorId } });
             foreach (DObj obj in Groups.Objs.Values)
-                groups.Add(new Group() { Id = obj.Id, Name = obj.Get("Name", "") });
+            {
+                Group group = new Group() { Id = obj.Id, Name = "" };
+                DObjMapper.Read(obj, group);
+                groups.Add(group);
+            }
             return groups;
         }
 

@@ -33,7 +33,7 @@ namespace ESMTests
     [Collection("log")]
     public class LoggingTests
     {
-        static string ReadLog()
+        internal static string ReadLog()
         {
             using (var fs = new FileStream(LANDETROLog.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 return new StreamReader(fs).ReadToEnd();
