@@ -31,8 +31,18 @@ namespace EvtMgrs
         /// </summary>
         protected int descriptionSize;
 
-        public DescriptionsMgr()
+        /// <summary>
+        /// The database whose descriptions table is kept; null: the main database.
+        /// </summary>
+        private DBase dbase;
+
+        public DescriptionsMgr() : this(null)
         {
+        }
+
+        protected DescriptionsMgr(DBase dbase)
+        {
+            this.dbase = dbase;
             LANDETROLog.LogInfo("Initializing descriptions mgr");
             this.lstDescriptions = Hashtable.Synchronized(new Hashtable());
             this.lstNewDescriptions = Hashtable.Synchronized(new Hashtable());
@@ -88,7 +98,7 @@ namespace EvtMgrs
                 {
                     this.lstDescriptions.Clear();
 
-                    DBase db = DLibConnector.DLibAPI.GetMainDBase();
+                    DBase db = this.dbase ?? DLibConnector.DLibAPI.GetMainDBase();
                     DTable table = db.GetTable("descriptions");
                     long noRows = table.RowCount;
 
@@ -177,7 +187,7 @@ namespace EvtMgrs
                 DTable table = null;
                 try
                 {
-                    db = DLibConnector.DLibAPI.GetMainDBase();
+                    db = this.dbase ?? DLibConnector.DLibAPI.GetMainDBase();
                     table = db.GetTable("descriptions");
                 }
                 catch (Exception ex)
@@ -200,7 +210,7 @@ namespace EvtMgrs
 
                     // One row is created for every pending entry up front. Rows left unused by
                     // skipped entries are removed below.
-                    lstRows = DLibConnector.DLibAPI.MainDBaseCreateNRows("descriptions", lstNewDescriptions.Count);
+                    lstRows = RowUtils.CreateNRows(lstNewDescriptions.Count, table, table.Info, table.NumFixedCols);
 
                     int processedRows = 0;
                     lock (this.lstDescriptions)

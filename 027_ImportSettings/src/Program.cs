@@ -681,8 +681,8 @@ namespace ImportSettings
                         Dictionary<string, List<FieldOperator>> opMap = new Dictionary<string, List<FieldOperator>>();
 
                         // Get computer logs columns windows.
-                        DLib.v2.DTableInfo eventsTableInfo = DLibConnector.DLibAPI.GetMainDBase().GetTable("events").Info;
-                        foreach (DLib.v2.DColInfo col in eventsTableInfo.Columns)
+                        DLibCommon.Meta.DTableInfo eventsTableInfo = DLibConnector.DLibAPI.GetMainDBase().GetTable("events").Info;
+                        foreach (DLibCommon.Meta.DColInfo col in eventsTableInfo.Columns)
                         {
                             opMap[col.Name] = new List<FieldOperator>();
                             switch (col.Type)
@@ -699,7 +699,7 @@ namespace ImportSettings
                                     opMap[col.Name].Add(FieldOperator.GT);
                                     // Local range is offered only for date columns that are not
                                     // stored as UTC.
-                                    if (col.SubType != DLib.v2.DColInfo.SubTypeCode.UTCDateTime)
+                                    if (col.SubType != DLibCommon.Meta.SubTypeCode.UTCDateTime)
                                         opMap[col.Name].Add(FieldOperator.INLOCALRANGE);
                                     break;
                                 default:
@@ -761,8 +761,8 @@ namespace ImportSettings
                     string srcFolder = cmdParams.FetchParamValue("sourceFolder");
 
                         // Check esm versions
-                    int currentVersion = ESMSettingsManager.GetVersionFromDataFolder(Config.DataFolder);
-                    int newVersion = ESMSettingsManager.GetVersionFromDataFolder(srcFolder);
+                    string currentVersion = ESMSettingsManager.GetVersionFromDataFolder(Config.DataFolder);
+                    string newVersion = ESMSettingsManager.GetVersionFromDataFolder(srcFolder);
 
                     // Load settings from folder
                     LANDETROLog.LogInfo("Loading settings from folder");

@@ -722,7 +722,7 @@ namespace DLibConnector
             return result;
         }
 
-        public static string TableAddQuery(IDTable crtTable, List<FilterLine> filterLines, DSortInfo sort, out int errorCode, out string errorMessage, EvaluationPolicy evaluationPolicy, QueryCompileMode queryCompileMode = QueryCompileMode.None)
+        public static string TableAddQuery(this IDTable crtTable, List<FilterLine> filterLines, DSortInfo sort, out int errorCode, out string errorMessage, EvaluationPolicy evaluationPolicy = EvaluationPolicy.Default, QueryCompileMode queryCompileMode = QueryCompileMode.None)
         {
             bool isEvents = TableIsEvents(crtTable);
             List<FilterLine> allowedLines = null;

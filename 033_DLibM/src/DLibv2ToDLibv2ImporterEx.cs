@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Filtering;
 using DLibCommon;
-using MiscUtils.Cmd;
+using CmdLineCommon;
 using DLibConnector;
 using DLibCommon.Interfaces;
 using DLibCommon.Meta;

@@ -68,7 +68,7 @@ namespace UpgradeWizard
             string importCommands = Config.DataFolder_Operational + "\\import_commands.dat";
             // Any earlier file of the same name is overwritten.
             File.WriteAllLines(importCommands, cmds);
-            Process p = Process.Start("processoutputviewer.exe", "/title:\"Importing settings\" /process:commandrunner.exe /arguments:/DisplayProgress");
+            Process p = Process.Start("ProcessOutputViewer.exe", "/title:\"Importing settings\" /process:commandrunner.exe /arguments:/DisplayProgress");
             // Waiting here makes the imported settings available to the refresh and encryption
             // reads below.
             p.WaitForExit();
@@ -90,7 +90,7 @@ namespace UpgradeWizard
                 // Only the argument string is encoded. The title and process name are passed as
                 // quoted plain text.
                 string cmdLine = String.Format("/title:\"{0}\" /process:\"{1}\" /argumentsEncoded:\"{2}\"", "Import Main Database data", "esmdlibm.exe", EncodeParam(args));
-                p = Process.Start("processoutputviewer.exe", cmdLine);
+                p = Process.Start("ProcessOutputViewer.exe", cmdLine);
                 // The main and backup imports run one after the other, each waiting for the
                 // previous one to finish.
                 p.WaitForExit();
@@ -103,7 +103,7 @@ namespace UpgradeWizard
                     args += String.Format(" /anonpass1:{0} /anonpass2:{1}", pass1, pass2);
                 }
                 string cmdLine = String.Format("/title:\"{0}\" /process:\"{1}\" /argumentsEncoded:\"{2}\"", "Import Backup Database data", "esmdlibm.exe", EncodeParam(args));
-                p = Process.Start("processoutputviewer.exe", cmdLine);
+                p = Process.Start("ProcessOutputViewer.exe", cmdLine);
                 p.WaitForExit();
             }
             this.Close();
@@ -204,7 +204,7 @@ namespace UpgradeWizard
                     // dump settings to file
                     string importCommands = Config.DataFolder_Operational + "\\import_commands.dat";
                     File.WriteAllLines(importCommands, cmds);
-                    Process p = Process.Start("processoutputviewer.exe", "/title:\"Importing settings\" /process:commandrunner.exe /arguments:/DisplayProgress");
+                    Process p = Process.Start("ProcessOutputViewer.exe", "/title:\"Importing settings\" /process:commandrunner.exe /arguments:/DisplayProgress");
                     p.WaitForExit();
 
                     //Import license also, if present.

@@ -7,6 +7,14 @@ namespace selmcrmi.DbStructure
     {
         // Windows event logs (Application, Security, System, ...).
         EventLog = 1,
+        LT_EventLog = EventLog,
+        LT_EventLogVista = 2,
+        LT_ActiveMonitoring = 3,
+        LT_Syslog = 4,
+        LT_SNMPTrap = 5,
+        LT_W3C = 6,
+        LT_SQLAudit = 9,
+        LT_OracleAudit = 10,
         // Custom event logs; the extended custom logs, (LogType)8, share their index sequence.
         ltCustom = 7
     }

@@ -37,7 +37,7 @@ namespace selmcrmi.RulesConfig
     /// stored, the tree is the root "All rules" with one folder per kind of event source, with
     /// ids fixed so that every program names them alike.
     /// </summary>
-    public static class RulesConfig
+    public static partial class RulesConfig
     {
         public const string FOLDER_WINDOWS = "Windows Events";
         public const string FOLDER_SQL = "SQL Server Audit";

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using selmcrmi.FiltersSettings;
 using selmcrmi.ProfilesSettings;
+using selmcrmi.RulesConfig;
 
 namespace selmcrmi.RulesSettings
 {
@@ -9,22 +11,35 @@ namespace selmcrmi.RulesSettings
     /// </summary>
     public class RuleInfo
     {
+        public RuleInfo()
+        {
+            Conditions = new List<FilterCondition>();
+        }
+
         public Guid Id { get; set; }
         public Guid ProfileId { get; set; }
         public string Name { get; set; }
         public int Priority { get; set; }
         public bool Enabled { get; set; }
+        public Rule.Classifications Classification { get; set; }
+
+        /// <summary>The events the rule takes, its conditions ANDed (one child each, in order).</summary>
+        public List<FilterCondition> Conditions { get; private set; }
     }
 
     /// <summary>
     /// The rules of the legacy profiles: "ESM Settings.Profile Rules", one child per rule id with
-    /// the properties of RuleInfo.
+    /// the properties of RuleInfo and its conditions (FiltersSettings).
     /// </summary>
     public class RulesManager
     {
         public List<RuleInfo> GetRulesForProfile(Guid profileId)
         {
-            return ProfilesManager.Load<RuleInfo>("ESM Settings.Profile Rules").FindAll(r => r.ProfileId == profileId);
+            DObj stored = ConfigMgr.GetObject("ESM Settings.Profile Rules");
+            List<RuleInfo> rules = ProfilesManager.Load<RuleInfo>(stored.Path).FindAll(r => r.ProfileId == profileId);
+            foreach (RuleInfo rule in rules)
+                rule.Conditions.AddRange(FiltersSettings.FiltersSettings.ReadConditions(stored.Objs[rule.Id.ToString()]));
+            return rules;
         }
     }
 }
