@@ -61,7 +61,7 @@ namespace selmcrmi
 
         public static string ReportsLogoPath
         {
-            get { return Path.Combine(DataFolder, "Reports", "logo.png"); }
+            get { return Path.Combine(DataFolder, "Graphics", "logo_reports.png"); }
         }
 
         public const string DashboardDbName = "Dashboard.sdf";

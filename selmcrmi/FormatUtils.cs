@@ -11,6 +11,17 @@ namespace selmcrmi
     /// </summary>
     public static class FormatUtils
     {
+        /// <summary>
+        /// How dates and times are written for people (reports): a date, a time, a date with its
+        /// time; a date and a time joined by DateTimePatternShort.
+        /// </summary>
+        public const string DateFormatShort = "yyyy-MM-dd";
+        public const string TimeFormatShort = "HH:mm:ss";
+        public const string TimeFormatExtraShort = "HH:mm";
+        public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+        public const string DateFormatExtraLong = "yyyy-MM-dd HH:mm:ss";
+        public const string DateTimePatternShort = "{0} {1}";
+
         public static DateTime ParseDate(string text)
         {
             return DateTime.Parse(text, CultureInfo.InvariantCulture);

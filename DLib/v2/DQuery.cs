@@ -21,11 +21,13 @@ namespace DLib.v2
         public DSorter(IDTable table, ComparerDirection direction, string columnName)
         {
             ColumnNo = table.Info.GetColNoByName(columnName);
+            SortInfo = new DSortInfo { Direction = direction, ColumnName = columnName };
             m_comparer = new ByteTypeComparer(table.Info.GetColumnType(ColumnNo), direction);
             m_direction = (int)direction;
         }
 
         public short ColumnNo { get; private set; }
+        public DSortInfo SortInfo { get; private set; }
 
         public byte[] GetKey(DRow row)
         {
@@ -56,9 +58,18 @@ namespace DLib.v2
         private DQueryProgressNode m_progress = new DQueryProgressNode(DQueryOperationType.QueryRoot, 1, null);
         private volatile bool m_stop;
 
+        /// <summary>
+        /// A query a client builds (the reports) to hand to the server with DTableQueries.AddQuery.
+        /// </summary>
+        public DQuery(IDTable table, List<FilterLine> lines, DSorter sorter = null)
+            : this(table, lines ?? new List<FilterLine>(), sorter, QueryCompileMode.AddNotDeletedCondition)
+        {
+        }
+
         public DQuery(IDTable table, List<FilterLine> lines, DSorter sorter, QueryCompileMode mode)
         {
             Id = Guid.NewGuid().ToString();
+            Lines = lines;
             HasFilter = lines.Count > 0;
             m_evaluator = FilterApi.InitFilterEvaluator(lines, table);
             Sorter = sorter;
@@ -66,6 +77,7 @@ namespace DLib.v2
         }
 
         public string Id { get; private set; }
+        public List<FilterLine> Lines { get; private set; }
         public bool HasFilter { get; private set; }
         public DSorter Sorter { get; private set; }
         public QueryCompileMode Mode { get; private set; }

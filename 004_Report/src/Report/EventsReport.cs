@@ -10,8 +10,10 @@ using System.Xml;
 using System.Web;
 using Filtering;
 using DLib.v2;
-using DLib.v2.Filter;
-using DLib.Common;
+using DLibCommon;
+using DLibCommon.FilterEval;
+using DLibCommon.Meta;
+using DLibCommon.Row;
 using CommonUtils;
 using CommonUtils.Reporter;
 using selmcrmi;
@@ -19,7 +21,9 @@ using selmcrmi.Reporting;
 using selmcrmi.FilteringConfig;
 using EvtMgrs;
 using DevExpress.XtraCharts;
-using DataRow = DLib.v2.DataRow;
+using DataRow = DLibCommon.Row.DataRow;
+using DBase = DLibCommon.Interfaces.IDBase;
+using DTable = DLibCommon.Interfaces.IDTable;
 
 namespace Report
 {
@@ -202,11 +206,11 @@ namespace Report
                     {
                         if (reportInfo.IsSortAscending)
                         {
-                            dquery = new DQuery(dtable, reportInfo.Restrictions, new DSorter(dtable, DLib.Common.ComparerDirection.Ascending, sortColumn.Definitions[0].Name));
+                            dquery = new DQuery(dtable, reportInfo.Restrictions, new DSorter(dtable, ComparerDirection.Ascending, sortColumn.Definitions[0].Name));
                         }
                         else
                         {
-                            dquery = new DQuery(dtable, reportInfo.Restrictions, new DSorter(dtable, DLib.Common.ComparerDirection.Descending, sortColumn.Definitions[0].Name));
+                            dquery = new DQuery(dtable, reportInfo.Restrictions, new DSorter(dtable, ComparerDirection.Descending, sortColumn.Definitions[0].Name));
                         }
                     }
                     else
@@ -923,10 +927,10 @@ namespace Report
                     if (sibling.HasCol(definition.Name))
                     {
                         short colNo = dtinfo.GetColNoByName(definition.Name);
-                        // A raw column is returned as stored, except that raw DateTime values use
+                        // A raw column (no subtype) is returned as stored, except that raw DateTime values use
                         // the long date format. Date and Time subtypes use the short formats, and
                         // any other subtype yields an empty string.
-                        if (dtinfo.Columns[colNo].SubType == DColInfo.SubTypeCode.Raw)
+                        if (dtinfo.Columns[colNo].SubType == SubTypeCode.None)
                         {
                             value = sibling.GetValue(definition.Name).ToString();
                             if (dtinfo.Columns[colNo].Type == TypeCode.DateTime)
@@ -939,11 +943,11 @@ namespace Report
                         {
                             switch (dtinfo.Columns[colNo].SubType)
                             {
-                                case DColInfo.SubTypeCode.Date:
+                                case SubTypeCode.Date:
                                     DateTime dt1 = (DateTime)sibling.GetValue(definition.Name);
                                     value = dt1.ToString(FormatUtils.DateFormatShort);
                                     break;
-                                case DColInfo.SubTypeCode.Time:
+                                case SubTypeCode.Time:
                                     DateTime dt2 = (DateTime)sibling.GetValue(definition.Name);
                                     value = dt2.ToString(FormatUtils.TimeFormatShort);
                                     break;

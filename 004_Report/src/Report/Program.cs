@@ -8,14 +8,13 @@ using AlerterDataProtocols;
 using Alerter;
 using CommonUtils.Reporter;
 using CmdLineCommon;
-using DevExpress.XtraCharts;
 using General;
 using monitorop;
+using MonitorData = monitorop.MonitorData;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 using selmcrmi.FilteringConfig;
 using selmcrmi.Reporting;
-using selmcrmi.UIHelpers;
 using DLib;
 using Report.Properties;
 
@@ -894,7 +893,7 @@ namespace Report
                     Utils.DisplayProgressInfo(5, 5, 100, string.Format(Resources.OPEN_REPORT_X, statsFile, "html"), "");
                     Console.WriteLine(string.Format(Resources.OPEN_T_REPORT_X, "HTML", statsFile, "html"));
                     LANDETROLog.LogInfo(string.Format(Resources.OPEN_T_REPORT_X, "HTML", statsFile, "html"));
-                    Process.Start("IExplore.exe", m_exportFolder + "\\" + statsFile + ".html");
+                    Utils.OpenFile("IExplore.exe", m_exportFolder + "\\" + statsFile + ".html");
                 }
 
                 if (m_csvFormat)
@@ -902,7 +901,7 @@ namespace Report
                     Utils.DisplayProgressInfo(5, 5, 100, string.Format(Resources.OPEN_REPORT_X, statsFile, "csv"), "");
                     Console.WriteLine(string.Format(Resources.OPEN_T_REPORT_X, "CSV", statsFile, "csv"));
                     LANDETROLog.LogInfo(string.Format(Resources.OPEN_T_REPORT_X, "CSV", statsFile, "csv"));
-                    Process.Start("notepad.exe", m_exportFolder + "\\" + statsFile + ".csv");
+                    Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + statsFile + ".csv");
                 }
             }
             else
@@ -946,7 +945,7 @@ namespace Report
                             Console.WriteLine(Resources.CONFIGURATION_HAS_NOT_CHANGED);
                             Console.WriteLine(string.Format(Resources.OPEN_REPORT_X, reportName, "html"));
                             Utils.DisplayProgressInfo(1, 1, 100, string.Format(Resources.OPEN_REPORT_X, m_computerName + "-Rules", "html"), "");
-                            Process.Start("IExplore.exe",
+                            Utils.OpenFile("IExplore.exe",
                                           m_exportFolder + "\\" + m_computerName + "-Rules.html");
                             // Returning here also skips the CSV check and any /group handling.
                             return;
@@ -963,7 +962,7 @@ namespace Report
                     {
                         if (File.Exists(m_exportFolder + "\\" + reportName + ".csv"))
                         {
-                            Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                            Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                         }
                         else
                         {
@@ -992,7 +991,7 @@ namespace Report
                         ConfigurationReport.GenerateComputerReport(m_exportFolder, computerInfo);
                         
                         Utils.DisplayProgressInfo(3, 3, 100, string.Format(Resources.OPEN_REPORT_X, m_computerName + "-Rules", "html"), "");
-                        Process.Start("IExplore.exe",
+                        Utils.OpenFile("IExplore.exe",
                                   m_exportFolder + "\\" + m_computerName + "-Rules.html");
                     }
 
@@ -1002,7 +1001,7 @@ namespace Report
                         computers.Add(computerInfo);
                         reportName = "Computer_" + computerInfo.Name;
                         ConfigurationReport.ExportConfigurationReportToCSV(computers, reportName);
-                        Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                        Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                     }
 
                     // LastReport is saved in UTC after a build, so the next run on the same day
@@ -1027,7 +1026,7 @@ namespace Report
                             Console.WriteLine(Resources.CONFIGURATION_HAS_NOT_CHANGED);
                             Console.WriteLine(string.Format(Resources.OPEN_REPORT_X, reportName, "html"));
                             Utils.DisplayProgressInfo(1, 1, 100, string.Format(Resources.OPEN_REPORT_X, reportName, "html"), "");
-                            Process.Start("IExplore.exe",
+                            Utils.OpenFile("IExplore.exe",
                                           m_exportFolder + "\\" + reportName + ".html");
                             return;
                         }
@@ -1043,7 +1042,7 @@ namespace Report
                     {
                         if (File.Exists(m_exportFolder + "\\" + reportName + ".csv"))
                         {
-                            Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                            Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                         }
                         else
                         {
@@ -1078,18 +1077,15 @@ namespace Report
                             Utils.DisplayProgressInfo(8, 7, 70, Resources.GENERATE_COMPUTERS_REPORT, "");
                             ConfigurationReport.GenerateComputersReport(computers, reportName);
                             Utils.DisplayProgressInfo(8, 8, 100, string.Format(Resources.OPEN_REPORT_X, "computerGroup_" + m_groupName, "html"), "");
-                            // The file is opened as "computerGroup_" while reportName uses
-                            // "ComputerGroup_". The names differ only in case, which Windows paths
-                            // ignore.
-                            Process.Start("IExplore.exe",
-                                          m_exportFolder + "\\computerGroup_" + m_groupName + ".html");
+                            Utils.OpenFile("IExplore.exe",
+                                          m_exportFolder + "\\" + reportName + ".html");
                         }
 
                         if (m_csvFormat)
                         {
                             Console.WriteLine(string.Format(Resources.GENERATING_T_REPORT_FOR_GROUP_X, "CSV", m_groupName));
                             ConfigurationReport.ExportConfigurationReportToCSV(computers, reportName);
-                            Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                            Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                         }
 
                         reportInfo.LastReport = DateTime.UtcNow;
@@ -1116,7 +1112,7 @@ namespace Report
                             Console.WriteLine(Resources.CONFIGURATION_HAS_NOT_CHANGED);
                             Console.WriteLine(string.Format(Resources.OPEN_REPORT_X, reportName, "html"));
                             Utils.DisplayProgressInfo(1, 1, 100, string.Format(Resources.OPEN_REPORT_X, reportName, "html"), "");
-                            Process.Start("IExplore.exe",
+                            Utils.OpenFile("IExplore.exe",
                                           m_exportFolder + "\\" + reportName + ".html");
                             return;
                         }
@@ -1132,7 +1128,7 @@ namespace Report
                     {
                         if (File.Exists(m_exportFolder + "\\" + reportName + ".csv"))
                         {
-                            Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                            Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                         }
                         else
                         {
@@ -1159,14 +1155,14 @@ namespace Report
                         Utils.DisplayProgressInfo(8, 7, 60, Resources.GENERATE_COMPUTERS_REPORT, "");
                         ConfigurationReport.GenerateComputersReport(computers, reportName);
                         Utils.DisplayProgressInfo(8, 8, 100, string.Format(Resources.OPEN_REPORT_X, "computers", "html"), "");
-                        Process.Start("IExplore.exe", m_exportFolder + "\\" + "computers.html");
+                        Utils.OpenFile("IExplore.exe", m_exportFolder + "\\" + "computers.html");
                     }
 
                     if (m_csvFormat)
                     {
                         Console.WriteLine(string.Format(Resources.GENERATING_PARAM_REPORT_FOR_ALL_COMPUTERS, "CSV"));
                         ConfigurationReport.ExportConfigurationReportToCSV(computers, reportName);
-                        Process.Start("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
+                        Utils.OpenFile("notepad.exe", m_exportFolder + "\\" + reportName + ".csv");
                     }
 
                     reportInfo.LastReport = DateTime.UtcNow;

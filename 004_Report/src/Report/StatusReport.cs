@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using selmcrmi;
 using System.Windows.Forms;
-using EvtMgrs;
 using System.IO;
 using selmcrmi.ComputersSettings;
 using System.Web.UI;
@@ -31,7 +30,7 @@ namespace Report
         /// Shared scratch fields that each loop iteration overwrites. They hold only the group of
         /// the last computer or server that was processed.
         /// </summary>
-        private static ComputersSettings.ComputerGroupInfo m_groupInfo;
+        private static ComputerGroupInfo m_groupInfo;
         private static SQLGroupInfo m_sqlGroupInfo;
         private static XMLStatisticsWriter m_statsMgr = new XMLStatisticsWriter(false);
         /// <summary>

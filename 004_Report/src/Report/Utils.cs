@@ -2,6 +2,7 @@
 using System;
 
 
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 
@@ -36,6 +37,19 @@ namespace Report
             CmdLineCommon.ProgressUtils.DisplayProgress();
         }
         
+        /// <summary>
+        /// Opens a report with the viewer the code names (IExplore.exe, notepad.exe); without
+        /// Windows, with the desktop's opener xdg-open (Debian's xdg-utils), the path's
+        /// backslashes made slashes. Neither is waited for.
+        /// </summary>
+        public static void OpenFile(string viewer, string file)
+        {
+            if (Path.DirectorySeparatorChar == '\\')
+                Process.Start(viewer, file);
+            else
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + file.Replace('\\', '/') + "\"") { UseShellExecute = false });
+        }
+
         public static void ShowMessage(string message)
         {
             Console.WriteLine( message );
