@@ -66,7 +66,7 @@ namespace ESMTests
         /// <summary>
         /// Empty settings, and the groups and computers given as "group:computer,computer".
         /// </summary>
-        static ComputersManager Settings(params string[] groups)
+        internal static ComputersManager Settings(params string[] groups)
         {
             if (Directory.Exists(ConfigMgr.SettingsFolder))
                 Directory.Delete(ConfigMgr.SettingsFolder, true);
@@ -493,7 +493,9 @@ namespace ESMTests
             string report = Path.Combine(home, "esmreport.exe");
             string argsFile = Path.Combine(Path.GetTempPath(), "esm-report-args.txt");
             File.Delete(argsFile);
-            // A report program that keeps its arguments, one a line, run by the viewer.
+            // A report program that keeps its arguments, one a line, run by the viewer in place
+            // of esmreport.exe, which is put back afterwards.
+            File.Move(report, report + ".real");
             File.WriteAllText(report, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + report).WaitForExit();
             List<string[]> requests = new List<string[]>();
@@ -525,6 +527,7 @@ namespace ESMTests
             finally
             {
                 File.Delete(report);
+                File.Move(report + ".real", report);
             }
 
             string pc02 = manager.GetComputerByName("PC02").Id.ToString();

@@ -40,14 +40,16 @@ namespace Report
         /// <summary>
         /// Opens a report with the viewer the code names (IExplore.exe, notepad.exe); without
         /// Windows, with the desktop's opener xdg-open (Debian's xdg-utils), the path's
-        /// backslashes made slashes. Neither is waited for.
+        /// backslashes made slashes. Neither is waited for, nor holds this program's output (which
+        /// ProcessOutputViewer reads to its end).
         /// </summary>
         public static void OpenFile(string viewer, string file)
         {
             if (Path.DirectorySeparatorChar == '\\')
                 Process.Start(viewer, file);
             else
-                Process.Start(new ProcessStartInfo("xdg-open", "\"" + file.Replace('\\', '/') + "\"") { UseShellExecute = false });
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + file.Replace('\\', '/') + "\"") {
+                    UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
         }
 
         public static void ShowMessage(string message)
