@@ -12,13 +12,13 @@ namespace selmcrmi
     public static class FormatUtils
     {
         /// <summary>
-        /// How dates and times are written for people (reports): a date, a time, a date with its
-        /// time; a date and a time joined by DateTimePatternShort.
+        /// How dates and times are written for people (alerts, reports): a date, a time, a date
+        /// with its time; a date and a time joined by DateTimePatternShort.
         /// </summary>
         public const string DateFormatShort = "yyyy-MM-dd";
         public const string TimeFormatShort = "HH:mm:ss";
-        public const string TimeFormatExtraShort = "HH:mm";
         public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+        public const string TimeFormatExtraShort = "HH:mm";
         public const string DateFormatExtraLong = "yyyy-MM-dd HH:mm:ss";
         public const string DateTimePatternShort = "{0} {1}";
 

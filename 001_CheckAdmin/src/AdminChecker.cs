@@ -4,7 +4,6 @@ using System.Collections;
 using System.Threading;
 using System.IO;
 using System.Globalization;
-using Logger;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 
@@ -107,6 +106,8 @@ namespace CheckAdmin
         {
             // Create the maintenance thread - the timer
             managementThread = new Thread(ManageSnapshotsThreadFunction);
+            // Nothing ends its loop, so it must not keep the program from ending.
+            managementThread.IsBackground = true;
             // The list with domain groups which contain a machine which is admin locally
             groupDomainsThatAreAdminLocally = Hashtable.Synchronized(new Hashtable());
             // THe library with domain snapshots

@@ -217,7 +217,7 @@ namespace ESMTests
                 rows[i].SetValue("time", DateTime.Now);
                 rows[i].SetValue("monitored machine", machine);
                 rows[i].SetValue("log name", "Security");
-                rows[i].SetValue("event id", 4630 - i);
+                rows[i].SetValue("event id", new[] { 4648, 4634, 4625, 4624 }[i]);
             }
             Assert.True(DLibAPI.MainDBaseInsertNRows("events", rows));
             string output = Path.Combine(ReportTests.Home, "Reports", "events.html");
@@ -227,8 +227,8 @@ namespace ESMTests
             ReportTests.Run("esmreport.exe", "/type:events /repid:5b6e0c1e-3f4a-4c55-9d0e-0a1b2c3d4e03 /datefrom:2001-01-01 /dateto:2001-01-03 /format:PDF \"/target:" + output + "\"");
             string html = File.ReadAllText(output);
             Assert.Contains("3 events match the report.", html);
-            Assert.Contains("<td>4628</td></tr>\n<tr class='Alternate'><td>2001-01-02", html);
-            Assert.DoesNotContain("4627", html);
+            Assert.Contains("<td>4625</td><td>An account failed to log on.</td></tr>\n<tr class='Alternate'><td>2001-01-02", html);
+            Assert.DoesNotContain("<td>4624</td>", html);
             Assert.Contains("<img src='data:image/png;base64,", html);
             Assert.StartsWith("%PDF", File.ReadAllText(output.Replace(".html", ".pdf")));
 
