@@ -11,6 +11,7 @@ using monitorop.MonitorData;
 using ProcessOutputViewer;
 using selmcrmi;
 using selmcrmi.Reporting;
+using selmcrmi.UsersSettings;
 using Xunit;
 
 namespace ESMTests
@@ -236,6 +237,44 @@ namespace ESMTests
             html = File.ReadAllText(output);
             Assert.Contains("<tr><td>" + machine + "</td><td>4</td><td>100.00%</td></tr>", html);
             Assert.Contains("<img src='data:image/png;base64,", html);
+        }
+
+        /// <summary>
+        /// As the monitor service starts a report that is due: its PDF mailed to the users of its
+        /// schedule through the alerter plug-in.
+        /// </summary>
+        [Fact]
+        public void AScheduledReportIsMailedAsPDFToTheUsersOfItsSchedule()
+        {
+            ComputersTests.Settings();
+            string definitions = File.ReadAllText(ReportHelper.ReportsHeaderFile);
+            string output = Path.Combine(ReportTests.Home, "Reports", "scheduled.html");
+            Directory.CreateDirectory(Path.GetDirectoryName(output));
+            using (SmtpListener smtp = new SmtpListener(false))
+            {
+                AlerterTests.AddServer("local", smtp.Port);
+                User ann = new User() { Id = Guid.NewGuid(), Name = "ann", EmailAddress = "ann@example.com" };
+                new UsersManager().UpdateUser(ann);
+                ConfigMgr.FlushSettings();
+                List<ReportHeader> headers = ReportHelper.ReadData();
+                headers.Find(r => r.Name == "Events list").ScheduleInfo = new ScheduleInfo { Enabled = true, SendByEmail = true, EmailUsers = { ann.Id } };
+                ReportHelper.SaveData(headers);
+                try
+                {
+                    ReportTests.Run("esmreport.exe", "/type:events /repid:5b6e0c1e-3f4a-4c55-9d0e-0a1b2c3d4e03 /format:PDF /scheduled \"/target:" + output + "\"");
+                }
+                finally
+                {
+                    File.WriteAllText(ReportHelper.ReportsHeaderFile, definitions);
+                    ComputersTests.Settings();
+                }
+
+                SmtpListener.Mail mail = Assert.Single(smtp.WaitForMails(1));
+                Assert.Equal(new[] { "ann@example.com" }, mail.To);
+                Assert.Contains("Subject: Report Events list generated at ", mail.Decoded());
+                Assert.Contains("The report is attached.", mail.Decoded());
+                Assert.Contains("scheduled.pdf", mail.Data);
+            }
         }
     }
 }
