@@ -45,14 +45,12 @@ namespace DevExpress.XtraCharts
 
     public class CustomDrawSeriesPointEventArgs : EventArgs
     {
-        public CustomDrawSeriesPointEventArgs(Series series, SeriesPoint point, string labelText)
+        public CustomDrawSeriesPointEventArgs(SeriesPoint point, string labelText)
         {
-            Series = series;
             SeriesPoint = point;
             LabelText = labelText;
         }
 
-        public Series Series { get; private set; }
         public SeriesPoint SeriesPoint { get; private set; }
         public string LabelText { get; set; }
     }
@@ -91,7 +89,7 @@ namespace DevExpress.XtraCharts
                     double max = 0, sum = 0;
                     foreach (SeriesPoint point in series.Points)
                     {
-                        CustomDrawSeriesPointEventArgs e = new CustomDrawSeriesPointEventArgs(series, point, point.Argument + ": " + point.Values[0]);
+                        CustomDrawSeriesPointEventArgs e = new CustomDrawSeriesPointEventArgs(point, point.Argument + ": " + point.Values[0]);
                         if (CustomDrawSeriesPoint != null)
                             CustomDrawSeriesPoint(this, e);
                         labels.Add(e.LabelText);

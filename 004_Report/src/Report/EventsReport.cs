@@ -927,9 +927,9 @@ namespace Report
                     if (sibling.HasCol(definition.Name))
                     {
                         short colNo = dtinfo.GetColNoByName(definition.Name);
-                        // A raw column (no subtype) is returned as stored, except that raw DateTime values use
-                        // the long date format. Date and Time subtypes use the short formats, and
-                        // any other subtype yields an empty string.
+                        // A raw column (no subtype) is returned as stored, except that raw
+                        // DateTime values use the long date format. Date and Time subtypes use the
+                        // short formats, and any other subtype yields an empty string.
                         if (dtinfo.Columns[colNo].SubType == SubTypeCode.None)
                         {
                             value = sibling.GetValue(definition.Name).ToString();
