@@ -8,7 +8,6 @@ using selmcrmi;
 using selmcrmi.DbStructure;
 using selmcrmi.FilteringConfig;
 using CommonUtils;
-using DLib;
 using ConfigCustomLogs;
 using ScanningProfiles.PropertyPages;
 #endregion

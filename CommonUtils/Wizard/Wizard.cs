@@ -40,6 +40,17 @@ namespace CommonUtils.Wizard
 
         public event PageEventHandler CloseFromBack;
 
+        /// <summary>
+        /// The page is shown after Next on the page before it.
+        /// </summary>
+        public event EventHandler ShowFromNext;
+
+        internal void OnShowFromNext()
+        {
+            if (ShowFromNext != null)
+                ShowFromNext(this, EventArgs.Empty);
+        }
+
         internal void OnCloseFromNext(PageEventArgs e)
         {
             if (CloseFromNext != null)
@@ -144,6 +155,14 @@ namespace CommonUtils.Wizard
             btnNext.Text = page.IsFinishPage || index == Pages.Count - 1 ? "&Finish" : "&Next >";
         }
 
+        /// <summary>
+        /// Shows the page (after the pages were reordered, say).
+        /// </summary>
+        public void NextTo(WizardPage page)
+        {
+            ActivatePage(page);
+        }
+
         private void btnNext_Click(object sender, EventArgs e)
         {
             if (current == null)
@@ -161,6 +180,7 @@ namespace CommonUtils.Wizard
             else if (args.Page != null && args.Page != current)
             {
                 ActivatePage(args.Page);
+                args.Page.OnShowFromNext();
             }
         }
 

@@ -8,7 +8,10 @@ namespace selmcrmi.DbStructure
         // Windows event logs (Application, Security, System, ...).
         EventLog = 1,
         // Custom event logs; the extended custom logs, (LogType)8, share their index sequence.
-        ltCustom = 7
+        ltCustom = 7,
+        Custom = ltCustom,
+        CustomLog = ltCustom,
+        CustomAppLog = 8
     }
 
     /// <summary>

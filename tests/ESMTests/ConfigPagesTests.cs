@@ -88,7 +88,7 @@ namespace ESMTests
         /// <summary>
         /// The messages of the audit events in the main database.
         /// </summary>
-        static List<string> AuditEvents()
+        internal static List<string> AuditEvents()
         {
             IDTable table = DLibAPI.MainDBaseGetTable("events");
             int errorCode;

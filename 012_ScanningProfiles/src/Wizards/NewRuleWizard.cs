@@ -209,7 +209,7 @@ namespace ScanningProfiles.Wizards
                 log.Index = Math.Max(DbStructureInfo.GetMaxIndexForType(log.Type), DbStructureInfo.GetMaxIndexForType(LogType.CustomAppLog)) + 1;
                 DbStructureInfo.AddLogTableInfo(log);
                 CustomLogsFilters.AddCustomLogFilter(log.LogName);
-                int id = log.Id;
+                Guid id = log.Id;
 
 				logsCheckTreeView.RefreshTree();
                 CustomLogAdded = true;
