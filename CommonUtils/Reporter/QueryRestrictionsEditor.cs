@@ -30,6 +30,8 @@ namespace CommonUtils.Reporter
 
         public QueryRestrictionsEditor()
         {
+            // The size the children's anchors start from.
+            Size = new Size(360, 210);
             lvConditions = new ListView { Name = "lvConditions", View = View.Details, FullRowSelect = true, HideSelection = false, MultiSelect = false,
                 Location = new Point(0, 0), Size = new Size(360, 150), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom };
             lvConditions.Columns.Add("Field", 110);
@@ -54,7 +56,6 @@ namespace CommonUtils.Reporter
             btnUpdate.Click += delegate { UpdateCondition(); };
             btnRemove.Click += delegate { RemoveCondition(); };
             Controls.AddRange(new Control[] { lvConditions, cbField, cbOperator, txtValue, cbLink, btnAdd, btnUpdate, btnRemove });
-            Size = new Size(360, 210);
         }
 
         public event EventHandler DataChanged;

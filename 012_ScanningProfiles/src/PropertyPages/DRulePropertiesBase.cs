@@ -108,6 +108,17 @@ namespace ScanningProfiles.PropertyPages
             numInterval.Value = Math.Max(0, Rule.ThresholdInterval);
             IsDirty = IsNew;
             base.OnLoad(e);
+            // The controls of the tabs not shown yet are made now, so that those that fill
+            // themselves when made (the logs tree) hold the rule's values before OK.
+            foreach (TabPage page in tabProperties.TabPages)
+                CreateHandles(page);
+        }
+
+        private static void CreateHandles(Control control)
+        {
+            IntPtr handle = control.Handle;
+            foreach (Control child in control.Controls)
+                CreateHandles(child);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
