@@ -11,6 +11,21 @@ namespace selmcrmi
     /// </summary>
     public static class FormatUtils
     {
+        /// <summary>
+        /// The patterns dates and times are shown in (DateTime.ToString); what they give reads back
+        /// with the Parse methods.
+        /// </summary>
+        public const string FormatDate = "yyyy-MM-dd";
+        public const string FormatTime = "HH:mm:ss";
+        public const string DateFormatShort = "yyyy-MM-dd";
+        public const string TimeFormatShort = "HH:mm";
+        public const string DateFormatExtraLong = "yyyy-MM-dd HH:mm:ss";
+
+        public static string FormatNumber(long number)
+        {
+            return number.ToString("N0");
+        }
+
         public static DateTime ParseDate(string text)
         {
             return DateTime.Parse(text, CultureInfo.InvariantCulture);
@@ -34,7 +49,7 @@ namespace selmcrmi
         /// to" is Equal to with the line's NegateResult set.
         /// </summary>
         private static readonly string[] OperatorTexts = { "Equal to", "Less than", "Greater than", "Contains", "Like",
-            "Value in list", "Occurred", "Matches", "In local range", "In IP range" };
+            "Value in list", "occurred", "Matches", "In local range", "In IP range" };
 
         public static string FormatFieldOperator(FieldOperator fieldOperator)
         {

@@ -251,7 +251,7 @@ namespace ConfigDatabase
                 // unchanged.
                 selmcrmi.DbConnections.DbConnsMgr.MainFileStorage = f.FileConnection;
                 // Asks the browser page to refresh so it picks up the new storage folder.
-                Framework.SendRequest(ID, "idBrowser", 
+                Framework.SendRequest(ID, "idWinBrowser", 
                     "refresh", false, "");
             }
 

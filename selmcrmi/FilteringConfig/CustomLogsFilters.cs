@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace selmcrmi.FilteringConfig
 {
@@ -12,6 +13,23 @@ namespace selmcrmi.FilteringConfig
         private static DObj Filters
         {
             get { return ConfigMgr.GetObject("ESM Settings.Filters.Custom Logs"); }
+        }
+
+        /// <summary>
+        /// The filters as the events browser shows them, after its other queries: the events whose
+        /// "log name" is the log's.
+        /// </summary>
+        public static List<Filter> GetCustomLogsFilters()
+        {
+            List<Filter> filters = new List<Filter>();
+            foreach (KeyValuePair<string, DObj> child in Filters.Objs)
+            {
+                Filter filter = new Filter { Id = new Guid(child.Key), Name = child.Value.Get("Name", ""), Priority = 1000 };
+                filter.Lines.Add(new FilterLine { FieldName = "log name", DisplayName = "Log Name", FieldOperator = FieldOperator.EQUAL,
+                    FieldType = FieldType.STRING, StringValue = child.Value.Get("LogName", ""), DisplayValue = child.Value.Get("LogName", "") });
+                filters.Add(filter);
+            }
+            return filters;
         }
 
         public static void AddCustomLogFilter(string logName)

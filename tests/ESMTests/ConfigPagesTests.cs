@@ -368,7 +368,7 @@ namespace ESMTests
                 DbConnsMgr.MainFileStorage = before;
             }
             Assert.Equal(before.Path, shown);
-            Assert.Contains("idBrowser refresh ", framework.Requests);
+            Assert.Contains("idWinBrowser refresh ", framework.Requests);
         }
 
         [Fact]

@@ -156,7 +156,7 @@ namespace ESMTests
             bool quickSetupShown = false;
             string[] tabs = null, menus = null, fileMenu = null;
             int sections = 0;
-            object emptyPane = "not selected", toConfigurations = null, toMissingPage = null, licIsExpired = null;
+            object emptyPane = "not selected", toConfigurations = null, toMissingPage = null, toBrowser = "not sent", licIsExpired = null;
             Exception failure = null;
             UiThread.Run(() =>
             {
@@ -201,6 +201,7 @@ namespace ESMTests
                     emptyPane = page.ActivePagePart;
                     toConfigurations = page.Framework.SendRequest("test", "idConfigurations", "refresh", false);
                     toMissingPage = page.Framework.SendRequest("test", "idMonitor", "select", false);
+                    toBrowser = page.Framework.SendRequest("idConfigCustomLogs", "idWinBrowser", "refreshCustomLogs", false, null);
                     licIsExpired = page.Framework.GetSharedObject("licIsExpired");
 
                     file.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == "E&xit").PerformClick();
@@ -213,7 +214,7 @@ namespace ESMTests
             Assert.True(splashFirst);
             Assert.Equal("The license key is not valid.", reminderStatus);
             Assert.True(quickSetupShown);
-            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "&General" }, tabs);
+            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "&Events Browser", "&General" }, tabs);
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);
@@ -221,6 +222,8 @@ namespace ESMTests
             Assert.Null(emptyPane);
             Assert.Null(toConfigurations);
             Assert.IsAssignableFrom<Exception>(toMissingPage);
+            // The custom logs' request reaches the events browser (loaded for it).
+            Assert.Null(toBrowser);
             Assert.Equal(true, licIsExpired);
         }
 

@@ -355,7 +355,8 @@ namespace DLibCommon.Row
         {
             if (colNo < m_tableInfo.NumFixedCols && colNo >= 0)
             {
-                return this.Values[colNo];
+                // A fixed column never set reads as an empty array too.
+                return this.Values[colNo] ?? new byte[0];
             }
             else
             {

@@ -4,10 +4,9 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.IO;
 using System.Net;
-using DLib.Config;
 using selmcrmi.FilteringConfig;
-using DLib.Common;
-using DLib.v2;
+using DLibCommon;
+using DLibCommon.Row;
 using selmcrmi;
 using FilteringConfig = selmcrmi.FilteringConfig;
 
@@ -546,9 +545,8 @@ namespace EventsBrowser.Data
         /// </summary>
         public void DoWork()
         {
-            // Definitions are read from the folder built by FILTER_PATH_TEMPLATE using
-            // TABLEDEFINITION_PATH as the sub-name.
-            string templatePathTableDefFile = String.Format(Constants.FILTER_PATH_TEMPLATE, Config.DataFolder, Constants.TABLEDEFINITION_PATH);
+            // The report's columns are defined in the data folder's tableDefinition.xml.
+            string templatePathTableDefFile = templateDefinitionsPath;
             string templateBasicPath = templateStylePath + Constants.BASIC_TEMPLATE;
 
            

@@ -152,7 +152,7 @@ namespace EventsBrowser.Data
             }
             catch (Exception e)
             {
-                DLib.Config.LANDETROLog.LogException(e);
+                LANDETROLog.LogException(e);
             }
             return res;
         }

@@ -1,7 +1,6 @@
 using System;
-using DLib.v2;
+using DLibCommon.Row;
 using System.Drawing;
-using DLib.v2.Db;
 using selmcrmi.FilteringConfig;
 namespace EventsBrowser.Data
 {

@@ -1,4 +1,4 @@
-using DLib.v2;
+using DLibCommon.Row;
 namespace EventsBrowser.Data
 {
     public enum DescriptionPositions

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using DLib.v2;
-using DLib.Common;
+using DLibCommon.Row;
+using DLibCommon;
 using selmcrmi.FilteringConfig;
 
 namespace EventsBrowser.Data

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Filtering;
+using selmcrmi.FilteringConfig;
 
 namespace EventsBrowser.Data
 {

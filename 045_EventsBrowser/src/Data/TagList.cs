@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using DLib.v2;
-using DLib.Config;
 
 namespace EventsBrowser.Data
 {

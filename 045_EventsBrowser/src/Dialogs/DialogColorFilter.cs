@@ -6,7 +6,6 @@ using CommonUtils.PropertyPage;
 
 using selmcrmi.FilteringConfig;
 
-using LANDETROLog = Logger.Log;
 
 
 namespace EventsBrowser.Dialogs

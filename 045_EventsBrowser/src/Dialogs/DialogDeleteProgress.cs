@@ -108,12 +108,12 @@ namespace EventsBrowser.Dialogs
             {
                 if (FormTitle.Equals(Properties.Resources.DialogDeleteTitle))
                 {// Events were deleted
-                    CommonUtils.MsgBox.Show(Properties.Resources.MsgDelete, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgDelete, DLibOp.Count), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
                 else if (FormTitle.Equals(Properties.Resources.DialogRestoreTitle))
                 {//  Events were restored
-                    CommonUtils.MsgBox.Show(Properties.Resources.MsgRestore, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgRestore, DLibOp.Count), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
             }

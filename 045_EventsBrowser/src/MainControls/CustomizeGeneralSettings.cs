@@ -4,7 +4,8 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using CommonUtils;
-using DLib.v2;
+using DLibCommon.Meta;
+using DLibCommon.Row;
 using EventsBrowser.Data;
 using selmcrmi.FilteringConfig;
 

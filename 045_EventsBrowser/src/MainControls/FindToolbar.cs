@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using CalvaTro.UI.Themes.VS2005;
-using EventsBrowser.Helpers;
 using selmcrmi.FilteringConfig;
 using selmcrmi;
-using EventsBrowser.Resources;
-using CalvaTro.Ext;
 using EventsBrowser.Data;
-using DLib.v2;
+using DLibCommon.Meta;
 
 namespace EventsBrowser.MainControls
 {

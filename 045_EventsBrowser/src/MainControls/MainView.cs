@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using EventsBrowser.Data;
-using gfixmllib;
+using DLibCommon.Meta;
+using DLibCommon.Row;
 using selmcrmi.FilteringConfig;
 
 namespace EventsBrowser.MainControls
@@ -23,7 +24,7 @@ namespace EventsBrowser.MainControls
         /// SelectionChanged is only raised with a non-null row, together with the description type
         /// the events view reported for it.
         /// </summary>
-        public delegate void SelectionChangedDelegate(DLib.v2.DRow row, DescriptionType dessriptionType);
+        public delegate void SelectionChangedDelegate(DRow row, DescriptionType dessriptionType);
         public event SelectionChangedDelegate SelectionChanged;
 
         /// <summary>
@@ -128,7 +129,7 @@ namespace EventsBrowser.MainControls
         /// <summary>
         /// Receives the selected row.
         /// </summary>
-        public DLib.v2.DRow SelectedRow
+        public DRow SelectedRow
         {
             get { return eventsMainView.SelectedRow; }
         }
@@ -231,7 +232,7 @@ namespace EventsBrowser.MainControls
         /// Refreshes the data in the main (events) view
         /// </summary>
         /// <param name="data">Data to be displayed</param>
-        public void RefreshData(List<DLib.v2.DRow> data)
+        public void RefreshData(List<DRow> data)
         {
             eventsMainView.RefreshData(data);
         }
@@ -298,7 +299,7 @@ namespace EventsBrowser.MainControls
 
         #region Event handlers re-used/re-fired in the action logic main view
 
-        private void eventsMainView_SelectionChanged(DLib.v2.DRow row, DescriptionType desciptionType)
+        private void eventsMainView_SelectionChanged(DRow row, DescriptionType desciptionType)
         {
             OnSelectionChanged(row, desciptionType);
         }
@@ -307,7 +308,7 @@ namespace EventsBrowser.MainControls
         /// <summary>
         /// Raises the <see cref="SelectionChanged"/> event.
         /// </summary>
-        private void OnSelectionChanged(DLib.v2.DRow row, DescriptionType descriptionType)
+        private void OnSelectionChanged(DRow row, DescriptionType descriptionType)
         {
             // Null rows are dropped here, so SelectionChanged subscribers always receive a
             // non-null row. A cleared selection raises nothing outward.
@@ -370,7 +371,7 @@ namespace EventsBrowser.MainControls
             DescriptionSettings.SaveDescriptionPosition();
         }
 
-        internal void SetCustomizeData(IList<DLib.v2.DColInfo> columnList)
+        internal void SetCustomizeData(IList<DColInfo> columnList)
         {
             customizeGeneralSettings.Columns = columnList;
         }
@@ -447,7 +448,7 @@ namespace EventsBrowser.MainControls
             OnFindRule();
         }
 
-        internal void UpdateColorFilterValue(DLib.v2.DRow row)
+        internal void UpdateColorFilterValue(DRow row)
         {
             // Any failure while updating the color filter is logged with its message only and not
             // rethrown, so the caller carries on as if the update had succeeded.
