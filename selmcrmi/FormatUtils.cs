@@ -12,14 +12,15 @@ namespace selmcrmi
     public static class FormatUtils
     {
         /// <summary>
-        /// The patterns dates and times are shown in (DateTime.ToString); what they give reads back
-        /// with the Parse methods.
+        /// How dates and times are written for people (alerts, reports, the events browser): a
+        /// date, a time, a date with its time; the other names stand for the same patterns.
         /// </summary>
-        public const string FormatDate = "yyyy-MM-dd";
-        public const string FormatTime = "HH:mm:ss";
         public const string DateFormatShort = "yyyy-MM-dd";
-        public const string TimeFormatShort = "HH:mm";
-        public const string DateFormatExtraLong = "yyyy-MM-dd HH:mm:ss";
+        public const string TimeFormatShort = "HH:mm:ss";
+        public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+        public const string FormatDate = DateFormatShort;
+        public const string FormatTime = TimeFormatShort;
+        public const string DateFormatExtraLong = DateFormatLong;
 
         public static string FormatNumber(long number)
         {

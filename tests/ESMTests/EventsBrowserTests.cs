@@ -152,7 +152,7 @@ namespace ESMTests
         {
             Insert(1, 2, 3);
             string[] tree = null;
-            long pages = 0, count = 0;
+            long pages = 0, count = 0, matched = 0;
             List<int> secondPage = null;
             ListView list = null;
             Browse(page =>
@@ -164,6 +164,7 @@ namespace ESMTests
             {
                 EventsNavigationBar bar = UiThread.Find<EventsNavigationBar>(page);
                 count = bar.Count;
+                matched = EventsBrowserMain.dataManager.Count;
                 pages = long.Parse(UiThread.Find<ToolStrip>(bar).Items["lblTotalPagesNo"].Text.Replace(",", ""));
                 Click(bar, "btnNext");
                 secondPage = Shown(page);
@@ -183,7 +184,7 @@ namespace ESMTests
             }, page => EventsBrowserMain.dataManager.CanBeModified && Shown(page).SequenceEqual(new[] { 3, 2 }));
 
             Assert.Equal(new[] { "All Events", "All critical and high importance events", machine }, tree.Take(3));
-            Assert.Equal(EventsBrowserMain.dataManager.Count, count);
+            Assert.Equal(matched, count);
             Assert.Equal((count + 1) / 2, pages);
             Assert.Equal(1, secondPage[0]);
         }
