@@ -12,12 +12,23 @@ namespace selmcrmi
     public static class FormatUtils
     {
         /// <summary>
-        /// How dates and times are written for people (alerts, reports): a date, a time, a date
-        /// with its time.
+        /// How dates and times are written for people (alerts, reports, the events browser): a
+        /// date, a time, a date with its time; a date and a time joined by DateTimePatternShort;
+        /// the other names stand for the same patterns.
         /// </summary>
         public const string DateFormatShort = "yyyy-MM-dd";
         public const string TimeFormatShort = "HH:mm:ss";
         public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+        public const string TimeFormatExtraShort = "HH:mm";
+        public const string DateFormatExtraLong = "yyyy-MM-dd HH:mm:ss";
+        public const string DateTimePatternShort = "{0} {1}";
+        public const string FormatDate = DateFormatShort;
+        public const string FormatTime = TimeFormatShort;
+
+        public static string FormatNumber(long number)
+        {
+            return number.ToString("N0");
+        }
 
         public static DateTime ParseDate(string text)
         {
@@ -42,7 +53,7 @@ namespace selmcrmi
         /// to" is Equal to with the line's NegateResult set.
         /// </summary>
         private static readonly string[] OperatorTexts = { "Equal to", "Less than", "Greater than", "Contains", "Like",
-            "Value in list", "Occurred", "Matches", "In local range", "In IP range" };
+            "Value in list", "occurred", "Matches", "In local range", "In IP range" };
 
         public static string FormatFieldOperator(FieldOperator fieldOperator)
         {

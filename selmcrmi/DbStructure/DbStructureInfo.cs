@@ -16,7 +16,10 @@ namespace selmcrmi.DbStructure
         LT_SQLAudit = 9,
         LT_OracleAudit = 10,
         // Custom event logs; the extended custom logs, (LogType)8, share their index sequence.
-        ltCustom = 7
+        ltCustom = 7,
+        Custom = ltCustom,
+        CustomLog = ltCustom,
+        CustomAppLog = 8
     }
 
     /// <summary>

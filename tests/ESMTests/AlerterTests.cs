@@ -202,7 +202,7 @@ namespace ESMTests
             return user.Id;
         }
 
-        private static C_Server AddServer(string id, int port)
+        internal static C_Server AddServer(string id, int port)
         {
             C_Server server = new C_Server(id);
             server.Name = "127.0.0.1";
