@@ -1,5 +1,5 @@
 using System;
-using DLib.Common;
+using DLibCommon;
 using monitorop;
 using monitorop.MonitorData;
 

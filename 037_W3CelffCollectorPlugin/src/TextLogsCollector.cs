@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-using CollectorProtocols;
+using SelmInterface;
 
 using selmcrmi.ComputersSettings;
 using selmcrmi.TextLogsConfig;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DLib;
-using DLib.v2;
+using DRow = DLibCommon.Row.DRow;
+using DTable = DLibCommon.Interfaces.IDTable;
 using System.Data.OracleClient;
 using System.Data;
 using System.Threading;
@@ -11,7 +11,7 @@ using monitorop;
 using monitorop.MonitorData;
 using Logic;
 using selmcrmi.DataStructure;
-using DLib.Common;
+using DLibCommon;
 using selmcrmi.Performance;
 using MessageType = monitorop.MonitorData.MessageType;
 using Message = monitorop.MonitorData.Message;
@@ -51,15 +51,15 @@ public class OracleAuditEngine
 
     protected List<DRow> esmRecordSet = null;
 
-    protected OracleServerSetting serverSettings = null; //serverSettings
+    protected OracleCollector.OracleServerSetting serverSettings = null; //serverSettings
 
     protected bool foundTheLastAuditedRecord = false;
 
-    protected OracleCollector collector = null;
+    protected OracleCollector.OracleCollector collector = null;
 
     protected static int nEventNum = 0;
 
-    protected ScheduledOrder scheduledOrder = null;
+    protected OracleCollector.ScheduledOrder scheduledOrder = null;
 
     protected int totalNumberOfEventsCollected = 0;
 
@@ -69,7 +69,7 @@ public class OracleAuditEngine
 
     #region init and uninit
 
-    public OracleAuditEngine(ScheduledOrder _order, OracleCollector _collector)
+    public OracleAuditEngine(OracleCollector.ScheduledOrder _order, OracleCollector.OracleCollector _collector)
     {
         scheduledOrder = _order;
 
@@ -86,7 +86,7 @@ public class OracleAuditEngine
 
         try
         {
-            esmConnection = DLibConnector.DLibAPI.GetMainDBaseTable(@"events");
+            esmConnection = DLibConnector.DLibAPI.MainDBaseGetTable(@"events");
 
             esmRecordSet = new List<DRow>();
 
@@ -185,9 +185,9 @@ public class OracleAuditEngine
     /// Missing or unreadable settings fall back to defaults, and a lastSessionID of zero then means
     /// collection starts from scratch.
     /// </summary>
-    private OracleServerSetting GetServerSettings()
+    private OracleCollector.OracleServerSetting GetServerSettings()
     {
-        OracleServerSetting ret = new OracleServerSetting(); // create default settings
+        OracleCollector.OracleServerSetting ret = new OracleCollector.OracleServerSetting(); // create default settings
 
         System.IO.StreamReader reader = null;
 
@@ -202,13 +202,13 @@ public class OracleAuditEngine
 
             reader = new System.IO.StreamReader(settingsPath);
 
-            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleServerSetting));
+            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
 
             // DTD processing is prohibited and no resolver is set, so the settings file cannot
             // pull in external content.
             using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(reader, new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null }))
             {
-                ret = (OracleServerSetting)xml.Deserialize(xmlReader);
+                ret = (OracleCollector.OracleServerSetting)xml.Deserialize(xmlReader);
             }
 
             LANDETROLog.LogInfo(@"Successfully read settings for server {0}", scheduledOrder.order.oracleServer);
@@ -235,7 +235,7 @@ public class OracleAuditEngine
         {
             writer = new System.IO.StreamWriter(settingsPath);
 
-            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleServerSetting));
+            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
 
             xml.Serialize(writer, serverSettings);
 

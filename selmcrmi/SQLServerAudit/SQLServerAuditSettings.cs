@@ -143,6 +143,11 @@ namespace selmcrmi.SQLServerAudit
         public bool Enabled { get; set; }
         public int SqlServerType { get; set; }
 
+        /// <summary>Minutes between two reads of an Oracle server's audit trail.</summary>
+        public int ScanIntervalInMinutes { get; set; } = 60;
+        /// <summary>Audit records older than this many days are deleted on an Oracle server; 0: never.</summary>
+        public int DeleteEventsOlderThanDays { get; set; }
+
         /// <summary>Log in with a database account (UserName, Password) instead of Windows.</summary>
         public bool SQLServerAuth { get; set; }
         public string UserName { get; set; }
@@ -174,6 +179,11 @@ namespace selmcrmi.SQLServerAudit
 
         /// <summary>HOST or HOST\INSTANCE.</summary>
         public string Name { get; set; }
+
+        /// <summary>Oracle: the listener's port, and the SID (IsSID) or service name of the database.</summary>
+        public int Port { get; set; } = 1521;
+        public bool IsSID { get; set; }
+        public string OracleSIDorServiceName { get; set; } = "";
         public bool Enabled { get; set; }
 
         public bool InheritCredentials { get; set; }

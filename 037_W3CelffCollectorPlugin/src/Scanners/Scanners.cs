@@ -3,16 +3,16 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
-using DLib.Common;
-using DLib.v2;
+using DLibCommon;
+using DLibCommon.Row;
 using DLibConnector;
 using Logic;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 using selmcrmi.Performance;
 using selmcrmi.TextLogsConfig;
-using selmcrmi.Win32;
-using DLib.DatabaseTables;
+using DLibCommon.Meta;
+using DLibCommon.FilterEval;
 
 namespace W3CelffCollectorPlugin.Scanners
 {
@@ -284,7 +284,7 @@ namespace W3CelffCollectorPlugin.Scanners
         /// </summary>
         protected override void InitScanner()
         {
-            m_tableInfo = DLibAPI.GetMainDBaseTable("events").Info;
+            m_tableInfo = DLibAPI.MainDBaseGetTable("events").Info;
         }
 
         protected override void ShutdownScanner()
@@ -662,7 +662,7 @@ namespace W3CelffCollectorPlugin.Scanners
                 {
                     Format format = m_parseSchema.Formats[formatIndex];
 
-                    if (DLib.Common.Utils.Like(fileName, format.FileMask))
+                    if (FilterApi.Like(fileName, format.FileMask))
                     {
                         Match mtch = null;
                         Regex expression = InitRegex(format.Regex);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using selmcrmi.Performance;
 using selmcrmi.TextLogsConfig;
 
-using DLib.v2;
+using DLibCommon.Row;
 
 namespace W3CelffCollectorPlugin.Scanners
 {

@@ -61,7 +61,7 @@ namespace W3CelffCollectorPlugin.Scanners
 
                 if (nav != null)
                 {
-                    iter = nav.Select(ParseSchema.EventsQuery);
+                    iter = nav.Select(m_parseSchema.EventsQuery);
                     if (iter != null)
                     {
                         // Resume rule: LinesProcessed counts event nodes already turned into rows,
@@ -97,7 +97,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                     
                                     // Progress is reported with the size of the batch just sent,
                                     // not a running total for the file.
-                                    MonitorHelper.SendMsg_ScanProgess(JobId, MachineName, rows.Count, Progress, fileInfo.Name);
+                                    MonitorHelper.SendMsg_ScanProgess(m_jobId, m_machineName, rows.Count, m_progress, fileInfo.Name);
                                     rows = new List<DRow>();
                                 }
 
@@ -112,7 +112,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                             break;
                                         }
                                         //Use default processing of the node and its attributes
-                                        if (ParseSchema.UseDefaultProcessing)
+                                        if (m_parseSchema.UseDefaultProcessing)
                                         {
                                             //Process xml node
                                             string xml = iter.Current.InnerXml;
@@ -143,7 +143,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                         else
                                         {
                                             //Add only the selected fields
-                                            foreach (Field field in ParseSchema.Fields)
+                                            foreach (Field field in m_parseSchema.Fields)
                                             {
                                                 //Check for event level Xpath
                                                 if (!String.IsNullOrEmpty(field.Query))
@@ -170,7 +170,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                         }
 
                                         //Set machine name, file name, line number and log
-                                        dbNewRow.SetValue("monitored machine", MachineName);
+                                        dbNewRow.SetValue("monitored machine", m_machineName);
                                         dbNewRow.SetValue("log format", "text");
                                         dbNewRow.SetValue("log name", "xml");
                                         // Columns that only Windows event logs fill are given
@@ -184,9 +184,9 @@ namespace W3CelffCollectorPlugin.Scanners
                                         // When scanning by address, the address inside the path is
                                         // swapped for the machine name, so stored file names name
                                         // the machine.
-                                        if (ScanByIp)
+                                        if (m_scanByIp)
                                         {
-                                            fileName = fileName.Replace(MachineAddress, MachineName);
+                                            fileName = fileName.Replace(m_machineAddress, m_machineName);
                                         }
                                         dbNewRow.SetValue("file name", fileName);
                                         rawEvent.Add("file name",fileName);
@@ -208,7 +208,7 @@ namespace W3CelffCollectorPlugin.Scanners
                         // new was read, and only then is the file marked as fully processed.
                         LogicProcessor.ProcessEventsSync(rows);
 
-                        MonitorHelper.SendMsg_ScanProgess(JobId, MachineName, rows.Count, Progress, fileInfo.Name);
+                        MonitorHelper.SendMsg_ScanProgess(m_jobId, m_machineName, rows.Count, m_progress, fileInfo.Name);
                         fileInfo.ProcessedAll = true;
                     }
                 }

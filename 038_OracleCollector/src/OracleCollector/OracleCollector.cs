@@ -107,8 +107,8 @@ namespace OracleCollector
                             else
                             {
                                 order.password = group.Password;
-                                order.userName = group.Username;
-                                order.useSQLAuthentication = group.SqlServerAuth;
+                                order.userName = group.UserName;
+                                order.useSQLAuthentication = group.SQLServerAuth;
                             }
 
                             order.useSID = server.IsSID;

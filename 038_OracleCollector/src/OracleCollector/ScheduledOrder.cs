@@ -1,5 +1,4 @@
 using NSESMSettings.NSAdvancedSettings.NSImportExport;
-using NSPEGetters.DataStore;
 using selmcrmi;
 using System;
 using System.Xml.Serialization;
