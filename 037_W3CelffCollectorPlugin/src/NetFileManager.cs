@@ -350,7 +350,9 @@ namespace W3CelffCollectorPlugin
             // Example: mask @"C:\logs\*.log" on "srv1" searches @"\\srv1\C$\logs" for "*.log". An
             // unreachable share or a missing folder throws out of this method, since nothing here
             // catches it.
-            string[] foundFiles = System.IO.Directory.GetFiles(System.IO.Path.GetDirectoryName(fileNameAndFolder),
+            // The folder is taken as ComposePath gives it (\\srv1\C$/logs under Mono, whose
+            // GetDirectoryName of the whole UNC path, \\srv1/C$/logs, it refuses as a share).
+            string[] foundFiles = System.IO.Directory.GetFiles(ComposePath(machineAddress, mask),
                                                                System.IO.Path.GetFileName(fileNameAndFolder),
                                                                (recurse) ? System.IO.SearchOption.AllDirectories : System.IO.SearchOption.TopDirectoryOnly);
             foreach (string fileName in foundFiles)
@@ -368,7 +370,7 @@ namespace W3CelffCollectorPlugin
             Dictionary<string, TextLogFile> savedFilesClone = new Dictionary<string, TextLogFile>();
 
             // Keep saved files that belong to other folders, or that are still found in the current search (deleted files are dropped)
-            string maskNormalized = System.IO.Path.GetDirectoryName(fileNameAndFolder).ToLowerInvariant();
+            string maskNormalized = ComposePath(machineAddress, mask).ToLowerInvariant();
             foreach (TextLogFile t in savedFiles.Values)
             {
                 // The substring test leaves records of files under other masks untouched. Records

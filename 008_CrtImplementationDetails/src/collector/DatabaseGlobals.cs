@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DLib.v2;
+using DBase = DLibCommon.Interfaces.IDBase;
+using DTable = DLibCommon.Interfaces.IDTable;
 using DLibConnector;
-using LANDETROLogManaged;
+using GarreNo;
 using System.Collections;
 using ChecksEngine;
 using EvtMgrs;
@@ -120,7 +121,7 @@ namespace collector
                 return null;
             }
 
-            return DLibAPI.GetMainDBaseTable("events");
+            return DLibAPI.MainDBaseGetTable("events");
         }//InitTableForExtractor()
 
         /// <summary>

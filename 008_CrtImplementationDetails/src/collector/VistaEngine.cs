@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using EventLogServices;
+using System.Diagnostics;
 using System.Threading;
-using LANDETROLogManaged;
-using DLib;
+using GarreNo;
+using DLibCommon.Row;
 using ChecksEngine;
 using NSESMSettings;
-using MIInterface;
+using SelmInterface;
 using monitorop;
 
 namespace collector

@@ -327,8 +327,10 @@ namespace OracleCollector
             if (dataProtocol == "StopScan")
             {
                 LANDETROLog.LogInfo("Stop scan detected...");
-                // Only this flag is set; the main loop ends on isStopped.
+                // Running audits close their connection on stopListening; the main loop ends on
+                // isStopped.
                 stopListening = true;
+                isStopped = true;
                 return null;
             }
             return null;
