@@ -659,8 +659,8 @@ public class OracleAuditEngine
 
                 // DayOfWeek counts from Sunday = 0; (d + 6) % 7 moves Monday to 0 and Sunday to 6
                 // before looking up the work-hours grid. For example, Sunday (0) becomes 6 and
-                // Monday (1) becomes 0.
-                dbRow.SetValue(@"in work hours", ByteConverter.ToByteArray(notEncoder[((((int)createTime.DayOfWeek) + 6) % 7), createTime.Hour] ? 1 : 0));
+                // Monday (1) becomes 0. The grid counts the hours of a day from 1, as 028 does.
+                dbRow.SetValue(@"in work hours", ByteConverter.ToByteArray(notEncoder[((((int)createTime.DayOfWeek) + 6) % 7), createTime.Hour + 1] ? 1 : 0));
             }
 
             LANDETROLog.LogInfo(@"Saved {0} rows into esm rowset, rows to process: {1}", oracleAuditTable.Rows.Count, esmRecordSet.Count);

@@ -14,6 +14,7 @@ using monitorop.MonitorData;
 using SelmInterface;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
+using selmcrmi.RulesConfig;
 using selmcrmi.SQLServerAudit;
 using selmcrmi.TextLogsConfig;
 using Xunit;
@@ -119,7 +120,11 @@ namespace ESMTests
             public readonly string Disk = Path.Combine(Path.GetTempPath(), "esm-disk-" + Guid.NewGuid());
             private readonly ComputerGroupInfo m_group = new ComputerGroupInfo();
 
-            public TextLogsComputer(int schema, bool isServer, params string[] folders)
+            public TextLogsComputer(int schema, bool isServer, params string[] folders) : this(schema, isServer, null, folders)
+            {
+            }
+
+            public TextLogsComputer(int schema, bool isServer, Rule rule, params string[] folders)
             {
                 Directory.CreateDirectory(Path.Combine(Disk, "c$", "logs"));
                 Process.Start("ln", "-s " + Disk + " /" + Name).WaitForExit();
@@ -129,6 +134,14 @@ namespace ESMTests
                 ComputerInfo computer = new ComputerInfo { Name = Name, GroupId = m_group.Id, InheritIsServer = false, IsServer = isServer,
                     W3CInheritSettings = false, TextLogParseSchema = schema };
                 computer.W3CFolders.AddRange(folders);
+                if (rule != null)
+                {
+                    RuleFolder ruleFolder = new RuleFolder { Name = "Rules of " + Name };
+                    ruleFolder.Rules.Add(rule);
+                    RulesConfig.SaveSingleFolder(ruleFolder);
+                    computer.Profiles.Add(ruleFolder.Id);
+                    computer.W3cArchiveAll = false;
+                }
                 manager.AddComputer(computer);
             }
 
@@ -153,7 +166,11 @@ namespace ESMTests
         [Fact]
         public void AW3CFolderMaskOverTwoFilesGivesOneEventPerLineAndTheNextScanOnlyTheLinesAddedSince()
         {
-            using (TextLogsComputer computer = new TextLogsComputer(0, true, @"c:\logs\*.log"))
+            Rule rule = new Rule { Name = "Missing page", Classification = Rule.Classifications.eHigh };
+            rule.LogFormats.Add("text");
+            rule.LogNames.Add("w3c");
+            rule.Filter.Lines.Add(new FilterLine { FieldName = "cs-uri-stem", FieldType = FieldType.STRING, FieldOperator = FieldOperator.EQUAL, StringValue = "/b" });
+            using (TextLogsComputer computer = new TextLogsComputer(0, true, rule, @"c:\logs\*.log"))
             {
                 computer.Append("ex1.log", "#Software: test\n#Fields: date time c-ip cs-uri-stem sc-status\n"
                     + "2026-12-07 10:15:00 10.0.0.1 /a 200\n2026-12-07 10:15:01 10.0.0.2 /b 404\n");
@@ -166,6 +183,7 @@ namespace ESMTests
                 Assert.Equal(0UL, computer.Scan(m_fixture.Host));
                 Assert.Equal(new[] { "/a", "/b", "/c", "/d" }, CollectorsFixture.StoredValues(computer.Name, "cs-uri-stem"));
                 Assert.Equal(new[] { "", "10.0.0.1", "10.0.0.1", "10.0.0.2" }, CollectorsFixture.StoredValues(computer.Name, "c-ip"));
+                Assert.Equal(new[] { "Missing page", "N/A", "N/A", "N/A" }, CollectorsFixture.StoredValues(computer.Name, "rule name"));
                 List<TextLogFile> files = TextLogFilesMgr.LoadFilesForMachine(computer.Name);
                 Assert.Equal(2, files.Count);
                 Assert.All(files, f => Assert.Equal(new FileInfo(Path.Combine(computer.Disk, "c$", "logs", Path.GetFileName(f.Name))).Length, f.LastPosition));
@@ -239,18 +257,30 @@ namespace ESMTests
             EventLog.WriteEntry("ESMTests", "The test service started", EventLogEntryType.Warning, 4242);
             EventLog.WriteEntry("ESMTests", "The test service stopped", EventLogEntryType.Information, 4243);
             File.Delete(Path.Combine(Config.DataFolder_OperationalEVTScanData, Environment.MachineName.ToLowerInvariant() + ".dat"));
+            ComputersManager manager = new ComputersManager();
+            ComputerGroupInfo group = new ComputerGroupInfo { Name = "Group of this machine" };
+            manager.AddGroup(group);
+            ComputerInfo computer = new ComputerInfo { Name = Environment.MachineName, GroupId = group.Id, WindowsEventsInheritSettings = false };
+            computer.WindowsEventsLogs.Add(Guid.NewGuid());
+            manager.AddComputer(computer);
+            try
+            {
+                m_fixture.Host.ProcessData("VistaProtocols", Order(Environment.MachineName, "Application", "job-local"), false, "test", false);
+                for (int i = 0; i < 300 && CollectorsFixture.StoredValues(Environment.MachineName, "event id", "Application").Count < 2; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(new[] { "4242", "4243" }, CollectorsFixture.StoredValues(Environment.MachineName, "event id", "Application"));
+                Assert.Equal(new[] { "The test service started", "The test service stopped" }, CollectorsFixture.StoredValues(Environment.MachineName, "message", "Application"));
 
-            m_fixture.Host.ProcessData("VistaProtocols", Order(Environment.MachineName, "Application", "job-local"), false, "test", false);
-            for (int i = 0; i < 300 && CollectorsFixture.StoredValues(Environment.MachineName, "event id", "Application").Count < 2; i++)
-                Thread.Sleep(100);
-            Assert.Equal(new[] { "4242", "4243" }, CollectorsFixture.StoredValues(Environment.MachineName, "event id", "Application"));
-            Assert.Equal(new[] { "The test service started", "The test service stopped" }, CollectorsFixture.StoredValues(Environment.MachineName, "message", "Application"));
-
-            m_fixture.Host.ProcessData("VistaProtocols", Order("unreachable-host", "Application", "job-remote"), false, "test", false);
-            Message notice = CollectorsFixture.WaitForNotice("Cannot collect the events of log Application on machine unreachable-host");
-            Assert.Equal(MessageType.Error, notice.Type);
-            Assert.Equal("job-remote", notice.JobId);
-            Assert.Contains("The network path was not found", notice.MessageText);
+                m_fixture.Host.ProcessData("VistaProtocols", Order("unreachable-host", "Application", "job-remote"), false, "test", false);
+                Message notice = CollectorsFixture.WaitForNotice("Cannot collect the events of log Application on machine unreachable-host");
+                Assert.Equal(MessageType.Error, notice.Type);
+                Assert.Equal("job-remote", notice.JobId);
+                Assert.Contains("The network path was not found", notice.MessageText);
+            }
+            finally
+            {
+                manager.DeleteGroup(group.Id);
+            }
         }
 
         [Fact]
@@ -265,7 +295,7 @@ namespace ESMTests
                 connection.Open();
                 new SqliteCommand("CREATE TABLE \"AUD$\" (SESSIONID NUMBER, ENTRYID NUMBER, \"TIMESTAMP#\" DATE, USERID VARCHAR2(30), ACTION_NAME VARCHAR2(30));"
                     + "CREATE VIEW DBA_AUDIT_TRAIL AS SELECT SESSIONID, ENTRYID, \"TIMESTAMP#\" AS TIMESTAMP, USERID AS USERNAME, ACTION_NAME FROM \"AUD$\";"
-                    + "INSERT INTO \"AUD$\" VALUES (7, 1, '2026-12-07 10:15:00', 'SCOTT', 'LOGON');"
+                    + "INSERT INTO \"AUD$\" VALUES (7, 1, '2026-12-07 00:05:00', 'SCOTT', 'LOGON');"
                     + "INSERT INTO \"AUD$\" VALUES (7, 2, '2026-12-07 10:16:00', 'SCOTT', 'SELECT');", connection).ExecuteNonQuery();
             }
             SQLServerAuditSettings settings = SQLServerAuditSettingsMgr.LoadSettings();
