@@ -182,7 +182,7 @@ namespace ESMTests
     /// The alerter plug-in as the processor service has it: loaded by the service provider from the
     /// shipped opspdependencies.dep, its mails going to local SMTP servers named in the settings.
     /// </summary>
-    public class AlerterTests
+    public class AlerterTests : IDisposable
     {
         private readonly ServiceProvider m_sp = new ServiceProvider();
         private readonly UsersManager m_users = new UsersManager();
@@ -193,6 +193,15 @@ namespace ESMTests
                 Directory.Delete(ConfigMgr.SettingsFolder, true);
             ConfigMgr.RefreshSettings();
             m_sp.Initialize(Path.Combine(Config.DataFolder, "opspdependencies.dep"));
+        }
+
+        /// <summary>
+        /// Ends the plug-ins as the service does when it stops (the collectors' threads too).
+        /// </summary>
+        public void Dispose()
+        {
+            m_sp.ProcessData("StopScan", null, false, "Main-Close", false);
+            m_sp.UnInitialize(null);
         }
 
         private Guid AddUser(string name)
