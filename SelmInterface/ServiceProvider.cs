@@ -127,11 +127,12 @@ namespace SelmInterface
                 m_protocols.TryGetValue(dataProtocol, out plugin);
             if (plugin == null)
             {
-                LANDETROLog.LogWarning("No plug-in handles protocol {0} sent by {1}", dataProtocol, senderName);
+                LANDETROLog.LogWarning("Protocol {0} from {1} refused: no plug-in handles it", dataProtocol, senderName);
                 return PROTOCOL_REFUSED;
             }
             try
             {
+                LANDETROLog.LogInfo("Protocol {0} from {1} handed to plug-in {2}", dataProtocol, senderName, plugin.ImplementorName);
                 return plugin.ProcessData(dataProtocol, inputObject, expectResults, senderName, sync);
             }
             catch (Exception ex)

@@ -155,8 +155,9 @@ namespace GarreNo
 						// "logFoo". If ".exe" is absent, Remove throws and the name stays
 						// "Log.csv".
 						// Under Mono the main module is the runtime itself, so the program's file
-						// name is taken from the domain.
-						logFileName = "log" + AppDomain.CurrentDomain.FriendlyName;
+						// name is taken from the domain (whose name is the path mono-service was
+						// given).
+						logFileName = "log" + Path.GetFileName(AppDomain.CurrentDomain.FriendlyName);
 						logFileName = logFileName.Remove(logFileName.IndexOf(".exe"), 4);
 					}
 					catch

@@ -130,6 +130,7 @@ namespace selmcrmi.ComputersSettings
         {
             DomainName = "";
             NormalOperationTime = "";
+            ScanInterval = 60;
         }
 
         /// <summary>The domain whose machines the synchronization adds to the group.</summary>
@@ -143,6 +144,18 @@ namespace selmcrmi.ComputersSettings
 
         /// <summary>The work hours of the group's computers (NormalOpTimeEncoder).</summary>
         public string NormalOperationTime { get; set; }
+
+        /// <summary>Minutes between two scans of the group's computers by the service; 0: only on request.</summary>
+        public int ScanInterval { get; set; }
+
+        /// <summary>
+        /// Where the domain synchronization writes the machines it found for the group, one
+        /// "name;isServer" line each (Data\Operational\sync_&lt;group id&gt;.dat).
+        /// </summary>
+        public string SyncFileName
+        {
+            get { return System.IO.Path.Combine(Config.DataFolder_Operational, "sync_" + Id + ".dat"); }
+        }
     }
 
     public enum EventSourcesSyncType

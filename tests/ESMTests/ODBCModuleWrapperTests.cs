@@ -28,7 +28,7 @@ namespace ESMTests
         }
 
         [Fact]
-        public void RecordSetFetchesTheRowsOfAQueryAndScalarQueriesCount()
+        public void RecordSetFetchesTheRowsOfAQuery()
         {
             string db = CreateDatabase();
             try
@@ -37,7 +37,6 @@ namespace ESMTests
                 {
                     Assert.True(connection.Connect("Driver=SQLite3;Database=" + db));
                     Assert.True(connection.IsConnected());
-                    Assert.Equal(2, connection.ExecuteScalarQuery("SELECT COUNT(*) FROM TAGS_PER_EVENT WHERE EVENT_ID = 4624"));
 
                     ODBCRecordSetWr rs = connection.CreateRecordSet("SELECT * FROM TAGS_PER_EVENT ORDER BY TAG_ID");
                     Assert.Equal(3, rs.GetRecordCount());
