@@ -283,7 +283,8 @@ namespace ESMTests
         public void ServiceRefusesTheLicenceSendsTheAlertShowsItsMessageAndStops()
         {
             string home = Path.GetDirectoryName(typeof(SelmProc).Assembly.Location);
-            O_Monitor.ServerPort = ProcessorFixture.FreePort().ToString();
+            int port = ProcessorFixture.FreePort();
+            O_Monitor.ServerPort = port.ToString();
             ProcessorFixture.StoreAdministrator();
             string logFile = Path.Combine(home, "DebugLogs", "logesmproc.csv");
             long start = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
@@ -311,6 +312,8 @@ namespace ESMTests
                 service.Kill();
                 service.WaitForExit();
                 File.Delete(lockFile);
+                // The monitor's IPC socket, which the killed service leaves.
+                File.Delete(Path.Combine(Path.GetTempPath(), "localhost:" + port));
             }
         }
 
