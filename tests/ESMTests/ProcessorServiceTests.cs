@@ -163,6 +163,8 @@ namespace ESMTests
         [Fact]
         public void NoticesReachTheStatisticsFilesAndAnIpcClientResetsAMachine()
         {
+            // Other tests' scans may have left statistics of their machines.
+            long before = Nagware.StaticFunctions.GetLicenseData().TotalEvents;
             Message notice = new Message() { JobId = "N/A", LogName = "Security", Machine = "pc1", MessageText = "notice " + Guid.NewGuid(),
                 Source = MessageSource.FROMPROCESSOR, TimeStamp = DateTime.Now, Type = MessageType.ERROR };
             MonitorDataManager.AddNotificationObject(notice);
@@ -177,7 +179,7 @@ namespace ESMTests
             Assert.Contains(statistics.DeseralizeMessages(), m => m.MessageText == notice.MessageText);
             Assert.Equal(2, statistics.GetMachineStatsByDate(DateTime.Today).Single(s => s.Machine == "pc1").CriticalSecMessages);
             // The licence reminder of the console counts the same statistics.
-            Assert.Equal(15, Nagware.StaticFunctions.GetLicenseData().TotalEvents);
+            Assert.Equal(before + 15, Nagware.StaticFunctions.GetLicenseData().TotalEvents);
 
             // A client of the monitor's IPC server clears the machine's statistics.
             MonitorDataProvider provider = (MonitorDataProvider)Activator.GetObject(typeof(MonitorDataProvider),
