@@ -183,6 +183,7 @@ namespace ESMTests
                 Assert.Equal(0UL, computer.Scan(m_fixture.Host));
                 Assert.Equal(new[] { "/a", "/b", "/c", "/d" }, CollectorsFixture.StoredValues(computer.Name, "cs-uri-stem"));
                 Assert.Equal(new[] { "", "10.0.0.1", "10.0.0.1", "10.0.0.2" }, CollectorsFixture.StoredValues(computer.Name, "c-ip"));
+                Assert.Equal(new[] { "200", "200", "404", "500" }, CollectorsFixture.StoredValues(computer.Name, "sc-status"));
                 Assert.Equal(new[] { "Missing page", "N/A", "N/A", "N/A" }, CollectorsFixture.StoredValues(computer.Name, "rule name"));
                 List<TextLogFile> files = TextLogFilesMgr.LoadFilesForMachine(computer.Name);
                 Assert.Equal(2, files.Count);
@@ -198,6 +199,7 @@ namespace ESMTests
             custom.Formats.Add(new Format { FileMask = "app*.txt", Regex = @"^(?<level>\w+) (?<code>\d+) (?<text>.*)$" });
             custom.Fields.Add(new Field { Name = "level", GroupName = "level", Type = TypeCode.String });
             custom.Fields.Add(new Field { Name = "message", GroupName = "text", Type = TypeCode.String });
+            custom.Fields.Add(new Field { Name = "code", GroupName = "code", Type = TypeCode.Int32 });
             using (StreamWriter writer = new StreamWriter(TextLogSchemaManager.SchemasFile))
                 new XmlSerializer(typeof(List<TextLogParseSchema>)).Serialize(writer, new List<TextLogParseSchema> { csv, custom });
             try
@@ -215,6 +217,7 @@ namespace ESMTests
                     Assert.Equal(0UL, customComputer.Scan(m_fixture.Host));
                     Assert.Equal(new[] { "ERROR", "INFO" }, CollectorsFixture.StoredValues(customComputer.Name, "level"));
                     Assert.Equal(new[] { "disk full", "started" }, CollectorsFixture.StoredValues(customComputer.Name, "message"));
+                    Assert.Equal(new[] { "17", "18" }, CollectorsFixture.StoredValues(customComputer.Name, "code"));
                     Assert.Equal(new[] { "custom:Test custom#0", "custom:Test custom#0" }, CollectorsFixture.StoredValues(customComputer.Name, "log name"));
                 }
             }

@@ -92,6 +92,13 @@ namespace DLibCommon.Row
         //thread-safe
         public void SetValue(string colName, byte[] value)
         {
+            SetValue(colName, value, TypeCode.String);
+        }
+
+        // A column the table lacks is added with the type of the value, so that its bytes are read
+        // back as that type.
+        private void SetValue(string colName, byte[] value, TypeCode type)
+        {
             if (m_tableInfo.HasCol(colName))
             {
                 SetValue(m_tableInfo.GetColNoByName(colName), value);
@@ -111,7 +118,7 @@ namespace DLibCommon.Row
 	            }
                 if (hasLetter)
                 {
-                    m_table.AddDynamicColumn(colName, TypeCode.String, false);
+                    m_table.AddDynamicColumn(colName, type, false);
                     // Table info is refreshed after adding a column, since the old info does not
                     // know the new column number.
                     m_tableInfo = m_table.Info;
@@ -278,19 +285,19 @@ namespace DLibCommon.Row
         //thread-safe
         public void SetValue(string colName, int value)
         {
-            SetValue(colName, ByteConverter.ToByteArray(value));
+            SetValue(colName, ByteConverter.ToByteArray(value), TypeCode.Int32);
         }
 
         //thread-safe
         public void SetValue(string colName, long value)
         {
-            SetValue(colName, ByteConverter.ToByteArray(value));
+            SetValue(colName, ByteConverter.ToByteArray(value), TypeCode.Int64);
         }
 
         //thread-safe
         public void SetValue(string colName, DateTime value)
         {
-            SetValue(colName, ByteConverter.ToByteArray(value));
+            SetValue(colName, ByteConverter.ToByteArray(value), TypeCode.DateTime);
         }
 
         //thread-safe
