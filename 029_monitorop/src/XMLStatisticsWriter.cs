@@ -63,8 +63,11 @@ namespace monitorop
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             using (FileStream stream = new FileStream(file + ".tmp", FileMode.Create, FileAccess.Write))
                 new XmlSerializer(typeof(List<T>)).Serialize(stream, list);
-            File.Copy(file + ".tmp", file, true);
-            File.Delete(file + ".tmp");
+            // The file is replaced in one step, so that a reader never finds it half written.
+            if (File.Exists(file))
+                File.Replace(file + ".tmp", file, null);
+            else
+                File.Move(file + ".tmp", file);
         }
 
         /// <summary>

@@ -34,6 +34,8 @@ namespace ESMTests
         public CollectorsFixture()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
+            // The hub's IPC server on a free port of its own, as the processor service tests' one.
+            MonitorDataManager.MONITOR_DATA_PROVIDER_PORT = ProcessorFixture.FreePort();
             MonitorDataManager.StartRemotingServer(Host);
             Assert.Equal(0UL, Host.Initialize(Path.Combine(Config.DataFolder, "opspdependencies.dep")));
         }
@@ -42,8 +44,9 @@ namespace ESMTests
         {
             Host.ProcessData("StopScan", null, false, "Main-Close", false);
             Host.UnInitialize(null);
-            MonitorDataManager.StopRemotingServer();
-            Directory.Delete(EventLogFolder, true);
+            ProcessorFixture.StopMonitor();
+            if (Directory.Exists(EventLogFolder))
+                Directory.Delete(EventLogFolder, true);
         }
 
         /// <summary>
@@ -63,15 +66,7 @@ namespace ESMTests
 
         public static List<Message> Notices(string text)
         {
-            try
-            {
-                return new XMLStatisticsWriter(false).DeseralizeMessages().FindAll(m => m.MessageText != null && m.MessageText.Contains(text));
-            }
-            catch (InvalidOperationException)
-            {
-                // The monitor was writing the file.
-                return new List<Message>();
-            }
+            return new XMLStatisticsWriter(false).DeseralizeMessages().FindAll(m => m.MessageText != null && m.MessageText.Contains(text));
         }
 
         /// <summary>

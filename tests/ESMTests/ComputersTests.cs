@@ -199,7 +199,7 @@ namespace ESMTests
         public void AGroupIsCreatedAndTheWizardListsTypedAndImportedComputersThatTheLicenceCheckRefuses()
         {
             Settings();
-            string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers.txt");
+            string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers-" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllLines(namesFile, new[] { "PC02", "   " });
             string groupRefused = null, emptyRefused = null, licenceRefused = null, nodeText = null;
             int typed = 0, listed = 0;
@@ -291,6 +291,7 @@ namespace ESMTests
                     return true;
                 } });
 
+            File.Delete(namesFile);
             Assert.Equal("Enter a name for the group.", groupRefused);
             Assert.Equal("Add at least one computer to the list.", emptyRefused);
             Assert.Equal(1, typed);
@@ -491,8 +492,7 @@ namespace ESMTests
             ComputersManager manager = Settings("Lab:PC01,PC02");
             string home = Path.GetDirectoryName(typeof(ComputersPage).Assembly.Location);
             string report = Path.Combine(home, "esmreport.exe");
-            string argsFile = Path.Combine(Path.GetTempPath(), "esm-report-args.txt");
-            File.Delete(argsFile);
+            string argsFile = Path.Combine(Path.GetTempPath(), "esm-report-args-" + Guid.NewGuid().ToString("N") + ".txt");
             // A report program that keeps its arguments, one a line, run by the viewer in place
             // of esmreport.exe, which is put back afterwards.
             File.Move(report, report + ".real");
@@ -535,6 +535,7 @@ namespace ESMTests
             Assert.Equal(new[] { pc02 + ";1" }, requests[1]);
             Assert.Equal(manager.GetAllComputers().Select(c => c.Id + ";0").OrderBy(l => l), requests[2].OrderBy(l => l));
             Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, File.ReadAllLines(argsFile));
+            File.Delete(argsFile);
         }
 
         [Fact]

@@ -32,14 +32,15 @@ namespace ESMTests
     {
         /// <summary>
         /// Runs open (which shows a modal dialog) on the UI thread while step handles the open
-        /// windows every 100 ms until it returns true; step must close the dialog by then.
+        /// windows every 100 ms until it returns true; step must close the dialog by then (within
+        /// the minutes given).
         /// </summary>
-        public static void Drive(Action open, Func<bool> step)
+        public static void Drive(Action open, Func<bool> step, int minutes = 1)
         {
             Exception failure = null;
             UiThread.Run(() =>
             {
-                UiThread.Every(step, ex => failure = ex);
+                UiThread.Every(step, ex => failure = ex, minutes);
                 open();
             });
             if (failure != null)

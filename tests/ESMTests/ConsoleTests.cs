@@ -66,14 +66,14 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// Calls step every 100 ms from the thread's message loop until it returns true; after a
-        /// minute, or when step throws, closes every window at each tick so the test ends.
+        /// Calls step every 100 ms from the thread's message loop until it returns true; after the
+        /// minutes given, or when step throws, closes every window at each tick so the test ends.
         /// </summary>
-        public static void Every(Func<bool> step, Action<Exception> failed)
+        public static void Every(Func<bool> step, Action<Exception> failed, int minutes = 1)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timers.Add(timer);
-            DateTime deadline = DateTime.Now.AddMinutes(1);
+            DateTime deadline = DateTime.Now.AddMinutes(minutes);
             bool failing = false;
             timer.Tick += delegate
             {
@@ -131,7 +131,7 @@ namespace ESMTests
     /// </summary>
     public class ProductWithoutPages : IProductInformation
     {
-        public static string Folder = Path.Combine(Path.GetTempPath(), "esm-no-pages");
+        public static string Folder = Path.Combine(Path.GetTempPath(), "esm-no-pages-" + Guid.NewGuid().ToString("N"));
         public string ShortName { get { return "No pages"; } }
         public string AutocheckId { get { return "ESM11"; } }
         public string HomePath { get { return Config.HomeFolder; } }
@@ -252,6 +252,7 @@ namespace ESMTests
             Assert.IsType<FailedToInitializeException>(error);
             using (FileStream log = new FileStream(LANDETROLog.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 Assert.Contains("The configuration file " + file + " is invalid.", new StreamReader(log).ReadToEnd());
+            Directory.Delete(ProductWithoutPages.Folder, true);
         }
     }
 }

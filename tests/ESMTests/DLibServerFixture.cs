@@ -7,6 +7,7 @@ using System.Threading;
 using DLib;
 using DLib.Misc;
 using DLibCommon;
+using DLibCommon.Interfaces;
 using DLibCommon.Settings;
 using Xunit;
 
@@ -28,12 +29,6 @@ namespace ESMTests
             if (Directory.Exists(DBaseMgr.DefaultPath))
                 Directory.Delete(DBaseMgr.DefaultPath, true);
             m_shippedSettings = File.ReadAllText(Path.Combine(Folder, "dlibsrv.ini"));
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            SettingsMgr.Settings.Hostname = "localhost";
-            SettingsMgr.Settings.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            SettingsMgr.SaveSettings();
             Start();
         }
 
@@ -46,13 +41,46 @@ namespace ESMTests
             return Process.Start(psi);
         }
 
+        /// <summary>
+        /// Starts the server on a free port. Other programs of this machine (other test runs) may
+        /// take the port before the server listens on it; the server then ends, seeing "another
+        /// server", and the tests would reach that program: the server is started again on
+        /// another port until the one that answers is this one, with its data in Data\DLib here.
+        /// </summary>
         public void Start()
         {
-            m_server = StartServer();
-            for (int i = 0; i < 60 && !ServerMgr.IsServerRunning(); i++)
-                Thread.Sleep(500);
-            DLibClient.ResetConnection();
-            Assert.NotNull(DLibClient.GetServer());
+            for (int attempt = 1; ; attempt++)
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                SettingsMgr.Settings.Hostname = "localhost";
+                SettingsMgr.Settings.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                SettingsMgr.SaveSettings();
+                m_server = StartServer();
+                for (int i = 0; i < 60 && !m_server.HasExited && !ServerMgr.IsServerRunning(); i++)
+                    Thread.Sleep(500);
+                DLibClient.ResetConnection();
+                if (!m_server.HasExited && IsThisServer())
+                    return;
+                if (!m_server.HasExited)
+                    m_server.Kill();
+                m_server.WaitForExit();
+                Assert.True(attempt < 5, "The event database server did not start.");
+            }
+        }
+
+        private static bool IsThisServer()
+        {
+            try
+            {
+                IServer server = DLibClient.GetServer();
+                return server != null && server.DBaseGetDefaultPath() == DBaseMgr.DefaultPath;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>

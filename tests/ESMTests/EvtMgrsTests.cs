@@ -17,18 +17,21 @@ namespace ESMTests
         [Fact]
         public void ADescriptionIsStoredOnceAndFoundAgainByItsId()
         {
+            // A source of this test's own, in a table that may hold other descriptions.
+            string hash = "hash-4625-" + System.Guid.NewGuid().ToString("N");
+            long before = DLibAPI.MainDBaseGetTable("descriptions").RowCount;
             DescriptionsMgr first = new DescriptionsMgr();
             int id = 1;
-            Assert.True(first.AddDescription(ref id, 4625, 12, "6.1", "hash-4625", "An account failed to log on: %1 from %2.", ""));
+            Assert.True(first.AddDescription(ref id, 4625, 12, "6.1", hash, "An account failed to log on: %1 from %2.", ""));
             // The same event, category and source again while it waits to be stored.
             int again = 1;
-            Assert.False(first.AddDescription(ref again, 4625, 12, "6.1", "hash-4625", "An account failed to log on: %1 from %2.", ""));
+            Assert.False(first.AddDescription(ref again, 4625, 12, "6.1", hash, "An account failed to log on: %1 from %2.", ""));
             Assert.True(first.SynchronizeDescriptions());
 
             // A new manager reads the stored descriptions: the event is known under its id.
             DescriptionsMgr second = new DescriptionsMgr();
             int found;
-            Assert.True(second.DoesDescriptionExist(4625, 12, "hash-4625", out found));
+            Assert.True(second.DoesDescriptionExist(4625, 12, hash, out found));
             Assert.Equal(id, found);
             string text;
             Assert.True(second.GetDescription(id, out text));
@@ -36,7 +39,7 @@ namespace ESMTests
             Dictionary<int, DescriptionsHelper.DescriptionInfo> cache = new Dictionary<int, DescriptionsHelper.DescriptionInfo>();
             long cached = 0;
             DescriptionsHelper.UpdateDescriptionCache(ref cache, DLibAPI.MainDBaseGetTable("descriptions"), ref cached);
-            Assert.Equal(1, cached);
+            Assert.Equal(before + 1, cached);
             DataRow row = new DataRow();
             row.AddValue(4625, 7, "event id");
             row.AddValue("bob", 0, "field 00");

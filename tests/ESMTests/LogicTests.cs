@@ -68,6 +68,14 @@ namespace ESMTests
         /// A computer (in a group of its own, work hours Monday 09:00-17:59) whose Windows events
         /// the rule folder holding the rules processes.
         /// </summary>
+        /// <summary>
+        /// A machine name of this test's own, so that the events it finds are those it wrote.
+        /// </summary>
+        private static string NewMachine(string name)
+        {
+            return name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
         private static ComputerGroupInfo AddComputer(string name, params Rule[] rules)
         {
             RuleFolder folder = new RuleFolder { Name = "Rules of " + name };
@@ -129,13 +137,14 @@ namespace ESMTests
         [Fact]
         public void RowsOfAComputerGetTheNameAndImportanceOfTheRuleTheyMatchAndLandInTheEventsTable()
         {
-            ComputerGroupInfo group = AddComputer("logic-host1", EventIdRule("Failed logons", 4625));
+            string machine = NewMachine("logic-host1");
+            ComputerGroupInfo group = AddComputer(machine, EventIdRule("Failed logons", 4625));
             try
             {
-                Assert.True(LogicProcessor.ProcessEventsSync(Events("logic-host1", Monday10, 4625, 4624)));
-                Assert.True(LogicProcessor.ProcessEventsSync(Events("logic-host1", Monday10.AddHours(-3), 4625)));
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4625, 4624)));
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10.AddHours(-3), 4625)));
 
-                List<string> stored = StoredEvents("logic-host1");
+                List<string> stored = StoredEvents(machine);
                 stored.Sort();
                 // The unclassified event keeps the profile's default; 07:15 is out of work hours.
                 Assert.Equal(new[] { "4624:N/A:0:1", "4625:Failed logons:2:0", "4625:Failed logons:2:1" }, stored);
@@ -154,13 +163,14 @@ namespace ESMTests
             rule.ThresholdMode = Rule.ThresoldModes.eCount;
             rule.ThresholdOccurences = 3;
             rule.ThresholdInterval = 60;
-            ComputerGroupInfo group = AddComputer("logic-host2", rule);
+            string machine = NewMachine("logic-host2");
+            ComputerGroupInfo group = AddComputer(machine, rule);
             try
             {
                 // The third failure within a minute is the first the rule classifies; the count
                 // starts anew after it.
-                Assert.True(LogicProcessor.ProcessEventsSync(Events("logic-host2", Monday10, 4625, 4625, 4625, 4625)));
-                List<string> stored = StoredEvents("logic-host2");
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4625, 4625, 4625, 4625)));
+                List<string> stored = StoredEvents(machine);
                 stored.Sort();
                 Assert.Equal(new[] { "4625:N/A:0:1", "4625:N/A:0:1", "4625:N/A:0:1", "4625:Three failed logons:2:1" }, stored);
             }
@@ -178,7 +188,8 @@ namespace ESMTests
             rule.ActionProfile.RunFile = true;
             rule.ActionProfile.RunFilePath = "\"/bin/sh\" -c \"echo %event id% on %monitored machine% > " + output + "\"";
             rule.ActionProfile.SendEmailNotification = true;
-            ComputerGroupInfo group = AddComputer("logic-host3", rule);
+            string machine = NewMachine("logic-host3");
+            ComputerGroupInfo group = AddComputer(machine, rule);
             string depFile = Path.GetTempFileName();
             File.WriteAllLines(depFile, new[] { "ESMTests.dll" });
             AlertCatcherPlugin.Enabled = true;
@@ -187,15 +198,15 @@ namespace ESMTests
             try
             {
                 host.Initialize(depFile);
-                Assert.True(LogicProcessor.ProcessEventsSync(Events("logic-host3", Monday10, 4740)));
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4740)));
 
-                for (int i = 0; i < 100 && !File.Exists(output); i++)
+                // The command runs on its own: its line is there once it ends with its line end.
+                for (int i = 0; i < 300 && !(File.Exists(output) && File.ReadAllText(output).EndsWith("\n")); i++)
                     Thread.Sleep(100);
-                Thread.Sleep(200);
-                Assert.Equal("4740 on logic-host3\n", File.ReadAllText(output));
+                Assert.Equal("4740 on " + machine + "\n", File.ReadAllText(output));
                 string alert = Assert.Single(AlertCatcherPlugin.Alerts);
                 Assert.StartsWith("Logic Processor: <alert type=\"email\">", alert);
-                Assert.Contains("<message_subject><![CDATA[LANDETRO EventsManager alert: Account locked on logic-host3]]></message_subject>", alert);
+                Assert.Contains("<message_subject><![CDATA[LANDETRO EventsManager alert: Account locked on " + machine + "]]></message_subject>", alert);
             }
             finally
             {

@@ -167,6 +167,17 @@ namespace ESMTests
                 get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
             }
 
+            /// <summary>
+            /// The connections counted once at least those expected are: a check's connection is
+            /// made as soon as the system accepts it, before this server's thread counts it.
+            /// </summary>
+            public int WaitForConnections(int expected)
+            {
+                for (int i = 0; i < 300 && Connections < expected; i++)
+                    Thread.Sleep(100);
+                return Connections;
+            }
+
             public void Dispose()
             {
                 listener.Stop();
@@ -257,7 +268,7 @@ namespace ESMTests
                 open.CreateCheck(computer).Run();
                 closed.CreateCheck(computer).Run();
 
-                Assert.Equal(3, server.Connections);
+                Assert.Equal(3, server.WaitForConnections(3));
                 WaitForDashboard(() => DashboardRows(open).Length > 0 && DashboardRows(closed).Length > 0);
                 MonitoringDashboardItem passed = DashboardRows(open).Single();
                 Assert.Equal(new[] { 1, 0 }, new[] { passed.SucceedCount, passed.FailedCount });
@@ -324,9 +335,10 @@ namespace ESMTests
                 check.GeneralPropeties.FailAfter = 3;
                 check.CustomProperties.TestHostName = "127.0.0.1";
                 WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m == "Check succeeded: connected");
-                Assert.Equal(1, server.Connections);
+                Assert.Equal(1, server.WaitForConnections(1));
                 Thread.Sleep(6000);
                 Assert.Empty(DashboardRows(check));
+                Assert.Equal(1, server.Connections);
             }
         }
 
@@ -350,7 +362,7 @@ namespace ESMTests
                 WaitForDashboard(() => DashboardRows(check).Length == 2 && DashboardRows(check).All(r => r.SucceedCount >= 2));
                 ActiveMonitorSheduler.Instance.Stop();
 
-                Assert.True(server.Connections >= 4);
+                Assert.True(server.WaitForConnections(4) >= 4);
                 MonitoringDashboardItem[] rows = DashboardRows(check);
                 Assert.Equal(new[] { "127.0.0.1", "localhost" }, rows.Select(r => r.Computer).OrderBy(c => c));
                 Assert.All(rows, r => Assert.True(r.SucceedCount >= 2 && r.FailedCount == 0));

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
 using digester;
@@ -90,13 +91,22 @@ namespace ESMTests
             }
         }
 
+        /// <summary>
+        /// Stops the monitor hub and waits for the end of its processing thread (whose writer
+        /// writes the statistics once more as it ends), so that no thread of this hub, with its
+        /// service provider, goes on taking the notices of a hub that another test starts later.
+        /// </summary>
+        public static void StopMonitor()
+        {
+            Thread processing = (Thread)typeof(MonitorDataManager).GetField("m_dataProcessingThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            MonitorDataManager.StopRemotingServer();
+            Assert.True(processing.Join(30000));
+        }
+
         public void Dispose()
         {
             Provider.UnInitialize(null);
-            // The monitor's writer writes the statistics once more as it shuts down.
-            MonitorDataManager.FlushCompleted = false;
-            MonitorDataManager.StopRemotingServer();
-            Until(() => MonitorDataManager.FlushCompleted);
+            StopMonitor();
             Directory.Delete(Path.GetDirectoryName(XMLStatisticsWriter.LogStatsFile), true);
             File.Delete(m_depFile);
         }

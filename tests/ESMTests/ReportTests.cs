@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CmdLineCommon;
 using DLibCommon.Row;
 using DLibConnector;
@@ -73,9 +74,16 @@ namespace ESMTests
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
         }
 
-        static string[] OpenedFiles()
+        /// <summary>
+        /// The files the reports were opened with, once the stand-in xdg-open (which a report
+        /// starts and does not wait for) has noted as many as expected.
+        /// </summary>
+        static string[] OpenedFiles(int expected)
         {
-            return File.Exists(Opened) ? File.ReadAllLines(Opened) : new string[0];
+            string[] opened = new string[0];
+            for (int i = 0; i < 300 && (opened = File.Exists(Opened) ? File.ReadAllLines(Opened) : new string[0]).Length < expected; i++)
+                Thread.Sleep(100);
+            return opened;
         }
 
         static string DayFolder(string type)
@@ -122,7 +130,7 @@ namespace ESMTests
             Assert.StartsWith("PC3,30,", csv[3]);
             Assert.StartsWith(Warning, csv[5]);
             Assert.Equal(6, csv.Length);
-            Assert.Equal(new[] { "MESSAGES-" + day + ".html", "STATS-" + day + ".csv" }, OpenedFiles().Select(Path.GetFileName));
+            Assert.Equal(new[] { "MESSAGES-" + day + ".html", "STATS-" + day + ".csv" }, OpenedFiles(2).Select(Path.GetFileName));
         }
 
         /// <summary>
@@ -145,7 +153,7 @@ namespace ESMTests
             Assert.Contains("<td>PC3</td>", html);
             Assert.DoesNotContain("PC9", html);
             Assert.Contains("Limited output", html);
-            Assert.Equal(group, OpenedFiles().Single());
+            Assert.Equal(group, OpenedFiles(1).Single());
 
             DateTime made = File.GetLastWriteTime(group);
             Assert.Contains("The configuration has not changed since the last report.", Run("esmreport.exe", "/type:configuration /format:HTML /group:Servers"));
@@ -162,7 +170,7 @@ namespace ESMTests
             html = File.ReadAllText(Path.Combine(DayFolder("Configuration"), "computers.html"));
             Assert.Contains("RuleSets.html", html);
             Assert.True(File.Exists(Path.Combine(DayFolder("Configuration"), "RuleSets.html")));
-            Assert.Equal(5, OpenedFiles().Length);
+            Assert.Equal(5, OpenedFiles(5).Length);
         }
 
         [Fact]

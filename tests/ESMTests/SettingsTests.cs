@@ -74,10 +74,11 @@ namespace ESMTests
             mainApp.Set("Enabled", false);
             DObj operations = new DObj("ESM Settings.Database Operations");
             operations.GetObj("job1").Set("Type", "backup");
-            string file = Path.Combine(Path.GetTempPath(), "esm-import-settings.xml");
+            string file = Path.Combine(Path.GetTempPath(), "esm-import-settings-" + Guid.NewGuid().ToString("N") + ".xml");
             ConfigMgr.SaveObjects(file, new[] { servers, mainApp, operations });
 
             Dictionary<string, DObj> objs = ConfigMgr.LoadObjects(file);
+            File.Delete(file);
             // Children are listed under their own path, which is what 027 looks for.
             Assert.Contains("ESM Settings.Database Operations.job1", objs.Keys);
             ConfigMgr.MergeObjects(objs, false, false);

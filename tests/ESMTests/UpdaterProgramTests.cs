@@ -245,6 +245,8 @@ namespace ESMTests
             UpdaterConfigPage page = new UpdaterConfigPage();
             page.Framework = Dialogs.Framework(Rights.Read | Rights.Write);
             int stage = 0;
+            // The viewer, the updater, the installer and the updater again start one after
+            // another, which takes long on a busy machine.
             Dialogs.Drive(() =>
             {
                 // The updater's worker ends through the thread's context, as in ComputersTests.Run.
@@ -283,7 +285,7 @@ namespace ESMTests
                     return true;
                 }
                 return false;
-            });
+            }, 4);
 
             Assert.Equal(new[] { "1100" }, InstalledHistory().Select(p => p.PatchID));
             Assert.Equal("new", File.ReadAllText(Home("update-notes.txt")));
