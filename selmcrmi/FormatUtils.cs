@@ -18,6 +18,8 @@ namespace selmcrmi
         public const string DateFormatShort = "yyyy-MM-dd";
         public const string TimeFormatShort = "HH:mm:ss";
         public const string DateFormatLong = "yyyy-MM-dd HH:mm:ss";
+        // The format of dates shown by themselves (the monitoring dashboard's date).
+        public const string FormatDate = DateFormatShort;
 
         public static DateTime ParseDate(string text)
         {

@@ -21,7 +21,7 @@ namespace landetro.NSM
     /// </summary>
     [Serializable]
     [DataContract]
-    public abstract class BaseClass : IIdentifiable, IChild, IExNotifyPropertyChanged, IExDataErrorInfo, IPersistentState
+    public abstract class BaseClass : IIdentifiable, IChild, IExNotifyPropertyChanged, IExDataErrorInfo, IExDataWarningInfo, IPersistentState
     {
         private Dictionary<string, object> values;
 
@@ -135,6 +135,38 @@ namespace landetro.NSM
                     return error;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Puts the default value back into each property that has one (the editors' "click here
+        /// to load defaults"); with includeChildren, also into the objects this one holds.
+        /// </summary>
+        public void LoadDefaultvalues(bool includeChildren)
+        {
+            foreach (PropertyInfo pi in GetType().GetProperties())
+            {
+                object value;
+                if (pi.GetCustomAttributes(typeof(DefaultValueAttribute), true).Length > 0)
+                    Values.Remove(pi.Name);
+                else if (includeChildren && Values.TryGetValue(pi.Name, out value) && value is BaseClass)
+                    ((BaseClass)value).LoadDefaultvalues(true);
+            }
+            RaiseAllPropertiesChanged();
+        }
+
+        /// <summary>
+        /// Takes the values of another object of its class (an edited copy), keeping its own id.
+        /// </summary>
+        public void CopyData(BaseClass source)
+        {
+            foreach (KeyValuePair<string, object> pair in source.Values.ToArray())
+            {
+                if (pair.Key == "Id")
+                    continue;
+                Values[pair.Key] = pair.Value;
+                AdoptChild(pair.Value);
+            }
+            RaiseAllPropertiesChanged();
         }
 
         protected string Translate(string text, params object[] args)
@@ -258,6 +290,16 @@ namespace landetro.NSM
                 }
                 return true;
             }
+        }
+        #endregion
+
+        #region IExDataWarningInfo
+        /// <summary>
+        /// No property of the model has warnings of its own.
+        /// </summary>
+        string IExDataWarningInfo.this[string columnName]
+        {
+            get { return null; }
         }
         #endregion
 

@@ -5,14 +5,14 @@ namespace landetro.NSM
     /// </summary>
     public enum CheckCategories
     {
-        AllChecks,
-        Generic,
-        LinuxUnixOS,
-        NetworkInternet,
-        OperatingSystem,
-        SNMP,
-        TerminalServices,
-        WindowsOS
+        [Attributes.FD("All checks")] AllChecks,
+        [Attributes.FD("Generic")] Generic,
+        [Attributes.FD("Linux/Unix OS")] LinuxUnixOS,
+        [Attributes.FD("Network/Internet")] NetworkInternet,
+        [Attributes.FD("Operating system")] OperatingSystem,
+        [Attributes.FD("SNMP")] SNMP,
+        [Attributes.FD("Terminal services")] TerminalServices,
+        [Attributes.FD("Windows OS")] WindowsOS
     }
 
     /// <summary>

@@ -39,8 +39,11 @@ namespace landetro.NSM
         /// <summary>
         /// The name of the property or field an expression reads: N(() => Name) gives "Name".
         /// </summary>
-        public static string N<T>(Expression<Func<T>> property)
+        public static string N<T>(this Expression<Func<T>> property)
         {
+            // No expression names no property (a control mapped without one).
+            if (property == null)
+                return string.Empty;
             Expression body = property.Body;
             UnaryExpression unary = body as UnaryExpression;
             if (unary != null)
@@ -71,12 +74,12 @@ namespace landetro.NSM
             return field;
         }
 
-        public static T FindFirstAttribute<T>(this Type type, bool inherit) where T : Attribute
+        public static T FindFirstAttribute<T>(this Type type, bool inherit = true) where T : Attribute
         {
             return type.GetCustomAttributes(typeof(T), inherit).OfType<T>().FirstOrDefault();
         }
 
-        public static T FindFirstAttribute<T>(this MemberInfo member, bool inherit) where T : Attribute
+        public static T FindFirstAttribute<T>(this MemberInfo member, bool inherit = true) where T : Attribute
         {
             return member.GetCustomAttributes(typeof(T), inherit).OfType<T>().FirstOrDefault();
         }
@@ -84,6 +87,16 @@ namespace landetro.NSM
         public static T[] GetCustomAttribute<T>(this MemberInfo member, bool inherit) where T : Attribute
         {
             return member.GetCustomAttributes(typeof(T), inherit).OfType<T>().ToArray();
+        }
+
+        /// <summary>
+        /// The text shown for a member of an enumeration: its FD attribute's, else its name.
+        /// </summary>
+        public static string FindFDDescription(System.Enum value)
+        {
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            Attributes.FDAttribute attribute = field == null ? null : field.FindFirstAttribute<Attributes.FDAttribute>(false);
+            return attribute == null ? value.ToString() : attribute.GetDescription(value.GetType(), field);
         }
 
         /// <summary>
@@ -141,6 +154,9 @@ namespace landetro.NSM
         public static SavedStateItem ToSavedItem(object item)
         {
             IPersistentState state = item as IPersistentState;
+            // A list is kept as a copy, so that changes made to it in place can be undone.
+            if (state == null && item is System.Collections.IList && item.GetType().IsSerializable)
+                return new SavedStateItem { Value = BinDeserialize<object>(BinSerialize(item)) };
             if (state == null)
                 return new SavedStateItem { Value = item };
             return new SavedStateItem { Value = state.SaveState(), PersistentStateInstance = state };

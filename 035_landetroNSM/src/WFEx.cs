@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -23,9 +24,7 @@ using landetro.NSM.WinForms.Initerfaces;
 using selmcrmi.Common;
 using landetro.NSM.WinForms.Models;
 using landetro.NSM.WinForms._MainPage;
-using CNetData = landetro.NSM.Components.CNetData;
 using SR = landetro.NSM.WinForms.Properties.Resources;
-using TaskHelper = landetro.NSM.WinForms.Helpers.TaskHelper;
 using System.Data.SqlServerCe;
 using System.Runtime;
 using landetro.NSM.ControlWrapers;
@@ -40,6 +39,11 @@ namespace landetro.NSM
 
 	public static class WFEx
 	{
+        /// <summary>
+        /// The helper's context key of the padding of the rows that follow (AutoDesignUI).
+        /// </summary>
+        public const string AM_CTX_BODY_PADDING = landetro.NSM.WinForms.Constants.ROW_PADDING_CTX_ID;
+
         /// <summary>
         /// Maps a null or DBNull column to an empty string for String and to default(T) otherwise;
         /// any other value must already be of type T or the cast throws.
@@ -617,6 +621,22 @@ namespace landetro.NSM
             IUIControl ctrl = new LabelCW(uiHelper, instance);
             return ctrl.AddListUIElements(uiHelper, list, row, column);
         }
+
+        // The same, called on the helper: this.AddListUIElements(item, list, row).
+        public static IUIElement AddListUIElements(this UIHelper uiHelper, Object[] instance, List<IUIElement> list, int row, int column = 0)
+        {
+            return instance.AddListUIElements(uiHelper, list, row, column);
+        }
+
+        public static IUIElement AddListUIElements(this UIHelper uiHelper, IUIControl instance, List<IUIElement> list, int row, int column = 0)
+        {
+            return instance.AddListUIElements(uiHelper, list, row, column);
+        }
+
+        public static IUIElement AddListUIElements(this UIHelper uiHelper, String instance, List<IUIElement> list, int row, int column = 0)
+        {
+            return instance.AddListUIElements(uiHelper, list, row, column);
+        }
         #endregion
 
         #endregion
@@ -678,10 +698,10 @@ namespace landetro.NSM
 
         #region PresentationControls.CheckBoxComboBox
 
-        public static Filtering.FilterLine AddFilterLine(this PresentationControls.CheckBoxComboBox combo, string fieldName, List<Filtering.FilterLine> toList, 
-            Filtering.FieldOperator fieldOperator = Filtering.FieldOperator.EqualTo)
+        public static selmcrmi.FilteringConfig.FilterLine AddFilterLine(this PresentationControls.CheckBoxComboBox combo, string fieldName, List<selmcrmi.FilteringConfig.FilterLine> toList, 
+            selmcrmi.FilteringConfig.FieldOperator fieldOperator = selmcrmi.FilteringConfig.FieldOperator.EqualTo)
         {
-            Filtering.FilterLine tnl = new Filtering.FilterLine();
+            selmcrmi.FilteringConfig.FilterLine tnl = new selmcrmi.FilteringConfig.FilterLine();
             if (tnl.ListValue == null)
             {
                 tnl.ListValue = new List<String>();
@@ -704,7 +724,7 @@ namespace landetro.NSM
             tnl.FieldName = fieldName;
             tnl.OpenedBracketsCount = 1;
             tnl.ClosedBracketsCount = 1;
-            tnl.LineLinkOperator = Filtering.LineLinkOperator.And;
+            tnl.LineLinkOperator = selmcrmi.FilteringConfig.LineLinkOperator.And;
             // One checked value becomes a single comparison with the requested operator; two or
             // more become an In test over ListValue. For example checking "Up" alone with Like
             // gives StringValue "Up*", while checking "Up" and "Down" gives In with both values.
@@ -712,12 +732,12 @@ namespace landetro.NSM
             {
                 tnl.FieldOperator = fieldOperator;
                 tnl.StringValue = tnl.ListValue[0];
-                if (tnl.FieldOperator == Filtering.FieldOperator.Like)
+                if (tnl.FieldOperator == selmcrmi.FilteringConfig.FieldOperator.Like)
                     tnl.StringValue = tnl.StringValue + "*";
             }
             else
             {
-                tnl.FieldOperator = Filtering.FieldOperator.In;
+                tnl.FieldOperator = selmcrmi.FilteringConfig.FieldOperator.In;
             }
             toList.Add(tnl);
             return tnl;

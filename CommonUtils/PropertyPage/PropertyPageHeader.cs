@@ -38,6 +38,11 @@ namespace CommonUtils.PropertyPage
             set { picture.Image = value; }
         }
 
+        public void SetPictureBoxSizeMode(PictureBoxSizeMode mode)
+        {
+            picture.SizeMode = mode;
+        }
+
         public string Title
         {
             get { return labelTitle.Text; }

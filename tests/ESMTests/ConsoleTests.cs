@@ -213,7 +213,7 @@ namespace ESMTests
             Assert.True(splashFirst);
             Assert.Equal("The license key is not valid.", reminderStatus);
             Assert.True(quickSetupShown);
-            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "&General" }, tabs);
+            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "Active &Monitoring", "&General" }, tabs);
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);

@@ -132,6 +132,7 @@ namespace CalvaTro.UI
             this.SuspendLayout();
             this.panelPlaceHolder.Name = "panelPlaceHolder";
             this.panelPlaceHolder.Size = new Size(232, 8);
+            this.panelPlaceHolder.Dock = DockStyle.Top;
             this.navigationControl.Controls.Add(this.panelPlaceHolder);
             this.navigationControl.AutoScroll = true;
             this.navigationControl.Dock = DockStyle.Left;

@@ -3,18 +3,46 @@ using System;
 namespace landetro.NSM.Attributes
 {
     /// <summary>
-    /// Base of the text attributes of the check classes; Ex.FindDescription reads the text.
+    /// Base of the text attributes of the check classes; Ex.FindDescription reads the text, the
+    /// editors read it as the attribute's Description.
     /// </summary>
     [Serializable]
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public abstract class TextAttribute : Attribute
+    public abstract class TextAttribute : System.ComponentModel.DescriptionAttribute
     {
         protected TextAttribute(string text)
+            : base(text)
         {
-            Text = text;
         }
 
-        public string Text { get; private set; }
+        public string Text
+        {
+            get { return Description; }
+        }
+
+        /// <summary>
+        /// The text shown for the class that carries the attribute.
+        /// </summary>
+        public string GetDescription(Type type)
+        {
+            return Ex.Translate(Description);
+        }
+    }
+
+    /// <summary>
+    /// The text shown for a member of an enumeration (combo boxes, the new check wizard's
+    /// categories); without it the member's name is shown.
+    /// </summary>
+    [Serializable]
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
+    public class FDAttribute : TextAttribute
+    {
+        public FDAttribute(string text) : base(text) { }
+
+        public string GetDescription(Type enumType, System.Reflection.FieldInfo field)
+        {
+            return Ex.Translate(Description);
+        }
     }
 
     /// <summary>

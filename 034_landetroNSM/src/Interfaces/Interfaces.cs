@@ -53,6 +53,14 @@ namespace landetro.NSM.Interfaces
     }
 
     /// <summary>
+    /// A warning about a property's value that does not make it invalid; null when there is none.
+    /// </summary>
+    public interface IExDataWarningInfo
+    {
+        string this[string columnName] { get; }
+    }
+
+    /// <summary>
     /// The lists of the check tree (NSMObservableCollection).
     /// </summary>
     public interface INSMCollection

@@ -76,6 +76,11 @@ namespace landetro.NSM.Properties
             Children.Add(child);
         }
 
+        public void RemoveChildren(AllProperties child)
+        {
+            Children.Remove(child);
+        }
+
         /// <summary>
         /// A copy of this node and everything under it, in no tree.
         /// </summary>
@@ -101,6 +106,19 @@ namespace landetro.NSM.Properties
         {
             get { return GetProperty(() => InheritFromParent); }
             set { SetProperty(() => InheritFromParent, value); }
+        }
+
+        /// <summary>
+        /// False for a check that asks no computers of its own (its class is marked
+        /// NoComputersProperties: it runs from this machine).
+        /// </summary>
+        public bool HasComputers
+        {
+            get
+            {
+                AllProperties owner = PropertiesRoot.GetAllPropertiesParent(this);
+                return owner == null || owner.GetType().FindFirstAttribute<NoComputersPropertiesAttribute>(true) == null;
+            }
         }
 
         /// <summary>

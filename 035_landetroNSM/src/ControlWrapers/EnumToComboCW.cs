@@ -27,9 +27,9 @@ namespace landetro.NSM.ControlWrapers
         {
             var ctrl = TheControl;
             TheControl.Callback = SourcePropertyChanged;
-            // The handler is attached before DataSource is assigned, so filling the list raises a
-            // selection that writes the first enum value to the model.
-            ctrl.SelectedIndexChanged += Control_SelectedIndexChanged;
+            // Only a choice the user commits is written to the model: filling the list and showing
+            // the model's value select items too.
+            ctrl.SelectionChangeCommitted += Control_SelectedIndexChanged;
 
             var enumType = typeof(T);
             var enumItems = WFEx.ToEnumItems(enumType);
@@ -96,7 +96,7 @@ namespace landetro.NSM.ControlWrapers
             var combo = sender as ComboBox;
             try
             {
-                combo.SelectedIndexChanged -= Control_SelectedIndexChanged;
+                combo.SelectionChangeCommitted -= Control_SelectedIndexChanged;
                 var item = TheControl.SelectedItem as EnumItem;
                 var value = item.Value;
                 // This updates the bound EnumValue; its callback reselects the same item, which is
@@ -106,7 +106,7 @@ namespace landetro.NSM.ControlWrapers
             }
             finally
             {
-                combo.SelectedIndexChanged += Control_SelectedIndexChanged;
+                combo.SelectionChangeCommitted += Control_SelectedIndexChanged;
             }
         }
 
@@ -119,6 +119,17 @@ namespace landetro.NSM.ControlWrapers
             int _enumValue = -1;
             public EnumCombo()
             {
+            }
+
+            /// <summary>
+            /// The list is filled when the combo gets its binding context, which may come after
+            /// the binding gave it its value: that value's item is selected again.
+            /// </summary>
+            protected override void OnBindingContextChanged(EventArgs e)
+            {
+                base.OnBindingContextChanged(e);
+                if (Callback != null && _enumValue != -1 && Items.Count > 0)
+                    Callback(_enumValue);
             }
 
             [Bindable(true, BindingDirection.TwoWay)]

@@ -45,6 +45,9 @@ namespace landetro.NSM.WinForms.Commands
         void Init(Guid id)
         {
             CommandBindingSource.DataSource = this;
+            // Mono's BindingSource does not pass PropertyChanged on to the bound controls: they
+            // read the command again.
+            PropertyChanged += (sender, e) => CommandBindingSource.ResetBindings(false);
             ID = id;
             IsEnable = true;
             IsVisible = true;

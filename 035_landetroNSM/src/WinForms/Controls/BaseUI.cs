@@ -12,6 +12,7 @@ using landetro.NSM.Interfaces;
 using landetro.NSM.WinForms.Helpers;
 using landetro.NSM.WinForms.Misc;
 using selmcrmi;
+using Authentication = selmcrmi.Authentication;
 
 #endregion
 

@@ -11,7 +11,7 @@ using landetro.NSM.WinForms.Initerfaces;
 using landetro.NSM.Interface;
 using landetro.NSM.WinForms.StandardUI;
 
-using Ex = landetro.NSM.CommonClasses.Extensions;
+using Ex = landetro.NSM.Ex;
 
 namespace landetro.NSM.WinForms.Helpers
 {

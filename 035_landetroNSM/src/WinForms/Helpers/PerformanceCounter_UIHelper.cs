@@ -10,8 +10,8 @@ using landetro.NSM.Interfaces;
 using landetro.NSM.WinForms.Initerfaces;
 using landetro.NSM.Interface;
 using landetro.NSM.WinForms.StandardUI;
-using Ex = landetro.NSM.CommonClasses.Extensions;
-using WFEx = landetro.NSM.WinForms.Extensions;
+using Ex = landetro.NSM.Ex;
+using WFEx = landetro.NSM.WFEx;
 
 namespace landetro.NSM.WinForms.Helpers
 {

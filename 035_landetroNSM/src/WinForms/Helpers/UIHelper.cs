@@ -83,6 +83,7 @@ namespace landetro.NSM.WinForms.Helpers
                     if (model != null)
                     {
                         model.PropertyChanged -= model_PropertyChanged;
+                        model.PropertyChanged -= ModelBindingSource_Reset;
                     }
                 }
 
@@ -94,6 +95,7 @@ namespace landetro.NSM.WinForms.Helpers
                     if (model != null)
                     {
                         model.PropertyChanged += model_PropertyChanged;
+                        model.PropertyChanged += ModelBindingSource_Reset;
                     }
                     // Only set for a non-null model. Assigning null leaves ModelBindingSource on
                     // the previous model.
@@ -101,6 +103,15 @@ namespace landetro.NSM.WinForms.Helpers
                 }
 
             }
+        }
+
+        /// <summary>
+        /// Mono's BindingSource does not pass the model's PropertyChanged on to the bound controls:
+        /// they read the model again.
+        /// </summary>
+        private void ModelBindingSource_Reset(object sender, PropertyChangedEventArgs e)
+        {
+            ModelBindingSource.ResetBindings(false);
         }
 
         protected virtual void SetControlStatus(string name, IUniversalControl ctrl)

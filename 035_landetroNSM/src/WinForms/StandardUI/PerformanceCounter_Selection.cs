@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using landetro.NSM.Engine;
 using CommonUtils;
 using landetro.NSM.CustomProperties;
 using landetro.NSM.Interfaces;

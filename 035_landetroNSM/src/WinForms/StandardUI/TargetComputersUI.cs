@@ -17,7 +17,7 @@ using landetro.NSM.WinForms.Helpers;
 using landetro.NSM.WinForms.Properties;
 using CommonUtils;
 using CommonUtils.PropertyPage;
-using Ex = landetro.NSM.Helpers.Ex;
+using Ex = landetro.NSM.Ex;
 
 namespace landetro.NSM.WinForms.StandardUI
 {

@@ -214,11 +214,11 @@ namespace landetro.NSM.WinForms.UIs
         /// One filter line per check combo, built from its current selection for whoever handles
         /// ViewEventsClickHandler.
         /// </summary>
-        public List<Filtering.FilterLine> GetFilter
+        public List<selmcrmi.FilteringConfig.FilterLine> GetFilter
         {
             get
             {
-                List<Filtering.FilterLine> f = new List<FilterLine>();
+                List<selmcrmi.FilteringConfig.FilterLine> f = new List<FilterLine>();
 
                 WFEx.AddFilterLine(this.osSpecificBoxComboBox, "os family", f, FieldOperator.FE);
                 WFEx.AddFilterLine(this.cbComputer, "monitored machine", f, FieldOperator.CT);

@@ -193,7 +193,7 @@ namespace landetro.NSM.WinForms._MainPage
             imageList.Images.Add("CHECK", global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks);
             imageList.Images.Add("FOLDER", global::landetro.NSM.WinForms.Properties.Resources.small_folder);
             // The disabled icon is a grey copy of the check icon rather than a separate resource.
-            imageList.Images.Add("CHECK_DISABLE", global::landetro.NSM.WinForms.WFEx.MakeGray(global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks));
+            imageList.Images.Add("CHECK_DISABLE", global::landetro.NSM.WFEx.MakeGray(global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks));
             CreateColums();
 
             listView.SmallImageList = imageList;

@@ -7,14 +7,14 @@ using Aga.Controls.Tree;
 using CommonUtils;
 using CommonUtils.Panels;
 using CalvaTro;
-using Ex = landetro.NSM.WinForms.Ex;
+using Ex = landetro.NSM.Ex;
 using landetro.NSM.WinForms;
 using CalvaTro.UI;
 using CalvaTro.UI_Controls;
 using landetro.NSM.WinForms.Commands;
 using landetro.NSM.CheckScheduler_DashboardCollector;
 using Images = landetro.NSM.WinForms.Images;
-using WFEx = landetro.NSM.WinForms.WFEx;
+using WFEx = landetro.NSM.WFEx;
 using selmcrmi.Authentication;
 using Aga.Controls;
 using Aga.Controls.Tree.NodeControls;
@@ -85,6 +85,10 @@ namespace landetro.NSM.WinForms._MainPage
             ListViewControl = new MonitoringListView(this);
             ListViewControl.Dock = DockStyle.Fill;
             listViewPlaceHolder.Controls.Add(ListViewControl);
+
+            // The dashboard of the checks' results, under the list.
+            panelPageContent.Controls.Add(new Splitter { Dock = DockStyle.Bottom });
+            panelPageContent.Controls.Add(new UIs.NSMDashboard { Dock = DockStyle.Bottom, Height = 260 });
 
             pageHeader.ImageMain = WFEx.ResizeBitmap(Images.large_folder2, 32, 32);
         }
