@@ -19,6 +19,8 @@ namespace landetro.NSM.WinForms.Controls
         {
             T control = new T();
             control.Dock = DockStyle.Fill;
+            // The designer's colour only marks the place.
+            BackColor = System.Drawing.Color.Transparent;
             Controls.Clear();
             Controls.Add(control);
             TheControl = control;

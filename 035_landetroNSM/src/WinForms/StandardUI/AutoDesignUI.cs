@@ -38,6 +38,9 @@ namespace landetro.NSM.WinForms.StandardUI
                 tableLayoutPanel.AutoSize = true;
                 tableLayoutPanel.Dock = DockStyle.Fill;
                 tableLayoutPanel.Location = new System.Drawing.Point(0, 0);
+                // The table is in the page before its controls are bound, so that their bindings
+                // find the page's binding context (Mono binds a control only when it is added).
+                mainPanel.Controls.Add(tableLayoutPanel);
                 List<IUIElement> uiElements
                     = new List<IUIElement>();
 
@@ -66,13 +69,10 @@ namespace landetro.NSM.WinForms.StandardUI
                 // Raised after all elements are bound, so the new controls pick up the model's
                 // current values.
                 Ex.As<landetro.NSM.Interfaces.IExNotifyPropertyChanged>(ObjectModel).RaiseAllPropertiesChanged();
-
-                mainPanel.Controls.Add(tableLayoutPanel);
             }
             finally
             {
-                // Layout resumes even if building the elements throws. In that case the table is
-                // never added.
+                // Layout resumes even if building the elements throws.
                 mainPanel.ResumeLayout();
             }
         }

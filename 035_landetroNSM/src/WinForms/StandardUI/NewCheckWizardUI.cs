@@ -78,6 +78,10 @@ namespace landetro.NSM.WinForms.StandardUI
                 page.CloseFromNext += (sender, e) => Refuse(e, current);
             }
             wizard.Pages.Add(pageTargets);
+            // A login without the Update right sees the steps read-only and cannot finish.
+            selmcrmi.Authentication.Rights rights = _MainPage.MonitoringMainPageNew.UserRight;
+            pageTargets.ShowFromNext += (sender, e) => wizard.NextEnabled = (rights & selmcrmi.Authentication.Rights.Update) == selmcrmi.Authentication.Rights.Update;
+            pageTargets.CloseFromBack += (sender, e) => wizard.NextEnabled = true;
             pageTargets.CloseFromNext += (sender, e) =>
             {
                 stayOpen = Refuse(e, pageTargets);
@@ -99,6 +103,15 @@ namespace landetro.NSM.WinForms.StandardUI
                 stayOpen = false;
             }
             base.OnFormClosing(e);
+        }
+
+        /// <summary>
+        /// The window of a test run's messages closes with the wizard.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            MessagesDisplay.SmartClose();
+            base.OnFormClosed(e);
         }
 
         private void AddPage(WizardPage page, UIHelper helper, string title)

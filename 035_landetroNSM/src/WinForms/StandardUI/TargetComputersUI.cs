@@ -67,6 +67,8 @@ namespace landetro.NSM.WinForms.StandardUI
             //Localizable end.
             treePanel.Location = new Point(7, 51);
             treePanel.Size = new Size(357, 250);
+            // The groups' and computers' menu is the tree's.
+            treeView.ContextMenuStrip = contextMenuStrip;
         }
 
         protected override void Bind(UIHelper uiHelper)

@@ -239,9 +239,11 @@ namespace landetro.NSM.WinForms._MainPage
             if (menuItem != null)
                 menuItem.ShortcutKeys = cmd.ShortcutKeys;
 
+            // The item only shows the command's state (Mono's modal dialogs switch the window's
+            // items off and on, which must not reach the command).
             bindableComponent.DataBindings.Add("Enabled", 
                 cmd.CommandBindingSource, 
-                Ex.N(() => cmd.IsEnable), false, DataSourceUpdateMode.OnPropertyChanged);
+                Ex.N(() => cmd.IsEnable), false, DataSourceUpdateMode.Never);
 
             // A separator only follows Enabled. It has no caption or tooltip to bind.
             if (bindableComponent is BindableToolStripSeparator)

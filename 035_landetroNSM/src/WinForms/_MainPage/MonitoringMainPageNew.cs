@@ -412,7 +412,9 @@ namespace landetro.NSM.WinForms._MainPage
 
                 // Enabled and Text follow the command's IsEnable and Caption through its binding
                 // source, so changing the command updates the link.
-                link.DataBindings.Add("Enabled", cmdd.CommandBindingSource, Ex.N(() => cmdd.IsEnable), false, DataSourceUpdateMode.OnPropertyChanged);
+                // The link only shows the command's state (Mono's modal dialogs switch the
+                // window's links off and on, which must not reach the command).
+                link.DataBindings.Add("Enabled", cmdd.CommandBindingSource, Ex.N(() => cmdd.IsEnable), false, DataSourceUpdateMode.Never);
                 link.DataBindings.Add("Text", cmdd.CommandBindingSource, Ex.N(() => cmdd.Caption), false, DataSourceUpdateMode.OnPropertyChanged);
 
             }

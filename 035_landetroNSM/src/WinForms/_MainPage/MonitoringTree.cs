@@ -227,13 +227,14 @@ namespace landetro.NSM.WinForms._MainPage
 				menuItem.ShortcutKeys = cmd.ShortcutKeys;
 			}
 
-			// Is Enabled
+			// Is Enabled; the item only shows the command's state (Mono's modal dialogs switch
+			// the window's items off and on, which must not reach the command).
 			bindable.DataBindings.Add(
 				"Enabled",
 				cmd.CommandBindingSource,
 				Ex.N(() => cmd.IsEnable),
 				false,
-				DataSourceUpdateMode.OnPropertyChanged);
+				DataSourceUpdateMode.Never);
 
 			// Separators bind only Enabled. Text and tooltip bindings apply to menu items alone.
 			if (bindable is BindableToolStripSeparator)
