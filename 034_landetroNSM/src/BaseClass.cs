@@ -189,7 +189,25 @@ namespace landetro.NSM
         /// </summary>
         public T Clone<T>() where T : BaseClass
         {
-            return Ex.BinDeserialize<T>(Ex.BinSerialize(this));
+            T copy = Ex.BinDeserialize<T>(Ex.BinSerialize(this));
+            // Binary deserialization may call OnDeserialized before a list has its items: the
+            // copy's objects get their parents once it is whole.
+            copy.AdoptAll();
+            return copy;
+        }
+
+        private void AdoptAll()
+        {
+            foreach (object value in Values.Values.ToArray())
+            {
+                AdoptChild(value);
+                BaseClass item = value as BaseClass;
+                if (item != null)
+                    item.AdoptAll();
+                if (value is INSMCollection)
+                    foreach (BaseClass child in ((System.Collections.IEnumerable)value).OfType<BaseClass>())
+                        child.AdoptAll();
+            }
         }
 
         /// <summary>

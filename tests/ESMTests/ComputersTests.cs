@@ -83,7 +83,7 @@ namespace ESMTests
             return manager;
         }
 
-        static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             for (Type type = owner.GetType(); type != null; type = type.BaseType)
             {

@@ -187,6 +187,8 @@ namespace landetro.NSM.WinForms.UIs
             this.checkNamesComboBox.OnPopupClosed += combo_OnPopupClosed;
             this.checkTypesComboBox.OnPopupClosed += combo_OnPopupClosed;
             this.cbDate.TextChanged += cbDate_TextChanged;
+            // Mono raises no TextChanged when the choice of the list changes.
+            this.cbDate.SelectedIndexChanged += cbDate_TextChanged;
             this.osSpecificBoxComboBox.KeyUp += combo_KeyUp;
             this.cbComputer.KeyUp += combo_KeyUp;
             this.checkNamesComboBox.KeyUp += combo_KeyUp;
