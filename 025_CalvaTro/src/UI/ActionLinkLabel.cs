@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace CalvaTro.UI
@@ -25,6 +26,23 @@ namespace CalvaTro.UI
             }
         }
         #endregion
+
+        /// <summary>
+        /// Mono clips the text of a link indented by a left padding by that padding a second time:
+        /// the text of such a link is drawn here, in the link's colour.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            if (Padding.Left == 0)
+            {
+                base.OnPaint(e);
+                return;
+            }
+            OnPaintBackground(e);
+            Rectangle bounds = new Rectangle(Padding.Left, 0, Width - Padding.Left, Height);
+            TextRenderer.DrawText(e.Graphics, Text, Font, bounds, Enabled ? LinkColor : DisabledLinkColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+        }
+
         #region Fields
 
         /// <summary>
