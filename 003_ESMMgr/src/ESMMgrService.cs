@@ -56,12 +56,16 @@ namespace ESMMgr
         {
             esmMgrConfig = new MgrConfig();
             updateConfiguration = new ESMAutoUpdateConfiguration();
-            updateState = new UpdaterState();
+            // Saved when there is no state file yet: the updater's own defaults (three install
+            // retries), as the updater and the database server save them.
+            updateState = new Operations().InitializeUpdaterStateClass();
             commonOp = new Operations();
             config = new Configuration();
+            // The name the installer registers and the updater stops the service by.
+            ServiceName = config.EsmUpdateServiceName;
             // true for start
             executeManager = true;
-            updater = Config.HomeFolder + "\\updater.exe";
+            updater = System.IO.Path.Combine(Config.HomeFolder, "updater.exe");
             esmProcMemorySize = 0;
             // Shared by both restart paths: one start plus up to three retries, reset to 3 after a
             // start that does not return -1.
