@@ -42,7 +42,7 @@ namespace ESMTests
 
         void Start()
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono-service", "-d:\"" + ReportTests.Home + "\" -l:\"" + lockFile + "\" ESMMgr.exe");
+            ProcessStartInfo psi = new ProcessStartInfo("mono-service", "-l:\"" + lockFile + "\" \"" + Path.Combine(ReportTests.Home, "ESMMgr.exe") + "\"");
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             Process.Start(psi).WaitForExit();
