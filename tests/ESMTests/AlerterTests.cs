@@ -182,7 +182,7 @@ namespace ESMTests
     /// The alerter plug-in as the processor service has it: loaded by the service provider from the
     /// shipped opspdependencies.dep, its mails going to local SMTP servers named in the settings.
     /// </summary>
-    public class AlerterTests
+    public class AlerterTests : IDisposable
     {
         private readonly ServiceProvider m_sp = new ServiceProvider();
         private readonly UsersManager m_users = new UsersManager();
@@ -195,6 +195,15 @@ namespace ESMTests
             m_sp.Initialize(Path.Combine(Config.DataFolder, "opspdependencies.dep"));
         }
 
+        /// <summary>
+        /// Ends the plug-ins as the service does when it stops (the collectors' threads too).
+        /// </summary>
+        public void Dispose()
+        {
+            m_sp.ProcessData("StopScan", null, false, "Main-Close", false);
+            m_sp.UnInitialize(null);
+        }
+
         private Guid AddUser(string name)
         {
             User user = new User() { Id = Guid.NewGuid(), Name = name, EmailAddress = name + "@example.com" };
@@ -202,7 +211,7 @@ namespace ESMTests
             return user.Id;
         }
 
-        private static C_Server AddServer(string id, int port)
+        internal static C_Server AddServer(string id, int port)
         {
             C_Server server = new C_Server(id);
             server.Name = "127.0.0.1";
