@@ -194,6 +194,37 @@ namespace ESMTests
             };
         }
 
+        /// <summary>
+        /// A step that opens the properties of the check of the folder from the list's menu.
+        /// </summary>
+        static Func<MonitoringMainPageNew, Form, bool> OpenProperties(string folder, string check)
+        {
+            return (page, host) =>
+            {
+                SelectFolder(page, folder);
+                SelectCheck(page, check);
+                ToolStripItem properties = Menu(page.ListViewControl.listView, "Properties");
+                Later(host, () => properties.PerformClick());
+                return true;
+            };
+        }
+
+        /// <summary>
+        /// A step that waits for the properties dialog and shows its tab, whose controls take
+        /// what is typed once it has been shown.
+        /// </summary>
+        static Func<MonitoringMainPageNew, Form, bool> ShowTab(int index)
+        {
+            return (page, host) =>
+            {
+                OKCancelForm dialog = UiThread.Form<OKCancelForm>();
+                if (dialog == null)
+                    return false;
+                Tabs(dialog).SelectedIndex = index;
+                return true;
+            };
+        }
+
         [Fact]
         public void TheTabShowsTheFoldersOfTheChecksFile_AFolderListsItsChecks_TheFilterNarrowsTheFolders()
         {
@@ -304,14 +335,7 @@ namespace ESMTests
             string[] tabs = null;
             string emptyRefused = null, rangeRefused = null, afterCancel = null;
             Run(Rights.Read | Rights.Write | Rights.Update,
-                (page, host) =>
-                {
-                    SelectFolder(page, "Servers");
-                    SelectCheck(page, "Web port");
-                    ToolStripItem properties = Menu(page.ListViewControl.listView, "Properties");
-                    Later(host, () => properties.PerformClick());
-                    return true;
-                },
+                OpenProperties("Servers", "Web port"),
                 (page, host) =>
                 {
                     OKCancelForm dialog = UiThread.Form<OKCancelForm>();
@@ -474,22 +498,8 @@ namespace ESMTests
             try
             {
                 Run(Rights.Read | Rights.Write | Rights.Update,
-                    (page, host) =>
-                    {
-                        SelectFolder(page, "Servers");
-                        SelectCheck(page, "Local port");
-                        ToolStripItem properties = Menu(page.ListViewControl.listView, "Properties");
-                        Later(host, () => properties.PerformClick());
-                        return true;
-                    },
-                    (page, host) =>
-                    {
-                        OKCancelForm dialog = UiThread.Form<OKCancelForm>();
-                        if (dialog == null)
-                            return false;
-                        Tabs(dialog).SelectedIndex = 1;
-                        return true;
-                    },
+                    OpenProperties("Servers", "Local port"),
+                    ShowTab(1),
                     (page, host) =>
                     {
                         OKCancelForm dialog = UiThread.Form<OKCancelForm>();
@@ -527,22 +537,8 @@ namespace ESMTests
             string[] groups = null;
             string licenceRefused = null;
             Run(Rights.Read | Rights.Write | Rights.Update,
-                (page, host) =>
-                {
-                    SelectFolder(page, "Monitored");
-                    SelectCheck(page, "Web port");
-                    ToolStripItem properties = Menu(page.ListViewControl.listView, "Properties");
-                    Later(host, () => properties.PerformClick());
-                    return true;
-                },
-                (page, host) =>
-                {
-                    OKCancelForm dialog = UiThread.Form<OKCancelForm>();
-                    if (dialog == null)
-                        return false;
-                    Tabs(dialog).SelectedIndex = 2;
-                    return true;
-                },
+                OpenProperties("Monitored", "Web port"),
+                ShowTab(2),
                 (page, host) =>
                 {
                     OKCancelForm dialog = UiThread.Form<OKCancelForm>();
