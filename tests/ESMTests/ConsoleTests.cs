@@ -214,7 +214,7 @@ namespace ESMTests
             Assert.True(splashFirst);
             Assert.Equal("The license key is not valid.", reminderStatus);
             Assert.True(quickSetupShown);
-            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "&Events Browser", "&General" }, tabs);
+            Assert.Equal(new[] { "C&onfigurations", "&Computers Groups", "&Events Browser", "Active &Monitoring", "&General" }, tabs);
             Assert.Equal(new[] { "&File", "&View" }, menus);
             Assert.Equal(new[] { "E&xit" }, fileMenu);
             Assert.Equal(17, sections);

@@ -17,7 +17,7 @@ using landetro.NSM.WinForms.Helpers;
 using landetro.NSM.WinForms.Properties;
 using CommonUtils;
 using CommonUtils.PropertyPage;
-using Ex = landetro.NSM.Helpers.Ex;
+using Ex = landetro.NSM.Ex;
 
 namespace landetro.NSM.WinForms.StandardUI
 {
@@ -67,6 +67,8 @@ namespace landetro.NSM.WinForms.StandardUI
             //Localizable end.
             treePanel.Location = new Point(7, 51);
             treePanel.Size = new Size(357, 250);
+            // The groups' and computers' menu is the tree's.
+            treeView.ContextMenuStrip = contextMenuStrip;
         }
 
         protected override void Bind(UIHelper uiHelper)

@@ -187,6 +187,8 @@ namespace landetro.NSM.WinForms.UIs
             this.checkNamesComboBox.OnPopupClosed += combo_OnPopupClosed;
             this.checkTypesComboBox.OnPopupClosed += combo_OnPopupClosed;
             this.cbDate.TextChanged += cbDate_TextChanged;
+            // Mono raises no TextChanged when the choice of the list changes.
+            this.cbDate.SelectedIndexChanged += cbDate_TextChanged;
             this.osSpecificBoxComboBox.KeyUp += combo_KeyUp;
             this.cbComputer.KeyUp += combo_KeyUp;
             this.checkNamesComboBox.KeyUp += combo_KeyUp;
@@ -214,11 +216,11 @@ namespace landetro.NSM.WinForms.UIs
         /// One filter line per check combo, built from its current selection for whoever handles
         /// ViewEventsClickHandler.
         /// </summary>
-        public List<Filtering.FilterLine> GetFilter
+        public List<selmcrmi.FilteringConfig.FilterLine> GetFilter
         {
             get
             {
-                List<Filtering.FilterLine> f = new List<FilterLine>();
+                List<selmcrmi.FilteringConfig.FilterLine> f = new List<FilterLine>();
 
                 WFEx.AddFilterLine(this.osSpecificBoxComboBox, "os family", f, FieldOperator.FE);
                 WFEx.AddFilterLine(this.cbComputer, "monitored machine", f, FieldOperator.CT);

@@ -193,7 +193,7 @@ namespace landetro.NSM.WinForms._MainPage
             imageList.Images.Add("CHECK", global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks);
             imageList.Images.Add("FOLDER", global::landetro.NSM.WinForms.Properties.Resources.small_folder);
             // The disabled icon is a grey copy of the check icon rather than a separate resource.
-            imageList.Images.Add("CHECK_DISABLE", global::landetro.NSM.WinForms.WFEx.MakeGray(global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks));
+            imageList.Images.Add("CHECK_DISABLE", global::landetro.NSM.WFEx.MakeGray(global::landetro.NSM.WinForms.Properties.Resources._16_Monitoring_checks));
             CreateColums();
 
             listView.SmallImageList = imageList;
@@ -239,9 +239,11 @@ namespace landetro.NSM.WinForms._MainPage
             if (menuItem != null)
                 menuItem.ShortcutKeys = cmd.ShortcutKeys;
 
+            // The item only shows the command's state (Mono's modal dialogs switch the window's
+            // items off and on, which must not reach the command).
             bindableComponent.DataBindings.Add("Enabled", 
                 cmd.CommandBindingSource, 
-                Ex.N(() => cmd.IsEnable), false, DataSourceUpdateMode.OnPropertyChanged);
+                Ex.N(() => cmd.IsEnable), false, DataSourceUpdateMode.Never);
 
             // A separator only follows Enabled. It has no caption or tooltip to bind.
             if (bindableComponent is BindableToolStripSeparator)

@@ -7,14 +7,14 @@ using Aga.Controls.Tree;
 using CommonUtils;
 using CommonUtils.Panels;
 using CalvaTro;
-using Ex = landetro.NSM.WinForms.Ex;
+using Ex = landetro.NSM.Ex;
 using landetro.NSM.WinForms;
 using CalvaTro.UI;
 using CalvaTro.UI_Controls;
 using landetro.NSM.WinForms.Commands;
 using landetro.NSM.CheckScheduler_DashboardCollector;
 using Images = landetro.NSM.WinForms.Images;
-using WFEx = landetro.NSM.WinForms.WFEx;
+using WFEx = landetro.NSM.WFEx;
 using selmcrmi.Authentication;
 using Aga.Controls;
 using Aga.Controls.Tree.NodeControls;
@@ -85,6 +85,10 @@ namespace landetro.NSM.WinForms._MainPage
             ListViewControl = new MonitoringListView(this);
             ListViewControl.Dock = DockStyle.Fill;
             listViewPlaceHolder.Controls.Add(ListViewControl);
+
+            // The dashboard of the checks' results, under the list.
+            panelPageContent.Controls.Add(new Splitter { Dock = DockStyle.Bottom });
+            panelPageContent.Controls.Add(new UIs.NSMDashboard { Dock = DockStyle.Bottom, Height = 260 });
 
             pageHeader.ImageMain = WFEx.ResizeBitmap(Images.large_folder2, 32, 32);
         }
@@ -408,7 +412,9 @@ namespace landetro.NSM.WinForms._MainPage
 
                 // Enabled and Text follow the command's IsEnable and Caption through its binding
                 // source, so changing the command updates the link.
-                link.DataBindings.Add("Enabled", cmdd.CommandBindingSource, Ex.N(() => cmdd.IsEnable), false, DataSourceUpdateMode.OnPropertyChanged);
+                // The link only shows the command's state (Mono's modal dialogs switch the
+                // window's links off and on, which must not reach the command).
+                link.DataBindings.Add("Enabled", cmdd.CommandBindingSource, Ex.N(() => cmdd.IsEnable), false, DataSourceUpdateMode.Never);
                 link.DataBindings.Add("Text", cmdd.CommandBindingSource, Ex.N(() => cmdd.Caption), false, DataSourceUpdateMode.OnPropertyChanged);
 
             }
