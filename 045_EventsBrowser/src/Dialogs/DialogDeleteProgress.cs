@@ -9,6 +9,7 @@ namespace EventsBrowser.Dialogs
         #region Collection of Properties
         EventsBrowser.Data.DLibOperations _DLibOp;
         bool _wasDeleted;
+        long _count;
         #endregion
 
         #region Constructor
@@ -76,7 +77,10 @@ namespace EventsBrowser.Dialogs
         private void DialogDelteProgress_Load(object sender, EventArgs e)
         {
             // The operation starts as soon as the dialog appears. The designer hides the control
-            // box, so the user cannot close it meanwhile.
+            // box, so the user cannot close it meanwhile. The count of the events it marks is taken
+            // now: the page runs its query again as soon as the dialog closes, before the message
+            // below may show.
+            _count = DLibOp.Count;
             this.backgroundWorkerDeleteEvents.RunWorkerAsync();
         }
 
@@ -108,12 +112,12 @@ namespace EventsBrowser.Dialogs
             {
                 if (FormTitle.Equals(Properties.Resources.DialogDeleteTitle))
                 {// Events were deleted
-                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgDelete, DLibOp.Count), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgDelete, _count), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
                 else if (FormTitle.Equals(Properties.Resources.DialogRestoreTitle))
                 {//  Events were restored
-                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgRestore, DLibOp.Count), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    CommonUtils.MsgBox.Show(string.Format(Properties.Resources.MsgRestore, _count), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
             }
