@@ -77,18 +77,6 @@ namespace ESMTests
             get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; }
         }
 
-        /// <summary>
-        /// A loopback port nothing listens on: a mail server that is down.
-        /// </summary>
-        public static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         public List<Mail> WaitForMails(int count)
         {
             for (int i = 0; i < 100 && Mails.Count < count; i++)
@@ -298,7 +286,7 @@ namespace ESMTests
         {
             string alert = "<alert type=\"email\">\n<users>" + AddUser("ann") + "</users>\n<groups></groups>\n" +
                 "<message_subject><![CDATA[Sync]]></message_subject>\n<body><![CDATA[3 computers added]]></body>\n<send_html_email>true</send_html_email>\n</alert>";
-            AddServer("down", SmtpListener.FreePort());
+            AddServer("down", DLibServerFixture.FreePort());
             using (SmtpListener smtp = new SmtpListener(false))
             {
                 AddServer("second", smtp.Port);
@@ -317,7 +305,7 @@ namespace ESMTests
         public void TheInternalSenderSpeaksSmtpOnItsSocketWithAuthLogin()
         {
             O_Email.UseInternalServer = true;
-            AddServer("down", SmtpListener.FreePort());
+            AddServer("down", DLibServerFixture.FreePort());
             using (SmtpListener smtp = new SmtpListener(true))
             {
                 C_Server server = AddServer("second", smtp.Port);

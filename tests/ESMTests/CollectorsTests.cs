@@ -35,7 +35,7 @@ namespace ESMTests
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + EventLogFolder);
             // The hub's IPC server on a free port of its own, as the processor service tests' one.
-            MonitorDataManager.MONITOR_DATA_PROVIDER_PORT = ProcessorFixture.FreePort();
+            MonitorDataManager.MONITOR_DATA_PROVIDER_PORT = DLibServerFixture.FreePort();
             MonitorDataManager.StartRemotingServer(Host);
             Assert.Equal(0UL, Host.Initialize(Path.Combine(Config.DataFolder, "opspdependencies.dep")));
         }

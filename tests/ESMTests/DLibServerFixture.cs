@@ -32,6 +32,19 @@ namespace ESMTests
             Start();
         }
 
+        /// <summary>
+        /// A loopback port nothing listens on now (the tests' servers take one each; a port nothing
+        /// listens on is also a server that is down).
+        /// </summary>
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         public static Process StartServer()
         {
             ProcessStartInfo psi = new ProcessStartInfo("mono", "DLibServer.exe");
@@ -51,11 +64,8 @@ namespace ESMTests
         {
             for (int attempt = 1; ; attempt++)
             {
-                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
                 SettingsMgr.Settings.Hostname = "localhost";
-                SettingsMgr.Settings.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                listener.Stop();
+                SettingsMgr.Settings.Port = FreePort();
                 SettingsMgr.SaveSettings();
                 m_server = StartServer();
                 for (int i = 0; i < 60 && !m_server.HasExited && !ServerMgr.IsServerRunning(); i++)

@@ -46,10 +46,7 @@ namespace ESMTests
             Assert.Equal("Data Source=SQL01\\ESM;Integrated Security=SSPI;", new ConnectionInfo { ServerInstance = "SQL01\\ESM", UseWindowsAuthentication = true }.CreateConnectionString());
 
             // A loopback port nothing listens on.
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = DLibServerFixture.FreePort();
             string message;
             MSSqlClient client;
             ConnectionInfo info = new ConnectionInfo { ServerInstance = "127.0.0.1," + port, Username = "sa", Password = "pw" };

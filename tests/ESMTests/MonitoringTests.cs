@@ -116,15 +116,6 @@ namespace ESMTests
             return check;
         }
 
-        static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         /// <summary>
         /// A port on this machine that counts the connections it accepts (and answers with the
         /// text given, then closes).
@@ -261,7 +252,7 @@ namespace ESMTests
             {
                 TCPIP_AllProperties open = TcpCheck(server.Port, "Open port");
                 open.GeneralPropeties.FailAfter = 3;
-                TCPIP_AllProperties closed = TcpCheck(FreePort(), "Closed port");
+                TCPIP_AllProperties closed = TcpCheck(DLibServerFixture.FreePort(), "Closed port");
                 closed.GeneralPropeties.FailAfter = 2;
                 SaveChecks(open, closed);
 
@@ -311,7 +302,7 @@ namespace ESMTests
         public void SnmpCheckWithNoAgentFailsWithTheSocketError()
         {
             SNMP_AllProperties check = new SNMP_AllProperties();
-            check.CustomProperties.Port = FreePort();
+            check.CustomProperties.Port = DLibServerFixture.FreePort();
             check.CustomProperties.TimeoutMs = 2000;
             check.CustomProperties.TestHostName = "127.0.0.1";
             WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check failed: Socket error"));

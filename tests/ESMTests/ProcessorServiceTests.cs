@@ -41,7 +41,7 @@ namespace ESMTests
 
         public ProcessorFixture()
         {
-            Port = FreePort();
+            Port = DLibServerFixture.FreePort();
             O_Monitor.ServerPort = Port.ToString();
             ConfigMgr.FlushSettings();
             MonitorDataManager.MONITOR_DATA_PROVIDER_PORT = Port;
@@ -64,15 +64,6 @@ namespace ESMTests
             if (users.GetUserByName(O_UsersAndGroups.EventsManagerAdministrator) == null)
                 users.UpdateUser(new User() { Id = Guid.NewGuid(), Name = O_UsersAndGroups.EventsManagerAdministrator, EmailAddress = "" });
             ConfigMgr.FlushSettings();
-        }
-
-        public static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         public static void Until(Func<bool> condition)
@@ -295,7 +286,7 @@ namespace ESMTests
         public void ServiceRefusesTheLicenceSendsTheAlertShowsItsMessageAndStops()
         {
             string home = Path.GetDirectoryName(typeof(SelmProc).Assembly.Location);
-            int port = ProcessorFixture.FreePort();
+            int port = DLibServerFixture.FreePort();
             O_Monitor.ServerPort = port.ToString();
             ProcessorFixture.StoreAdministrator();
             string logFile = Path.Combine(home, "DebugLogs", "logesmproc.csv");

@@ -28,10 +28,7 @@ namespace ESMTests
 
         public UpdateServer()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
+            Url = "http://127.0.0.1:" + DLibServerFixture.FreePort() + "/";
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(() =>
