@@ -238,6 +238,8 @@ namespace ESMTests
                 Assert.Equal(MessageType.Error, notice.Type);
                 Assert.Contains(@"\\" + server.Name + @"\c$", notice.MessageText);
                 Assert.Contains("missing", notice.MessageText);
+                // Sent without a time, it is filed under the day it was made (the day's status report).
+                Assert.Contains(new XMLStatisticsWriter(false).GetMessagesByDate(DateTime.Today), m => m.MessageText == notice.MessageText);
             }
         }
 

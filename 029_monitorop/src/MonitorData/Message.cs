@@ -35,8 +35,8 @@ namespace monitorop.MonitorData
     }
 
     /// <summary>
-    /// A notice for the monitor: what happened (MessageText, Type), where (Machine, LogName, JobId)
-    /// and who sent it (Source).
+    /// A notice for the monitor: what happened (MessageText, Type), where (Machine, LogName, JobId),
+    /// who sent it (Source) and when (TimeStamp: when it is made, unless its sender sets another).
     /// </summary>
     [Serializable]
     public class Message
@@ -85,7 +85,7 @@ namespace monitorop.MonitorData
             set { m_source = value; }
         }
 
-        DateTime m_timeStamp;
+        DateTime m_timeStamp = DateTime.Now;
 
         public DateTime TimeStamp
         {
