@@ -275,6 +275,25 @@ namespace ESMTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ASuspectKeyMailsTheAdministratorTheDaysLeftToEnterAValidKey()
+        {
+            Licensing licensing = new Licensing();
+            licensing.LastValidDate = DateTime.UtcNow.AddDays(-10);
+            licensing.SaveUpdates();
+            try
+            {
+                m_fixture.Service.AlertOnLicense(SelmProc.ALERT_SUSPECT_KEY, new General.LicenseValidator(licensing.LicenseKey));
+                string alert = (string)RecordingPlugin.Inputs("TextSendAlert").Single();
+                Assert.Contains("<users>" + new UsersManager().GetUserByName(O_UsersAndGroups.EventsManagerAdministrator).Id + "</users>", alert);
+                Assert.Contains("within 20 days", alert);
+            }
+            finally
+            {
+                File.Delete(Licensing.FileName);
+            }
+        }
     }
 
     /// <summary>
