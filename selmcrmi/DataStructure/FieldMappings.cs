@@ -16,7 +16,7 @@ namespace selmcrmi.DataStructure
 
         /// <summary>
         /// Former field names and the columns that replaced them (alert templates still write the
-        /// former ones between '%').
+        /// former ones between '%'), and the Oracle audit trail's names of the events' columns.
         /// </summary>
         public static Dictionary<string, string> NameMap
         {
@@ -35,7 +35,13 @@ namespace selmcrmi.DataStructure
                         { "user_name", "user" },
                         { "description_id", "description id" },
                         { "log_name", "log name" },
-                        { "rule_name", "rule name" }
+                        { "rule_name", "rule name" },
+                        { "sessionid", "session id" },
+                        { "entryid", "entry id" },
+                        { "statementid", "statement id" },
+                        { "returncode", "return code" },
+                        { "proxy_sessionid", "proxy session id" },
+                        { "transactionid", "transaction id" }
                     };
                 }
                 return nameMap;

@@ -308,6 +308,8 @@ namespace ESMTests
                 m_fixture.Host.ProcessData("ReadSettingsAndScan", null, false, "test", false);
                 CollectorsFixture.WaitForNotice("Scan finished on server " + server + ". Events processed: 2");
                 Assert.Equal(new[] { "LOGON", "SELECT" }, CollectorsFixture.StoredValues(server, "action name"));
+                Assert.Equal(new[] { "7", "7" }, CollectorsFixture.StoredValues(server, "session id"));
+                Assert.Equal(new[] { "1", "2" }, CollectorsFixture.StoredValues(server, "entry id"));
                 OracleCollector.OracleServerSetting position = (OracleCollector.OracleServerSetting)new XmlSerializer(typeof(OracleCollector.OracleServerSetting))
                     .Deserialize(new StringReader(File.ReadAllText(Path.Combine(Config.DataFolder_Operational, "OracleData", server + ".xml"))));
                 Assert.Equal(new DateTime(2026, 12, 7, 10, 16, 0), position.lastTimeStamp);
