@@ -36,7 +36,8 @@ namespace EventsManagerAudit
         /// <summary>
         /// Adds an event of log format "audit", log name "EventsManager" to the events table of
         /// the main database: the category as its event id, the text as its message, the user as
-        /// its source. A database that can't be reached is logged; the caller goes on.
+        /// its source, unclassified (importance 0). A database that can't be reached is logged;
+        /// the caller goes on.
         /// </summary>
         public static void LogInfoDB(int category, string text)
         {
@@ -49,6 +50,7 @@ namespace EventsManagerAudit
                 rows[0].SetValue("log format", "audit");
                 rows[0].SetValue("log name", "EventsManager");
                 rows[0].SetValue("event id", category);
+                rows[0].SetValue("importance", 0);
                 rows[0].SetValue("source", Environment.UserName);
                 rows[0].SetValue("message", text);
                 if (!DLibAPI.MainDBaseInsertNRows("events", rows))

@@ -87,7 +87,7 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// The messages of the audit events in the main database.
+        /// The messages of the audit events in the main database, stored unclassified (importance 0).
         /// </summary>
         internal static List<string> AuditEvents()
         {
@@ -96,7 +96,8 @@ namespace ESMTests
             string errorMessage;
             FilterLine line = new FilterLine { FieldName = "log format", FieldOperator = FieldOperator.EQUAL, FieldType = FieldType.STRING, StringValue = "audit" };
             string queryId = DLibAPI.TableAddQuery(table, new List<FilterLine> { line }, null, out errorCode, out errorMessage, EvaluationPolicy.Default);
-            return DLibAPI.TableGetRows(table, 0, 1000, queryId).Select(r => ByteConverter.ToString(r.GetValue("message"))).ToList();
+            return DLibAPI.TableGetRows(table, 0, 1000, queryId).Where(r => (int)r.ToDataRow().GetValue("importance") == 0)
+                .Select(r => ByteConverter.ToString(r.GetValue("message"))).ToList();
         }
 
         /// <summary>
