@@ -494,10 +494,10 @@ namespace SelmProcessor
                     LANDETROLog.LogInfo("Closing snmmp server...");
                     serviceProvider.ProcessData("SNMPTrapsStopListening", null, false, "Main-Close", false);
                 }
-
-                LANDETROLog.LogInfo("Closing sql audit server...");
-                serviceProvider.ProcessData("StopScan", null, false, "Main-Close", false);
             }
+
+            LANDETROLog.LogInfo("Closing sql audit server...");
+            serviceProvider.ProcessData("StopScan", null, false, "Main-Close", false);
             
 
             LANDETROLog.LogInfo("Uninitializing sp..");

@@ -89,6 +89,10 @@ namespace monitorop
             
             lock (typeof(MonitorDataManager))
             {
+                // A second stop (the service's stop runs again when its process is ended) finds
+                // the channel gone.
+                if (m_channel == null)
+                    return;
                 LANDETROLog.LogInfo("Stop listening");
                 m_channel.StopListening(null);
                 ChannelServices.UnregisterChannel(m_channel);

@@ -309,10 +309,17 @@ namespace ESMTests
                 int refusal = log.IndexOf("is invalid or has expired. Service will stop");
                 int stop = log.IndexOf("CLOSE DETECTED");
                 Assert.True(alert >= 0 && refusal > alert && stop > refusal, log);
+                // The stop ended the Oracle collector's thread; the README's kill runs the stop
+                // again, which closes too, and ends the process.
+                ProcessorFixture.Until(() => ReadFrom(logFile, start).Contains("Main thread stopped"));
+                Process.Start("kill", File.ReadAllText(lockFile).Trim()).WaitForExit();
+                Assert.True(service.WaitForExit(30000));
+                Assert.Equal(2, ReadFrom(logFile, start).Split(new[] { "Close done" }, StringSplitOptions.None).Length - 1);
             }
             finally
             {
-                service.Kill();
+                if (!service.HasExited)
+                    service.Kill();
                 service.WaitForExit();
                 File.Delete(lockFile);
                 // The monitor's IPC socket, which the killed service leaves.

@@ -51,6 +51,9 @@ namespace OracleCollector
                 sp = configurator.ServiceProvider;
 
                 Thread mainThread = new Thread(new ThreadStart(MainThreadProc));
+                // A background thread, as the other collectors' workers: no host that loads the
+                // plug-ins stays alive for it (StopScan ends it).
+                mainThread.IsBackground = true;
                 mainThread.Start();
                 return 0;
             }
