@@ -51,15 +51,17 @@ namespace ESMUpdateInstaller
             }
             #endregion
 
-            // Polls once a second for up to 60 seconds. A failed lookup means the process has
-            // already exited, so the loop stops early and nothing is killed. If the process still
-            // exists after 60 polls, it is killed below.
-            while (counter-- > 0)
+            // Polls once a second for up to 60 seconds. A failed lookup, or a process found that
+            // has exited (Mono's lookup still answers for it), means the process has already
+            // exited, so the loop stops early and nothing is killed. If the process still runs
+            // after 60 polls, it is killed below.
+            while (upadaterFound && counter-- > 0)
             {
                 Thread.Sleep(1000);
                 try
                 {
                     esmUpdaterInstallerProcess = Process.GetProcessById(pid);
+                    upadaterFound = !esmUpdaterInstallerProcess.HasExited;
                 }
                 catch (Exception ex)
                 {

@@ -161,11 +161,12 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// The history once the installer's restart of the updater has written it.
+        /// The history once the installer's restarts of the updater have recorded that many
+        /// packages.
         /// </summary>
-        static List<ESMUpdatePackage> InstalledHistory()
+        static List<ESMUpdatePackage> InstalledHistory(int packages = 1)
         {
-            for (int i = 0; i < 120 && (!File.Exists(cfg.UpdateHistoryFilePath) || ops.LoadUpdaterStateConfiguration(cfg.UpdaterStateFilePath, null).UpdatePath != "0"); i++)
+            for (int i = 0; i < 120 && (Load(cfg.UpdateHistoryFilePath).Count < packages || ops.LoadUpdaterStateConfiguration(cfg.UpdaterStateFilePath, null).UpdatePath != "0"); i++)
                 Thread.Sleep(500);
             return Load(cfg.UpdateHistoryFilePath);
         }
@@ -202,16 +203,17 @@ namespace ESMTests
         }
 
         [Fact]
-        public void InstallHandsThePackageToTheInstallerWhichMovesItIntoTheHomeFolderAndTheHistoryRecordsIt()
+        public void InstallHandsEachPackageToTheInstallerWhichMovesItIntoTheHomeFolderAndTheHistoryRecordsIt()
         {
             Configure(false);
             File.WriteAllText(Home("update-notes.txt"), "old");
-            server.Serve(Package("1100", "", "update-notes.txt", "new", "Data/update-sample.txt", "sample"));
+            server.Serve(Package("1100", "", "update-notes.txt", "new"), Package("1200", "", "Data/update-sample.txt", "sample"));
 
             RunUpdater("");
 
-            List<ESMUpdatePackage> history = InstalledHistory();
-            Assert.Equal(new[] { "1100" }, history.Select(p => p.PatchID));
+            // One run: the second installer finds the updater that started it ended.
+            List<ESMUpdatePackage> history = InstalledHistory(2);
+            Assert.Equal(new[] { "1100", "1200" }, history.Select(p => p.PatchID));
             Assert.NotEqual(default(DateTime), history[0].InstallDate);
             Assert.Empty(Load(cfg.UpdatesMissingFilePath));
             Assert.Equal("new", File.ReadAllText(Home("update-notes.txt")));
