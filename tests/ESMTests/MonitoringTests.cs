@@ -7,6 +7,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using DLibCommon.Row;
+using DLibConnector;
 using landetro.NSM;
 using landetro.NSM.CheckScheduler_DashboardCollector;
 using landetro.NSM.CustomProperties;
@@ -20,8 +22,8 @@ using Xunit;
 namespace ESMTests
 {
     /// <summary>
-    /// Stops the engine's background threads (dashboard flush, scheduler) when the tests end, and
-    /// leaves no computers in the settings.
+    /// Stops the engine's background threads (dashboard flush, scheduler, the action events'
+    /// classification) when the tests end, and leaves no computers in the settings.
     /// </summary>
     public class MonitoringFixture : IDisposable
     {
@@ -29,6 +31,7 @@ namespace ESMTests
         {
             ActiveMonitorSheduler.Instance.Stop();
             DashboardCollectorNew.Instance.Stop();
+            Logic.LogicProcessor.StopProcessing();
             if (Directory.Exists(ConfigMgr.SettingsFolder))
                 Directory.Delete(ConfigMgr.SettingsFolder, true);
             ConfigMgr.RefreshSettings();
@@ -37,8 +40,10 @@ namespace ESMTests
 
     /// <summary>
     /// Active monitoring (034, 036): the checks file, network and Windows checks, test runs, the
-    /// scheduler and the dashboard database. Servers the checks ask are started here on free ports.
+    /// scheduler, the dashboard database and the action events (in the event database). Servers
+    /// the checks ask are started here on free ports.
     /// </summary>
+    [Collection("DLib server")]
     public class MonitoringTests : IClassFixture<MonitoringFixture>
     {
         static readonly string ChecksFile = Path.Combine(PropertiesRoot.DATA_PATH, "GFINSM_Checks_Properties.xml");
@@ -187,6 +192,16 @@ namespace ESMTests
         {
             for (int i = 0; i < 100 && !done(); i++)
                 Thread.Sleep(200);
+        }
+
+        /// <summary>
+        /// The scheduler as the engine starts it, again after an earlier test's Stop (whose event
+        /// stays set).
+        /// </summary>
+        static void StartScheduler()
+        {
+            ((ManualResetEvent)typeof(ActiveMonitorSheduler).GetField("stop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ActiveMonitorSheduler.Instance)).Reset();
+            ActiveMonitorSheduler.Instance.Start();
         }
 
         public MonitoringTests()
@@ -349,7 +364,7 @@ namespace ESMTests
                 folder.AddChildren(check);
                 SaveChecks(folder);
 
-                ActiveMonitorSheduler.Instance.Start();
+                StartScheduler();
                 WaitForDashboard(() => DashboardRows(check).Length == 2 && DashboardRows(check).All(r => r.SucceedCount >= 2));
                 ActiveMonitorSheduler.Instance.Stop();
 
@@ -363,6 +378,55 @@ namespace ESMTests
                 Assert.Equal(2, DashboardRows(check).Length);
                 MonitoringRepository.DeleteExpiredEvents(DateTime.Today.AddDays(1));
                 Assert.Empty(MonitoringRepository.GetData());
+            }
+        }
+
+        [Fact]
+        public void FailingCheckGeneratesOneEventOfItsComputerEveryRunEveryMinutes_RecoveryOneMore_DashboardCountsThem()
+        {
+            ComputerGroupInfo group = Computers("127.0.0.1");
+            group.WindowsEventsLogs.Add(Guid.NewGuid());
+            new ComputersManager().UpdateGroup(group);
+            int port = DLibServerFixture.FreePort();
+            TcpListener recovered = new TcpListener(IPAddress.Loopback, port);
+            using (CountingServer server = new CountingServer())
+            {
+                FolderAllProperties folder = new FolderAllProperties();
+                folder.TargetComputers.InheritFromParent = false;
+                folder.TargetComputers.SelectedList.Add(group.Id);
+                folder.ScheduleScaning.InheritFromParent = false;
+                folder.ScheduleScaning.ScheduleEvery = ScheduleEvery.Seconds;
+                folder.ScheduleScaning.SheduleInterval = 1;
+                folder.ActionEvents.InheritFromParent = false;
+                folder.ActionEvents.GenerateTriggerType = GenerateTriggerTypes.Fails;
+                folder.ActionEvents.FailedSeverity = Severity.Critical;
+                folder.ActionEvents.RunEvery = ActionEventsRunEvery.Minutes;
+                folder.ActionEvents.GenerateAuditEventAfterRecoverState = true;
+                TCPIP_AllProperties open = TcpCheck(server.Port, "Open " + port);
+                TCPIP_AllProperties closed = TcpCheck(port, "Closed " + port);
+                foreach (TCPIP_AllProperties check in new[] { open, closed })
+                {
+                    check.ActionEvents.InheritFromParent = true;
+                    folder.AddChildren(check);
+                }
+                SaveChecks(folder);
+
+                StartScheduler();
+                WaitForDashboard(() => DashboardRows(closed).Any(r => r.FailedCount >= 3) && DashboardRows(open).Any(r => r.SucceedCount >= 3));
+                recovered.Start();
+                WaitForDashboard(() => DashboardRows(closed).Any(r => r.SucceedCount >= 1 && r.GeneratedEvents == 2));
+                ActiveMonitorSheduler.Instance.Stop();
+                recovered.Stop();
+
+                Assert.Equal(0, DashboardRows(open).Single().GeneratedEvents);
+                Assert.Equal(2, DashboardRows(closed).Single().GeneratedEvents);
+                Assert.True(DashboardRows(closed).Single().FailedCount >= 3);
+                List<DataRow> events = DLibAPI.TableGetRows(DLibAPI.MainDBaseGetTable("events"), 0, 100000, null).Select(r => r.ToDataRow())
+                    .Where(e => ((string)e.GetValue("source") ?? "").EndsWith(" " + port)).ToList();
+                Assert.Equal(new[] { "Closed " + port + ":127.0.0.1:windows:Active Monitoring:0", "Closed " + port + ":127.0.0.1:windows:Active Monitoring:4" },
+                    events.Select(e => string.Join(":", (string)e.GetValue("source"), (string)e.GetValue("monitored machine"), (string)e.GetValue("log format"), (string)e.GetValue("log name"), (int)e.GetValue("severity"))));
+                Assert.Contains("Check failed: Connection refused", (string)events[0].GetValue("message"));
+                Assert.Contains("Check succeeded: connected", (string)events[1].GetValue("message"));
             }
         }
     }
