@@ -422,7 +422,7 @@ namespace ESMTests
                 Assert.Equal(2, DashboardRows(closed).Single().GeneratedEvents);
                 Assert.True(DashboardRows(closed).Single().FailedCount >= 3);
                 List<DataRow> events = DLibAPI.TableGetRows(DLibAPI.MainDBaseGetTable("events"), 0, 100000, null).Select(r => r.ToDataRow())
-                    .Where(e => ((string)e.GetValue("source") ?? "").EndsWith(" " + port)).ToList();
+                    .Where(e => e.HasCol("source") && ((string)e.GetValue("source") ?? "").EndsWith(" " + port)).ToList();
                 Assert.Equal(new[] { "Closed " + port + ":127.0.0.1:windows:Active Monitoring:0", "Closed " + port + ":127.0.0.1:windows:Active Monitoring:4" },
                     events.Select(e => string.Join(":", (string)e.GetValue("source"), (string)e.GetValue("monitored machine"), (string)e.GetValue("log format"), (string)e.GetValue("log name"), (int)e.GetValue("severity"))));
                 Assert.Contains("Check failed: Connection refused", (string)events[0].GetValue("message"));
