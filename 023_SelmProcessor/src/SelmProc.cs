@@ -21,13 +21,14 @@ using digester;
 using NSESMSettings;
 using ODBCModuleWrapper;
 using DLib.Misc;
+using landetro.NSM.CheckScheduler_DashboardCollector;
 
 namespace SelmProcessor
 {
     /// <summary>
     /// Windows service host. OnStart refuses to run on an invalid, expired or exceeded license,
-    /// then starts the digest and health-check threads and the synchronizer. OnStop tears them
-    /// down.
+    /// then starts the digest and health-check threads, the synchronizer and the active monitoring
+    /// scheduler. OnStop tears them down.
     /// </summary>
     public class SelmProc : ServiceBase
     {        
@@ -456,6 +457,9 @@ namespace SelmProcessor
                 LANDETROLog.LogInfo("Synchronizer started");                
             }
 
+            ActiveMonitorSheduler.Instance.Start();
+            LANDETROLog.LogInfo("Active monitoring scheduler started");
+
             long sourcesScanned = 0, eventsProcessed = 0, noiseEvents = 0, criticalEvents = 0;
             // Logs the current scan statistics at startup.
             GetScanOverview(out sourcesScanned, out eventsProcessed, out noiseEvents, out criticalEvents);
@@ -494,6 +498,9 @@ namespace SelmProcessor
                     LANDETROLog.LogInfo("Closing snmmp server...");
                     serviceProvider.ProcessData("SNMPTrapsStopListening", null, false, "Main-Close", false);
                 }
+
+                ActiveMonitorSheduler.Instance.Stop();
+                DashboardCollectorNew.Instance.Stop();
             }
 
             LANDETROLog.LogInfo("Closing sql audit server...");

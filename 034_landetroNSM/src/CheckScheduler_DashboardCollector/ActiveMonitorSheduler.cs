@@ -40,6 +40,10 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
 
 
         public static readonly ActiveMonitorSheduler Instance = new ActiveMonitorSheduler();
+        // The instance is made on first use: without a static constructor Mono makes it when it
+        // compiles a method that names it, as the processor service's OnStart and OnStop do also
+        // when its licence checks refuse.
+        static ActiveMonitorSheduler() { }
 
         private const int LOOP_RUNNER_MINOR_WAIT_MILLISECONDS = 5;
         private const int LOOP_CHECK_UPDATER = 1000;

@@ -37,6 +37,10 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
 
 
         public static readonly DashboardCollectorNew Instance = new DashboardCollectorNew();
+        // The instance is made on first use: without a static constructor Mono makes it when it
+        // compiles a method that names it, as the processor service's OnStart and OnStop do also
+        // when its licence checks refuse.
+        static DashboardCollectorNew() { }
         
         private void doWork()
         {
