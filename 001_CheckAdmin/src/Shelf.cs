@@ -333,11 +333,9 @@ namespace CheckAdmin
 		{
 			AccountSnapshot snapshot = null;
 
-			if (this.items.Count == 0) return null;
-
 			shelfLock.AcquireReaderLock(LOCK_TIMEOUT);
 
-			snapshot = items[items.Count-1];
+			if (this.items.Count > 0) snapshot = items[items.Count-1];
 
 			if (shelfLock.IsReaderLockHeld) shelfLock.ReleaseReaderLock();
 
