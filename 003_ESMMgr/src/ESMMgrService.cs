@@ -302,11 +302,11 @@ namespace ESMMgr
 
             if (updateConfiguration.Interval == ESMAutoUpdateConfiguration.UpdateInterval.Daily && duration.Days >= 1)
             {
-                StartUpdater();
+                Process updaterProcess = StartUpdater();
 
-                // Blocks until the updater writes a different LastUpdate, rereading both files
-                // every 2 s; no other check runs meanwhile.
-                while (tempDate == updateState.LastUpdate)
+                // Blocks until the updater writes a different LastUpdate or exits, or the service
+                // stops, rereading both files every 2 s; no other check runs meanwhile.
+                while (tempDate == updateState.LastUpdate && executeManager && updaterProcess != null && !updaterProcess.HasExited)
                 {
                     LANDETROLog.LogInfo("Comparison date == LastUpdate = > {0} = {1}", tempDate, updateState.LastUpdate);
                     updateState = commonOp.LoadUpdaterStateConfiguration(config.UpdaterStateFilePath, updateState);
@@ -319,9 +319,9 @@ namespace ESMMgr
             // line.
             if (updateConfiguration.Interval == ESMAutoUpdateConfiguration.UpdateInterval.Weekly && duration.Days >= 7)
             {
-                StartUpdater();
+                Process updaterProcess = StartUpdater();
 
-                while (tempDate == updateState.LastUpdate)
+                while (tempDate == updateState.LastUpdate && executeManager && updaterProcess != null && !updaterProcess.HasExited)
                 {
                     updateState = commonOp.LoadUpdaterStateConfiguration(config.UpdaterStateFilePath, updateState);
                     updateConfiguration = commonOp.LoadAutoUpdateConfiguration(config.UpdateConfigFilePath);
@@ -330,7 +330,7 @@ namespace ESMMgr
             }
         }
 
-        public void StartUpdater()
+        public Process StartUpdater()
         {
             try
             {
@@ -339,13 +339,15 @@ namespace ESMMgr
                 updaterStartInfo.CreateNoWindow = true;
 
                 LANDETROLog.LogInfo("Starting {0} ", updaterStartInfo.FileName);
-                // Not awaited; CheckForUpdates detects completion through the state file.
-                Process.Start(updaterStartInfo);
+                // Not awaited; CheckForUpdates detects completion through the state file or the
+                // process's exit.
+                return Process.Start(updaterStartInfo);
             }
             catch (Exception ex)
             {
                 LANDETROLog.LogInfo("Exception invoking updater.exe {0}, {1}", ex.Message, ex.StackTrace);
             }
+            return null;
         }
 
         public void CheckESMProcMemorySize(string processName)

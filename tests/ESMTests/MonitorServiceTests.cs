@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using NSESMSettings.NSAdvancedSettings.NSAdvancedRequests;
 using selmcrmi;
@@ -134,6 +136,39 @@ namespace ESMTests
 
                 Assert.Contains(lines, l => l.Contains("Starting " + cfg.HomeFolder + "/updater.exe"));
                 Assert.True(ops.LoadUpdaterStateConfiguration(cfg.UpdaterStateFilePath, null).LastUpdate >= before);
+            }
+        }
+
+        /// <summary>
+        /// An update list that does not come: the service waits for the updater that waits for
+        /// it, and a stop ends the wait.
+        /// </summary>
+        [Fact]
+        public void TheServiceWaitsForTheRunningUpdaterAndStopsMeanwhile()
+        {
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            ESMAutoUpdateConfiguration config = ops.InitializeUpdateConfigClass();
+            config.DownloadURL = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/ESMUpdateInfo.xml.gz";
+            config.Interval = ESMAutoUpdateConfiguration.UpdateInterval.Daily;
+            ops.SaveAutoUpdateConfiguration(cfg.UpdateConfigFilePath, config);
+            ops.SaveUpdaterStateConfiguration(cfg.UpdaterStateFilePath, new UpdaterState { LastUpdate = DateTime.UtcNow.AddDays(-2) });
+            DateTime before = DateTime.UtcNow;
+            Stopwatch stopping = null;
+            try
+            {
+                List<string> lines = RunUntil(l => (stopping = Count(l, "Comparison date == LastUpdate") >= 2 ? Stopwatch.StartNew() : null) != null);
+
+                // Stopped, not killed after 30 s.
+                Assert.True(stopping != null && stopping.Elapsed.TotalSeconds < 25);
+                Assert.Equal(1, Count(lines, "updater.exe"));
+            }
+            finally
+            {
+                // The updater, refused the list, ends.
+                silent.Stop();
+                for (int i = 0; i < 60 && ops.LoadUpdaterStateConfiguration(cfg.UpdaterStateFilePath, null).LastUpdate < before; i++)
+                    Thread.Sleep(500);
             }
         }
 
