@@ -79,8 +79,9 @@ namespace ESMUpdateInstaller
                 }
                 catch (Exception ex)
                 {
-                    // This state is a fresh object, not the one on disk, so the saved file holds
-                    // default values with Retries lowered by one from the default.
+                    // The state is read from disk first, so the saved file keeps its update path
+                    // and has Retries lowered by one.
+                    state = LoadUpdaterStateConfiguration(esmUpdateStatePath);
                     state.UpdateInstalled = false;
                     state.Retries--;
                     SaveUpdaterStateConfiguration(esmUpdateStatePath, state);
@@ -106,8 +107,8 @@ namespace ESMUpdateInstaller
                     // "2021121". The current process id is appended to keep the backup folder name
                     // unique.
                     backupFolderName = esmBackupFolder + @"\" + date.ToString(dateFormat) + folderExtractedPath + "_" + Process.GetCurrentProcess().Id;
-                    // Errors are logged inside CopyFiles and not rethrown, so the steps below run
-                    // even after a partial move.
+                    // Errors are logged inside CopyFiles and rethrown, so the steps below are
+                    // skipped after a partial move.
                     CopyFiles(folderZipPath, esmHomeFolder, backupFolderName);
 
                     if (File.Exists(esmHomeFolder + @"\ESMUpdateInstaller.bat"))
@@ -194,6 +195,7 @@ namespace ESMUpdateInstaller
             catch (Exception ex)
             {
                 LANDETROLog.LogError("Copy files operation from {0} to {1} with bacup in {2} failed! {3}", sourceFolder, destinationFolder, backupFolder, ex.Message);
+                throw;
             }
 
         }
