@@ -311,12 +311,12 @@ namespace EvtMgrs
                     // table during the loop.
                     foreach (ConnectionInfo connection in new ArrayList(connections.Values))
                     {
-                        if ((DateTime.Now - connection.lastReferenceTime).TotalMinutes >= MINUTES_TO_IDLE)
+                        if ((DateTime.Now - connection.lastReferenceTime).TotalMinutes >= MINUTES_TO_IDLE && !connection.IsInUse())
                         {
                             LANDETROLog.LogInfo("Connection to {0} possible idled", connection.RemoteName);
 
                             // try to close the idle connection
-                            ReleaseConnection(connection.RemoteName, true, false);
+                            ReleaseConnection(connection.RemoteName, true, true);
                         }
                     }
                 }
