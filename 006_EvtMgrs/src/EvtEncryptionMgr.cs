@@ -248,8 +248,8 @@ namespace EvtMgrs
                 List<String> tagsValues = mgr.GetSysTagsFromRow(_eventRow);
                 if (tagsValues != null && tagsValues.Count > 17)
                 {
-                    tagsValues[16] = Encryption.EncryptionApi.EncryptStringForAnon(tagsValues[15]);
-                    tagsValues[17] = Encryption.EncryptionApi.EncryptStringForAnon(tagsValues[16]);
+                    tagsValues[16] = Encryption.EncryptionApi.EncryptStringForAnon(tagsValues[16]);
+                    tagsValues[17] = Encryption.EncryptionApi.EncryptStringForAnon(tagsValues[17]);
 
                     String sysTags = mgr.RecomposeSystTags(tagsValues);
                     _eventRow.SetStringField(sysTags, "SYS_TAGS");
@@ -451,8 +451,14 @@ namespace EvtMgrs
 
                 String Cep;
                 String relCep;
-                mgr.RecomposeExtTags(tagsValues, tagsHashes, out Cep, out relCep);
-                _eventRow.SetStringField(Cep, "EXT_TAGS");
+                if (mgr.RecomposeExtTags(tagsValues, tagsHashes, out Cep, out relCep))
+                {
+                    _eventRow.SetStringField(Cep, "EXT_TAGS");
+                }
+                else
+                {
+                    LANDETROLog.LogWarning("Could not recompose the anonymized SQL tags");
+                }
             }
             catch (Exception ex)
             {

@@ -73,6 +73,10 @@ namespace ESMTests
                     ODBCRowSetWr rowset = rs.CreateRowSet();
                     Assert.True(rs.Fetch(rowset, 0, 0));
                     ODBCRowWr row = rowset.GetRowAt(0);
+                    string sysTags = "";
+                    for (int i = 1; i <= 18; i++)
+                        sysTags += string.Format("%@{0:00}@tag{0}~{0:00}~%", i);
+                    row.SetStringField(sysTags, "SYS_TAGS");
 
                     Assert.True(new EvtEncryptionMgr().EncryptEventByRow(4625, "6.1", row));
 
@@ -85,6 +89,11 @@ namespace ESMTests
                     Assert.Equal("S-1-5-18", values[0]);
                     Assert.NotEqual("alice", values[1]);
                     Assert.Equal("alice", EncryptionApi.DecryptStringForAnon(values[1]));
+                    // System tags 17 and 18 are anonymised, each keeping its own value.
+                    Assert.True(EvtManagers.GetExtTagsMgr().GetExtTagsFromString(row.GetStringField("SYS_TAGS"), 2, out values, out hashes));
+                    Assert.Equal("tag16", values[15]);
+                    Assert.Equal("tag17", EncryptionApi.DecryptStringForAnon(values[16]));
+                    Assert.Equal("tag18", EncryptionApi.DecryptStringForAnon(values[17]));
                 }
             }
             finally
