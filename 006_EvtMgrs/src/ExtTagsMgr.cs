@@ -307,9 +307,9 @@ namespace EvtMgrs
 
                         case ParseState.getValue:
                             {
-                                // Counts how far the text matches "~"+id; any mismatch restarts
-                                // the count, so a character that breaks the match is never tried
-                                // as the start of a new match.
+                                // Counts how far the text matches "~"+id; a mismatch restarts
+                                // the count, at 1 when the character is itself the "~" that
+                                // starts a new match.
                                 if (strEndSeparator[nextEndSepIndex] == _extTags[i])
                                 {
                                     nextEndSepIndex++;
@@ -330,7 +330,7 @@ namespace EvtMgrs
                                 }
                                 else
                                 {
-                                     nextEndSepIndex = 0;
+                                     nextEndSepIndex = (strEndSeparator[0] == _extTags[i]) ? 1 : 0;
                                 }
                             }
                             break;
