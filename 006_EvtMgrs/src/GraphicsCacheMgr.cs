@@ -167,9 +167,12 @@ namespace EvtMgrs
 					// Check all the computers we know
 					lock (cacheComputerGroupInfo)
 					{
-						foreach (string computer in cacheComputerGroupInfo.Keys)
+						foreach (string computer in new ArrayList(cacheComputerGroupInfo.Keys))
 						{
 							tmpGroupName = GetComputerInfoFromCRMI(computer);
+
+							if (!string.IsNullOrEmpty(tmpGroupName))
+								cacheComputerGroupInfo[computer] = tmpGroupName;
 
 							// Keys are stored in upper case (invariant culture), so the argument
 							// must be upper-cased before comparing.
@@ -181,6 +184,15 @@ namespace EvtMgrs
 								if (string.IsNullOrEmpty(tmpGroupName))
 									groupName = (string) cacheComputerGroupInfo[computer];
 							}
+						}
+
+						// The computer information isn't cached: query CRMI
+						if (!cacheComputerGroupInfo.ContainsKey(_computer.ToUpperInvariant()))
+						{
+							groupName = GetComputerInfoFromCRMI(_computer);
+
+							if (!string.IsNullOrEmpty(groupName))
+								cacheComputerGroupInfo[_computer.ToUpperInvariant()] = groupName;
 						}
 					}
 				}
@@ -748,6 +760,7 @@ namespace EvtMgrs
 				catch (Exception e)
 				{
 					LANDETROLog.LogError("ERROR: unexpected maintaining cache, error: {0}, {1}", e.Message, e.InnerException != null ? e.InnerException.Message : "");
+					Thread.Sleep(30 * 1000);
 				}
 			}
 
