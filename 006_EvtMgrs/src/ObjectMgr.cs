@@ -90,7 +90,7 @@ namespace EvtMgrs
                             if (string.IsNullOrEmpty(clientLogon) || clientLogon.Length == 1)
                             {
                                 // no client user, use the primary user
-                                clientLogon = GetTagFromExtTags(_relTags, primaryUserTag);
+                                clientLogon = GetTagFromExtTags(_relTags, primaryUserTag) ?? "";
                                 clientDomain = GetTagFromExtTags(_relTags, primaryUserTag + 1);
                             }
                             else
