@@ -83,9 +83,11 @@ namespace ExportHTML2PDF
             }
             catch (Exception ex)
             {
-                // Any failure, including a conversion error, is only logged by message; Main still
-                // returns normally and no error reaches the console.
+                // Any failure, including a conversion error, is logged by message, written to the
+                // error console and reported through a non-zero exit code.
                 LANDETROLog.LogError(@"Unexpected exception: {0}", ex.Message);
+                Console.Error.WriteLine(String.Format(@"Error: {0}", ex.Message));
+                Environment.ExitCode = 1;
             }
         }
 
