@@ -84,7 +84,7 @@ namespace Synchronizer
         {
             try
             {
-                if (syncThread.ThreadState == ThreadState.Running)
+                if (syncThread.IsAlive)
                 {
                     // The flag is raised and the thread gets 2 seconds to see it and leave its
                     // loop before being aborted. Worker threads also see the flag and exit.

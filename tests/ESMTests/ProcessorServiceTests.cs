@@ -223,11 +223,18 @@ namespace ESMTests
                 Assert.Contains("Could not find any computer for domain CORP", log);
                 Assert.False(File.Exists(group.SyncFileName));
                 Assert.Empty(computers.GetComputers(group.Id));
+
+                // Stopped between its passes, the engine takes no more requests.
+                engine.StopSyncEngine();
+                File.WriteAllText(syncFile, "");
+                Thread.Sleep(5000);
+                Assert.True(File.Exists(syncFile));
             }
             finally
             {
                 engine.StopSyncEngine();
                 computers.DeleteGroup(group.Id);
+                File.Delete(syncFile);
             }
         }
 
