@@ -207,7 +207,7 @@ namespace CheckPrerequisites
             //ERROR_SUCCESS_REBOOT_INITIATED - 1641
             //ERROR_SUCCESS_REBOOT_REQUIRED - 3010
 
-            if (process.ExitCode != 0)
+            if (process.ExitCode != 0 && process.ExitCode != 1641 && process.ExitCode != 3010)
                 return false;
 
             return true;
@@ -263,7 +263,7 @@ namespace CheckPrerequisites
             process.WaitForExit();
 
             //http://msdn.microsoft.com/en-us/library/aa367988(VS.85).aspx
-            if (process.ExitCode != 0)
+            if (process.ExitCode != 0 && process.ExitCode != 1641 && process.ExitCode != 3010)
                 return false;
 
             return true;
@@ -290,7 +290,7 @@ namespace CheckPrerequisites
             process.WaitForExit();
 
             //http://msdn.microsoft.com/en-us/library/aa367988(VS.85).aspx
-            if (process.ExitCode != 0)
+            if (process.ExitCode != 0 && process.ExitCode != 1641 && process.ExitCode != 3010)
                 return false;
 
             return true;
