@@ -198,8 +198,8 @@ namespace ESMCmdConfig
                 process.StartInfo.Arguments = fullCommandParams;
                 process.StartInfo.CreateNoWindow = false;
                 process.Start();
-                // This blocks until sc.exe exits. A nonzero exit code skips the start, but the
-                // result stays 0.
+                // This blocks until sc.exe exits. A nonzero exit code skips the start and the
+                // result becomes -1.
                 process.WaitForExit();
 
                 //verify that the service was installed
@@ -208,6 +208,11 @@ namespace ESMCmdConfig
                     // The service is started here once sc.exe succeeds, and ExecuteRegisterService
                     // calls StartService again afterwards.
                     result = StartService(serviceType);
+                }
+                else
+                {
+                    LANDETROLog.LogError("Couldn't create service: sc.exe exit code {0}", process.ExitCode);
+                    result = -1;
                 }
                 LANDETROLog.LogInfo("<< Install Service");
             }
