@@ -140,6 +140,11 @@ namespace Alerter
             catch(Exception e)
             {
                 Logger.LANDETROLog.LogException(e);
+                if (null != msg)
+                {
+                    msg.Dispose();
+                }
+                throw;
             }
 
             if (null == msg)
