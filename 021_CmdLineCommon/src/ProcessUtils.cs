@@ -157,6 +157,7 @@ namespace CmdLineCommon
                 {
                     LANDETROLog.LogInfo("Service is stopped. Starting service.");
                     sc.Start();
+                    sc.Refresh();
                 }
 
                 var waitMS = 1000;
