@@ -69,7 +69,9 @@ public class NoIPsecPolicyActive : ICheckInterface
             psi.WindowStyle = ProcessWindowStyle.Hidden;
 
             netshCmd.StartInfo = psi;
+            netshCmd.OutputDataReceived += (s, e) => { if (e.Data != null) { lock (procOutput) { procOutput.Add(e.Data); } } };
             netshCmd.Start();
+            netshCmd.BeginOutputReadLine();
             netshCmd.StandardInput.WriteLine("ipsec dynamic show all");
             // Gives netsh a moment to take the command before the exit lines follow.
             Thread.Sleep(100);
@@ -85,10 +87,7 @@ public class NoIPsecPolicyActive : ICheckInterface
                 netshCmd.Kill();
                 LANDETROLog.LogInfo("Terminated ipsec check on {0}", new object[] { inputParameters[0] });
             }
-            while (!netshCmd.StandardOutput.EndOfStream)
-            {
-                procOutput.Add(netshCmd.StandardOutput.ReadLine());
-            }
+            netshCmd.WaitForExit();
             netshCmd.Close();
 
             StringBuilder sbOut = new StringBuilder();

@@ -688,24 +688,23 @@ namespace landetro.NSM.Engine
             psi.WindowStyle = ProcessWindowStyle.Hidden;
             Process p = new Process();
             p.StartInfo = psi;
+            List<string> retTexts = new List<string>();
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) { lock (retTexts) { retTexts.Add(e.Data); } } };
             //-------;
             p.Start();
+            p.BeginOutputReadLine();
             p.StandardInput.WriteLine("ipsec dynamic show all");
             // Pauses one second before sending exit.
             Thread.Sleep(1000);
             p.StandardInput.WriteLine("exit");
             p.StandardInput.WriteLine("exit");
-            // Waits up to 10 seconds, then kills the process. Output is read only after this
-            // point.
+            // Waits up to 10 seconds, then kills the process. Output is read as it comes, so
+            // netsh never blocks on a full pipe.
             if (!p.WaitForExit(10000))
             {
                 p.Kill();
             }
-            List<string> retTexts = new List<string>();
-            while (!p.StandardOutput.EndOfStream)
-            {
-                retTexts.Add(p.StandardOutput.ReadLine());
-            }
+            p.WaitForExit();
             StringBuilder szRet = new StringBuilder();
             // Fewer than two output lines ends the check as a pass whose message holds the single
             // line, if there is one.
