@@ -231,13 +231,14 @@ namespace CalvaTro.UI
         //-----------------------------------------------------------
         private void Expand(bool expand)
         {
+            bool wasExpanded = expanded;
             expanded = expand;
             if (expand == false)
             {   
                 // The current height is saved before shrinking. Setting Expanded to false while
-                // already collapsed stores the toolbar height, and a later expand then keeps that
-                // height.
-                expandedHeight = Height;
+                // already collapsed keeps the previously saved height.
+                if (wasExpanded)
+                    expandedHeight = Height;
                 // Only the header toolbar stays visible; pnlClient is hidden by the reduced
                 // height.
                 Height = toolStrip.Height;
