@@ -144,7 +144,8 @@ namespace CalvaTro.UI
                                       0, 
                                       this.Width, 
                                       this.Height);
-                g.FillRectangle(new SolidBrush(BackColor), r);
+                using (SolidBrush brush = new SolidBrush(BackColor))
+                    g.FillRectangle(brush, r);
             }
             else
             {
@@ -211,6 +212,7 @@ namespace CalvaTro.UI
             // titles.
             titleRect.Width = Math.Min(s.Width, rectUser.Width - titleRect.Left);            
             SizeF size = g.MeasureString(description, descriptionFont, rectUser.Width);
+            g.Dispose();
             // The description sits vSpace below the image and is capped at maxHeight. Longer text
             // is trimmed by EllipsisWord.
             descriptionRect = new Rectangle(rectUser.Left - 2, imageRect.Bottom + vSpace, rectUser.Width, Math.Min((int)Math.Ceiling(size.Height), maxHeight));
