@@ -42,6 +42,7 @@ namespace CalvaTro.UI
         // Overwrite the text rendering
         protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
         {
+            Font created = null;
             if (boldSelection)
             {
                 // Both branches replace the font, so text returns to regular once a button is
@@ -49,16 +50,21 @@ namespace CalvaTro.UI
                 if (e.Item is ToolStripButton && (e.Item.Selected || (e.Item as ToolStripButton).Checked))
                 {
                     // Create a bold font
-                    e.TextFont = new Font(e.TextFont, FontStyle.Bold);
+                    e.TextFont = created = new Font(e.TextFont, FontStyle.Bold);
                 }
                 else
                 {
                     // Create a normal font
-                    e.TextFont = new Font(e.TextFont, FontStyle.Regular);
+                    e.TextFont = created = new Font(e.TextFont, FontStyle.Regular);
                 }
             }
 
             base.OnRenderItemText(e);
+
+            if (created != null)
+            {
+                created.Dispose();
+            }
         }
     }
 }

@@ -60,6 +60,7 @@ namespace CalvaTro.UI.ToolStrips
         protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
         {
             ToolStripButton tsb = e.Item as ToolStripButton;
+            Font created = null;
 
             if (tsb != null)
             {
@@ -68,15 +69,20 @@ namespace CalvaTro.UI.ToolStrips
                 // font.
                 if ((e.Item.Selected) || (tsb.Checked))
                 {
-                    e.TextFont = new Font(e.TextFont.FontFamily, e.TextFont.Size, FontStyle.Bold);
+                    e.TextFont = created = new Font(e.TextFont.FontFamily, e.TextFont.Size, FontStyle.Bold);
                 }
                 else
                 {
-                    e.TextFont = new Font(e.TextFont.FontFamily, e.TextFont.Size, FontStyle.Regular);
+                    e.TextFont = created = new Font(e.TextFont.FontFamily, e.TextFont.Size, FontStyle.Regular);
                 }
             }
 
             base.OnRenderItemText(e);
+
+            if (created != null)
+            {
+                created.Dispose();
+            }
         }
         #endregion
     }
