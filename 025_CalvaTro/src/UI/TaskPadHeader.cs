@@ -49,7 +49,8 @@ namespace CalvaTro.UI
         {
             // The fill uses ColorTable.BorderDark over the clip area, so the designer's black
             // BackColor does not show.
-            e.Graphics.FillRectangle(new SolidBrush(ColorTable.BorderDark), e.ClipRectangle);
+            using (SolidBrush brush = new SolidBrush(ColorTable.BorderDark))
+                e.Graphics.FillRectangle(brush, e.ClipRectangle);
         }        
         
     }

@@ -227,7 +227,8 @@ namespace CalvaTro.UI
 		{
 			StringFormat sf = new StringFormat();
 			sf.Trimming = StringTrimming.EllipsisCharacter;
-			g.DrawString(description, descriptionFont, new SolidBrush(descriptionColor), descriptionRect, sf);
+			using (SolidBrush brush = new SolidBrush(descriptionColor))
+				g.DrawString(description, descriptionFont, brush, descriptionRect, sf);
 		}
 
 		private void TaskPadItem_SizeChanged(object sender, EventArgs e)
