@@ -226,7 +226,7 @@ namespace CalvaTro.UI
             set
             {
                 imageMain = value;
-                this.Refresh();
+                CalculateRects();
             }
         }
 
@@ -370,12 +370,12 @@ namespace CalvaTro.UI
             Color crTop = Color.FromArgb(249, 253, 255);
             Color crBottom = Color.FromArgb(237, 249, 255);
 
-            LinearGradientBrush brush = new LinearGradientBrush(selectionRect, crTop, crBottom, LinearGradientMode.Vertical);
-
+            using (LinearGradientBrush brush = new LinearGradientBrush(selectionRect, crTop, crBottom, LinearGradientMode.Vertical))
+            using (Pen pen = new Pen(borderColor, 1.00f))
             using (GraphicsPath path = CreateRoundedRectanglePath(selectionRect, 2))
             {
                 g.FillPath(brush, path);
-                g.DrawPath(new Pen(borderColor, 1.00f), path);
+                g.DrawPath(pen, path);
             }
 
         }
@@ -630,7 +630,7 @@ namespace CalvaTro.UI
 
             if (hitTest.Position == HitTestPosition.Link)
             {
-                if (LinkClicked != null) 
+                if (LinkClicked != null && links[hitTest.LinkIndex].Enabled) 
                     LinkClicked(links[hitTest.LinkIndex].Id);
 
                 // The clicked link becomes the focus link, so keyboard movement continues from it.
@@ -723,7 +723,7 @@ namespace CalvaTro.UI
                     // Enter reports a link only while the focus index points at an existing link.
                     if (nFocusLink >= 0 && nFocusLink < links.Count)
                     {
-                        if (LinkClicked != null)
+                        if (LinkClicked != null && links[nFocusLink].Enabled)
                             LinkClicked(links[nFocusLink].Id);
                     }
 
