@@ -51,13 +51,11 @@ namespace CalvaTro.UI.ToolStrips
         #region ThreadStatic
 
         /// <summary>
-        /// Each thread has its own copy of these fields. A thread reads null here until SetScheme
-        /// has run on that same thread.
+        /// These fields are shared by all threads. They read null here until SetScheme has
+        /// assigned them.
         /// </summary>
-        [ThreadStatic]
-        private static string colorScheme;
-        [ThreadStatic]
-        private static IColorTable colorTable;
+        private static volatile string colorScheme;
+        private static volatile IColorTable colorTable;
         
         #endregion // ThreadStatic
 
