@@ -70,9 +70,12 @@ namespace CalvaTro.UI
                 // The setter does not replace the collection instance. It empties the tree's own
                 // collection and copies the given nodes into it, so references to Nodes obtained
                 // earlier stay valid.
+                TreeNode[] nodes = new TreeNode[value.Count];
+                value.CopyTo(nodes, 0);
                 this.navigationTree.Nodes.Clear();
-                foreach (TreeNode node in value)
+                foreach (TreeNode node in nodes)
                 {
+                    node.Remove();
                     this.navigationTree.Nodes.Add(node);
                 }
             }
