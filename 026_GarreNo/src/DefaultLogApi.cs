@@ -546,9 +546,14 @@ namespace GarreNo
 						{
 							ZipFile(LogFile, bakFileDest);
 						}
-						// The log is always deleted, which resets its size even when no backup was
-						// made.
-						File.Delete(LogFile);
+						// The log is deleted, which resets its size even when no backup was
+						// made. The log file is reopened even if the delete fails.
+						try 
+						{
+							File.Delete(LogFile);
+						}
+						catch 
+						{}
 						InitializeLogFile();
 					}
 				}
