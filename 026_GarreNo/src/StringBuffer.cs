@@ -76,12 +76,12 @@ namespace GarreNo
 				endIdx = 0;
 			}
 
-			// If the end equals the beginning then move the beggining up 1
-			if (endIdx == startIdx) 
+			// If the slot just written was the beginning then move the beggining up 1
+			if ((endIdx + buffer.Length - 1) % buffer.Length == startIdx) 
 			{
-				// When the write index catches up with the start, the oldest entry has just been
-				// overwritten, so the start moves past it. For example, with size 3, the third add
-				// wraps end to 0 and moves start to 1.
+				// When the slot just written is the start, the oldest entry has just been
+				// overwritten, so the start moves past it. For example, with size 3, the fourth add
+				// writes slot 0 and moves start to 1.
 				startIdx++;
 
 				// Reset the beggining if it exceeds the bounderies
@@ -114,7 +114,7 @@ namespace GarreNo
 			StringBuilder sbuf = new StringBuilder();
 			if (startIdx >= endIdx) 
 			{
-				for (int i = startIdx - 1; i < buffer.Length; i++) 
+				for (int i = startIdx; i < buffer.Length; i++) 
 				{
 					sbuf.Append(buffer[i] + "\n");
 				}

@@ -54,6 +54,7 @@ namespace ESMTests
         public void BufferedLinesAreWrittenWhenAnErrorComes()
         {
             string mark = Guid.NewGuid().ToString();
+            int bufferSize = LANDETROLog.BufferSize;
             LANDETROLog.IsDebugEnabled = false;
             try
             {
@@ -62,9 +63,21 @@ namespace ESMTests
                 LANDETROLog.LogException(new Exception("failed " + mark));
                 string log = ReadLog();
                 Assert.True(log.IndexOf("buffered " + mark) >= 0 && log.IndexOf("buffered " + mark) < log.IndexOf("failed " + mark));
+
+                // A full buffer keeps the latest lines: five lines into three places leave the
+                // last three.
+                LANDETROLog.BufferSize = 3;
+                for (int i = 1; i <= 5; i++)
+                    LANDETROLog.LogInfo("line {0} {1}", i, mark);
+                LANDETROLog.LogException(new Exception("again " + mark));
+                log = ReadLog();
+                Assert.DoesNotContain("line 2 " + mark, log);
+                int line3 = log.IndexOf("line 3 " + mark), line4 = log.IndexOf("line 4 " + mark), line5 = log.IndexOf("line 5 " + mark);
+                Assert.True(0 <= line3 && line3 < line4 && line4 < line5 && line5 < log.IndexOf("again " + mark));
             }
             finally
             {
+                LANDETROLog.BufferSize = bufferSize;
                 LANDETROLog.IsDebugEnabled = true;
             }
         }
