@@ -644,12 +644,13 @@ namespace ImportSettings
                     return 0;
                 }
 
-                // A single argument selects either setting the instance id or an internal
-                // conversion. Three or more arguments select an import, which needs an operation,
-                // a destination and a source folder or file.
-                if (args.Length == 1)
+                // An id or intern argument without an operation selects either setting the
+                // instance id or an internal conversion. Three or more arguments select an import,
+                // which needs an operation, a destination and a source folder or file.
+                bool singleMode = !cmdParams.HasParameter("operation") && (cmdParams.HasParameter("id") || cmdParams.HasParameter("intern"));
+                if (singleMode)
                 {
-                    serviceNeeded = cmdParams.HasParameter("id") || cmdParams.HasParameter("intern");
+                    serviceNeeded = true;
                 }
                 else if (args.Length >= 3)
                 {
@@ -663,7 +664,7 @@ namespace ImportSettings
                     Console.WriteLine(resources.GetString("IDS_ERR_PARAMETERS"));
                     return 1;
                 }
-                else if (args.Length == 1)
+                else if (singleMode)
                 {
                     if (cmdParams.HasParameter("id"))
                     {

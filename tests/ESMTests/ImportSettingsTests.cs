@@ -133,6 +133,14 @@ namespace ESMTests
         }
 
         [Fact]
+        public void TheIdAloneSetsTheInstanceIdAlsoWithALogin()
+        {
+            string output;
+            Assert.Equal(0, Run("importsettings.exe", "/id:new-instance /user:admin /pass:any", out output));
+            Assert.Equal("new-instance", ImpExpSettingsMgr.EsmInstanceId);
+        }
+
+        [Fact]
         public void InternRulesTurnsTheLegacyProfilesIntoTheRuleFolderTree()
         {
             Guid windowsFolder = RulesConfig.RuleFoldersTree["All rules"].SubFolders.Single(f => f.Name == "Windows Events").Id;
