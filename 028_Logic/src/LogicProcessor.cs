@@ -99,9 +99,9 @@ namespace Logic
             // match.
             machineName = machineName.ToLowerInvariant();
             RefreshWhiteBlackLists();
-            // This locks the current list instance. A refresh can replace the list references, so
-            // this lock does not exclude RefreshWhiteBlackLists.
-            lock (m_syslogBlackList)
+            // This takes the same lock as RefreshWhiteBlackLists, so the lists are not replaced
+            // while they are read.
+            lock (WHITE_BLACK_LOCK)
             {
                 // The deny list wins over the allow list. A host in neither list is rejected.
                 if (m_syslogBlackList.Contains(machineName))
