@@ -253,10 +253,10 @@ namespace Logic
         }
 
         /// <summary>
-        /// The pattern is greedy, so one match runs from the first '%' to the last '%' in the text.
-        /// Any literal text between two leftover placeholders is removed along with them.
+        /// One match covers a single leftover placeholder: no '%' or line break inside, and no
+        /// whitespace right after the opening or right before the closing '%'.
         /// </summary>
-        static Regex cleanupRegex = new Regex("%.+%");
+        static Regex cleanupRegex = new Regex(@"%[^%\s](?:[^%\r\n]*?[^%\s])?%");
 
         public static string FormatString(string str, DataRow evt)
         {

@@ -186,7 +186,7 @@ namespace ESMTests
             string output = Path.Combine(Path.GetTempPath(), "logic-command-" + Guid.NewGuid() + ".txt");
             Rule rule = EventIdRule("Account locked", 4740);
             rule.ActionProfile.RunFile = true;
-            rule.ActionProfile.RunFilePath = "\"/bin/sh\" -c \"echo %event id% on %monitored machine% > " + output + "\"";
+            rule.ActionProfile.RunFilePath = "\"/bin/sh\" -c \"echo %event id% on %monitored machine% %no such field% at work %no other field% > " + output + "\"";
             rule.ActionProfile.SendEmailNotification = true;
             string machine = NewMachine("logic-host3");
             ComputerGroupInfo group = AddComputer(machine, rule);
@@ -203,7 +203,8 @@ namespace ESMTests
                 // The command runs on its own: its line is there once it ends with its line end.
                 for (int i = 0; i < 300 && !(File.Exists(output) && File.ReadAllText(output).EndsWith("\n")); i++)
                     Thread.Sleep(100);
-                Assert.Equal("4740 on " + machine + "\n", File.ReadAllText(output));
+                // Fields the event lacks are left out, and only they.
+                Assert.Equal("4740 on " + machine + " at work\n", File.ReadAllText(output));
                 string alert = Assert.Single(AlertCatcherPlugin.Alerts);
                 Assert.StartsWith("Logic Processor: <alert type=\"email\">", alert);
                 Assert.Contains("<message_subject><![CDATA[LANDETRO EventsManager alert: Account locked on " + machine + "]]></message_subject>", alert);
