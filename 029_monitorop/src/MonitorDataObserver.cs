@@ -66,7 +66,10 @@ namespace monitorop
                         return;
                     }
                     LANDETROLog.LogInfo("Adding observer in regobs");
-                    m_observers[observerUrl] = observer;
+                    lock (m_observers.SyncRoot)
+                    {
+                        m_observers[observerUrl] = observer;
+                    }
                     LANDETROLog.LogInfo("Observer count is: {0}", m_observers.Count);
                 }
                 LANDETROLog.LogInfo("Leaving lock in regobs");
@@ -85,7 +88,10 @@ namespace monitorop
                 {
                     if (m_observers.ContainsKey(observerUrl))
                     {
-                        m_observers.Remove(observerUrl);
+                        lock (m_observers.SyncRoot)
+                        {
+                            m_observers.Remove(observerUrl);
+                        }
                     }
                 }
             }
@@ -95,13 +101,26 @@ namespace monitorop
             }
         }
 
+        /// <summary>
+        /// A copy of the observers, taken under the lock that registering and unregistering
+        /// take, so that a notification can go through it while observers come and go.
+        /// </summary>
+        static Hashtable Snapshot()
+        {
+            lock (m_observers.SyncRoot)
+            {
+                return (Hashtable)m_observers.Clone();
+            }
+        }
+
         public static void NotifyMachineStatsReceived(MachineStats stats)
         {
-            foreach (string observerUrl in m_observers.Keys)
+            Hashtable snapshot = Snapshot();
+            foreach (string observerUrl in snapshot.Keys)
             {
                 try
                 {
-                    MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                    MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                     observer.OnMachineStats(stats);
                 }catch(Exception e){
                     LANDETROLog.LogExceptionAsWarning(e);
@@ -114,11 +133,12 @@ namespace monitorop
         public static void NotifyMessageRecevied(Message message)
         {
             LANDETROLog.LogInfo("Sending one message : {0}, {1} to {2} observers", message.TimeStamp, message.MessageText, m_observers.Count );
-            foreach (string observerUrl in m_observers.Keys)
+            Hashtable snapshot = Snapshot();
+            foreach (string observerUrl in snapshot.Keys)
             {
                 try
                 {
-                    MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                    MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                     observer.OnMessage(message);
                 }
                 catch (Exception e)
@@ -133,11 +153,12 @@ namespace monitorop
 
         public static void NotifySyslogMessagesInfoRecevied(ServerMessageInfo syslogMessagesInfo)
         {
-            foreach (string observerUrl in m_observers.Keys)
+            Hashtable snapshot = Snapshot();
+            foreach (string observerUrl in snapshot.Keys)
             {
                 try
                 {
-                    MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                    MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                     observer.OnSyslogMessagesInfo(syslogMessagesInfo);
                 }
                 catch (Exception e)
@@ -151,11 +172,12 @@ namespace monitorop
 
         public static void NotifyJobInfoRecevied(JobInfo jobInfo)
         {
-            foreach (string observerUrl in m_observers.Keys)
+            Hashtable snapshot = Snapshot();
+            foreach (string observerUrl in snapshot.Keys)
             {
                 try
                 {
-                    MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                    MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                     observer.OnJobInfo(jobInfo);
                 }
                 catch (Exception e)
@@ -169,11 +191,12 @@ namespace monitorop
 
         public static void NotifyMaintenanceJobInfoReceived(MaintenanceJobInfo jobInfo)
         {
-            foreach (string observerUrl in m_observers.Keys)
+            Hashtable snapshot = Snapshot();
+            foreach (string observerUrl in snapshot.Keys)
             {
                 try
                 {
-                    MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                    MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                     observer.OnMaintenanceJobInfo(jobInfo);
                     LANDETROLog.LogInfo("Sent maintenance job info: {0}-{1}-{2}-{3}", jobInfo.JobId,
                         jobInfo.PercentCompleted, jobInfo.StartTime, jobInfo.State);
@@ -198,11 +221,12 @@ namespace monitorop
         {
             try
             {
-                foreach (string observerUrl in m_observers.Keys)
+                Hashtable snapshot = Snapshot();
+                foreach (string observerUrl in snapshot.Keys)
                 {
                     try
                     {
-                        MonitorDataObserverBase observer = (MonitorDataObserverBase)m_observers[observerUrl];
+                        MonitorDataObserverBase observer = (MonitorDataObserverBase)snapshot[observerUrl];
                         observer.OnStopMonitor();
                     }
                     catch (Exception e)
