@@ -77,7 +77,7 @@ namespace MSSqlConnector
                     SqlColumnType = "bigint"; //65 bits
                     break;
                 case TypeCode.Double:
-                    SqlColumnType = "float(8)";
+                    SqlColumnType = "float"; //8 bytes, double precision.
                     break;
                 case TypeCode.DateTime:
                     SqlColumnType = "datetime"; //8 bytes.

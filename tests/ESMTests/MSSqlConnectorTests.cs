@@ -34,6 +34,11 @@ namespace ESMTests
             Assert.Equal("field]]01", map["field]01"]);
             Assert.Equal("description", map["description"]);
 
+            // Doubles keep their precision.
+            defs.Clear();
+            Assert.True(MSSqlAPI.ConvertColumnList(new[] { new DColInfo("value", TypeCode.Double) }, ref defs));
+            Assert.Equal("float", defs[0].SqlColumnType);
+
             // A type SQL Server gets no column for fails the conversion.
             Assert.False(MSSqlAPI.ConvertColumnList(new[] { new DColInfo("flag", TypeCode.Boolean) }, ref defs));
         }
