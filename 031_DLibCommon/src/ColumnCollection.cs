@@ -103,9 +103,8 @@ namespace DLibCommon
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            VirtualColumns.CopyTo(array, arrayIndex);
-            // Incepem copierea de la arrayIndex + marimea celor virtuale
-            StandardColumns.CopyTo(array, arrayIndex + VirtualColumns.Count);
+            // Copiem doar coloanele standard, in acord cu Count
+            StandardColumns.CopyTo(array, arrayIndex);
         }
 
         public int Count
