@@ -32,6 +32,7 @@ namespace DLibCommon
         static string serverUri;
 
         static Thread connectionThread;
+        static TcpChannel registeredChannel = null;
         static bool ConnectionAttempted { get; set; }
 
         public static string ServerHost { get { return SettingsMgr.Settings.Hostname; } }
@@ -102,9 +103,16 @@ namespace DLibCommon
                     props["authorizedGroup"] = @"Everyone";
                     props["clientConnectionLimit"] = 100;  
 
+                    if (registeredChannel != null)
+                    {
+                        ChannelServices.UnregisterChannel(registeredChannel);
+                        registeredChannel = null;
+                    }
+
                     TcpChannel channel = new TcpChannel(props, clientProvider, serverProvider);
 
                     ChannelServices.RegisterChannel(channel, false);
+                    registeredChannel = channel;
                     res = (IServer)Activator.GetObject(typeof(IServer), String.Format("tcp://{0}:{1}/{2}", serverHost, serverPort, serverUri));
                     if (res != null)
                     {
