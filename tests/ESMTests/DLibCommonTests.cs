@@ -150,6 +150,12 @@ namespace ESMTests
 
             lines[2].NegateResult = true;
             Assert.True(Matches(table, row, lines));
+
+            // srv1 AND NOT id < 4000; srv2 OR NOT id > 4000.
+            Assert.False(Matches(table, row, Line("monitored machine", FieldOperator.EQUAL, FieldType.STRING, "srv1", LineLinkOperator.AND_NOT),
+                Line("event id", FieldOperator.LESS_THAN, FieldType.INT, "4000")));
+            Assert.True(Matches(table, row, Line("monitored machine", FieldOperator.EQUAL, FieldType.STRING, "srv2", LineLinkOperator.OR_NOT),
+                Line("event id", FieldOperator.GREATER_THAN, FieldType.INT, "4000")));
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace DLibCommon.FilterEval
             try
             {
                 lines = Filter.CloneLines(lines);
-                m_filterLines = lines;
+                m_filterLines = Filter.CloneLines(lines);
                 for (int i = 0; i < lines.Count; i++)
                 {
                     // daca nu incepe o paranteza => e A or B or C
@@ -171,6 +171,12 @@ namespace DLibCommon.FilterEval
                         break;
                     case LineLinkOperator.OR:
                         res = res || m_subExpressions[i].Evaluate(row);
+                        break;
+                    case LineLinkOperator.AND_NOT:
+                        res = res && !m_subExpressions[i].Evaluate(row);
+                        break;
+                    case LineLinkOperator.OR_NOT:
+                        res = res || !m_subExpressions[i].Evaluate(row);
                         break;
                     default:
                         LANDETROLog.LogError("Unsuported line link operator");
