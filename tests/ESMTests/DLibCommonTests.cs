@@ -111,6 +111,13 @@ namespace ESMTests
             Assert.False(Matches(table, row, Line("monitored machine", FieldOperator.LIKE, FieldType.STRING, "web%2")));
             // "*" looks in every column.
             Assert.True(Matches(table, row, Line("*", FieldOperator.CONTAINS, FieldType.STRING, "alice")));
+            // Past the integer "event id", and an integer column matches only its number.
+            Assert.True(Matches(table, row, Line("*", FieldOperator.EQUAL, FieldType.STRING, "ALICE")));
+            Assert.True(Matches(table, row, Line("*", FieldOperator.EQUAL, FieldType.STRING, "4624")));
+            Assert.False(Matches(table, Event(table, day, "srv1", 0, "Alice"), Line("*", FieldOperator.EQUAL, FieldType.STRING, "bob")));
+            FilterLine anySet = Line("*", FieldOperator.EQ_TO_SET, FieldType.STRING, null);
+            anySet.ListValue = new List<string> { "alice" };
+            Assert.True(Matches(table, row, anySet));
 
             FilterLine set = Line("user", FieldOperator.EQ_TO_SET, FieldType.STRING, null);
             set.ListValue = new List<string> { "bob", "ALICE" };

@@ -396,8 +396,8 @@ namespace DLibCommon.FilterEval
                         case TimeInterval.LAST_SIX_MONTHS:
 
                             TimeSpan span = (now - (DateTime)v);
-                            // The window is 30 days (2,592,000 seconds), counted back from now.
-                            returnValue = (span.TotalSeconds <= 30 * 24 * 3600);
+                            // The window is six calendar months, counted back from now.
+                            returnValue = (curDate >= now.AddMonths(-6));
 
                             break;
                         case TimeInterval.LAST_WEEK:
@@ -470,11 +470,11 @@ namespace DLibCommon.FilterEval
 
             // A field name of "*" searches every column the row holds. The single-column result
             // above is replaced by the first column that matches.
-            if ("*" == m_fieldName && m_value.IsString)
+            if ("*" == m_fieldName && (FieldOperator.EQ_TO_SET == m_op || (null != m_value && m_value.IsString)))
             {
                 long val;
-                // When parsing fails, val is set to 0.
-                long.TryParse((string)m_value, out val);
+                // Integer columns are only compared when the value parses as a number.
+                bool isNumber = long.TryParse(null != m_value ? (string)m_value : null, out val);
 
                 foreach (string curr in row.ColNameToValuesMap.Keys)
                 {
@@ -497,11 +497,11 @@ namespace DLibCommon.FilterEval
                                 returnValue = (v == m_value);
                             }
 
-                            // An integer column returns at once with its equality result, so the
-                            // columns after it are never tried.
+                            // An integer column is compared with the value read as a number, and
+                            // the search goes on to later columns when it does not match.
                             if(v.IsInteger)
                             {
-                                return(v == m_value);
+                                returnValue = isNumber && (v == val);
                             }
 
                             break;
