@@ -15,6 +15,7 @@ namespace DLibCommon.Query {
     /// tree below.
     /// </summary>
     public void ResetNode(string newMsg){
+      if(m_rootNode==null)return;
       lock(m_rootNode){
         m_executionStatus=DQueryOperationExecutionStatus.PreRun;
         m_start=DateTime.MaxValue;
