@@ -507,7 +507,7 @@ namespace DLibCommon.Row
                         {
                             if (Values[i] == null)
                             {
-                                Values[i] = ByteConverter.ToByteArray(0);
+                                Values[i] = new byte[ByteConverter.GetTypeSize(colInfo.Type)];
                             }
                             dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, Values[i]), i, colInfo.Name);
                         }
@@ -579,7 +579,7 @@ namespace DLibCommon.Row
             {
                 if (m_evalDataRow == null)
                 {
-                    DataRow dataRow = ToDataRow();
+                    DataRow dataRow = ToDataRow().Clone();
 
                     foreach (short colNo in DynValues.Keys)
                     {
@@ -627,7 +627,7 @@ namespace DLibCommon.Row
         {
             lock (this)
             {
-                m_dataRow = null;
+                ResetDataRow();
 
                 var dataValues = row.ColNameToValuesMap;
 
@@ -639,6 +639,7 @@ namespace DLibCommon.Row
                     {
                         table.AddDynamicColumn(dataValue.Key, TypeCode.String, false);
                         tableInfo = table.Info;
+                        m_tableInfo = tableInfo;
                     }
                     var colNo = tableInfo.GetColNoByName(dataValue.Key);
                     colInfo = tableInfo.Columns[colNo];
