@@ -83,8 +83,7 @@ namespace DLibCommon.Row
                 // after a round trip.
                 if ( len>0 ) 
                 {
-                    byte[] value = new byte[len];
-                    reader.Read(value, 0, value.Length);
+                    byte[] value = reader.ReadBytes(len);
                     m_values.Add(value);
                 }
                 else
@@ -98,8 +97,7 @@ namespace DLibCommon.Row
             {
                 Int16 key = reader.ReadInt16();
                 // A zero-length dynamic value reads back as an empty array, not null.
-                byte[] val = new byte[reader.ReadInt32()];
-                reader.Read(val, 0, val.Length);
+                byte[] val = reader.ReadBytes(reader.ReadInt32());
                 m_dynValues[key]=val;
             }
         }
