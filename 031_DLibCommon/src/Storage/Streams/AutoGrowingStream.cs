@@ -129,6 +129,10 @@ namespace DLibCommon.Storage.Streams
 
         public override void Close()
         {
+            if (m_innerStream.CanSeek && m_innerStream.Length > m_reportedLength)
+            {
+                m_innerStream.SetLength(m_reportedLength);
+            }
             m_innerStream.Close();
         }
     }
