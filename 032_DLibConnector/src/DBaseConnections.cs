@@ -24,9 +24,9 @@ namespace DLibConnector
 			List<string> dbs = DLibAPI.DBaseEnum(path);
 			foreach (string db in dbs)
 			{
-				// This is a prefix match, so "esmstg" also picks up names such as "esmstg2" whose
+				// Matches the exact name or the name followed by '#', such as "esmstg#2", whose
 				// number part is parsed later.
-				if (db.StartsWith(name))
+				if (db == name || db.StartsWith(name + "#"))
 				{
 					Dbs.Add(db);
 				}
