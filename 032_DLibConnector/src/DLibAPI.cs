@@ -603,7 +603,7 @@ namespace DLibConnector
             // delete but only if there are more databases than the limit
             LANDETROLog.LogInfo("Checking to see if databases should be deleted ...");
 
-            if (Nvps.Database.RotationDeleteDatabases)
+            if (Nvps.Database.RotationDeleteDatabases && Nvps.Database.RotationMaxDatabases != 0)
             {
                 dBases = DBaseConnections.GetExistingDbs(DBaseConnections.MainFileStorage.Path, mainDbname);
 
@@ -611,8 +611,8 @@ namespace DLibConnector
 
 
                 // Old databases are deleted, smallest number first, until the count is within
-                // RotationMaxDatabases. With a limit of 0 this loop would try to delete every one
-                // of them.
+                // RotationMaxDatabases. A limit of 0 means no limit, so nothing is deleted in that
+                // case.
                 while (dBases.Count > Nvps.Database.RotationMaxDatabases)
                 {
                     long deleteNumber = DBaseConnections.GetSmallestDbNumber(dBases);
@@ -796,9 +796,9 @@ namespace DLibConnector
 
                     if (sort != null)
                     {
-                        // Unlike the filter lines above, the sort column name is passed without
-                        // ToLowerInvariant.
-                        if (TypeUtils.ShoudAnonymizeField(sort.ColumnName, anonymizationKeywords, anonymizationExcludeFields))
+                        // Like the filter lines above, the sort column name is lowercased before
+                        // matching.
+                        if (TypeUtils.ShoudAnonymizeField(sort.ColumnName.ToLowerInvariant(), anonymizationKeywords, anonymizationExcludeFields))
                         {
                             LANDETROLog.LogWarning("Column {0} is anonymized. Sorting does not apply.", sort.ColumnName);
                             errorCode = (int)RetCodes.EUnsuportedFieldFiltering;

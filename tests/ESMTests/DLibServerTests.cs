@@ -275,15 +275,23 @@ namespace ESMTests
                 InsertEvents(NewMachine(), 1);
                 Assert.True(DLibAPI.ShouldRotateMainDBase());
 
+                string path = DBaseConnections.MainFileStorage.Path;
+                // Another database whose name only begins with the main one's is not a rotation.
+                DLibAPI.DBaseOpen(new DConnectionInfo { Path = path, Name = "esmstgold#9" });
+                Assert.DoesNotContain("esmstgold#9", DBaseConnections.GetExistingDbs(path, "esmstg"));
                 for (int i = 0; i < 3; i++)
                     DLibAPI.RotateMainDBase();
-                string path = DBaseConnections.MainFileStorage.Path;
                 List<string> dbs = DBaseConnections.GetExistingDbs(path, "esmstg");
                 Assert.Equal(2, dbs.Count);
                 string main = DBaseConnections.MainFileStorage.DbName;
                 Assert.Equal(DBaseConnections.GetBiggestDbNumber(dbs), DBaseConnections.GetDbNumber(main));
                 Assert.Equal(DLibAPI.Server.DBaseGetId(path, main), DLibAPI.GetMainDBase().Id);
                 Assert.Equal(0, DLibAPI.GetMainDBase().RowsCount);
+
+                // A limit of 0 keeps every database.
+                rotation.Set("RotationMaxDatabases", 0);
+                DLibAPI.RotateMainDBase();
+                Assert.Equal(3, DBaseConnections.GetExistingDbs(path, "esmstg").Count);
             }
             finally
             {
