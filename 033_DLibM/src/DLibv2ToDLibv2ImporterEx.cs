@@ -241,10 +241,17 @@ namespace DLibM
                     Console.WriteLine("Merging descriptions tables...");
                     LANDETROLog.LogInfo("Merging descriptions tables...");
 
-                    // The return value is not checked here, unlike in Import. A failed merge
-                    // leaves IDs without a mapping, and they are copied through unchanged.
+                    // The return value is checked here, as in Import. A failed merge stops the
+                    // sync before any event is copied.
                     Dictionary<int, int> sourceIDsIntoDestinationMapping;
-                    this.MergeDescriptionsTables(out sourceIDsIntoDestinationMapping);
+                    if (!this.MergeDescriptionsTables(out sourceIDsIntoDestinationMapping) || sourceIDsIntoDestinationMapping == null)
+                    {
+                        Console.WriteLine("Descriptions tables merge failed.");
+                        LANDETROLog.LogError("Descriptions tables merge failed.");
+                        sourceEventTable.RemoveQuery(sourceFilterStringID);
+                        destinationEventTable.RemoveQuery(destinationFilterStringID);
+                        return;
+                    }
 
                     Console.WriteLine("Descriptions tables merged.");
                     LANDETROLog.LogInfo("Descriptions tables merged.");
