@@ -25,6 +25,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
     {
         private readonly ConcurrentDictionary<string, MonitoringDashboardItem> buffer = new ConcurrentDictionary<string, MonitoringDashboardItem>();
         private readonly AutoResetEvent stop = new AutoResetEvent(false);
+        private readonly object bufferLock = new object();
 
         /// <summary>
         /// The flush thread starts when the instance is created; there is no separate Start.
@@ -56,8 +57,12 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                         continue;
                     }
 
-                    var data = buffer.Values.ToArray();
-                    buffer.Clear();
+                    MonitoringDashboardItem[] data;
+                    lock (bufferLock)
+                    {
+                        data = buffer.Values.ToArray();
+                        buffer.Clear();
+                    }
                     
                     MonitoringRepository.UpdateOrInsert(data);
                 }
@@ -79,16 +84,19 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
             try
             {
                 string key = GetKey(item);
-                if (buffer.ContainsKey(key))
+                lock (bufferLock)
                 {
-                    var keepItem = buffer[key];
+                    if (buffer.ContainsKey(key))
+                    {
+                        var keepItem = buffer[key];
 
-                    item.FailedCount += keepItem.FailedCount;
-                    item.SucceedCount += keepItem.SucceedCount;
-                    item.GeneratedEvents += keepItem.GeneratedEvents;
+                        item.FailedCount += keepItem.FailedCount;
+                        item.SucceedCount += keepItem.SucceedCount;
+                        item.GeneratedEvents += keepItem.GeneratedEvents;
+                    }
+
+                    buffer[key] = item;
                 }
-
-                buffer[key] = item;
             }
             catch(Exception ex)
             {
