@@ -274,8 +274,8 @@ namespace ESMTests
                 open.CreateCheck(computer).Run();
                 closed.CreateCheck(computer).Run();
 
-                Assert.Equal(3, server.WaitForConnections(3));
                 WaitForDashboard(() => DashboardRows(open).Length > 0 && DashboardRows(closed).Length > 0);
+                Assert.Equal(1, server.Connections);
                 MonitoringDashboardItem passed = DashboardRows(open).Single();
                 Assert.Equal(new[] { 1, 0 }, new[] { passed.SucceedCount, passed.FailedCount });
                 Assert.Equal("127.0.0.1", passed.Computer);

@@ -96,9 +96,8 @@ namespace landetro.NSM.Checks
 
             AllProperties detachedProperties = allProperties.GetDetachedClone();
             CheckResult result = null;
-            // Every attempt runs, even after a success; only the result of the last attempt
-            // survives the loop. With FailAfter 3, three results are built and the third is
-            // reported.
+            // Attempts run until one succeeds or FailAfter is reached; only the result of the
+            // last attempt survives the loop and is reported.
             for (int runNr = 1; runNr <= failAfter; runNr++)
             {
                 NSMLog.LogInfo("(2) Running check: {0}, run nr {1}", GetType().ToString(), runNr);
@@ -117,6 +116,7 @@ namespace landetro.NSM.Checks
                     result.SetErrorOcurred(ex.Message);
                     result.SetEndMessage(false, ex.Message);
                 }
+                if (!result.ErrorOcurred) break;
             }
 
             result.RaiseMessage(string.Format(Ex.Translate("Error occurred: {0}"), result.ErrorOcurred));
