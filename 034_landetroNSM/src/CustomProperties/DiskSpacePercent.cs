@@ -54,7 +54,7 @@ namespace landetro.NSM.CustomProperties
         protected override string ValidateProperty(string propertyName, object propertyValue, ref bool @continue)
         {
             string message = Ex.Translate("Invalid disk");
-            if (string.Compare(propertyName, Ex.N(() => Disk), false) == 0)
+            if (string.Compare(propertyName, Ex.N(() => Disk), false) == 0 && Disk != null)
             {
                 if (Disk.Length > 2)
                 {
