@@ -64,7 +64,7 @@ namespace landetro.NSM.CustomProperties
             string message = Ex.Translate("Invalid disk");
             // This is an ordinal, case-sensitive name match, so only the Disk property goes
             // through these rules.
-            if(string.Compare(propertyName, Ex.N(() => Disk), false) == 0)
+            if(Disk != null && string.Compare(propertyName, Ex.N(() => Disk), false) == 0)
             {
                 if(Disk.Length > 2)
                     return message;

@@ -44,7 +44,7 @@ namespace landetro.NSM.CustomProperties
             string message = Ex.Translate("Invalid disk");
             // The comparison is case-sensitive, so only the exact property name triggers the drive
             // rule.
-            if (string.Compare(propertyName, Ex.N(() => Disk), false) == 0)
+            if (string.Compare(propertyName, Ex.N(() => Disk), false) == 0 && Disk != null)
             {
                 if (Disk.Length > 2)
                 {
