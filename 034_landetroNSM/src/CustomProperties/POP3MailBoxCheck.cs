@@ -97,7 +97,7 @@ namespace landetro.NSM.CustomProperties
 	}
 	
 	[Serializable]
-	public class POP3MailBox_Check: Check<landetro.NSM.CustomProperties.Ping_AllProperties>
+	public class POP3MailBox_Check: Check<POP3MailBox_Properties>
 	{
 		public POP3MailBox_Check(Guid propertiesId, Guid computerId): base(propertiesId, computerId)
 		{
