@@ -1088,7 +1088,9 @@ namespace landetro.NSM.Engine
                 var pc = new PerformanceCounter(props.PerformanceCategory, props.PerformanceCounter,
                     props.PerformanceCounterInstance, hostName);
                 // For calculated counters, the first NextValue on a new PerformanceCounter returns
-                // 0, so a single sample can read as zero.
+                // 0, so a first sample is taken and the value is read from a second one.
+                pc.NextValue();
+                Thread.Sleep(1000);
                 var nextvalue = pc.NextValue();
                 resultText = "Current value: " + nextvalue.ToString();
                 //------;
@@ -2593,7 +2595,10 @@ get-process | where ($_.handles -gt 400)
                         }
                     }
                     //
-                    powershell.Commands.AddScript(ScriptText);
+                    else
+                    {
+                        powershell.Commands.AddScript(ScriptText);
+                    }
                     StringBuilder sb = new StringBuilder();
                     //--;
                     var psOutput = powershell.Invoke();
@@ -2611,6 +2616,12 @@ get-process | where ($_.handles -gt 400)
                         ret = !ret;
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                ret = false;
+                retMsg = ex.Message;
+                result.SetErrorOcurred(ex.Message);
             }
             finally
             {
