@@ -222,22 +222,7 @@ namespace landetro.NSM.Engine
 						{
 							if (cp.Operator == ProcessPropertiesOperators.Greater)
 							{
-								// The VirtualMemory check type compares and reports the working
-								// set value.
-								successfully = calculate.workingSet1 > cp.Value;
-							}
-							else
-							{
-								successfully = calculate.workingSet1 <= cp.Value;
-							}
-							endMessage = string.Format(physicalMemoryFormat, calculate.workingSet1);
-							return;
-						}
-						else if (cp.ProcessCheckType == ProcessCheckTypes.PhysicalMemory)
-						{
-							if (cp.Operator == ProcessPropertiesOperators.Greater)
-							{
-								// The PhysicalMemory check type compares and reports the virtual
+								// The VirtualMemory check type compares and reports the virtual
 								// bytes value.
 								successfully = calculate.virtualBytes1 > cp.Value;
 							}
@@ -246,6 +231,21 @@ namespace landetro.NSM.Engine
 								successfully = calculate.virtualBytes1 <= cp.Value;
 							}
 							endMessage = string.Format(virtualMemoryFormat, calculate.virtualBytes1);
+							return;
+						}
+						else if (cp.ProcessCheckType == ProcessCheckTypes.PhysicalMemory)
+						{
+							if (cp.Operator == ProcessPropertiesOperators.Greater)
+							{
+								// The PhysicalMemory check type compares and reports the working
+								// set value.
+								successfully = calculate.workingSet1 > cp.Value;
+							}
+							else
+							{
+								successfully = calculate.workingSet1 <= cp.Value;
+							}
+							endMessage = string.Format(physicalMemoryFormat, calculate.workingSet1);
 							return;
 						}
 						#endregion
