@@ -70,10 +70,10 @@ namespace landetro.NSM.Engine
 
                 EnumerateWMIHandler<Win32_Service_MOW> p = delegate(Win32_Service_MOW data)
                     {
-                        // Every service is listed, and each configured name that appears is
-                        // removed. What is left are names that no listed service has.
+                        // Every service is listed, and each configured name that appears and is
+                        // running is removed. What is left are names missing or not running.
                         bool isFound = processToCheckHash.ContainsKey(data.Name.ToLowerInvariant());
-                        if (isFound)
+                        if (isFound && data.Started)
                         {
                             // remove found processes
                             processToCheckHash.Remove(data.Name.ToLowerInvariant());
