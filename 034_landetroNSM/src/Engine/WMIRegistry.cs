@@ -128,9 +128,9 @@ namespace landetro.NSM.Engine {
                                 methodName = "GetMultiStringValue"; propertyName = "sValue";
                                 break;
                             default:
-                                // Any other value type, such as a QWORD, aborts the whole
-                                // enumeration with an exception.
-                                throw new Exception("Invalid method type");
+                                // Any other value type, such as a QWORD, is skipped and the
+                                // enumeration goes on.
+                                continue;
                         }
 
                         ManagementBaseObject getValParams = manClass.GetMethodParameters(methodName);
