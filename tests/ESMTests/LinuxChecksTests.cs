@@ -144,6 +144,51 @@ namespace ESMTests
         }
 
         [Fact]
+        public void FileExistenceCheckFindsItsTextInAnyCase_FailsForAMissingFile()
+        {
+            string file = Path.Combine(ssh.Folder, "notes.txt");
+            File.WriteAllText(file, "backup done\n");
+            LinuxFileExistence_AllProperties check = new LinuxFileExistence_AllProperties();
+            check.CustomProperties.FileName = file;
+            check.CustomProperties.FileExistence_Types = FileExistence_Types.Exists;
+            check.CustomProperties.MustContainsString = true;
+            check.CustomProperties.StringInFile = "Backup";
+            CheckResult result = Run(check, SSH.Instance.LinuxFileExistence);
+            Assert.True(result.Success, result.EndMessage);
+
+            check.CustomProperties.FileName = file + ".missing";
+            Assert.False(Run(check, SSH.Instance.LinuxFileExistence).Success);
+        }
+
+        [Fact]
+        public void FileSizeCheckComparesTheFileWithItsLimitInKilobytes()
+        {
+            string file = Path.Combine(ssh.Folder, "small.log");
+            File.WriteAllBytes(file, new byte[100]);
+            LinuxFileSize_AllProperties check = new LinuxFileSize_AllProperties();
+            check.CustomProperties.FileName = file;
+            check.CustomProperties.SizeValue = 1;
+            check.CustomProperties.UMType = UMTypes.KB;
+            CheckResult result = Run(check, SSH.Instance.LinuxFileSize);
+            Assert.True(result.Success, result.EndMessage);
+
+            File.WriteAllBytes(file, new byte[3000]);
+            check.CustomProperties.SizeValue = 2;
+            Assert.False(Run(check, SSH.Instance.LinuxFileSize).Success);
+        }
+
+        [Fact]
+        public void DaemonCheckPassesOnlyByTheStatusItReads()
+        {
+            LinuxDaemonCheck_AllProperties check = new LinuxDaemonCheck_AllProperties();
+            check.CustomProperties.DaemonName = "ssh";
+            check.CustomProperties.Status = DaemonStatusTypes.IsRunning;
+            CheckResult result = Run(check, SSH.Instance.LinuxDaemonCheck);
+            Assert.Contains("running", result.EndMessage);
+            Assert.Equal(!result.EndMessage.Contains("not running"), result.Success);
+        }
+
+        [Fact]
         public void GenericScriptPassesByItsExitCode()
         {
             string script = Path.Combine(ssh.Folder, "check.sh");

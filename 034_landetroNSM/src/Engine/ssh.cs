@@ -328,7 +328,7 @@ fi
 
 if [ $2 == ""contains"" ] ; then
     if [ -f ""$1"" ] ; then
-	FOUND=`cat $1 | awk 'index(tolower($0),""'""$3""'"")!=0 { print ""Y"" ; }'`
+	FOUND=`cat $1 | awk 'index(tolower($0),tolower(""'""$3""'""))!=0 { print ""Y"" ; }'`
 	if [[ -n $FOUND ]] ; then
         echo ""File $1 contains [$3]""
         exit 0
@@ -338,7 +338,7 @@ if [ $2 == ""contains"" ] ; then
 	fi
     else
         echo ""$1 file does not exist""
-	    exit 0
+	    exit 1
     fi
 fi
 ";
@@ -527,7 +527,7 @@ if [ $# -lt 2 ] ; then
 fi
 
 if [ -f ""$1"" ] ; then
-    SIZE=`ls -l ""$1"" | awk '{ print $5 }'`
+    SIZE=`ls -l ""$1"" | awk '{ print int($5 / 1024) }'`
     MAXSIZE=$2
     echo  ""File size=[$SIZE KB], limit=[$2 KB]""
 
@@ -966,12 +966,12 @@ exit 0
                     script = Ex.LoadSshScript(script, "DaemonCheck2");
                     script = string.Format(script, QuoteShellArgument(props.DaemonName));
                     scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
-                    isRunning = scriptResult.Contains("running");
+                    isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
                 else
                 {
-                    isRunning = scriptResult.Contains("running");
+                    isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
                 if (retVal != 0)
