@@ -321,6 +321,23 @@ namespace ESMTests
             check.CustomProperties.TimeoutMs = 2000;
             check.CustomProperties.TestHostName = "127.0.0.1";
             WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check failed: Socket error"));
+
+            // An agent whose answer is the INTEGER -5.
+            byte[] answer = { 0x30, 0x27, 0x02, 0x01, 0x00, 0x04, 0x06, 0x70, 0x75, 0x62, 0x6C, 0x69, 0x63, 0xA2, 0x1A, 0x02, 0x01, 0x01,
+                0x02, 0x01, 0x00, 0x02, 0x01, 0x00, 0x30, 0x0F, 0x30, 0x0D, 0x06, 0x08, 0x2B, 0x06, 0x01, 0x02, 0x01, 0x01, 0x03, 0x00, 0x02, 0x01, 0xFB };
+            using (UdpClient agent = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                new Thread(() =>
+                {
+                    try { IPEndPoint from = null; agent.Receive(ref from); agent.Send(answer, answer.Length, from); }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+                check.CustomProperties.Port = ((IPEndPoint)agent.Client.LocalEndPoint).Port;
+                check.CustomProperties.DataType = SNMP_DataTypes.Numeric;
+                check.CustomProperties.Operator = SNMP_Operators.LessThan;
+                check.CustomProperties.Value = "0";
+                Assert.Equal("Check succeeded: -5", WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check ")));
+            }
         }
 
         [Fact]

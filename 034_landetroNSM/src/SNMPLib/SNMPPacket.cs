@@ -242,9 +242,8 @@ namespace landetro.NSM.SNMPLib
 
 
         /// <summary>
-        /// The value is stored big-endian with no leading sign byte, so a positive value with its
-        /// top bit set (such as 200) encodes as a negative INTEGER. A negative value never shifts
-        /// down to zero.
+        /// The value is stored big-endian in two's complement with the fewest bytes that keep
+        /// its sign, so 200 encodes as 0x00 0xC8.
         /// </summary>
         private byte[] SNMPInteger (long Val)
         {
@@ -253,7 +252,7 @@ namespace landetro.NSM.SNMPLib
             {
                 B.Insert(0, (byte)(Val & 0xff));
                 Val = Val >> 8;
-            } while (Val != 0);
+            } while (!((Val == 0 && ((byte)B[0] & 0x80) == 0) || (Val == -1 && ((byte)B[0] & 0x80) != 0)));
 	        // The length is prepended to B, and the 0x02 tag then goes in front of it.
 	        AddSNMPLength(ref B,B.Count);
 	        byte[] Buffer = new byte[B.Count + 1];
@@ -353,8 +352,8 @@ namespace landetro.NSM.SNMPLib
             int Len = GetSNMPLength(ref Packet,ref Pos);
             
 	        long Val = 0;
-	        // No sign extension is done, so negative integers read back as large positive values.
-	        // Lengths over 8 bytes overflow the long.
+	        // The value is sign-extended from its first byte. Lengths over 8 bytes overflow the long.
+	        if (Len > 0 && (Packet[Pos] & 0x80) != 0) Val = -1;
 	        for (int i=0;i<Len;i++)
 		        Val = (Val << 8) + Packet[Pos++];
 
