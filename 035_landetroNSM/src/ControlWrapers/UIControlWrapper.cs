@@ -217,6 +217,9 @@ namespace landetro.NSM.ControlWrapers
                 if (this._errorPanel.Visible != isError)
                 {
                     this._errorPanel.Visible = isError;
+                    this._errorPanel.BackColor = Color.Red;
+                    this._errorPanel.Width = 20;
+                    this._errorPanel.Height = 20;
                 }
 
                 var warningMessage = Ex.As<IExDataWarningInfo>(this.BaseClass)[this.PropertyName];
