@@ -169,7 +169,7 @@ namespace landetro.NSM.UIElements
                 try
                 {
                     var pos = Convert.ToInt32(edPage.Text);
-                    Position = pos;
+                    Position = Math.Max(pagesCount > 0 ? 1 : 0, Math.Min(pos, pagesCount));
                 }
                 catch
                 {

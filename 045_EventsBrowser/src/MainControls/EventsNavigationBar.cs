@@ -239,7 +239,7 @@ namespace EventsBrowser.MainControls
                     // typed digits within Int32.
                     int p = Convert.ToInt32(edPage.Text);
 
-                    Position = p;
+                    Position = Math.Max(pagesCount > 0 ? 1 : 0, Math.Min(p, pagesCount));
                 }
                 catch { }
 
