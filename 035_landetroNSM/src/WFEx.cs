@@ -286,6 +286,8 @@ namespace landetro.NSM
                 // from the currency manager's Bindings collection.
                 for (int i = currencyManager.Bindings.Count - 1; i >= 0; i--)
                 {
+                    if (i >= currencyManager.Bindings.Count)
+                        continue;
                     Binding binding = currencyManager.Bindings[i];
                     // Clears all bindings of each bound component, including ones that use other
                     // data sources.
