@@ -230,9 +230,9 @@ namespace landetro.NSM.WinForms.Commands
                     selectedItem.AddChildren(allProperties);
                     landetro.NSM.Properties.PropertiesRoot.Instance.Save();
                     mainPageHelper.RaiseNodesNotification(selectedItem, allProperties, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Added);
-                    // success is never set to true in this action, so the callback always receives
-                    // false, even after a check was created.
+                    // success is set last, so a failure at any step reports false.
                     EventsManagerAudit.Audit.LogInfoDB(3, "Configuration - Active Monitoring - Created check: " + allProperties.GeneralPropeties.Name);
+                    success = true;
                 }
                 finally
                 {
@@ -257,8 +257,8 @@ namespace landetro.NSM.WinForms.Commands
                     if (foundMedia.Length == 0)
                         return;
                     var firstItem = foundMedia[0];
-                    // The question, the audit wording and the name all come from the first item
-                    // only. A mixed selection is worded by its first element.
+                    // The question comes from the first item only. A mixed selection is worded by
+                    // its first element.
                     bool isFolder = firstItem is FolderAllProperties;
                     string itemName = firstItem.GeneralPropeties.Name;
                     string question;
@@ -290,10 +290,10 @@ namespace landetro.NSM.WinForms.Commands
                             parent.RemoveChildren(foundMedia_item);
                             landetro.NSM.Properties.PropertiesRoot.Instance.Save();
                             mainPageHelper.RaiseNodesNotification(parent, foundMedia_item, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Removed);
-                            if (isFolder)
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + itemName);
+                            if (foundMedia_item is FolderAllProperties)
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + foundMedia_item.GeneralPropeties.Name);
                             else
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + itemName);
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + foundMedia_item.GeneralPropeties.Name);
                             // success becomes true once any single item was removed, even if a
                             // later item fails.
                             success = true;
