@@ -163,7 +163,7 @@ namespace landetro.NSM.WinForms.Controls
             IList _dataSource = this.DataSource as IList;
             if (_dataSource == null)
             {
-                this.SelectedIndex = 0;
+                this.SelectedIndex = this.Items.Count > 0 ? 0 : -1;
                 return;
             }
 
