@@ -163,11 +163,19 @@ namespace landetro.NSM.WinForms.Controls
 
         public void SetControlValue(object value)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new Action(() => SetControlValue(value)));
+                return;
+            }
             // Without a list source, the first entry is selected.
             var dataSource = DataSource as System.Collections.IList;
             if (dataSource == null)
             {
-                SelectedIndex = 0;
+                if (Items.Count > 0)
+                {
+                    SelectedIndex = 0;
+                }
                 return;
             }
 
