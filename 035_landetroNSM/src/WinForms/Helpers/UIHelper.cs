@@ -49,6 +49,25 @@ namespace landetro.NSM.WinForms.Helpers
         /// </summary>
         protected override void CleanUp()
         {
+            var notifyingModel = _objectModel as IExNotifyPropertyChanged;
+            if (notifyingModel != null)
+            {
+                notifyingModel.PropertyChanged -= model_PropertyChanged;
+                notifyingModel.PropertyChanged -= ModelBindingSource_Reset;
+            }
+            if (_toolTip != null)
+            {
+                _toolTip.Dispose();
+            }
+            if (_helperBindingSource != null)
+            {
+                _helperBindingSource.Dispose();
+            }
+            if (_modelBindingSource != null)
+            {
+                _modelBindingSource.Dispose();
+            }
+
             if (_ui == null)
             {
                 return;
