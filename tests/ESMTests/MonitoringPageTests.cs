@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using CommonUtils;
 using CommonUtils.Wizard;
@@ -627,6 +629,8 @@ namespace ESMTests
             Dictionary<string, string[]> shown = new Dictionary<string, string[]>();
             NSMDashboard dashboard = null;
             DataGridView grid = null;
+            string dateShown = null;
+            int dateRows = -1;
             Func<string, int, bool> keep = (name, rows) =>
             {
                 if (grid.RowCount != rows)
@@ -679,7 +683,19 @@ namespace ESMTests
                     filter("checkTypesComboBox", "TCP/IP");
                     ComputersTests.Field<ComboBox>(dashboard, "cbDate").SelectedIndex = 2;
                     MonthCalendar picker = ComputersTests.Field<MonthCalendar>(dashboard, "dtPicker");
-                    typeof(MonthCalendar).GetMethod("OnDateSelected", Private).Invoke(picker, new object[] { new DateRangeEventArgs(earlier.Date, earlier.Date) });
+                    // Picked on a system that writes its dates day first.
+                    CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+                    try
+                    {
+                        typeof(MonthCalendar).GetMethod("OnDateSelected", Private).Invoke(picker, new object[] { new DateRangeEventArgs(earlier.Date, earlier.Date) });
+                        dateRows = grid.RowCount;
+                        dateShown = ComputersTests.Field<Label>(dashboard, "lbDate").Text;
+                    }
+                    finally
+                    {
+                        Thread.CurrentThread.CurrentCulture = culture;
+                    }
                     return true;
                 },
                 (page, host) =>
@@ -696,6 +712,8 @@ namespace ESMTests
             Assert.Equal(new[] { "lnx01 Disk" }, shown["os"]);
             Assert.Equal(3, shown["name"].Length);
             Assert.Equal(new[] { "web01 Web port" }, shown["type and date"]);
+            Assert.Equal(1, dateRows);
+            Assert.Equal(earlier.ToString("yyyy-MM-dd"), dateShown);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -384,7 +385,6 @@ namespace landetro.NSM.WinForms.UIs
                 NSMLog.LogException(exc);
                 // A failed load switches to paused mode with the same icon and flag as the pause
                 // button, so loading is not retried until the user resumes.
-                btnRefresh.Image = imageList.Images["StartRefresh"];
                 _isPause = true;
                 Action writeErrorMessage = null;
                 writeErrorMessage = () =>
@@ -392,7 +392,10 @@ namespace landetro.NSM.WinForms.UIs
                     if (this.InvokeRequired)
                         this.Invoke(writeErrorMessage);
                     else
+                    {
+                        btnRefresh.Image = imageList.Images["StartRefresh"];
                         refreshInfoLabel.Text = "Pause (error loading data)".Translate();
+                    }
                 };
                 writeErrorMessage();
             }
@@ -405,8 +408,8 @@ namespace landetro.NSM.WinForms.UIs
                 {
                     _loading = false;
                     lastRefresh = DateTime.UtcNow;
-                    this.TimerStartSync(true);
                 }
+                this.TimerStartSync(true);
                 _loadDataThread = null;
             }
         }
@@ -500,7 +503,7 @@ namespace landetro.NSM.WinForms.UIs
             // Event_Date is exactly noon of that day match. For "03/05/24" the row must carry
             // 03/05/24 12:00:00; any other hour on the same day is filtered out.
             itemDateHour = item.Event_Date;
-            DateTime.TryParse(date, out time);
+            DateTime.TryParseExact(date, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out time);
 
             // If the text does not parse, TryParse leaves time at DateTime.MinValue, and the date
             // filter then lets every row through.
@@ -588,6 +591,8 @@ namespace landetro.NSM.WinForms.UIs
         private void dataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             int rowIndex = e.RowIndex;
+            if (rowIndex < 0 || rowIndex >= data.Count)
+                return;
             int successResults = data[rowIndex].SucceedCount;
             int failedResults = data[rowIndex].FailedCount;
 
@@ -661,7 +666,7 @@ namespace landetro.NSM.WinForms.UIs
             // For "Last 24 hours" the TryParse is short-circuited, so dt1 keeps UtcNow and the
             // label shows today's UTC date. A parsed specific date shows that date, and "Last 7
             // days" hides the label.
-            if (str.Equals("Last 24 hours".Translate()) || DateTime.TryParse(str, out dt1))
+            if (str.Equals("Last 24 hours".Translate()) || DateTime.TryParseExact(str, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out dt1))
             {
                 lbDate.Visible = true;
                 lbDate.Text = dt1.ToString(FormatUtils.FormatDate);
