@@ -60,6 +60,8 @@ namespace SqliteCacheRepositories.Data
                 query += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
             else if (startDate.HasValue)
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+            else
+                query += " 1=1";
 
             // Each "IN (@x)" is bound to a single string parameter, so it tests for equality with
             // that one value.
@@ -106,6 +108,8 @@ namespace SqliteCacheRepositories.Data
                 query += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
             else if (startDate.HasValue)
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+            else
+                query += " 1=1";
 
             if (!string.IsNullOrEmpty(computer)) query += " AND COMPUTER IN (@Computer)";
             if (!string.IsNullOrEmpty(ruleName)) query += " AND RULE_NAME IN (@RuleName)";
@@ -148,6 +152,8 @@ namespace SqliteCacheRepositories.Data
                 query += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
             else if (startDate.HasValue)
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+            else
+                query += " 1=1";
 
             if (!string.IsNullOrEmpty(computer)) query += " AND COMPUTER IN (@Computer)";
             if (!string.IsNullOrEmpty(computerGroup)) query += " AND COMPUTER_GROUP IN (@ComputerGroup)";
@@ -199,6 +205,8 @@ namespace SqliteCacheRepositories.Data
                     filterQuery += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
                 else if (startDate.HasValue)
                     filterQuery += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                else
+                    filterQuery += " 1=1";
 
                 if (!string.IsNullOrEmpty(computerGroup)) filterQuery += " AND COMPUTER_GROUP IN (@ComputerGroup)";
                 if (!string.IsNullOrEmpty(ruleName)) filterQuery += " AND RULE_NAME IN (@RuleName)";
@@ -246,6 +254,8 @@ namespace SqliteCacheRepositories.Data
                     filterQuery += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
                 else if (startDate.HasValue)
                     filterQuery += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                else
+                    filterQuery += " 1=1";
 
                 if (!string.IsNullOrEmpty(computer)) filterQuery += " AND COMPUTER IN (@Computer)";
                 if (!string.IsNullOrEmpty(ruleName)) filterQuery += " AND RULE_NAME IN (@RuleName)";
@@ -259,9 +269,9 @@ namespace SqliteCacheRepositories.Data
                     what = AddQueryLimit(filterQuery, "COMPUTER_GROUP");
 
                 // AddQueryLimit's output begins without a space, while filterQuery ends with a
-                // condition or the date clause. The literal "AND " relies on filterQuery ending in
-                // text that needs no extra separator.
-                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : "AND " + what) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
+                // condition or the date clause. The literal " AND " supplies the separating spaces
+                // on both sides.
+                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : " AND " + what) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
 
                 con.Open();
 
@@ -304,6 +314,8 @@ namespace SqliteCacheRepositories.Data
                     filterQuery += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
                 else if (startDate.HasValue)
                     filterQuery += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                else
+                    filterQuery += " 1=1";
 
                 if (!string.IsNullOrEmpty(computer)) filterQuery += " AND COMPUTER IN (@Computer)";
                 if (!string.IsNullOrEmpty(computerGroup)) filterQuery += " AND COMPUTER_GROUP IN (@ComputerGroup)";
@@ -355,6 +367,8 @@ namespace SqliteCacheRepositories.Data
                     query += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
                 else if (startDate.HasValue)
                     query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                else
+                    query += " 1=1";
 
                 if (!string.IsNullOrEmpty(computer)) query += " AND COMPUTER IN (@Computer)";
                 if (!string.IsNullOrEmpty(computerGroup)) query += " AND COMPUTER_GROUP IN (@ComputerGroup)";
@@ -406,6 +420,8 @@ namespace SqliteCacheRepositories.Data
                     filterQuery += string.Format(" date(EVENT_DATE) = strftime('%Y-%m-%d','{0}')", fixDate.Value.ToString("yyyy-MM-dd"));
                 else if (startDate.HasValue)
                     filterQuery += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                else
+                    filterQuery += " 1=1";
 
                 if (!string.IsNullOrEmpty(computer)) filterQuery += " AND COMPUTER IN (@Computer)";
                 if (!string.IsNullOrEmpty(computerGroup)) filterQuery += " AND COMPUTER_GROUP IN (@ComputerGroup)";
