@@ -45,7 +45,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableComputers(DateTime? startDate, DateTime? fixDate, int inWorkHours = 2, int succeeded = 2)
         {
             List<string> computers = new List<string>();
-            // If neither date is given, the WHERE is followed straight by AND or Group by.
+            // If neither date is given, an always-true condition follows the WHERE.
             string query = "Select COMPUTER from Logons WHERE";
             if (fixDate.HasValue)
             {
@@ -56,6 +56,10 @@ namespace SqliteCacheRepositories.Data
             {
                 // Strictly later than startDate; a row stamped at exactly startDate is left out.
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+            }
+            else
+            {
+                query += " 1 = 1";
             }
 
             if (succeeded < 2)
@@ -119,6 +123,10 @@ namespace SqliteCacheRepositories.Data
                 else if (startDate.HasValue)
                 {
                     conditions += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                }
+                else
+                {
+                    conditions += " 1 = 1";
                 }
                 if (!string.IsNullOrEmpty(computer))
                 {
