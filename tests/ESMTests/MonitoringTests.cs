@@ -446,5 +446,17 @@ namespace ESMTests
                 Assert.Contains("Check succeeded: connected", (string)events[1].GetValue("message"));
             }
         }
+
+        [Fact]
+        public void NetFilteringCacheMadeByItsFirstReadListsItsCountsWithoutADate()
+        {
+            NetFilteringRepository repository = new NetFilteringRepository();
+            File.Delete(SqLiteBaseRepository.NetFilteringDbFile);
+            Assert.Empty(repository.GetAvailableApplications(null, DateTime.Today));
+            repository.UpdateOrInsertMultipleNetFilterings(new[] { new NetFiltering { EventDate = DateTime.Today, Computer = "pc1", Username = "user1",
+                Port = 80, Protocol = 6, SourceAddress = "10.0.0.1", DestinationAddress = "10.0.0.2", Direction = 0, ApplicationName = "app1", Records = 3 } });
+            Assert.Equal(new[] { "app1" }, repository.GetAvailableApplications(null, null));
+            Assert.Equal(3, repository.GetNetFilteringsByApplication(null, null).Single().Records);
+        }
     }
 }

@@ -57,13 +57,13 @@ namespace SqliteCacheRepositories.Data
         {
             List<string> results = new List<string>();
                         
-            string sql = "Select APPLICATION_NAME AS ApplicationName from NetFilterings WHERE";
+            string sql = "Select APPLICATION_NAME AS ApplicationName from NetFilterings WHERE 1=1";
 
             // fixDate takes precedence. When it is given, only that calendar day is matched and
             // startDate is ignored.
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
@@ -71,7 +71,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     // startDate is exclusive and compared to the second. An event stamped exactly
                     // at startDate is not returned.
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -126,17 +126,17 @@ namespace SqliteCacheRepositories.Data
         {
             List<string> results = new List<string>();
 
-            string sql = "Select COMPUTER from NetFilterings WHERE";
+            string sql = "Select COMPUTER from NetFilterings WHERE 1=1";
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(user))
@@ -187,17 +187,17 @@ namespace SqliteCacheRepositories.Data
         {
             List<int> results = new List<int>();
 
-            string sql = "Select PORT from NetFilterings WHERE";
+            string sql = "Select PORT from NetFilterings WHERE 1=1";
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -247,17 +247,17 @@ namespace SqliteCacheRepositories.Data
         {
             List<int> results = new List<int>();
 
-            string sql = "Select PROTOCOL from NetFilterings WHERE";
+            string sql = "Select PROTOCOL from NetFilterings WHERE 1=1";
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -307,17 +307,17 @@ namespace SqliteCacheRepositories.Data
         {
             List<string> results = new List<string>();
 
-            string sql = "Select USERNAME AS Username from NetFilterings WHERE";
+            string sql = "Select USERNAME AS Username from NetFilterings WHERE 1=1";
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -377,19 +377,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, APPLICATION_NAME AS ApplicationName, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -463,19 +463,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, COMPUTER AS Computer, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
 
@@ -545,19 +545,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, DESTINATION_ADDRESS AS DestinationAddress, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -621,19 +621,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, PORT AS Port, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -700,19 +700,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, PROTOCOL AS Protocol, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -780,19 +780,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, SOURCE_ADDRESS AS SourceAddress, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
@@ -855,19 +855,19 @@ namespace SqliteCacheRepositories.Data
             string query = "SELECT EVENT_DATE AS EventDate, USERNAME AS Username, SUM(RECORDS) AS Records\r\n" +
                             "                        FROM NetFilterings WHERE";
 
-            string sql = string.Empty;
+            string sql = " 1=1";
 
 
 
             if (fixDate.HasValue)
             {
-                sql += $" date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
+                sql += $" AND date(EVENT_DATE) = strftime('%Y-%m-%d','{fixDate.Value.ToString("yyyy-MM-dd")}')";
             }
             else
             {
                 if (startDate.HasValue)
                 {
-                    sql += $" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
+                    sql += $" AND datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{startDate.Value.ToString("yyyy-MM-dd HH:mm:ss")}')";
                 }
             }
             if (!string.IsNullOrEmpty(Computer))
