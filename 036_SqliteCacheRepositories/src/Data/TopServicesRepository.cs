@@ -60,6 +60,10 @@ namespace SqliteCacheRepositories.Data
                 // out.
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
             }
+            else
+            {
+                query += " 1=1";
+            }
             if (!string.IsNullOrWhiteSpace(serviceName))
             {
                 query += " AND SERVICE_NAME IN (@ServiceName)";
@@ -98,6 +102,10 @@ namespace SqliteCacheRepositories.Data
             else if (startDate.HasValue)
             {
                 query += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+            }
+            else
+            {
+                query += " 1=1";
             }
             if (!string.IsNullOrWhiteSpace(computer))
             {
@@ -141,6 +149,10 @@ namespace SqliteCacheRepositories.Data
                 else if (startDate.HasValue)
                 {
                     where += string.Format(" datetime(EVENT_DATE) >strftime('%Y-%m-%d %H:%M:%S','{0}')", startDate.Value.ToString("yyyy-MM-dd HH:mm:ss"));
+                }
+                else
+                {
+                    where += " 1=1";
                 }
                 // IsNullOrEmpty here, unlike the whitespace check elsewhere, so a blank-but-spaced
                 // computer still becomes a filter.
