@@ -214,6 +214,14 @@ namespace ESMTests
                     Assert.Equal(new[] { "disk full", "started" }, CollectorsFixture.StoredValues(customComputer.Name, "message"));
                     Assert.Equal(new[] { "17", "18" }, CollectorsFixture.StoredValues(customComputer.Name, "code"));
                     Assert.Equal(new[] { "custom:Test custom#0", "custom:Test custom#0" }, CollectorsFixture.StoredValues(customComputer.Name, "log name"));
+
+                    // A scan after lines were appended reads only the new lines.
+                    csvComputer.Append("users.csv", "cid,logon\n");
+                    Assert.Equal(0UL, csvComputer.Scan(m_fixture.Host));
+                    Assert.Equal(new[] { "ann", "bob", "cid" }, CollectorsFixture.StoredValues(csvComputer.Name, "user"));
+                    customComputer.Append("app1.txt", "WARN 20 low memory\n");
+                    Assert.Equal(0UL, customComputer.Scan(m_fixture.Host));
+                    Assert.Equal(new[] { "ERROR", "INFO", "WARN" }, CollectorsFixture.StoredValues(customComputer.Name, "level"));
                 }
             }
             finally

@@ -73,6 +73,7 @@ namespace W3CelffCollectorPlugin.Scanners
             m_machineName = compInfo.Name.ToLowerInvariant();
             m_processingDone = false;
             m_endScan = false;
+            m_scanByIp = false;
 
             m_parseSchema = TextLogSchemaManager.Schemas[compInfo.TextLogParseSchema];
         }
@@ -125,6 +126,8 @@ namespace W3CelffCollectorPlugin.Scanners
 
                         InitScanner();
 
+                        try
+                        {
                         LANDETROLog.LogInfo("Begin processing folders ...");
 
 
@@ -181,6 +184,8 @@ namespace W3CelffCollectorPlugin.Scanners
                                 // The original folder path and the machine name are passed
                                 // alongside the path actually used. This keeps processed-file
                                 // bookkeeping keyed by name whichever route was mounted.
+                                try
+                                {
                                 List<TextLogFile> filesToProcess = NetFileManager.GetFilesToProcess(
                                     m_compInfo.W3CFolders[i],
                                     m_machineName,
@@ -214,14 +219,21 @@ namespace W3CelffCollectorPlugin.Scanners
                                     // scan resumes from the recorded line counts.
                                     NetFileManager.UpdateProcessedFiles(m_machineName, filesToProcess);
                                 }
-
+                                }
+                                finally
+                                {
                                 NetFileManager.DisconnectFromFolder(NetFileManager.ComposePath(m_scanByIp ? m_machineAddress : m_machineName, originalPath));
+                                }
 
                             }
 
                         }
 
-                        ShutdownScanner();
+                        }
+                        finally
+                        {
+                            ShutdownScanner();
+                        }
 
                         LANDETROLog.LogInfo("Scan completed ...");
                         
@@ -428,7 +440,7 @@ namespace W3CelffCollectorPlugin.Scanners
                         }
                     }
 
-                    fileInfo.LinesProcessed += m_parseSchema.HeaderLineCount;
+                    fileInfo.LinesProcessed = m_parseSchema.HeaderLineCount;
                 }
                 else
                 {
@@ -736,7 +748,7 @@ namespace W3CelffCollectorPlugin.Scanners
                     }
 
                     //take out header
-                    fileInfo.LinesProcessed += m_parseSchema.HeaderLineCount;
+                    fileInfo.LinesProcessed = m_parseSchema.HeaderLineCount;
                 }
                 else
                 {
@@ -752,6 +764,7 @@ namespace W3CelffCollectorPlugin.Scanners
 
                     DRow tableRecord = DLibAPI.MainDBaseGetRow("events");
                     string line = reader.ReadLine();
+                    fileInfo.LinesProcessed++;
 
                     // Only the file name is matched against format masks, never the folder path.
                     if (ParseLine(Path.GetFileName(fileInfo.Name), line, tableRecord))
