@@ -48,10 +48,10 @@ namespace W3CelffCollectorPlugin.Scanners
             XPathNavigator nav = null;
             XPathNodeIterator iter = null;
             Int32 totalEventsProcess = 0;
+            List<DRow> rows = new List<DRow>();
             try
             {
                 //Load the document
-                List<DRow> rows = new List<DRow>();
                 List<Dictionary<string, string>> rawEvents = new List<Dictionary<string, string>>();
                 var rawEvent = new Dictionary<string, string>();
                 XmlDocument doc = new XmlDocument();
@@ -217,7 +217,8 @@ namespace W3CelffCollectorPlugin.Scanners
             {
                 // Any failure ends the scan of this file without setting ProcessedAll. The rows
                 // built so far in the current batch are not sent, while earlier batches were
-                // already handed on.
+                // already handed on, so the resume position is moved back over the unsent rows.
+                fileInfo.LinesProcessed -= rows.Count;
                 LANDETROLog.LogException(e);
                 if (iter != null)
                 {
@@ -259,30 +260,26 @@ namespace W3CelffCollectorPlugin.Scanners
                 else if (fieldInfo.Type == TypeCode.Int32)
                 {
                     Int32 setValue;
-                    // Int32 values are only written when the column already exists, so the
-                    // add-column branch inside never runs.
-                    if (row.TableInfo.HasCol(colName))
+                    // A missing column is added before an Int32 value is written.
+                    if (Int32.TryParse(value, out setValue))
                     {
-                        if (Int32.TryParse(value, out setValue))
+                        if (!row.TableInfo.HasCol(colName))
                         {
-                            if (!row.TableInfo.HasCol(colName))
-                            {
-                                TypeCode colType = TypeCode.Int32;
-                                DLibAPI.MainDBaseGetTable("events").AddDynamicColumn(colName, colType, false);
-                                LANDETROLog.LogInfo("Added dynamic column {0} of type {1}", colName, colType.ToString());
-                            }
+                            TypeCode colType = TypeCode.Int32;
+                            DLibAPI.MainDBaseGetTable("events").AddDynamicColumn(colName, colType, false);
+                            LANDETROLog.LogInfo("Added dynamic column {0} of type {1}", colName, colType.ToString());
+                        }
 
 
-                            // An existing Int64 column gets the value widened to eight bytes, so
-                            // its stored width matches the column type.
-                            if (TypeCode.Int64 == row.TableInfo.GetColumnType(row.TableInfo.GetColNoByName(colName)))
-                            {
-                                row.SetValue(colName, ByteConverter.ToByteArray((Int64)setValue));
-                            }
-                            else
-                            {
-                                row.SetValue(colName, ByteConverter.ToByteArray(setValue));
-                            }
+                        // An existing Int64 column gets the value widened to eight bytes, so
+                        // its stored width matches the column type.
+                        if (TypeCode.Int64 == row.TableInfo.GetColumnType(row.TableInfo.GetColNoByName(colName)))
+                        {
+                            row.SetValue(colName, ByteConverter.ToByteArray((Int64)setValue));
+                        }
+                        else
+                        {
+                            row.SetValue(colName, ByteConverter.ToByteArray(setValue));
                         }
                     }
                 }
