@@ -165,6 +165,8 @@ namespace W3CelffCollectorPlugin
                     ActiveScansCount = ActiveScansCount + 1;                                
                 }
 
+                try
+                {
                 Thread.Sleep(100);
                 LANDETROLog.LogInfo("Processing start scan protocol ...");
 
@@ -269,10 +271,13 @@ namespace W3CelffCollectorPlugin
                 m_scanners[startScan.ComputerName].ScanComputer(startScan.JobId, machine);
 
                 LANDETROLog.LogInfo("Finished processing start scan ...");
-
-                lock (this)
+                }
+                finally
                 {
-                    ActiveScansCount = ActiveScansCount - 1;
+                    lock (this)
+                    {
+                        ActiveScansCount = ActiveScansCount - 1;
+                    }
                 }
             }
             catch( Exception ex )
