@@ -35,7 +35,7 @@ public class OracleAuditEngine
     
     protected const string SQL_ESM = @"SELECT * FROM ORACLE_AUDIT";
 
-    protected const string SQL_AUDIT_TEMPLATE = @"SELECT * FROM DBA_AUDIT_TRAIL WHERE TIMESTAMP > TO_DATE('{0}', 'YYYY-MM-DD HH24:MI:SS')";
+    protected const string SQL_AUDIT_TEMPLATE = @"SELECT * FROM DBA_AUDIT_TRAIL WHERE TIMESTAMP >= TO_DATE('{0}', 'YYYY-MM-DD HH24:MI:SS')";
 
     protected const string SQL_MAINTENANCE_TEMPLATE = @"DELETE FROM SYS.AUD$ WHERE TIMESTAMP# < TO_DATE('{0}', 'YYYY-MM-DD HH24:MI:SS')";
 
@@ -389,7 +389,7 @@ public class OracleAuditEngine
                 return;
             }
 
-            // Resume logic: the query asks for TIMESTAMP > lastTimeStamp at whole-second
+            // Resume logic: the query asks for TIMESTAMP >= lastTimeStamp at whole-second
             // precision, so rows from the already processed run can come back. Until the saved
             // session and entry pair is seen, or a strictly newer timestamp arrives, the rows are
             // treated as replays.
@@ -495,6 +495,12 @@ public class OracleAuditEngine
         Type lastColumnType = null;
 
         int oracleEventCount = 0;
+
+        var savedSessionID = serverSettings.lastSessionID;
+
+        var savedOperationID = serverSettings.lastOperationID;
+
+        var savedTimeStamp = serverSettings.lastTimeStamp;
 
         try
         {
@@ -643,7 +649,7 @@ public class OracleAuditEngine
                 Interlocked.Increment(ref nEventNum);
 
                 // Unlike the checks above, this cast assumes TIMESTAMP is not null; a null throws,
-                // and the catch below drops the rest of the batch and skips the settings save.
+                // and the catch below drops the batch, puts the position back and ends the scan.
                 DateTime createTime = (DateTime)oracleEvent[@"TIMESTAMP"];
 
                 dbRow.SetValue(@"date", ByteConverter.ToByteArray(createTime.Date));
@@ -676,6 +682,16 @@ public class OracleAuditEngine
         }
         catch (Exception e)
         {
+            serverSettings.lastSessionID = savedSessionID;
+
+            serverSettings.lastOperationID = savedOperationID;
+
+            serverSettings.lastTimeStamp = savedTimeStamp;
+
+            // The running Fill ends here (as on a stop), so no later batch saves a position past
+            // this one's rows and the next scan reads them again.
+            connection.Close();
+
             LANDETROLog.LogException(e);
         }
     }

@@ -327,6 +327,15 @@ namespace ESMTests
                 CollectorsFixture.WaitForNotice("Scan finished on server " + server + ". Events processed: 0");
                 Assert.Equal(2, CollectorsFixture.StoredValues(server, "action name").Count);
 
+                // A row audited later in the same second as the saved one is read by the next scan.
+                using (SqliteConnection connection = new SqliteConnection("Data Source=" + database))
+                {
+                    connection.Open();
+                    new SqliteCommand("INSERT INTO \"AUD$\" VALUES (8, 1, '2026-12-07 10:16:00', 'SCOTT', 'UPDATE');", connection).ExecuteNonQuery();
+                }
+                CollectorsFixture.WaitForNotice("Scan finished on server " + server + ". Events processed: 1");
+                Assert.Equal(new[] { "LOGON", "SELECT", "UPDATE" }, CollectorsFixture.StoredValues(server, "action name"));
+
                 // After StopScan no pass starts another scan.
                 m_fixture.Host.ProcessData("StopScan", null, false, "test", false);
                 Thread.Sleep(3000);
