@@ -197,12 +197,13 @@ namespace OracleCollector
                     lock (scheduledOrders)
                     {
                         List<String> orders2Delete = new List<String>();
+                        int startedThisPass = 0;
                         foreach (ScheduledOrder sOrder in scheduledOrders.Values)
                         {
                             // Once the limit is reached the rest of the list waits for a later
                             // pass. Servers skipped this way keep their old lastExecutionTime and
                             // stay due.
-                            if (serversUnderScan.Count >= THREADS_NO)
+                            if (serversUnderScan.Count + startedThisPass >= THREADS_NO)
                             {
                                 LANDETROLog.LogInfo("We already have {0} servers under scan. Maximum limit is {1}. Waiting for at least 1 scan to finish",
                                                 serversUnderScan.Count, THREADS_NO);
@@ -234,6 +235,7 @@ namespace OracleCollector
                                 sOrder.lastExecutionTime = DateTime.Now;
                                 Thread scanningThread = new Thread(new ParameterizedThreadStart(ThreadProc));
                                 scanningThread.Start(sOrder);
+                                startedThisPass++;
                             }
                         }
                         foreach (string delOrder in orders2Delete)
