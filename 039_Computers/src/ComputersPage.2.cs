@@ -542,6 +542,13 @@ namespace Computers
 		{
 			LANDETROLog.LogInfo("The worker thread completed.");
 
+            // On failure the list is shown empty rather than stale or missing.
+            if (e.Error != null)
+            {
+                LANDETROLog.LogError("Failed to load the computers list. " + e.Error.Message);
+                computersList = new List<selmcrmi.ComputersSettings.ComputerInfo>();
+            }
+
             // The virtual list asks only for rows below this count.
             this.lvComputers.VirtualListSize = computersList.Count;
 
