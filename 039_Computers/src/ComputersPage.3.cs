@@ -907,11 +907,10 @@ namespace Computers
 
 				if (DlgNewNetworkScan.ComputersIds.Count > 0)
 				{
-					// Writing the reset file is retried every 100 ms until it succeeds, on the UI
-					// thread, so the page does not respond while it waits.
-					while (WriteResetFile(DlgNewNetworkScan.ComputersIds, true) != true)
+					// Writing the reset file is tried once on the UI thread; a failure is logged.
+					if (WriteResetFile(DlgNewNetworkScan.ComputersIds, true) != true)
 					{
-						System.Threading.Thread.Sleep(100);
+						LANDETROLog.LogError("Failed to write the reset file.", null);
 					}
 				}
 				
