@@ -28,15 +28,14 @@ namespace Computers
             object sender,
             System.ComponentModel.DoWorkEventArgs e)
         {
-            // The list is reused between fills and cleared here, so rows from earlier loads are
-            // not kept.
+            // Each fill builds a new list, so rows from earlier loads are not kept.
             if (listAllComputers == null)
             {
                 listAllComputers = new List<ComputerDataGroup>();
             }
             // This runs on the worker thread while the virtual list may still read
-            // listAllComputers; VirtualListSize is updated only after the fill has finished.
-            listAllComputers.Clear();
+            // listAllComputers; the new list and VirtualListSize are set only after the fill has finished.
+            List<ComputerDataGroup> newList = new List<ComputerDataGroup>();
             List<ComputerInfo> tempList = crmiComputersManager.GetAllComputers();
             foreach (ComputerInfo item in tempList)
             {
@@ -49,8 +48,9 @@ namespace Computers
                 // here.
                 comp.State = (bool)item.Enabled;
                 comp.Description = item.Description;
-                listAllComputers.Add(comp);
+                newList.Add(comp);
             }
+            e.Result = newList;
         }
 
         private void backgroundWorkerFillAllComputers_RunWorkerCompleted(
@@ -60,6 +60,10 @@ namespace Computers
             LANDETROLog.LogInfo("The worker thread completed.");
             // The virtual list reads rows through RetrieveVirtualItem, so its size must match the
             // list count before anything is drawn.
+            if (e.Error == null)
+            {
+                listAllComputers = (List<ComputerDataGroup>)e.Result;
+            }
             lvAllComputers.VirtualListSize = listAllComputers.Count;
             ShowEmptyList();
             navigationControl.Enabled = true;
@@ -319,10 +323,11 @@ namespace Computers
             object sender,
             System.ComponentModel.DoWorkEventArgs e)
         {
-            listAllSqlServers = new List<SqlServerDataGroup>();
-            // The list is built on the worker thread; its size is given to the view only in
+            List<SqlServerDataGroup> newList = new List<SqlServerDataGroup>();
+            // The list is built on the worker thread; it and its size are given to the view only in
             // RunWorkerCompleted.
-            listAllSqlServers = GetSqlServersByType((int)e.Argument);
+            newList = GetSqlServersByType((int)e.Argument);
+            e.Result = newList;
         }
 
         private void backgroundWorkerFillSqlAllServers_RunWorkerCompleted(
@@ -330,6 +335,7 @@ namespace Computers
             System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             LANDETROLog.LogInfo("The worker thread completed.");
+            listAllSqlServers = (e.Error == null) ? (List<SqlServerDataGroup>)e.Result : new List<SqlServerDataGroup>();
             lvAllSqlServers.VirtualListSize = listAllSqlServers.Count;
             ShowEmptyList();
             navigationControl.Enabled = true;
@@ -456,7 +462,7 @@ namespace Computers
             string target = "";
             // When the main node is selected the report covers everything, so no /group filter is
             // passed.
-            if (isMainNodeSelected)
+            if (cbGroupType.SelectedIndex == 1 ? isMainNodeSqlSelected : isMainNodeSelected)
             {
                 RunReportWorker("");
                 return;

@@ -499,6 +499,7 @@ namespace ESMTests
             File.WriteAllText(report, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + report).WaitForExit();
             List<string[]> requests = new List<string[]>();
+            string[] computerReport = null;
             try
             {
                 Run(new Func<ComputersPage, Form, bool>[] {
@@ -520,6 +521,23 @@ namespace ESMTests
                     {
                         if (Field<BackgroundWorker>(page, "bwReport").IsBusy)
                             return false;
+                        computerReport = File.ReadAllLines(argsFile);
+                        File.Delete(argsFile);
+                        Field<ComboBox>(page, "cbGroupType").SelectedIndex = 1;
+                        return true;
+                    },
+                    (page, host) =>
+                    {
+                        // The group report of the root of the database servers covers everything.
+                        if (Field<BackgroundWorker>(page, "backgroundWorkerFillSqlAllServers").IsBusy || !Field<ListView>(page, "lvAllSqlServers").Visible)
+                            return false;
+                        Call(page, "menuGroupReport_Click", null, EventArgs.Empty);
+                        return true;
+                    },
+                    (page, host) =>
+                    {
+                        if (Field<BackgroundWorker>(page, "bwReport").IsBusy)
+                            return false;
                         host.Close();
                         return true;
                     } });
@@ -534,7 +552,8 @@ namespace ESMTests
             Assert.Equal(new[] { pc02 + ";0" }, requests[0]);
             Assert.Equal(new[] { pc02 + ";1" }, requests[1]);
             Assert.Equal(manager.GetAllComputers().Select(c => c.Id + ";0").OrderBy(l => l), requests[2].OrderBy(l => l));
-            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, File.ReadAllLines(argsFile));
+            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, computerReport);
+            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/DisplayProgress" }, File.ReadAllLines(argsFile));
             File.Delete(argsFile);
         }
 
