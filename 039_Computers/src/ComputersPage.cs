@@ -512,6 +512,12 @@ namespace Computers
 		{
 			LANDETROLog.LogInfo("The worker thread completed.");
 
+            if (e.Error != null)
+            {
+                LANDETROLog.LogError("Failed to fill the computers list. " + e.Error.Message);
+                computersList = new List<selmcrmi.ComputersSettings.ComputerInfo>();
+            }
+
             // The virtual list then asks only for rows 0 to Count-1 of computersList. With 0 items
             // it draws nothing.
             lvComputers.VirtualListSize = computersList.Count;
