@@ -142,6 +142,7 @@ namespace Computers {
             this.computers.Clear();
             foreach (ComputerInfo computerInfo in oldComputers) {
                 this.computers.Add(computerInfo.Name);
+                this.dictionaryComputers[computerInfo.Name] = this.computers.Count - 1;
             }
             // Records how many listed machines came from the group.
             this.computerNoFromCrmi = this.computers.Count;
@@ -221,7 +222,7 @@ namespace Computers {
             int ver2 = -1;
             if (ver1 < 6) {
                 ComputerGroupInfo group = crmiComputersManager.GetGroup(this.GroupId);
-                if (!string.IsNullOrEmpty(group.UserName))
+                if (group != null && !string.IsNullOrEmpty(group.UserName))
                 {
                     ver2 = GetOSHelper.GetOsVersion(computer, group.UserName, group.Password);
                 }
@@ -431,7 +432,7 @@ namespace Computers {
 							if (IsLimited) {
 								ComputerInfo crmiComputer = ComputerFromCrmi(computerInfo.Name);
 								if (crmiComputer != null) {
-									computerInfo = crmiComputer;
+									listComputers[listComputers.Count - 1] = crmiComputer;
 								}
 							}
                 } else {
@@ -684,6 +685,7 @@ namespace Computers {
                     indx = this.computers.FindIndex(this.FindComputerPredicate);
                     if (indx < 0) {
                         this.computers.Add(comp);
+                        dictionaryComputers.Add(comp, this.computers.Count - 1);
                     }
                 }
                 this.lvComputers.VirtualListSize = this.computers.Count;
@@ -733,6 +735,7 @@ namespace Computers {
                             int indx = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1; 
                             if (indx < 0) {
                                 this.computers.Add(lineRead);
+                                dictionaryComputers.Add(lineRead, this.computers.Count - 1);
                             }
                         }
                     }
@@ -780,6 +783,13 @@ namespace Computers {
         }
 
         private void backgroundWorkerComputers_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
+            if (e.Error != null) {
+                LANDETROLog.LogError(e.Error.Message);
+                MsgBox.Show(e.Error.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.UseWaitCursor = false;
+                this.EnableComputersPage(true);
+                return;
+            }
             EventsManagerAudit.Audit.LogInfoDB((int)AuditActions.cAddComputer,
                 string.Format(Resources.AuditAddComputer, e.Result as string));
 

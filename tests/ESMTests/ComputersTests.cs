@@ -200,7 +200,7 @@ namespace ESMTests
         {
             Settings();
             string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers-" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllLines(namesFile, new[] { "PC02", "   " });
+            File.WriteAllLines(namesFile, new[] { "PC02", "PC02", "   " });
             string groupRefused = null, emptyRefused = null, licenceRefused = null, nodeText = null;
             int typed = 0, listed = 0;
             Run(new Func<ComputersPage, Form, bool>[] {
