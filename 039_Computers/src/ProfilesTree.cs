@@ -286,9 +286,9 @@ namespace Computers.UserControls
           nd.Checked = nd.StateImageIndex == checkedImageIndex;
         }
 
-        // Only the direct parent is recalculated; ancestors above it keep their old state image.
-        if (hi.Node.Parent != null)
-          UpdateNodeState(hi.Node.Parent);
+        // Every ancestor is recalculated, from the direct parent up to the top-level folder.
+        for (TreeNode p = hi.Node.Parent; p != null; p = p.Parent)
+          UpdateNodeState(p);
 
         // The change is made outside the TreeView's own check handling, so AfterCheck is raised
         // here for listeners.
@@ -298,7 +298,7 @@ namespace Computers.UserControls
     }
 
     /// <summary>
-    /// A parent counts as checked only when no child is unchecked, so partly checked children make
+    /// A parent counts as checked only when every child is checked, so partly checked children make
     /// it partly checked. With no children it becomes unchecked.
     /// </summary>
     private void UpdateNodeState(TreeNode parentNode)
@@ -306,10 +306,12 @@ namespace Computers.UserControls
       bool checkAll = true;
       bool uncheckAll = true;
       foreach (TreeNode n in parentNode.Nodes)
-        if (n.StateImageIndex == uncheckedImageIndex)
+      {
+        if (n.StateImageIndex != checkedImageIndex)
           checkAll = false;
-        else
+        if (n.StateImageIndex != uncheckedImageIndex)
           uncheckAll = false;
+      }
 
       if (uncheckAll)
         parentNode.StateImageIndex = uncheckedImageIndex;

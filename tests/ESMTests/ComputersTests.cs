@@ -307,6 +307,16 @@ namespace ESMTests
         public void AComputersCredentialsAndLogsAreKeptAndALicenceTypeBeyondTheLicenceIsRefused()
         {
             ComputersManager manager = Settings("Lab:PC01");
+            // Rule folders of Windows events: Mid, with Leaf and Leaf2, under "Windows Events".
+            Guid root = Guid.NewGuid(), windows = Guid.NewGuid(), mid = Guid.NewGuid(), leaf = Guid.NewGuid(), leaf2 = Guid.NewGuid();
+            DObj folders = ConfigMgr.GetObject("ESM Settings.Rule Folders");
+            foreach (Tuple<Guid, string, Guid> folder in new[] { Tuple.Create(root, "All rules", Guid.Empty), Tuple.Create(windows, "Windows Events", root),
+                Tuple.Create(mid, "Mid", windows), Tuple.Create(leaf, "Leaf", mid), Tuple.Create(leaf2, "Leaf2", mid) })
+            {
+                folders.GetObj(folder.Item1.ToString()).Set("Name", folder.Item2);
+                folders.GetObj(folder.Item1.ToString()).Set("ParentId", folder.Item3);
+            }
+            ConfigMgr.FlushSettings();
             string licenceRefused = null;
             Run(new Func<ComputersPage, Form, bool>[] {
                 (page, host) =>
@@ -357,7 +367,19 @@ namespace ESMTests
                 {
                     if (UiThread.Form<DSelectEvtLog>() != null)
                         return false;
-                    Dialogs.ClickLater(UiThread.Form<DComputerProperties>(), "btnOK");
+                    DComputerProperties dialog = UiThread.Form<DComputerProperties>();
+                    UiThread.Find<RadioButton>(dialog, "rbProcessWin").Checked = true;
+                    // A click on the check of "Windows Events" checks it all, one on Leaf, two
+                    // levels below, unchecks Leaf alone.
+                    TreeView tree = Field<TreeView>(dialog, "profilesTreeWin");
+                    tree.ExpandAll();
+                    foreach (TreeNode node in new[] { tree.Nodes[0], tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Leaf") })
+                    {
+                        int y = node.Bounds.Top + node.Bounds.Height / 2;
+                        int x = Enumerable.Range(0, node.Bounds.Left).First(i => tree.HitTest(i, y).Location == TreeViewHitTestLocations.StateImage);
+                        Call(tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                    }
+                    Dialogs.ClickLater(dialog, "btnOK");
                     return true;
                 },
                 (page, host) =>
@@ -379,6 +401,7 @@ namespace ESMTests
             Assert.False(computer.WindowsEventsInheritSettings);
             Assert.Equal(new[] { "Application" }, computer.WindowsEventsLogs.Select(id => DbStructureInfo.GetLogTableInfoById(id).LogName));
             Assert.True(computer.InheritIsServer);
+            Assert.Equal(new[] { leaf2 }, computer.Profiles);
         }
 
         [Fact]
