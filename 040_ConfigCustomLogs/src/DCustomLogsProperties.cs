@@ -222,7 +222,8 @@ namespace ConfigCustomLogs
                     CustomLogsFilters.AddCustomLogFilter(logInfo.LogName);
 
                     // Marking the log as saved keeps a second save from adding it again; its ID
-                    // stays Guid.Empty in this page.
+                    // is read back from the catalogue so later saves update the right row.
+                    log.ID = selmcrmi.DbStructure.DbStructureInfo.GetLogTablesInfo(selmcrmi.DbStructure.LogType.ltCustom).First(l => string.Compare(l.TableName, CUSTOM_LOGS, true) == 0 && l.LogName == logInfo.LogName).Id;
                     log.IsNew = false;
 
                     addedLogNames += ", " + logInfo.LogName;
