@@ -757,7 +757,8 @@ namespace Computers
 			// The help topics are loaded on first use to fill faqLink.
 			if (this.faqLink == null)
 				LoadHelpTopics();
-			System.Diagnostics.Process.Start(faqLink);
+			if (!string.IsNullOrEmpty(faqLink))
+				System.Diagnostics.Process.Start(faqLink);
 		}
 		#endregion
 

@@ -223,7 +223,10 @@ namespace ConfigDatabase
                 LoadHelpTopics();
             }
 
-            System.Diagnostics.Process.Start(faqLink);
+            if (!string.IsNullOrEmpty(faqLink))
+            {
+                System.Diagnostics.Process.Start(faqLink);
+            }
         }
 
         #endregion

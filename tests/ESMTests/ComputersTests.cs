@@ -581,6 +581,19 @@ namespace ESMTests
         }
 
         [Fact]
+        public void TheFaqLinkOpensNothingWithoutAHelpTopicsFile()
+        {
+            Settings();
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) =>
+                {
+                    Call(page, "actionLinkFAQ_LinkClicked", null, null);
+                    host.Close();
+                    return true;
+                } });
+        }
+
+        [Fact]
         public void RemoteWindowsCallsFailAsTheCodeHandlesThem()
         {
             Type helper = typeof(ComputersPage).Assembly.GetType("Computers.Data.GetOSHelper");

@@ -374,6 +374,15 @@ namespace ESMTests
         }
 
         [Fact]
+        public void TheFaqLinkOpensNothingWithoutAHelpTopicsFile()
+        {
+            // The repository holds no Data\toolcfg_helpTopics.xml, so no page has a FAQ link.
+            const BindingFlags handler = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(DatabaseConfigPage).GetMethod("actionLinkFAQ_LinkClicked", handler).Invoke(new DatabaseConfigPage(), new object[] { null, null });
+            typeof(ConfigADiscoveryCredentialsPage).GetMethod("actionLink_FAQ_LinkClicked", handler).Invoke(new ConfigADiscoveryCredentialsPage(), new object[] { null, null });
+        }
+
+        [Fact]
         public void AUserWithoutWriteRightsSeesTheDialogsReadOnly()
         {
             CalvaTro.UI.PageControl[] pages = { new CustomLogsConfigPage(), new DatabaseConfigPage(), new ConfigADiscoveryCredentialsPage(), new UpdaterConfigPage() };
