@@ -132,7 +132,8 @@ namespace ConfigAutoDiscoveryCredentials
             if (faqLink == null)
                 LoadHelpTopics();
 
-            System.Diagnostics.Process.Start(faqLink);
+            if (!string.IsNullOrEmpty(faqLink))
+                System.Diagnostics.Process.Start(faqLink);
         }
 
         #endregion
