@@ -290,6 +290,8 @@ namespace ESMTests
             });
 
             Assert.Equal(new[] { "Success exporting to file!" }, outcomes.Distinct());
+            // A field with a quote or a line break is quoted whole.
+            Assert.Equal("\"Say \"\"hi\"\"\nbye\"", new ExportToFormats().FormatCSVField("Say \"hi\"\nbye"));
             string[] csv = File.ReadAllLines(Path.Combine(folder, "CSV"));
             Assert.StartsWith("Date,Time,Importance,Source Device", csv[0]);
             // The footer of a CSV file is an empty line.

@@ -433,9 +433,12 @@ namespace EventsBrowser.Data
                 if (DefaultValues != null && DefaultValues.ContainsKey(column))
                 {
                     DisplayValues displayValues = DefaultValues[column];
-                    // Unlike FormatData, this looks up even "N/A" and empty values, so the map
-                    // must contain them or the lookup throws.
-                    value = displayValues.Values[value];
+                    // Unlike FormatData, this looks up even "N/A" and empty values; a value with
+                    // no entry in the map is kept as it is.
+                    if (displayValues.Values.ContainsKey(value))
+                    {
+                        value = displayValues.Values[value];
+                    }
                 }
                 // HTML-encoded so field text cannot break the table markup.
                 value = "<td>" + WebUtility.HtmlEncode(value) + "</td>";
@@ -494,8 +497,8 @@ namespace EventsBrowser.Data
         }
 
         /// <summary>
-        /// Quotes are doubled first, but only fields with a comma get wrapped; a field with just a
-        /// quote or a newline stays unwrapped.
+        /// Quotes are doubled first, and fields with a comma, a quote or a line break get wrapped
+        /// in quotes.
         /// </summary>
         public String FormatCSVField(string field)
         {
@@ -504,7 +507,7 @@ namespace EventsBrowser.Data
                  field = field.Replace("\"","\"\"");
             }
 
-            if (field.Contains(","))
+            if (field.Contains(",") || field.Contains("\"") || field.Contains("\n") || field.Contains("\r"))
             {
                 field = "\"" + field + "\"";
             }
@@ -655,9 +658,8 @@ namespace EventsBrowser.Data
                     {
                         if (System.IO.File.Exists(PathFilename))
                         {
-                            // The writer still holds the file open here; the delete throws an
-                            // IOException, not FileNotFoundException, which sends control to the
-                            // outer handler.
+                            // The writer is closed first so that the file can be deleted.
+                            CloseWritingComponents();
                             System.IO.File.Delete(PathFilename);
                         }
 
@@ -673,6 +675,11 @@ namespace EventsBrowser.Data
             {
                 result = 2;
                 LANDETROLog.LogError("Could not write data to file: " + ioEx.Message);
+            }
+            catch (UnauthorizedAccessException uaEx)
+            {
+                result = 2;
+                LANDETROLog.LogError("Could not write data to file: " + uaEx.Message);
             }
             finally
             {
