@@ -270,6 +270,19 @@ namespace EventsBrowser.Dialogs
             return fields;
         }
 
+        private ColumnInfo GetSelectedColumn()
+        {
+            int index = cbColumn.SelectedIndex;
+            foreach (ColumnInfo column in columnsList)
+            {
+                if (!column.Name.Equals("*") && index-- == 0)
+                {
+                    return column;
+                }
+            }
+            return null;
+        }
+
         private FilterLine GetStdExtRestriction()
         {
             return null;
@@ -284,7 +297,7 @@ namespace EventsBrowser.Dialogs
         {
             // ARGB packed into an int. For example, opaque blue 0xFF0000FF becomes -16776961.
             this.ColorToInt = colorBtn.Color.ToArgb();
-            ColumnInfo columnInfo = this.columnsList[this.cbColumn.SelectedIndex];
+            ColumnInfo columnInfo = GetSelectedColumn();
             // ValidateFilter normally fills a blank name first; this builds the same "column
             // operator value" text as a fallback.
             if (edName.Text.Equals(""))
@@ -385,7 +398,7 @@ namespace EventsBrowser.Dialogs
         {
             bool isValid = true;
             string filterName = edName.Text.Trim();
-            ColumnInfo columnInfo = ColumnsList[cbColumn.SelectedIndex];
+            ColumnInfo columnInfo = GetSelectedColumn();
             // A blank name is generated and written back so the user sees the name that will be
             // stored.
             if (filterName.Equals(""))
@@ -433,7 +446,7 @@ namespace EventsBrowser.Dialogs
 				multipleControl.Value = null;
                 cbFieldOperator.Items.Clear();
                 
-                ColumnInfo colInfo = ColumnsList[cbColumn.SelectedIndex];
+                ColumnInfo colInfo = GetSelectedColumn();
                 cbFieldOperator.Items.AddRange(GetFieldOperators(colInfo).ToArray());
                 
                 SetControlForField(ref multipleControl, colInfo);
