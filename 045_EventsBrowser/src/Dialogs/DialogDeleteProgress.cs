@@ -98,7 +98,7 @@ namespace EventsBrowser.Dialogs
             {
                 WasDeleted = false;
             }
-            this.Close();
+            this.BeginInvoke(new MethodInvoker(this.Close));
         }
 
         /// <summary>
