@@ -85,6 +85,19 @@ namespace EventsBrowser.MainControls
             this.cbColumn.SelectedIndex = 0;
         }
 
+        private selmcrmi.FilteringConfig.ColumnInfo GetSelectedMappedColumn()
+        {
+            int index = this.cbColumn.SelectedIndex;
+            foreach (selmcrmi.FilteringConfig.ColumnInfo colInfo in mappedColumns)
+            {
+                if (colInfo.Name.Equals("*"))
+                    continue;
+                if (index-- == 0)
+                    return colInfo;
+            }
+            return null;
+        }
+
         /// <summary>
         /// Default constructor
         /// </summary>
@@ -196,9 +209,9 @@ namespace EventsBrowser.MainControls
                 this.multipleControl.Value = null;
                 this.cbFieldOperator.Items.Clear();
 
-                // The combo index is used directly as an index into mappedColumns, so the combo
-                // items must keep the same count and order as mappedColumns.
-                selmcrmi.FilteringConfig.ColumnInfo col = mappedColumns[this.cbColumn.SelectedIndex];
+                // The combo index is mapped to mappedColumns skipping the "*" entries, so the
+                // combo items must keep the same order as the other mappedColumns entries.
+                selmcrmi.FilteringConfig.ColumnInfo col = GetSelectedMappedColumn();
 
                 this.cbFieldOperator.Items.AddRange(GetFieldOperators(col).ToArray());
                 SetControlForField(ref this.multipleControl, col);
@@ -366,9 +379,9 @@ namespace EventsBrowser.MainControls
             Filter filter = null;
             FilterLine flConditionLine = null;
 
-            // Same index rule as in cbColumn_SelectedIndexChanged: the combo position must match
-            // the position in mappedColumns.
-            selmcrmi.FilteringConfig.ColumnInfo col = mappedColumns[this.cbColumn.SelectedIndex];
+            // Same index rule as in cbColumn_SelectedIndexChanged: the combo position maps to
+            // mappedColumns skipping the "*" entries.
+            selmcrmi.FilteringConfig.ColumnInfo col = GetSelectedMappedColumn();
 
             // For example, display name "Door", operator item "X" and value "3" give the name
             // "Door X 3".
