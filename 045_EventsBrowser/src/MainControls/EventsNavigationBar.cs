@@ -168,6 +168,10 @@ namespace EventsBrowser.MainControls
             {
                 this.position = pagesCount;
             }
+            else
+            {
+                this.position = position;
+            }
 
             UpdateState();
         }
