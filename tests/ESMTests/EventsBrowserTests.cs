@@ -219,7 +219,7 @@ namespace ESMTests
             Insert(5, 6);
             long all = 0;
             bool findEnabled = true;
-            List<int> found = null;
+            List<int> found = null, narrowed = null;
             Browse(Query("All Events", ids => ids.Count > 2), page =>
             {
                 all = EventsBrowserMain.dataManager.Count;
@@ -235,12 +235,23 @@ namespace ESMTests
             }, page => EventsBrowserMain.dataManager.CanBeModified && Shown(page).Count == 2, page =>
             {
                 found = Shown(page);
+                // Without "Reset filtering condition" a second term narrows what was found.
+                FindToolbar find = UiThread.Find<FindToolbar>(page);
+                ((ToolStripDropDownItem)UiThread.Find<ToolStrip>(find).Items["mnuOptions"]).DropDownItems["mnuResetFilterCondition"].PerformClick();
+                find.LookFor = "6";
+                find.InColumn = "Event Id";
+                find.OnFind();
+                return true;
+            }, page => EventsBrowserMain.dataManager.CanBeModified && Shown(page).Count == 1, page =>
+            {
+                narrowed = Shown(page);
                 Click(UiThread.Find<FindToolbar>(page), "btnClose");
                 return true;
             }, page => EventsBrowserMain.dataManager.CanBeModified && EventsBrowserMain.dataManager.Count == all);
 
             Assert.False(findEnabled);
             Assert.Equal(new[] { 6, 5 }, found);
+            Assert.Equal(new[] { 6 }, narrowed);
         }
 
         [Fact]

@@ -79,10 +79,9 @@ namespace EventsBrowser.MainControls
         {
             if (cbLookFor.Text.Length > 0)
             {
-                // A new condition is built only when the reset option is checked. Otherwise Find
-                // is raised with the existing filter lines unchanged.
-                if (IsResetFilteringCondition)
-                    UpdateStandardRestriction();
+                // A new condition is built for the typed term. The reset option decides whether
+                // the existing filter lines are cleared first.
+                UpdateStandardRestriction();
                 UpdateLookForItems();
                 if (Find != null)
                 {
@@ -128,7 +127,8 @@ namespace EventsBrowser.MainControls
                 if (columnName.Equals(currentColumn))
                     indexSelected = cbColumn.Items.Count - 1;
             }
-            cbColumn.SelectedIndex = indexSelected;
+            if (cbColumn.Items.Count > 0)
+                cbColumn.SelectedIndex = indexSelected;
         }
 
         private void UpdateLookForItems()
@@ -168,7 +168,8 @@ namespace EventsBrowser.MainControls
             set
             {
                 int index = GetIndexColumn(value);
-                cbColumn.SelectedIndex = index;
+                if (index < cbColumn.Items.Count)
+                    cbColumn.SelectedIndex = index;
             }
         }
 
@@ -182,7 +183,7 @@ namespace EventsBrowser.MainControls
             int index = 0;
             if (mappedColumns != null)
             {
-                foreach (ColumnInfo col in mappedColumns)
+                foreach (ColumnInfo col in GetOrderedColumns())
                 {
                     if (String.Compare(col.Name, value) == 0 ||
                         String.Compare(col.DisplayName, value) == 0)
@@ -195,6 +196,13 @@ namespace EventsBrowser.MainControls
             return index;
         }
 
+        private List<ColumnInfo> GetOrderedColumns()
+        {
+            List<ColumnInfo> ordered = mappedColumns.Where(c => c.Visible).ToList();
+            ordered.AddRange(mappedColumns.Where(c => !c.Visible).OrderBy(c => c.DisplayName));
+            return ordered;
+        }
+
         private void UpdateStandardRestriction()
         {
             if (filterLines == null)
@@ -204,8 +212,8 @@ namespace EventsBrowser.MainControls
 
             FilterLine filterLine = new FilterLine();
             // Requires mappedColumns to be set and a column to be selected, because the combo's
-            // selected index is used directly as a position in mappedColumns.
-            ColumnInfo col = mappedColumns[cbColumn.SelectedIndex];
+            // selected index is used as a position in the column order shown in the combo.
+            ColumnInfo col = GetOrderedColumns()[cbColumn.SelectedIndex];
             filterLine.FieldName = col.Name;
             filterLine.DisplayName = col.DisplayName;
             filterLine.FieldType = Data.FiltersUtils.GetFieldType(col);
@@ -262,7 +270,7 @@ namespace EventsBrowser.MainControls
             if (filterLines == null)
                 filterLines = new List<FilterLine>();
             FilterLine filterLine = new FilterLine();
-            ColumnInfo col = mappedColumns[cbColumn.SelectedIndex];
+            ColumnInfo col = GetOrderedColumns()[cbColumn.SelectedIndex];
             filterLine.FieldName = col.Name;
             // A non-empty description column overrides the shown name. The argument must not be
             // null.
