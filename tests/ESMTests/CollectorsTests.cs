@@ -214,6 +214,14 @@ namespace ESMTests
                     Assert.Equal(new[] { "disk full", "started" }, CollectorsFixture.StoredValues(customComputer.Name, "message"));
                     Assert.Equal(new[] { "17", "18" }, CollectorsFixture.StoredValues(customComputer.Name, "code"));
                     Assert.Equal(new[] { "custom:Test custom#0", "custom:Test custom#0" }, CollectorsFixture.StoredValues(customComputer.Name, "log name"));
+
+                    // A scan after lines were appended reads only the new lines.
+                    csvComputer.Append("users.csv", "cid,logon\n");
+                    Assert.Equal(0UL, csvComputer.Scan(m_fixture.Host));
+                    Assert.Equal(new[] { "ann", "bob", "cid" }, CollectorsFixture.StoredValues(csvComputer.Name, "user"));
+                    customComputer.Append("app1.txt", "WARN 20 low memory\n");
+                    Assert.Equal(0UL, customComputer.Scan(m_fixture.Host));
+                    Assert.Equal(new[] { "ERROR", "INFO", "WARN" }, CollectorsFixture.StoredValues(customComputer.Name, "level"));
                 }
             }
             finally
@@ -318,6 +326,15 @@ namespace ESMTests
                 // The scan interval of 0 minutes scans again at the next pass, finding nothing new.
                 CollectorsFixture.WaitForNotice("Scan finished on server " + server + ". Events processed: 0");
                 Assert.Equal(2, CollectorsFixture.StoredValues(server, "action name").Count);
+
+                // A row audited later in the same second as the saved one is read by the next scan.
+                using (SqliteConnection connection = new SqliteConnection("Data Source=" + database))
+                {
+                    connection.Open();
+                    new SqliteCommand("INSERT INTO \"AUD$\" VALUES (8, 1, '2026-12-07 10:16:00', 'SCOTT', 'UPDATE');", connection).ExecuteNonQuery();
+                }
+                CollectorsFixture.WaitForNotice("Scan finished on server " + server + ". Events processed: 1");
+                Assert.Equal(new[] { "LOGON", "SELECT", "UPDATE" }, CollectorsFixture.StoredValues(server, "action name"));
 
                 // After StopScan no pass starts another scan.
                 m_fixture.Host.ProcessData("StopScan", null, false, "test", false);

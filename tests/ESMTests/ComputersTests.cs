@@ -200,7 +200,7 @@ namespace ESMTests
         {
             Settings();
             string namesFile = Path.Combine(Path.GetTempPath(), "esm-computers-" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllLines(namesFile, new[] { "PC02", "   " });
+            File.WriteAllLines(namesFile, new[] { "PC02", "PC02", "   " });
             string groupRefused = null, emptyRefused = null, licenceRefused = null, nodeText = null;
             int typed = 0, listed = 0;
             Run(new Func<ComputersPage, Form, bool>[] {
@@ -307,6 +307,16 @@ namespace ESMTests
         public void AComputersCredentialsAndLogsAreKeptAndALicenceTypeBeyondTheLicenceIsRefused()
         {
             ComputersManager manager = Settings("Lab:PC01");
+            // Rule folders of Windows events: Mid, with Leaf and Leaf2, under "Windows Events".
+            Guid root = Guid.NewGuid(), windows = Guid.NewGuid(), mid = Guid.NewGuid(), leaf = Guid.NewGuid(), leaf2 = Guid.NewGuid();
+            DObj folders = ConfigMgr.GetObject("ESM Settings.Rule Folders");
+            foreach (Tuple<Guid, string, Guid> folder in new[] { Tuple.Create(root, "All rules", Guid.Empty), Tuple.Create(windows, "Windows Events", root),
+                Tuple.Create(mid, "Mid", windows), Tuple.Create(leaf, "Leaf", mid), Tuple.Create(leaf2, "Leaf2", mid) })
+            {
+                folders.GetObj(folder.Item1.ToString()).Set("Name", folder.Item2);
+                folders.GetObj(folder.Item1.ToString()).Set("ParentId", folder.Item3);
+            }
+            ConfigMgr.FlushSettings();
             string licenceRefused = null;
             Run(new Func<ComputersPage, Form, bool>[] {
                 (page, host) =>
@@ -357,7 +367,19 @@ namespace ESMTests
                 {
                     if (UiThread.Form<DSelectEvtLog>() != null)
                         return false;
-                    Dialogs.ClickLater(UiThread.Form<DComputerProperties>(), "btnOK");
+                    DComputerProperties dialog = UiThread.Form<DComputerProperties>();
+                    UiThread.Find<RadioButton>(dialog, "rbProcessWin").Checked = true;
+                    // A click on the check of "Windows Events" checks it all, one on Leaf, two
+                    // levels below, unchecks Leaf alone.
+                    TreeView tree = Field<TreeView>(dialog, "profilesTreeWin");
+                    tree.ExpandAll();
+                    foreach (TreeNode node in new[] { tree.Nodes[0], tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "Leaf") })
+                    {
+                        int y = node.Bounds.Top + node.Bounds.Height / 2;
+                        int x = Enumerable.Range(0, node.Bounds.Left).First(i => tree.HitTest(i, y).Location == TreeViewHitTestLocations.StateImage);
+                        Call(tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                    }
+                    Dialogs.ClickLater(dialog, "btnOK");
                     return true;
                 },
                 (page, host) =>
@@ -379,6 +401,7 @@ namespace ESMTests
             Assert.False(computer.WindowsEventsInheritSettings);
             Assert.Equal(new[] { "Application" }, computer.WindowsEventsLogs.Select(id => DbStructureInfo.GetLogTableInfoById(id).LogName));
             Assert.True(computer.InheritIsServer);
+            Assert.Equal(new[] { leaf2 }, computer.Profiles);
         }
 
         [Fact]
@@ -499,6 +522,7 @@ namespace ESMTests
             File.WriteAllText(report, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + argsFile + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + report).WaitForExit();
             List<string[]> requests = new List<string[]>();
+            string[] computerReport = null;
             try
             {
                 Run(new Func<ComputersPage, Form, bool>[] {
@@ -520,6 +544,23 @@ namespace ESMTests
                     {
                         if (Field<BackgroundWorker>(page, "bwReport").IsBusy)
                             return false;
+                        computerReport = File.ReadAllLines(argsFile);
+                        File.Delete(argsFile);
+                        Field<ComboBox>(page, "cbGroupType").SelectedIndex = 1;
+                        return true;
+                    },
+                    (page, host) =>
+                    {
+                        // The group report of the root of the database servers covers everything.
+                        if (Field<BackgroundWorker>(page, "backgroundWorkerFillSqlAllServers").IsBusy || !Field<ListView>(page, "lvAllSqlServers").Visible)
+                            return false;
+                        Call(page, "menuGroupReport_Click", null, EventArgs.Empty);
+                        return true;
+                    },
+                    (page, host) =>
+                    {
+                        if (Field<BackgroundWorker>(page, "bwReport").IsBusy)
+                            return false;
                         host.Close();
                         return true;
                     } });
@@ -534,8 +575,22 @@ namespace ESMTests
             Assert.Equal(new[] { pc02 + ";0" }, requests[0]);
             Assert.Equal(new[] { pc02 + ";1" }, requests[1]);
             Assert.Equal(manager.GetAllComputers().Select(c => c.Id + ";0").OrderBy(l => l), requests[2].OrderBy(l => l));
-            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, File.ReadAllLines(argsFile));
+            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/source:PC02", "/DisplayProgress" }, computerReport);
+            Assert.Equal(new[] { "/type:configuration", "/format:HTML", "/DisplayProgress" }, File.ReadAllLines(argsFile));
             File.Delete(argsFile);
+        }
+
+        [Fact]
+        public void TheFaqLinkOpensNothingWithoutAHelpTopicsFile()
+        {
+            Settings();
+            Run(new Func<ComputersPage, Form, bool>[] {
+                (page, host) =>
+                {
+                    Call(page, "actionLinkFAQ_LinkClicked", null, null);
+                    host.Close();
+                    return true;
+                } });
         }
 
         [Fact]

@@ -274,8 +274,8 @@ namespace ESMTests
                 open.CreateCheck(computer).Run();
                 closed.CreateCheck(computer).Run();
 
-                Assert.Equal(3, server.WaitForConnections(3));
                 WaitForDashboard(() => DashboardRows(open).Length > 0 && DashboardRows(closed).Length > 0);
+                Assert.Equal(1, server.Connections);
                 MonitoringDashboardItem passed = DashboardRows(open).Single();
                 Assert.Equal(new[] { 1, 0 }, new[] { passed.SucceedCount, passed.FailedCount });
                 Assert.Equal("127.0.0.1", passed.Computer);
@@ -321,6 +321,23 @@ namespace ESMTests
             check.CustomProperties.TimeoutMs = 2000;
             check.CustomProperties.TestHostName = "127.0.0.1";
             WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check failed: Socket error"));
+
+            // An agent whose answer is the INTEGER -5.
+            byte[] answer = { 0x30, 0x27, 0x02, 0x01, 0x00, 0x04, 0x06, 0x70, 0x75, 0x62, 0x6C, 0x69, 0x63, 0xA2, 0x1A, 0x02, 0x01, 0x01,
+                0x02, 0x01, 0x00, 0x02, 0x01, 0x00, 0x30, 0x0F, 0x30, 0x0D, 0x06, 0x08, 0x2B, 0x06, 0x01, 0x02, 0x01, 0x01, 0x03, 0x00, 0x02, 0x01, 0xFB };
+            using (UdpClient agent = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                new Thread(() =>
+                {
+                    try { IPEndPoint from = null; agent.Receive(ref from); agent.Send(answer, answer.Length, from); }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+                check.CustomProperties.Port = ((IPEndPoint)agent.Client.LocalEndPoint).Port;
+                check.CustomProperties.DataType = SNMP_DataTypes.Numeric;
+                check.CustomProperties.Operator = SNMP_Operators.LessThan;
+                check.CustomProperties.Value = "0";
+                Assert.Equal("Check succeeded: -5", WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check ")));
+            }
         }
 
         [Fact]
@@ -428,6 +445,18 @@ namespace ESMTests
                 Assert.Contains("Check failed: Connection refused", (string)events[0].GetValue("message"));
                 Assert.Contains("Check succeeded: connected", (string)events[1].GetValue("message"));
             }
+        }
+
+        [Fact]
+        public void NetFilteringCacheMadeByItsFirstReadListsItsCountsWithoutADate()
+        {
+            NetFilteringRepository repository = new NetFilteringRepository();
+            File.Delete(SqLiteBaseRepository.NetFilteringDbFile);
+            Assert.Empty(repository.GetAvailableApplications(null, DateTime.Today));
+            repository.UpdateOrInsertMultipleNetFilterings(new[] { new NetFiltering { EventDate = DateTime.Today, Computer = "pc1", Username = "user1",
+                Port = 80, Protocol = 6, SourceAddress = "10.0.0.1", DestinationAddress = "10.0.0.2", Direction = 0, ApplicationName = "app1", Records = 3 } });
+            Assert.Equal(new[] { "app1" }, repository.GetAvailableApplications(null, null));
+            Assert.Equal(3, repository.GetNetFilteringsByApplication(null, null).Single().Records);
         }
     }
 }

@@ -688,24 +688,23 @@ namespace landetro.NSM.Engine
             psi.WindowStyle = ProcessWindowStyle.Hidden;
             Process p = new Process();
             p.StartInfo = psi;
+            List<string> retTexts = new List<string>();
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) { lock (retTexts) { retTexts.Add(e.Data); } } };
             //-------;
             p.Start();
+            p.BeginOutputReadLine();
             p.StandardInput.WriteLine("ipsec dynamic show all");
             // Pauses one second before sending exit.
             Thread.Sleep(1000);
             p.StandardInput.WriteLine("exit");
             p.StandardInput.WriteLine("exit");
-            // Waits up to 10 seconds, then kills the process. Output is read only after this
-            // point.
+            // Waits up to 10 seconds, then kills the process. Output is read as it comes, so
+            // netsh never blocks on a full pipe.
             if (!p.WaitForExit(10000))
             {
                 p.Kill();
             }
-            List<string> retTexts = new List<string>();
-            while (!p.StandardOutput.EndOfStream)
-            {
-                retTexts.Add(p.StandardOutput.ReadLine());
-            }
+            p.WaitForExit();
             StringBuilder szRet = new StringBuilder();
             // Fewer than two output lines ends the check as a pass whose message holds the single
             // line, if there is one.
@@ -1089,7 +1088,9 @@ namespace landetro.NSM.Engine
                 var pc = new PerformanceCounter(props.PerformanceCategory, props.PerformanceCounter,
                     props.PerformanceCounterInstance, hostName);
                 // For calculated counters, the first NextValue on a new PerformanceCounter returns
-                // 0, so a single sample can read as zero.
+                // 0, so a first sample is taken and the value is read from a second one.
+                pc.NextValue();
+                Thread.Sleep(1000);
                 var nextvalue = pc.NextValue();
                 resultText = "Current value: " + nextvalue.ToString();
                 //------;
@@ -2594,7 +2595,10 @@ get-process | where ($_.handles -gt 400)
                         }
                     }
                     //
-                    powershell.Commands.AddScript(ScriptText);
+                    else
+                    {
+                        powershell.Commands.AddScript(ScriptText);
+                    }
                     StringBuilder sb = new StringBuilder();
                     //--;
                     var psOutput = powershell.Invoke();
@@ -2612,6 +2616,12 @@ get-process | where ($_.handles -gt 400)
                         ret = !ret;
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                ret = false;
+                retMsg = ex.Message;
+                result.SetErrorOcurred(ex.Message);
             }
             finally
             {
