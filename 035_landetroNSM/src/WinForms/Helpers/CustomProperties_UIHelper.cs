@@ -20,7 +20,7 @@ namespace landetro.NSM.WinForms.Helpers
 
         public override void CreateUIElements(List<IUIElement> list)
         {
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             int indexRow = 0;
             CheckHTTP_CustomProperties m = Model;
             
@@ -28,25 +28,25 @@ namespace landetro.NSM.WinForms.Helpers
             WFEx.AddListUIElements(new object[] { Ex.Translate("Host"), new WatermarkTextBoxCW(this, () => m.Host, HorizontalAlignment.Left) { WatermarkText="domainname.com:100", ControlWidth = 320 } }, this, list, indexRow++, 0);
             WFEx.AddListUIElements(new EnumToRadioCW<CheckHTTP_CheckTypes>(this, () => m.CheckType), this, list, indexRow++, 0);
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
             // The operator and its text are indented under the check type radios because they only
             // apply when the type is not CheckResponse.
             WFEx.AddListUIElements(new object[] { new EnumToRadioCW<CheckHTTP_CheckStringOnPage_Operators>(this, () => m.CheckStringOperator) }, this, list, indexRow++, 0);
             WFEx.AddListUIElements(new object[] { new TextBoxCW(this, () => m.StringToCheck, HorizontalAlignment.Left){ControlWidth = 340} }, this, list, indexRow++, 0);
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(0, 2, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 2, 0, 0);
             // AddSeparatorCW takes indexRow by ref, so it can move the row index itself; the
             // increment below then leaves a further row for the next group.
             WFEx.AddSeparatorCW(this, list, ref indexRow);
 
             indexRow++;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             // The https and proxy checkboxes share one row; the " " string keeps a gap between the
             // two pairs.
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.UseServerVerification), Ex.Translate("Use server verification (https) for this site"), " ", new CheckBoxCW(this, () => m.UseProxyServer), Ex.Translate("Use proxy server") }, this, list, indexRow++, 0);
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.UseAuthentication), Ex.Translate("Use http web site authentication") }, this, list, indexRow++, 0);
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
             // indexRow is not advanced after this last row, so any row added later would land on
             // the same index.
             WFEx.AddListUIElements(new object[] { new WatermarkTextBoxCW(this, () => m.UserName, HorizontalAlignment.Left) { WatermarkText = Ex.Translate("user name"), ControlWidth = 152 }, " ", new WatermarkTextBoxCW(this, () => m.Password, HorizontalAlignment.Left) { WatermarkText = Ex.Translate("password"), ControlPasswordChar = '*', ControlWidth = 152 } }, this, list, indexRow, 0);
@@ -88,13 +88,13 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             CheckFTP_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             // The watermark shows that the host is expected with the ftp scheme and a port.
             WFEx.AddListUIElements(new object[] { Ex.Translate("Host"), new WatermarkTextBoxCW(this, () => m.Host, HorizontalAlignment.Left) { WatermarkText = "ftp://domainname.com:100", ControlWidth = 320 } }, this, list, indexRow++, 0);
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.UseProxyServer), Ex.Translate("Use proxy server.") }, this, list, indexRow++, 0);
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.UseAuthentication), Ex.Translate("Use FTP site authentication.") }, this, list, indexRow++, 0);
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
             WFEx.AddListUIElements(new object[] { new WatermarkTextBoxCW(this, () => m.UserName, HorizontalAlignment.Left) { WatermarkText = Ex.Translate("user name"), ControlWidth = 152 }, " ", new WatermarkTextBoxCW(this, () => m.Password, HorizontalAlignment.Left) { WatermarkText = Ex.Translate("password"), ControlPasswordChar = '*', ControlWidth = 152 } }, this, list, indexRow, 0);
         }
 

@@ -33,27 +33,27 @@ namespace landetro.NSM.WinForms.Helpers
 
             ExchangeServer_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
 
             int indexRow = 0;
 
             WFEx.AddListUIElements(Ex.Translate("Specify which Microsoft exchange server version is installed:"), this, list, indexRow++, 0);
 
             // Rows after the heading get a 15 pixel left padding, so they sit indented under it.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
 
             var ctrlCombo = new EnumToComboCW<ExchangeServerTypes>(this, () => m.ServerType);
             ctrlCombo.ControlWidth = 325;
             WFEx.AddListUIElements(ctrlCombo, this, list, indexRow++, 0);
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
 
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.UseCustomServiceList), 
                                    Ex.Translate("use custom service list") }, 
                                    this, list, indexRow++, 0);
 
             // Both list boxes take the same slot height, and only one of them is shown at a time.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
             var ctrlTxtCustomSrvB = new TextBoxCW(this, () => m.DefaultServiceList, System.Windows.Forms.HorizontalAlignment.Left) { ControlReadOnly = true, ControlMultiline= true, ControlHeight = 120 , ControlWidth = 340 };
             WFEx.AddListUIElements(ctrlTxtCustomSrvB, this, list, indexRow++, 0);
 

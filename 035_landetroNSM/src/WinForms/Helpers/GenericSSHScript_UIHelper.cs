@@ -20,7 +20,7 @@ namespace landetro.NSM.WinForms.Helpers {
 		{
 			base.CreateUIElements( list );
 
-			Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+			Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
 			var model = Model;
 			int idx = 0;
 
@@ -52,7 +52,7 @@ namespace landetro.NSM.WinForms.Helpers {
 			new TextBoxCW( this, () => model.Parameters, HorizontalAlignment.Left ){ControlWidth = 350, ControlHeight = 60, ControlMultiline = true}.AddListUIElements( this, list, idx, 0 ).ColumnSpan = 3;
 			++idx;
 			// Padding is reduced only for the closing note.
-			Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+			Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
 			Ex.Translate( "(the parameters delimitator is space)" ).AddListUIElements( this, list, idx++, 0 ).ColumnSpan = 3;
 		}
 

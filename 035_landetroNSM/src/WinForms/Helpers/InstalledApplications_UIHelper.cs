@@ -33,7 +33,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             InstalledApplications_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 15, 0, 0);
 
             int indexRow = 0;
 
@@ -67,7 +67,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             VolumesNotEncryptedByMS_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 15, 0, 0);
 
             int indexRow = 0;
 
@@ -75,16 +75,16 @@ namespace landetro.NSM.WinForms.Helpers
 
             // Setting the top padding to 0 makes this line read as a continuation of the sentence
             // above it.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             WFEx.AddListUIElements(Ex.Translate("is encrypted. If it isn't an event will be generated"), this, list, indexRow++, 0);
 
             // The padding returns to 15 to separate the platform notes. It then drops to 0 again
             // so the two notes stay together.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 15, 0, 0);
             WFEx.AddListUIElements(Ex.Translate("Minimum supported client: Windows Vista Enterprise, Windows Vista Ultimate"),
                 this, list, indexRow++, 0);
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             WFEx.AddListUIElements(Ex.Translate("Minimum supported server: Windows Server 2008"),
                 this, list, indexRow++, 0);
         }
@@ -109,7 +109,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             InactiveUsers_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(25, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 15, 0, 0);
 
             int indexRow = 0;
 
@@ -140,7 +140,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             IPSecPolicy_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
         }
 
     }
@@ -163,7 +163,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             AuditPolicy_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(10, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(10, 5, 0, 0);
 
             int indexRow = 0;
 
@@ -194,7 +194,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             InactiveComputers_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(25, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 15, 0, 0);
 
             int indexRow = 0;
 
@@ -222,7 +222,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             DiskSpacePercent_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(10, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(10, 5, 0, 0);
 
             int indexRow = 0;
 

@@ -22,7 +22,7 @@ namespace landetro.NSM.WinForms.Helpers
         {
             // The padding stored under this key applies to each element added after it, so it must
             // be set before the rows it should affect.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             LinuxFileExistence_CustomProperties m = Model;
             int indexRow = 0;
             // Each call with indexRow++ puts one element on its own row in column 0, so the panel
@@ -33,10 +33,10 @@ namespace landetro.NSM.WinForms.Helpers
 
             // Extra left padding indents the radio buttons under the path box, showing that they
             // qualify it.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
             WFEx.AddListUIElements(new EnumToRadioCW<FileExistence_Types>(this, () => m.FileExistence_Types), this, list, indexRow++, 0);
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
             // The checkbox and its label share one row, so the box sits to the left of its
             // caption.
             WFEx.AddListUIElements(new object[] { new CheckBoxCW(this, () => m.MustContainsString), Ex.Translate("File must contains the following string (not case sensitive):") }, this, list, indexRow++, 0);
@@ -74,7 +74,7 @@ namespace landetro.NSM.WinForms.Helpers
 
         public override void CreateUIElements(List<IUIElement> list)
         {
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             LinuxCPUUsage_CustomProperties m = Model;
             int indexRow = 0;
             // indexRow is not advanced here, so the label and the input below share row 0 in
@@ -102,7 +102,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxDirectorySize_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(Ex.Translate("Check if the size of the folder: "), this, list, indexRow++, 0);
             WFEx.AddListUIElements(new object[] { new TextBoxCW(this, () => m.FolderName, HorizontalAlignment.Left) { ControlWidth = 350, Padding = new Padding(0, 2, 0, 0) } }, this, list, indexRow++, 0);
@@ -129,7 +129,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxFileSize_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(Ex.Translate("Check if the size of the file: "), this, list, indexRow++, 0);
             WFEx.AddListUIElements(new object[] { new TextBoxCW(this, () => m.FileName, HorizontalAlignment.Left) { ControlWidth = 342 } }, this, list, indexRow++, 0);
@@ -149,7 +149,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxPrinterAvailability_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(Ex.Translate("Printer display name as displayed on the target computer(s) (no UNC)"), this, list, indexRow++, 0);
             WFEx.AddListUIElements(new TextBoxCW(this, () => m.PrinterName, HorizontalAlignment.Left) { ControlWidth = 350 }, this, list, indexRow++, 0);
@@ -170,7 +170,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxProcessRunning_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(Ex.Translate("Check that the following process is running:"), this, list, indexRow++, 0);
             WFEx.AddListUIElements(new TextBoxCW(this, () => m.ProcessName, HorizontalAlignment.Left) { ControlWidth = 350 }, this, list, indexRow++, 0);
@@ -189,7 +189,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxUserAndGroupMembership_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             // The heading spans all three columns so that its width does not stretch the label
             // column below it.
@@ -221,7 +221,7 @@ namespace landetro.NSM.WinForms.Helpers
             // still start at index 0.
             base.CreateUIElements(list);
             LinuxDiskPartition_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(Ex.Translate("Check that the following partition is mounted:"), this, list, indexRow++, 0);
             WFEx.AddListUIElements(new TextBoxCW(this, () => m.PartitionName, HorizontalAlignment.Left) { ControlWidth = 350 }, this, list, indexRow++, 0);
@@ -243,14 +243,14 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxDiskSpace_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             WFEx.AddListUIElements(new object[] { Ex.Translate("Check that the drive:"), new TextBoxCW(this, () => m.Disk, HorizontalAlignment.Left) { ControlWidth = 100 }, Ex.Translate("on the target computer(s)") }, this, list, indexRow++, 0);
             // A bottom padding of 10 adds space below the radio group and below the amount row
             // that follows it.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 5, 0, 10);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 10);
             WFEx.AddListUIElements(new EnumToRadioCW<DiskSpace_CheckTypes>(this, () => m.CheckType), this, list, indexRow++, 0);
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(15, 0, 0, 10);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 10);
             WFEx.AddListUIElements(new object[] { new TextBoxCW(this, () => m.Value, HorizontalAlignment.Right) { ControlWidth = 100 }, " ", new EnumToComboCW<UMTypes>(this, () => m.UMType) { ControlWidth = 100 } }, this, list, indexRow++, 0);
         }
     }
@@ -267,7 +267,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             LinuxDaemonCheck_CustomProperties m = Model;
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int indexRow = 0;
             // The heading spans both columns so it is not confined to the label column.
             WFEx.AddListUIElements(new object[] { Ex.Translate("Check that daemon") }, this, list, indexRow++, 0).ColumnSpan = 2;

@@ -35,7 +35,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             // The padding of 25 left and 15 top indents the whole checkbox block. It is set once,
             // so all three rows share it.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(25, 15, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 15, 0, 0);
 
             int indexRow = 0;
 

@@ -40,7 +40,7 @@ namespace landetro.NSM.WinForms.Helpers
         {
             // No elements are listed here, because the form returned by CreateUI supplies its own
             // layout. Only the padding is set.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
         }
 
     }

@@ -36,7 +36,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             // Context is read when each element is added, so this padding applies to every row
             // added after it until the key is set again.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
 
             int indexRow = 0;
 

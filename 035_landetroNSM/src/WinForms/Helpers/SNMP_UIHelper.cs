@@ -25,7 +25,7 @@ namespace landetro.NSM.WinForms.Helpers
             base.CreateUIElements(list);
             var m = base.Model;
 
-            ((Dictionary<string, object>)this.Context)["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(0, 5, 0, 0);
+            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 5, 0, 0);
             int i = 0;
 
             this.AddListUIElements(Ex.Translate("Connect using the following parameters:"), list, i++)

@@ -32,7 +32,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             SQLServer_CustomProperties m = this.Model;
 
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
 
             int indexRow = 0;
 
@@ -44,7 +44,7 @@ namespace landetro.NSM.WinForms.Helpers
 
             // The top padding drops from 5 to 3, so the statement rows sit closer together than
             // the rows above.
-            Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 3, 0, 0);
+            Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 3, 0, 0);
             WFEx.AddListUIElements(Ex.Translate("Check if the result of the following SQL statement"), this, list, indexRow++, 0);
 
             WFEx.AddListUIElements(new TextBoxCW(this, () => m.SQLStatement, System.Windows.Forms.HorizontalAlignment.Left) { ControlMultiline = true, ControlHeight = 60, ControlWidth = 340 }, this, list, indexRow++, 0);

@@ -30,7 +30,7 @@ namespace landetro.NSM.WinForms.Helpers {
 		/// </summary>
 		public override void CreateUIElements( List<IUIElement> list ) {
 			var model = Model;
-			Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 0, 0, 0);
+			Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
 			int idx = 0;
 			bool itemIsFolder = true;
 			// Only a model whose parent is a root folder counts as not inheritable; a model with
@@ -51,7 +51,7 @@ namespace landetro.NSM.WinForms.Helpers {
 			}
 			// The padding for the rows that follow is set before they are added, so it applies
 			// only to them.
-			Context["3CFE67DD-5200-4E5B-B53D-F35A4E87834D"] = new Padding(5, 5, 0, 0);
+			Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
 			Ex.Translate( "Scanning interval:" ).AddListUIElements( this, list, idx, 0 );
 			new object[]
 				{
