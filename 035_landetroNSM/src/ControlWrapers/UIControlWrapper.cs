@@ -240,7 +240,7 @@ namespace landetro.NSM.ControlWrapers
 
                 // Both handlers are detached so that the padding writes below cannot re-enter this
                 // method.
-                var globalPadding = WFEx.GetValue<Padding>(this.UIHelper.Context, "4BB41477-66F4-49E9-9421-3136C242BFE5", this.Padding, false);                
+                var globalPadding = WFEx.GetValue<Padding>(this.UIHelper.Context, landetro.NSM.WinForms.Constants.CELL_PADDING_CTX_ID, this.Padding, false);                
                 // The right-hand gap goes to whichever item is rightmost. With a global padding of
                 // (4,2,6,2) and the marker shown, the control gets (4,2,0,2) and the marker gets
                 // (0,0,6,0). With the marker hidden, the control gets (4,2,6,2).
