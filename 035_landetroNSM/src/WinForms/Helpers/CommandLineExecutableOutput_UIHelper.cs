@@ -31,7 +31,7 @@ namespace landetro.NSM.WinForms.Helpers
         /// </summary>
         public override void CreateUIElements(List<IUIElement> list)
         {
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             var m = base.Model;
             int i = 0;
 
@@ -52,14 +52,14 @@ namespace landetro.NSM.WinForms.Helpers
             i++;
 
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 5, 0, 0);
             // The radio group and the result text below it are indented by 15 to read as options
             // of the sentence above; the padding is changed first so only these rows move.
             this.AddListUIElements(new EnumToRadioCW<CommandLineSuccessTypes>(this, () => m.SuccessType), list, i).ColumnSpan = 3;
             i++; ;
 
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
             this.AddListUIElements(new TextBoxCW(this, () => m.ResultText) { ControlWidth = 340 }, list, i).ColumnSpan = 3;
 
 

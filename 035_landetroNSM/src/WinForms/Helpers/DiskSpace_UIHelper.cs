@@ -21,7 +21,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             var m = base.Model;
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             int i = 0;
 
             // Label, drive box and trailing text share one row; the drive box is 30 wide because
@@ -33,7 +33,7 @@ namespace landetro.NSM.WinForms.Helpers
                                        }, list, i++);
 
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(20, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(20, 5, 0, 0);
             // The comparison choices are indented by 20 under the drive row; the padding set just
             // above also applies to the value row that follows.
             this.AddListUIElements(new EnumToRadioCW<DiskSpace_CheckTypes>(this, () => m.CheckType), list, i++);

@@ -25,7 +25,7 @@ namespace landetro.NSM.WinForms.Helpers
             // dropped to 5 before the count rows.
             base.CreateUIElements(list);
             var m = Model;
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 10, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 10, 0, 0);
             int i = 0;
             this.AddListUIElements(new object[] 
                 {
@@ -33,7 +33,7 @@ namespace landetro.NSM.WinForms.Helpers
                     new EnumToComboCW<icmp_PingTypes>(this, ()=>m.PingType),
                     Ex.Translate("ping the target computer(s)")
                 }, list, i++);
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 5, 0, 0);
 
             this.AddListUIElements(new object[] 
                 {

@@ -24,7 +24,7 @@ namespace landetro.NSM.WinForms.Helpers
         public override void CreateUIElements(List<IUIElement> list)
         {
             
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 5, 0, 0);
             var m = base.Model;
             int i=0;
             // Label and combo share row i: the label uses the default column and the combo is

@@ -25,7 +25,7 @@ namespace landetro.NSM.WinForms.Helpers
             base.CreateUIElements(list);
             var m = base.Model;
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 5, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(0, 5, 0, 0);
             int i = 0;
 
             this.AddListUIElements(Ex.Translate("Connect using the following parameters:"), list, i++)

@@ -22,7 +22,7 @@ namespace landetro.NSM.WinForms.Helpers
 
       public override void CreateUIElements(List<IUIElement> list)
         {
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             
             int i = 0;
             var m=base.Model;
@@ -45,24 +45,24 @@ namespace landetro.NSM.WinForms.Helpers
                 
             }, list, i++);
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 0, 0, 0);
 
             // The command box and the response box are indented by 25 under their checkboxes;
             // padding goes back to 5 after each so the next checkbox row is aligned left again.
             this.AddListUIElements(new TextBoxCW(this,  ()=>m.CommadText,HorizontalAlignment.Left){ControlWidth=330}, list, i++);
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             this.AddListUIElements(new object[] 
             {
                 new CheckBoxCW(this,()=>m.CheckResponseText),
                 Ex.Translate("Response must include the following string (not case sensitive):"),
             }, list, i++);
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 0, 0, 1); 
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(25, 0, 0, 1); 
 
             this.AddListUIElements(new TextBoxCW(this, ()=>m.ResponseText,HorizontalAlignment.Left){ControlWidth=330}, list, i++);
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
             this.AddListUIElements(new object[] 
             {
                 Ex.Translate("Timeout:"),

@@ -40,7 +40,7 @@ namespace landetro.NSM.WinForms.Helpers
 
         public override void CreateUIElements(List<IUIElement> list)
         {
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(5, 0, 0, 0);
 
         	var m= base.Model;
         	int i = 0;
@@ -100,11 +100,11 @@ namespace landetro.NSM.WinForms.Helpers
 
 
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
 
             this.AddListUIElements(new EnumToRadioCW<VbScriptSuccessTypes>(this, () => m.SuccessType), list, i++).ColumnSpan = 3;
 
-            ((Dictionary<string, object>)this.Context)[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
+            this.Context[WFEx.AM_CTX_BODY_PADDING] = new Padding(15, 0, 0, 0);
 
             this.AddListUIElements(new TextBoxCW(this, () => m.ResultText) { ControlWidth = 340 }, list, i).ColumnSpan = 3;
 
