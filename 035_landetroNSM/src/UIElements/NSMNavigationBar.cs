@@ -178,18 +178,18 @@ namespace landetro.NSM.UIElements
                 e.SuppressKeyPress = true;
             }
 
-            // 96..105 are Keys.NumPad0..NumPad9 and 48..57 are Keys.D0..D9. Any other key is
-            // suppressed, except the editing keys let through above.
-            if (((int)e.KeyCode) < 96 || ((int)e.KeyCode) > 105)
+            // Only Keys.NumPad0..NumPad9 and Keys.D0..D9 pass. Any other key is suppressed, except
+            // the editing keys let through above.
+            if (((int)e.KeyCode) < (int)Keys.NumPad0 || ((int)e.KeyCode) > (int)Keys.NumPad9)
             {
-                if (((int)e.KeyCode) < 48 || ((int)e.KeyCode) > 57)
+                if (((int)e.KeyCode) < (int)Keys.D0 || ((int)e.KeyCode) > (int)Keys.D9)
                 {
                     e.SuppressKeyPress = true;
                 }
             }
 
             // Shift with a top-row digit would type a symbol, not a digit.
-            if (((int)e.KeyCode) >= 48 && ((int)e.KeyCode) <= 57 && e.Shift)
+            if (((int)e.KeyCode) >= (int)Keys.D0 && ((int)e.KeyCode) <= (int)Keys.D9 && e.Shift)
             {
                 e.SuppressKeyPress = true;
             }
