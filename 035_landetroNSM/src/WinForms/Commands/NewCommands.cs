@@ -251,18 +251,18 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
-                    var firstItem = foundMedia[0];
+                    var firstItem = selectedItems[0];
                     // The question comes from the first item only. A mixed selection is worded by
                     // its first element.
                     bool isFolder = firstItem is FolderAllProperties;
                     string itemName = firstItem.GeneralPropeties.Name;
                     string question;
-                    if (foundMedia.Length == 1)
+                    if (selectedItems.Length == 1)
                     {
                         question = Ex.Translate("Are you sure you want to delete the selected check?");
                         if (isFolder)
@@ -281,19 +281,19 @@ namespace landetro.NSM.WinForms.Commands
                         // Each item is saved, announced and audited on its own. If one item
                         // throws, the items before it stay deleted, the rest are skipped, and the
                         // exception is only logged.
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
                             // FindParent looks the item up in the current tree, so an item removed
                             // earlier in this loop, for example a child of a folder already
                             // deleted, is not guarded here.
-                            var parent = landetro.NSM.Properties.PropertiesRoot.Instance.FindParent(foundMedia_item);
-                            parent.RemoveChildren(foundMedia_item);
+                            var parent = landetro.NSM.Properties.PropertiesRoot.Instance.FindParent(selectedItem);
+                            parent.RemoveChildren(selectedItem);
                             landetro.NSM.Properties.PropertiesRoot.Instance.Save();
-                            mainPageHelper.RaiseNodesNotification(parent, foundMedia_item, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Removed);
-                            if (foundMedia_item is FolderAllProperties)
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + foundMedia_item.GeneralPropeties.Name);
+                            mainPageHelper.RaiseNodesNotification(parent, selectedItem, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Removed);
+                            if (selectedItem is FolderAllProperties)
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + selectedItem.GeneralPropeties.Name);
                             else
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + foundMedia_item.GeneralPropeties.Name);
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + selectedItem.GeneralPropeties.Name);
                             // success becomes true once any single item was removed, even if a
                             // later item fails.
                             success = true;
@@ -372,18 +372,18 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
                             // EnableDisableAll is applied to every selected item, with no audit
                             // entry, unlike the disable counterpart.
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(foundMedia_item, true);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(selectedItem, true);
                         }
                         success = true;
                     }
@@ -412,16 +412,16 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(foundMedia_item, false);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(selectedItem, false);
                             // This writes one audit entry per selected item, with identical text.
                             EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled all checks");
                         }
@@ -450,21 +450,21 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(foundMedia_item, true);
-                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Enabled check: " + foundMedia_item.GeneralPropeties.Name);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(selectedItem, true);
+                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Enabled check: " + selectedItem.GeneralPropeties.Name);
                         }
                         // The command states are refreshed with sender null, so only the
                         // selection-driven rules apply.
-                        SetVisibleOrEnable(null, foundMedia);
+                        SetVisibleOrEnable(null, selectedItems);
                         success = true;
                     }
                     catch (Exception ex)
@@ -490,19 +490,19 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(foundMedia_item, false);
-                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled check: " + foundMedia_item.GeneralPropeties.Name);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(selectedItem, false);
+                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled check: " + selectedItem.GeneralPropeties.Name);
                         }
-                        SetVisibleOrEnable(null, foundMedia);
+                        SetVisibleOrEnable(null, selectedItems);
                         success = true;
                     }
                     catch (Exception ex)
@@ -710,9 +710,9 @@ namespace landetro.NSM.WinForms.Commands
                 {
                     // In a multi-selection, a single item inside the exchange folder is enough to
                     // hide delete for the whole selection.
-                    foreach (var foundMedia_item in items)
+                    foreach (var selectedItem in items)
                     {
-                        if (PropertiesRoot.IsInExchangeFolder(foundMedia_item))
+                        if (PropertiesRoot.IsInExchangeFolder(selectedItem))
                         {
                             command.IsVisible = false;
                             command.IsEnable = false;
