@@ -94,15 +94,15 @@ namespace landetro.NSM.WinForms.Commands
                 // args is dereferenced on the next line before any null check. Callers must pass a
                 // MainPageCommandArgs, and the later args != null test does not protect this line.
                 var args = a as MainPageCommandArgs;
-                var tv = args.Tag as System.Windows.Forms.TreeView;
+                var treeView = args.Tag as System.Windows.Forms.TreeView;
                 bool success = false;
                 try
                 {
                     // An early return here still runs the finally block, so the callback fires
                     // with success false.
-                    if (tv == null)
+                    if (treeView == null)
                         return;
-                    tv.ExpandAll();
+                    treeView.ExpandAll();
                     success = true;
                 }
                 finally
@@ -119,13 +119,13 @@ namespace landetro.NSM.WinForms.Commands
             action = (a) =>
             {
                 var args = a as MainPageCommandArgs;
-                var tv = args.Tag as System.Windows.Forms.TreeView;
+                var treeView = args.Tag as System.Windows.Forms.TreeView;
                 bool success = false;
                 try
                 {
-                    if (tv == null)
+                    if (treeView == null)
                         return;
-                    tv.CollapseAll();
+                    treeView.CollapseAll();
                     success = true;
                 }
                 finally
