@@ -550,7 +550,7 @@ namespace landetro.NSM.WinForms.Commands
         /// </summary>
         public void SetTexts(object sender, AllProperties item)
         {
-            var newCheckSelected = item is ICheckAllProperties;
+            var checkSelected = item is ICheckAllProperties;
 
             /// EXPAND_ALL_CMD
             var command = Commands[EXPAND_ALL_CMD];
@@ -611,7 +611,7 @@ namespace landetro.NSM.WinForms.Commands
             //DISABLE_CHECK_CMD
             command = Commands[DISABLE_CHECK_CMD];
             command.Caption = Ex.Translate("Disable check");
-            if (newCheckSelected)
+            if (checkSelected)
                 command.Caption = Ex.Translate("Disable check");
             command.Description = command.Caption;
             command.ToolTip = command.Caption;
@@ -619,7 +619,7 @@ namespace landetro.NSM.WinForms.Commands
             //ENABLE_CHECK_CMD
             command = Commands[ENABLE_CHECK_CMD];
             command.Caption = Ex.Translate("Enable check");
-            if (newCheckSelected)
+            if (checkSelected)
                 command.Caption = Ex.Translate("Enable check");
             command.Description = command.Caption;
             command.ToolTip = command.Caption;
@@ -644,8 +644,8 @@ namespace landetro.NSM.WinForms.Commands
             // not full.
             bool isFullRights = ((right & fullRights) == fullRights);
 
-            var mainPage_SelectedFoldersOrChecks = sender is _MainPage.IMonitoringListViewMarker;
-            var mainPage_ItemsAreSelected = items != null && items.Length > 0;
+            var fromListView = sender is _MainPage.IMonitoringListViewMarker;
+            var itemsAreSelected = items != null && items.Length > 0;
 
             /// EXPAND_ALL_CMD
             var command = Commands[EXPAND_ALL_CMD];
@@ -661,7 +661,7 @@ namespace landetro.NSM.WinForms.Commands
             AllProperties item = null;
             if (items != null && items.Length == 1)
                 item = items[0];
-            var newCheckSelected = item is ICheckAllProperties;
+            var checkSelected = item is ICheckAllProperties;
             var folderSelected = item is FolderAllProperties;
 
             /// NEW_FOLDER_CMD
@@ -678,7 +678,7 @@ namespace landetro.NSM.WinForms.Commands
             command = Commands[NEW_CHECK_CMD];
             command.IsVisible = false;
             command.IsEnable = false;
-            if (mainPage_SelectedFoldersOrChecks)
+            if (fromListView)
             {
                 command.IsVisible = true;
                 command.IsEnable = true;
@@ -691,8 +691,8 @@ namespace landetro.NSM.WinForms.Commands
 
             //DELETE_ITEM_CMD
             command = Commands[DELETE_ITEM_CMD];
-            command.IsVisible = mainPage_ItemsAreSelected;
-            command.IsEnable = mainPage_ItemsAreSelected;
+            command.IsVisible = itemsAreSelected;
+            command.IsEnable = itemsAreSelected;
             if (item != null)
             {
                 // With one item selected, delete is hidden only when that item is in the exchange
@@ -726,15 +726,15 @@ namespace landetro.NSM.WinForms.Commands
             command = Commands[PROPERTIES_ITEM_CMD];
             command.IsVisible = false;
             command.IsEnable = false;
-            if (mainPage_SelectedFoldersOrChecks)
+            if (fromListView)
             {
-                if (newCheckSelected)
+                if (checkSelected)
                 {
                     command.IsVisible = true;
                     command.IsEnable = true;
                 }
             }
-            else if (folderSelected || newCheckSelected)
+            else if (folderSelected || checkSelected)
             {
                 command.IsVisible = true;
                 command.IsEnable = true;
@@ -754,7 +754,7 @@ namespace landetro.NSM.WinForms.Commands
             }
             else
             {
-                if (mainPage_ItemsAreSelected)
+                if (itemsAreSelected)
                 {
                     // For ENABLE_ALL and DISABLE_ALL, a single selected check leaves them hidden,
                     // while two or more items of any type show them.
@@ -780,7 +780,7 @@ namespace landetro.NSM.WinForms.Commands
             }
             else
             {
-                if (mainPage_ItemsAreSelected)
+                if (itemsAreSelected)
                 {
                     if (items.Length > 1)
                     {
@@ -797,7 +797,7 @@ namespace landetro.NSM.WinForms.Commands
             // The caption is reset on every call because a previous call may have switched it to
             // "Enable all".
             command.Caption = Ex.Translate("Enable check");
-            if (newCheckSelected)
+            if (checkSelected)
             {
                 // Only one of enable or disable is shown for a single check, depending on its
                 // current Enable flag. For example, an enabled check shows only Disable.
@@ -810,7 +810,7 @@ namespace landetro.NSM.WinForms.Commands
                 // With no single check selected, the command is always visible. It is enabled as
                 // "Enable all" only when the list view is the sender and something is selected.
                 command.IsVisible = true;
-                if (mainPage_SelectedFoldersOrChecks && mainPage_ItemsAreSelected != false)
+                if (fromListView && itemsAreSelected != false)
                 {
                     command.Caption = Ex.Translate("Enable all");
                     command.IsEnable = isFullRights;
@@ -824,7 +824,7 @@ namespace landetro.NSM.WinForms.Commands
             command.IsVisible = false;
             command.IsEnable = false;
             command.Caption = Ex.Translate("Disable check");
-            if (newCheckSelected)
+            if (checkSelected)
             {
                 command.IsVisible = item.GeneralPropeties.Enable;
                 if (item.GeneralPropeties.Enable)
@@ -833,9 +833,9 @@ namespace landetro.NSM.WinForms.Commands
             else
             {
                 command.IsVisible = true;
-                if (mainPage_SelectedFoldersOrChecks)
+                if (fromListView)
                 {
-                    if (mainPage_ItemsAreSelected)
+                    if (itemsAreSelected)
                     {
                         command.Caption = Ex.Translate("Disable all");
                         command.IsEnable = isFullRights;
