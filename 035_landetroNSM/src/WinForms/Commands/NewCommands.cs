@@ -213,7 +213,7 @@ namespace landetro.NSM.WinForms.Commands
                             selectedItem = args.SelectedItems[0] as FolderAllProperties;
                     }
                     else
-                        selectedItem = (AllProperties)provider.MainPage.TreeSelectedFolder;
+                        selectedItem = provider.MainPage.TreeSelectedFolder;
                     // The cast to Object makes this a reference comparison, bypassing any ==
                     // overload on AllProperties.
                     if ((Object)selectedItem == null)
