@@ -45,7 +45,7 @@ namespace landetro.NSM.WinForms.StandardUI
         /// can tell a group node from a computer node by its id alone. Computer ids are never
         /// added.
         /// </summary>
-        private readonly Dictionary<Guid, object> _computers = new Dictionary<Guid, object>();
+        private readonly Dictionary<Guid, object> _groupIds = new Dictionary<Guid, object>();
 
         public TargetComputersUI()
         {
@@ -175,14 +175,14 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             // The set is rebuilt from scratch together with the tree so it holds exactly the
             // groups shown.
-            _computers.Clear();
+            _groupIds.Clear();
             selmcrmi.ComputersSettings.ComputerInfo[] computers;
             TreeNode node;
 
             foreach (selmcrmi.ComputersSettings.ComputerGroupInfo groupInfo in ComputersManagerWrapper.GetGroups())
             {
                 Guid groupId = groupInfo.Id;
-                _computers[groupId] = null;
+                _groupIds[groupId] = null;
                 computers = ComputersManagerWrapper.GetComputers(groupId);
                 // The group label includes its computer count, formatted invariantly, e.g.
                 // "Servers (3)".
@@ -283,13 +283,13 @@ namespace landetro.NSM.WinForms.StandardUI
                 else
                 {
                     // A new group is saved first and then read back by name to get its stored Id.
-                    // The tree and _computers need that Id. The page's DataObject is replaced so
+                    // The tree and _groupIds need that Id. The page's DataObject is replaced so
                     // later saves from the same page see the stored group.
                     computersManager.AddGroup(groupInfo);
                     groupInfo = computersManager.GetGroupByName(groupInfo.Name);
                     pageBase.DataObject = groupInfo;
                     // Registers the new id so isGroup treats the new node as a group.
-                    _computers[groupInfo.Id] = null;
+                    _groupIds[groupInfo.Id] = null;
                 }
 
                 selmcrmi.ComputersSettings.ComputerInfo[] computers = ComputersManagerWrapper.GetComputers(groupInfo.Id);
@@ -516,12 +516,12 @@ namespace landetro.NSM.WinForms.StandardUI
         }
 
         /// <summary>
-        /// Relies on _computers holding only group ids.
+        /// Relies on _groupIds holding only group ids.
         /// </summary>
         private bool isGroup(TreeNode node)
         {
             Guid id = treeView.GetId(node);
-            return _computers.ContainsKey(id);
+            return _groupIds.ContainsKey(id);
         }
 
         /// <summary>
