@@ -235,10 +235,10 @@ namespace landetro.NSM.WinForms.StandardUI
                 // Click is unhooked while defaults load and is restored in finally, even if
                 // loading throws.
                 label.Click -= new EventHandler(clickHereToLoadSample_Click);
-                BaseClass bc = this.ObjectModel.As<BaseClass>();
-                if (bc != null)
+                BaseClass model = this.ObjectModel.As<BaseClass>();
+                if (model != null)
                 {
-                    bc.LoadDefaultvalues(false);
+                    model.LoadDefaultvalues(false);
                 }
             }
             finally
@@ -265,13 +265,13 @@ namespace landetro.NSM.WinForms.StandardUI
             if (this.treeView.SelectedNode == null)
                 return;
 
-            MethodInfo mi = GetMethodInfo("CreateGroups");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("CreateGroups");
+            if (method == null)
                 return;
 
             // The add-in calls this delegate when its page saves. isNewGroup tells an added group
             // from an edited one.
-            PropertyPageBase.SaveDataDelegate sd = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
+            PropertyPageBase.SaveDataDelegate saveData = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
             {
                 selmcrmi.ComputersSettings.ComputerGroupInfo groupInfo = pageBase.DataObject as selmcrmi.ComputersSettings.ComputerGroupInfo;
                 selmcrmi.ComputersSettings.ComputersManager computersManager = new selmcrmi.ComputersSettings.ComputersManager();
@@ -298,7 +298,7 @@ namespace landetro.NSM.WinForms.StandardUI
                 this.treeView.SelectedNode = node;
 
             });
-            mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, sd });
+            method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, saveData });
 
         }
 
@@ -312,15 +312,15 @@ namespace landetro.NSM.WinForms.StandardUI
             if (groupNode == null)
                 return;
 
-            MethodInfo mi = GetMethodInfo("CreateComputer");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("CreateComputer");
+            if (method == null)
                 return;
 
             Guid groupId = treeView.GetId(groupNode);
 
             // The add-in returns only whether a computer was created, not its id. So every
             // computer in the group is handed to the tree again.
-            bool computerCreated = (bool)mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, groupId });
+            bool computerCreated = (bool)method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, groupId });
 
             if (computerCreated)
             {
@@ -408,8 +408,8 @@ namespace landetro.NSM.WinForms.StandardUI
 
         private void EditGroup(Guid id)
         {
-            MethodInfo mi = GetMethodInfo("EditGroup");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("EditGroup");
+            if (method == null)
                 return;
 
             try
@@ -419,7 +419,7 @@ namespace landetro.NSM.WinForms.StandardUI
                 if (groupInfo == null)
                     return;
 
-                PropertyPageBase.SaveDataDelegate sd = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
+                PropertyPageBase.SaveDataDelegate saveData = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
                 {
                     selmcrmi.ComputersSettings.ComputerGroupInfo pageBaseGroupInfo = pageBase.DataObject as selmcrmi.ComputersSettings.ComputerGroupInfo;
 
@@ -440,7 +440,7 @@ namespace landetro.NSM.WinForms.StandardUI
 
                     treeView.RefreshAll();
                 });
-                mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, groupInfo, sd });
+                method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, groupInfo, saveData });
             }
             catch (Exception ex)
             {
@@ -450,8 +450,8 @@ namespace landetro.NSM.WinForms.StandardUI
 
         private void EditComputer(Guid id)
         {
-            MethodInfo mi = GetMethodInfo("EditComputer");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("EditComputer");
+            if (method == null)
                 return;
 
             try
@@ -461,7 +461,7 @@ namespace landetro.NSM.WinForms.StandardUI
                 if (computerInfo == null)
                     return;
 
-                PropertyPageBase.SaveDataDelegate sd = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
+                PropertyPageBase.SaveDataDelegate saveData = new PropertyPageBase.SaveDataDelegate((bool isNewGroup, PropertyPageBase pageBase) =>
                 {
                     selmcrmi.ComputersSettings.ComputerInfo pageBaseComputerInfo = pageBase.DataObject as selmcrmi.ComputersSettings.ComputerInfo;
 
@@ -475,7 +475,7 @@ namespace landetro.NSM.WinForms.StandardUI
 
                     treeView.RefreshAll();
                 });
-                mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, computerInfo, sd });
+                method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, computerInfo, saveData });
             }
             catch (Exception ex)
             {
@@ -485,8 +485,8 @@ namespace landetro.NSM.WinForms.StandardUI
 
         private void DeleteGroup(Guid id)
         {
-            MethodInfo mi = GetMethodInfo("DeleteComputerGroup");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("DeleteComputerGroup");
+            if (method == null)
                 return;
 
             // Nothing is sent to the add-in if the group no longer exists. The add-in takes an
@@ -496,13 +496,13 @@ namespace landetro.NSM.WinForms.StandardUI
             if (groupInfo == null)
                 return;
 
-            mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, new Guid[] { id } });
+            method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, new Guid[] { id } });
         }
 
         private void DeleteComputer(Guid id)
         {
-            MethodInfo mi = GetMethodInfo("DeleteComputer");
-            if (mi == null)
+            MethodInfo method = GetMethodInfo("DeleteComputer");
+            if (method == null)
                 return;
 
             // Nothing is sent to the add-in if the computer no longer exists. The add-in takes an
@@ -512,7 +512,7 @@ namespace landetro.NSM.WinForms.StandardUI
             if (computerInfo == null)
                 return;
 
-            mi.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, new Guid[] { id } });
+            method.Invoke(null, new object[] { MonitoringMainPageNew.FrameworkApp, new Guid[] { id } });
         }
 
         /// <summary>
