@@ -532,20 +532,20 @@ namespace landetro.NSM.WinForms.StandardUI
         /// </summary>
         private MethodInfo GetMethodInfo(string methodName)
         {
-            string fp = this.GetType().Assembly.Location;
-            fp = Path.GetDirectoryName(fp);
-            if (fp != null)
+            string path = this.GetType().Assembly.Location;
+            path = Path.GetDirectoryName(path);
+            if (path != null)
             {
-                fp = Path.Combine(fp, "plcomputers.dll");
+                path = Path.Combine(path, "plcomputers.dll");
             }
 
-            if (!File.Exists(fp))
+            if (!File.Exists(path))
                 return null;
 
-            Assembly a = Assembly.LoadFile(fp);
-            Type t = a.GetType("Computers.ComputersUtils");
+            Assembly assembly = Assembly.LoadFile(path);
+            Type utilsType = assembly.GetType("Computers.ComputersUtils");
             // Callers pass null as the target to Invoke, so only static methods can be used here.
-            MethodInfo mi = t.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
+            MethodInfo mi = utilsType.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
 
             return mi;
         }
