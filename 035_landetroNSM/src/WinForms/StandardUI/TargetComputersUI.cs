@@ -545,9 +545,7 @@ namespace landetro.NSM.WinForms.StandardUI
             Assembly assembly = Assembly.LoadFile(path);
             Type utilsType = assembly.GetType("Computers.ComputersUtils");
             // Callers pass null as the target to Invoke, so only static methods can be used here.
-            MethodInfo mi = utilsType.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
-
-            return mi;
+            return utilsType.GetMethod(methodName, BindingFlags.Public | BindingFlags.Static);
         }
 
         protected override void Dispose(bool disposing)
