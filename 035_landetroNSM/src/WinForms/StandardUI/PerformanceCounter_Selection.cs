@@ -89,9 +89,9 @@ namespace landetro.NSM.WinForms.StandardUI
             // The worker thread only hands RefreshAll back to the UI thread through Invoke, so the
             // lists are filled after OnLoad returns and the message loop runs; the worker blocks
             // until that refresh finishes.
-            System.Threading.ThreadStart th_method = new System.Threading.ThreadStart(this.RefreshAll);
-            System.Threading.Thread th = new System.Threading.Thread(th_method);
-            th.Start();
+            System.Threading.ThreadStart refreshAllStart = new System.Threading.ThreadStart(this.RefreshAll);
+            System.Threading.Thread refreshThread = new System.Threading.Thread(refreshAllStart);
+            refreshThread.Start();
         }
 
         private void refreshButton_Click(object sender, EventArgs e)
@@ -109,8 +109,8 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             if (this.InvokeRequired)
             {
-                Action your_method = this.RefreshAll;
-                this.Invoke(your_method);
+                Action refreshAll = this.RefreshAll;
+                this.Invoke(refreshAll);
                 return;
             }
 
@@ -212,8 +212,8 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             if (this.InvokeRequired)
             {
-                Action<bool> your_method = this.RefreshCategories;
-                this.Invoke(your_method, new object[] { @throw });
+                Action<bool> refreshCategories = this.RefreshCategories;
+                this.Invoke(refreshCategories, new object[] { @throw });
                 return;
             }
 
@@ -284,8 +284,8 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             if (this.InvokeRequired)
             {
-                Action your_method = this.RefreshCounters;
-                this.Invoke(your_method);
+                Action refreshCounters = this.RefreshCounters;
+                this.Invoke(refreshCounters);
                 return;
             }
 
@@ -381,8 +381,8 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             if (this.InvokeRequired)
             {
-                Action your_method = this.RefreshInstances;
-                this.Invoke(your_method);
+                Action refreshInstances = this.RefreshInstances;
+                this.Invoke(refreshInstances);
                 return;
             }
 
