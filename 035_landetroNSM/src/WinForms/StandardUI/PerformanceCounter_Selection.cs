@@ -65,14 +65,14 @@ namespace landetro.NSM.WinForms.StandardUI
             pwd.WatermarkText = "password".Translate();
             pwd.PasswordChar = '*';
 
-            ComboBoxEx _combo_Performance_Object = uiHelper.MapControl<ComboBoxEx>(categoryPlaceHolder, null);            
-            _combo_Performance_Object.Init(model, () => model.PerformanceCategory);
+            ComboBoxEx categoryCombo = uiHelper.MapControl<ComboBoxEx>(categoryPlaceHolder, null);            
+            categoryCombo.Init(model, () => model.PerformanceCategory);
 
-            ListBoxEx _combo_Performance_Counter = uiHelper.MapControl<ListBoxEx>(counterPlaceHolder, null);            
-            _combo_Performance_Counter.Init(model, () => model.PerformanceCounter);
+            ListBoxEx counterList = uiHelper.MapControl<ListBoxEx>(counterPlaceHolder, null);            
+            counterList.Init(model, () => model.PerformanceCounter);
 
-            ListBoxEx performanceInstanceCB = uiHelper.MapControl<ListBoxEx>(performanceInstancePlaceHolder, null);            
-            performanceInstanceCB.Init(model, () => model.PerformanceCounterInstance);
+            ListBoxEx instanceList = uiHelper.MapControl<ListBoxEx>(performanceInstancePlaceHolder, null);            
+            instanceList.Init(model, () => model.PerformanceCounterInstance);
 
             TextBox performanceCounterDescriptionTB = uiHelper.MapControl<TextBox>(descriptionPlaceHolder,
                 () => model.PerformanceCounterDescription);
@@ -228,7 +228,7 @@ namespace landetro.NSM.WinForms.StandardUI
 
             try
             {
-                ComboBoxEx _combo_Performance_Object =  (this.categoryPlaceHolder.TheControl as ComboBoxEx);
+                ComboBoxEx categoryCombo =  (this.categoryPlaceHolder.TheControl as ComboBoxEx);
                 PerformanceCounter_CustomProperties model = (this.Helper.ObjectModel as PerformanceCounter_CustomProperties);                
 
                 string computer = model.ConfigurationComputer;
@@ -244,7 +244,7 @@ namespace landetro.NSM.WinForms.StandardUI
                 };
                 categories.Sort(comparison);
 
-                _combo_Performance_Object.SetDataSource(categories, "CategoryName", "CategoryName"); 
+                categoryCombo.SetDataSource(categories, "CategoryName", "CategoryName"); 
 
             }
             catch (Exception ex)
@@ -300,26 +300,26 @@ namespace landetro.NSM.WinForms.StandardUI
                 PerformanceCounter_CustomProperties model = (this.Helper.ObjectModel as PerformanceCounter_CustomProperties);
                 server2Disconnect = this.ConnectToFolder(model.ConfigurationComputer, model.ConfigurationUser, model.ConfigurationPassword);
 
-                ComboBox performanceObjectCB = (this.categoryPlaceHolder.TheControl as ComboBox);
+                ComboBox categoryCombo = (this.categoryPlaceHolder.TheControl as ComboBox);
 
                 // The category comes from the combo box selection, not the model; a null selection
                 // leaves the counter list empty.
-                PerformanceCounterCategory selectedPOCategory = performanceObjectCB.SelectedItem as PerformanceCounterCategory;
+                PerformanceCounterCategory selectedCategory = categoryCombo.SelectedItem as PerformanceCounterCategory;
 
                 // Passing the counters to a dictionary because it discards the duplicated counters
                 // Duplicated counters like: Page Faults/sec, Available KBytes, Pages/sec are found in some performance objects                
                 Dictionary<string, PerformanceCounter> performanceCountersFilter = new Dictionary<string, PerformanceCounter>();                
 
-                if (selectedPOCategory != null)
+                if (selectedCategory != null)
                 {
                     // The parameterless GetCounters is meant for single-instance categories, so
                     // multi-instance counters are collected instance by instance. A multi-instance
                     // category with no instances yields an empty list.
-                    if (selectedPOCategory.CategoryType == PerformanceCounterCategoryType.MultiInstance)
+                    if (selectedCategory.CategoryType == PerformanceCounterCategoryType.MultiInstance)
                     {
-                        foreach (string instanceName in selectedPOCategory.GetInstanceNames())
+                        foreach (string instanceName in selectedCategory.GetInstanceNames())
                         {
-                            foreach (PerformanceCounter item in selectedPOCategory.GetCounters(instanceName))
+                            foreach (PerformanceCounter item in selectedCategory.GetCounters(instanceName))
                             {
                                 // The indexer keeps the last counter seen for each name, where Add
                                 // would throw on a duplicate.
@@ -334,7 +334,7 @@ namespace landetro.NSM.WinForms.StandardUI
                         // branch still propagate.
                         try
                         {
-                            foreach (PerformanceCounter item in selectedPOCategory.GetCounters())
+                            foreach (PerformanceCounter item in selectedCategory.GetCounters())
                             {
                                 performanceCountersFilter[item.CounterName] = item;
                             }
@@ -354,8 +354,8 @@ namespace landetro.NSM.WinForms.StandardUI
                 };
                 itemList.Sort(comparison);
 
-                ListBoxEx _combo_Performance_Counter =  (this.counterPlaceHolder.TheControl as ListBoxEx);
-                _combo_Performance_Counter.SetDataSource(itemList, "CounterName", "CounterName");                
+                ListBoxEx counterList =  (this.counterPlaceHolder.TheControl as ListBoxEx);
+                counterList.SetDataSource(itemList, "CounterName", "CounterName");                
             }
             finally
             {
@@ -398,28 +398,28 @@ namespace landetro.NSM.WinForms.StandardUI
 
                 List<InstanceItem> itemList = new List<InstanceItem>();
 
-                ComboBox performanceObjectCB = (this.categoryPlaceHolder.TheControl as ComboBox);                
-                PerformanceCounterCategory selectedPOCategory = performanceObjectCB.SelectedItem as PerformanceCounterCategory;
+                ComboBox categoryCombo = (this.categoryPlaceHolder.TheControl as ComboBox);                
+                PerformanceCounterCategory selectedCategory = categoryCombo.SelectedItem as PerformanceCounterCategory;
                
                                 
                 // Single-instance categories and an empty selection give an empty list, which
                 // clears instances left from the previous category.
-                if (selectedPOCategory != null &&
-                    selectedPOCategory.CategoryType == PerformanceCounterCategoryType.MultiInstance)
+                if (selectedCategory != null &&
+                    selectedCategory.CategoryType == PerformanceCounterCategoryType.MultiInstance)
                 {                            
-                    foreach (string instanceName in selectedPOCategory.GetInstanceNames())
+                    foreach (string instanceName in selectedCategory.GetInstanceNames())
                     {                      
                                 itemList.Add(new InstanceItem { ValueMember = instanceName, DisplayMember = instanceName });                                      
                     }
                 }                
 
-                ListBoxEx _combo_Performance_Counter_Instances =  (this.performanceInstancePlaceHolder.TheControl as ListBoxEx);
+                ListBoxEx instanceList =  (this.performanceInstancePlaceHolder.TheControl as ListBoxEx);
                 Comparison<InstanceItem> comparison = (a, b) =>
                 {
                     return String.CompareOrdinal(a.DisplayMember, b.DisplayMember);
                 };
                 itemList.Sort(comparison);
-                _combo_Performance_Counter_Instances.SetDataSource(itemList, "ValueMember", "ValueMember");   
+                instanceList.SetDataSource(itemList, "ValueMember", "ValueMember");   
             }
             finally
             {
@@ -450,25 +450,25 @@ namespace landetro.NSM.WinForms.StandardUI
                 PerformanceCounter_CustomProperties model = (this.Helper.ObjectModel as PerformanceCounter_CustomProperties);
                 server2Disconnect = this.ConnectToFolder(model.ConfigurationComputer, model.ConfigurationUser, model.ConfigurationPassword);
 
-                ComboBox performanceObjectCB = (this.categoryPlaceHolder.TheControl as ComboBox);
-                ListBox performanceCounterCB = (this.counterPlaceHolder.TheControl as ListBox);
+                ComboBox categoryCombo = (this.categoryPlaceHolder.TheControl as ComboBox);
+                ListBox counterList = (this.counterPlaceHolder.TheControl as ListBox);
 
-                PerformanceCounterCategory selectedPOCategory = performanceObjectCB.SelectedItem as PerformanceCounterCategory;
-                PerformanceCounter selectedPCounter = performanceCounterCB.SelectedItem as PerformanceCounter;
+                PerformanceCounterCategory selectedCategory = categoryCombo.SelectedItem as PerformanceCounterCategory;
+                PerformanceCounter selectedCounter = counterList.SelectedItem as PerformanceCounter;
 
 
                 // With both selected the text is the category help, a blank line, then the counter
                 // help; with neither it is empty.
-                if (selectedPOCategory != null)
+                if (selectedCategory != null)
                 {
-                    descriptionText = selectedPOCategory.CategoryHelp;
+                    descriptionText = selectedCategory.CategoryHelp;
                     descriptionText += Environment.NewLine;
                     descriptionText += Environment.NewLine;
                 }
 
-                if (selectedPCounter != null)
+                if (selectedCounter != null)
                 {
-                    descriptionText += selectedPCounter.CounterHelp;
+                    descriptionText += selectedCounter.CounterHelp;
                 }
 
                 model.PerformanceCounterDescription = descriptionText;
