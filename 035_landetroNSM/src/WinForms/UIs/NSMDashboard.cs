@@ -147,9 +147,9 @@ namespace landetro.NSM.WinForms.UIs
             this.CreateAndAddColumn<DataGridViewTextBoxColumn>("ComputerName", "Computer".Translate());            
             this.CreateAndAddColumn<DataGridViewTextBoxColumn>("SucceedCount", "Succeed".Translate()).DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
             this.CreateAndAddColumn<DataGridViewTextBoxColumn>("FailedCount", "Failed".Translate()).DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-            var gevt = this.CreateAndAddColumn<DataGridViewTextBoxColumn>("GeneratedEvents", "Generated Events".Translate());
-            gevt.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-            gevt.Width = 120;
+            var generatedEventsColumn = this.CreateAndAddColumn<DataGridViewTextBoxColumn>("GeneratedEvents", "Generated Events".Translate());
+            generatedEventsColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            generatedEventsColumn.Width = 120;
             this.CreateAndAddColumn<DataGridViewTextBoxColumn>("Event_Date", "Date".Translate()).DefaultCellStyle.Format = "d";
             this.CreateAndAddColumn<DataGridViewTextBoxColumn>("CheckType", "Type".Translate()).Width = 800;
 
@@ -221,14 +221,14 @@ namespace landetro.NSM.WinForms.UIs
         {
             get
             {
-                List<selmcrmi.FilteringConfig.FilterLine> f = new List<FilterLine>();
+                List<selmcrmi.FilteringConfig.FilterLine> filterLines = new List<FilterLine>();
 
-                WFEx.AddFilterLine(this.osSpecificBoxComboBox, "os family", f, FieldOperator.FE);
-                WFEx.AddFilterLine(this.cbComputer, "monitored machine", f, FieldOperator.CT);
-                WFEx.AddFilterLine(this.checkNamesComboBox, "check name", f, FieldOperator.CT);
-                WFEx.AddFilterLine(this.checkTypesComboBox, "check type", f, FieldOperator.FE);
+                WFEx.AddFilterLine(this.osSpecificBoxComboBox, "os family", filterLines, FieldOperator.FE);
+                WFEx.AddFilterLine(this.cbComputer, "monitored machine", filterLines, FieldOperator.CT);
+                WFEx.AddFilterLine(this.checkNamesComboBox, "check name", filterLines, FieldOperator.CT);
+                WFEx.AddFilterLine(this.checkTypesComboBox, "check type", filterLines, FieldOperator.FE);
 
-                return f;
+                return filterLines;
             }
         }
 
@@ -683,11 +683,11 @@ namespace landetro.NSM.WinForms.UIs
 
             foreach (var item in ComputersManagerWrapper.GetAllComputers())
             {
-                var ite = item.Name;
-                var validator = currentValues.FirstOrDefault(c => c.ToString() == ite);
+                var computerName = item.Name;
+                var existing = currentValues.FirstOrDefault(c => c.ToString() == computerName);
 
-                if (validator == null)
-                    cbComputer.Items.Add(ite);
+                if (existing == null)
+                    cbComputer.Items.Add(computerName);
 
             }
             osSpecificBoxComboBox.Items.Add("Windows");
@@ -710,13 +710,13 @@ namespace landetro.NSM.WinForms.UIs
                         }
 
                         //add type
-                        Type t = item.CustomPropertiesObject.GetType();
+                        Type customPropertiesType = item.CustomPropertiesObject.GetType();
                         // A check whose custom properties type has no CTAttribute adds its name
                         // but no type entry.
-                        CTAttribute a = t.FindFirstAttribute<CTAttribute>(true);
-                        if (a != null)
+                        CTAttribute ctAttribute = customPropertiesType.FindFirstAttribute<CTAttribute>(true);
+                        if (ctAttribute != null)
                         {
-                            string typeDescription = a.Description;
+                            string typeDescription = ctAttribute.Description;
                             if (!types.Contains(typeDescription))
                             {
                                 types.Add(typeDescription);
@@ -763,15 +763,15 @@ namespace landetro.NSM.WinForms.UIs
         /// </summary>
         private T CreateAndAddColumn<T>(string columnName, string headerText) where T : DataGridViewColumn
         {
-            T c = Activator.CreateInstance(typeof(T)) as T;
-            c.HeaderText = headerText;
-            c.Name = columnName;
-            c.ReadOnly = true;
-            c.Resizable = DataGridViewTriState.True;
-            c.SortMode = DataGridViewColumnSortMode.Automatic;
+            T column = Activator.CreateInstance(typeof(T)) as T;
+            column.HeaderText = headerText;
+            column.Name = columnName;
+            column.ReadOnly = true;
+            column.Resizable = DataGridViewTriState.True;
+            column.SortMode = DataGridViewColumnSortMode.Automatic;
 
-            dataGridView.Columns.Add(c);
-            return c;
+            dataGridView.Columns.Add(column);
+            return column;
         }
 
         #endregion
