@@ -276,8 +276,8 @@ namespace landetro.NSM.WinForms.UIs
         {
             if (this.InvokeRequired)
             {
-                Action<bool> setvisiblevalue = TimerStartSync;
-                this.Invoke(setvisiblevalue, start);
+                Action<bool> timerStartSync = TimerStartSync;
+                this.Invoke(timerStartSync, start);
                 return;
             }
 
@@ -660,16 +660,16 @@ namespace landetro.NSM.WinForms.UIs
 
         void SetDateLabelSync()
         {
-            DateTime dt1 = DateTime.UtcNow;
-            var str = cbDate.Text;
+            DateTime date = DateTime.UtcNow;
+            var rangeText = cbDate.Text;
 
-            // For "Last 24 hours" the TryParse is short-circuited, so dt1 keeps UtcNow and the
+            // For "Last 24 hours" the TryParse is short-circuited, so date keeps UtcNow and the
             // label shows today's UTC date. A parsed specific date shows that date, and "Last 7
             // days" hides the label.
-            if (str.Equals("Last 24 hours".Translate()) || DateTime.TryParseExact(str, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out dt1))
+            if (rangeText.Equals("Last 24 hours".Translate()) || DateTime.TryParseExact(rangeText, "MM/dd/yy", CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
             {
                 lbDate.Visible = true;
-                lbDate.Text = dt1.ToString(FormatUtils.FormatDate);
+                lbDate.Text = date.ToString(FormatUtils.FormatDate);
                 return;
             }
             lbDate.Visible = false;
