@@ -213,12 +213,12 @@ namespace landetro.NSM.WinForms._MainPage
 
                 if (ListViewSelectedItems.Length == 1)
                 {
-                    var p = ListViewSelectedItems[0];
+                    var selectedItem = ListViewSelectedItems[0];
 
-                    if (p != null)
+                    if (selectedItem != null)
                     {
-                        singleTitle = p.GeneralPropeties.Name;
-                        singleDesc = p.GeneralPropeties.Description;
+                        singleTitle = selectedItem.GeneralPropeties.Name;
+                        singleDesc = selectedItem.GeneralPropeties.Description;
                     }
                 }
                 else
@@ -382,10 +382,10 @@ namespace landetro.NSM.WinForms._MainPage
                     // The wait cursor is reset in the finally block, so it is restored even if the
                     // command throws.
                     Cursor = Cursors.WaitCursor;
-                    var l = sender as ActionLinkLabel;
+                    var clickedLink = sender as ActionLinkLabel;
                     try
                     {
-                        var cmd = l.Tag as BindableCommand;
+                        var cmd = clickedLink.Tag as BindableCommand;
                         if (cmd == null)
                             return;
 
@@ -407,15 +407,15 @@ namespace landetro.NSM.WinForms._MainPage
                 link.TextAlign = ContentAlignment.MiddleLeft;
                 link.Padding = new Padding(12, 0, 0, 0);
 
-                var cmdd = Commands[id];
-                link.Tag = cmdd;
+                var command = Commands[id];
+                link.Tag = command;
 
                 // Enabled and Text follow the command's IsEnable and Caption through its binding
                 // source, so changing the command updates the link.
                 // The link only shows the command's state (Mono's modal dialogs switch the
                 // window's links off and on, which must not reach the command).
-                link.DataBindings.Add("Enabled", cmdd.CommandBindingSource, Ex.N(() => cmdd.IsEnable), false, DataSourceUpdateMode.Never);
-                link.DataBindings.Add("Text", cmdd.CommandBindingSource, Ex.N(() => cmdd.Caption), false, DataSourceUpdateMode.OnPropertyChanged);
+                link.DataBindings.Add("Enabled", command.CommandBindingSource, Ex.N(() => command.IsEnable), false, DataSourceUpdateMode.Never);
+                link.DataBindings.Add("Text", command.CommandBindingSource, Ex.N(() => command.Caption), false, DataSourceUpdateMode.OnPropertyChanged);
 
             }
             catch (Exception ex)
