@@ -427,8 +427,7 @@ namespace landetro.NSM.WinForms._MainPage
         }
         private ActionLinkLabel GetBlankLink()
         {
-            var link = new ActionLinkLabel { Height = 11, AutoSize = false, Dock = DockStyle.Top };
-            return link;
+            return new ActionLinkLabel { Height = 11, AutoSize = false, Dock = DockStyle.Top };
         }
         private ActionLinkLabel GetSimpleLink(string caption, Action action)
         {
