@@ -152,8 +152,8 @@ namespace landetro.NSM.WinForms._MainPage
 			}
 			// Declared as null first so the lambda can call itself. It returns true at the first
 			// node whose Id matches, which stops every outer loop.
-			Func<TNode, FolderAllProperties, bool> action = null;
-			action = (TNode node, FolderAllProperties model) =>
+			Func<TNode, FolderAllProperties, bool> updateNode = null;
+			updateNode = (TNode node, FolderAllProperties model) =>
 			{
 				var id = model.Id;
 				if (node.Id == id)
@@ -163,7 +163,7 @@ namespace landetro.NSM.WinForms._MainPage
 				}
 				foreach (TNode child in node.Nodes)
 				{
-					if (action(child, model))
+					if (updateNode(child, model))
 					{
 						return true;
 					}
@@ -173,7 +173,7 @@ namespace landetro.NSM.WinForms._MainPage
 			// Every node is added as a TNode, so the cast in this foreach holds.
 			foreach (TNode root in tree.Nodes)
 			{
-				if (action(root, folder))
+				if (updateNode(root, folder))
 				{
 					break;
 				}
@@ -305,7 +305,7 @@ namespace landetro.NSM.WinForms._MainPage
 				{
 					try
 					{
-						TreeNodeCollection root = arg.Item1;
+						TreeNodeCollection parentNodes = arg.Item1;
 						var folder = arg.Item2 as FolderAllProperties;
 						if (folder == null)
 						{
@@ -318,7 +318,7 @@ namespace landetro.NSM.WinForms._MainPage
 							return;
 						}
 						TNode node = new TNode(folder);
-						root.Add(node);
+						parentNodes.Add(node);
 						foreach (AllProperties child in folder.Children)
 						{
 							var next = new Tuple<TreeNodeCollection, AllProperties>(node.Nodes, child);
@@ -434,10 +434,10 @@ namespace landetro.NSM.WinForms._MainPage
 				{
 					return node;
 				}
-				var option = Find(node.Nodes, id);
-				if (option != null)
+				var found = Find(node.Nodes, id);
+				if (found != null)
 				{
-					return option;
+					return found;
 				}
 			}
 			return null;
@@ -451,10 +451,10 @@ namespace landetro.NSM.WinForms._MainPage
 				{
 					return node;
 				}
-				var option = Find(node.Nodes, id);
-				if (option != null)
+				var found = Find(node.Nodes, id);
+				if (found != null)
 				{
-					return option;
+					return found;
 				}
 			}
 			return null;
