@@ -96,13 +96,13 @@ namespace landetro.NSM.WinForms.Controls
 
             BindingFlags bf = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
-            Type t = this.Owner.GetType();
-            PropertyInfo pi = t.GetProperty(this.ModelPropertyName, bf);
-            if (pi == null)
+            Type ownerType = this.Owner.GetType();
+            PropertyInfo propertyInfo = ownerType.GetProperty(this.ModelPropertyName, bf);
+            if (propertyInfo == null)
             { 
                 return null; 
             }
-            return pi.GetValue(this.Owner, null);
+            return propertyInfo.GetValue(this.Owner, null);
         }
 
         private void SetOwnerValue(object value)
@@ -118,35 +118,35 @@ namespace landetro.NSM.WinForms.Controls
                 return; 
             }
 
-            object _value = this.GetOwnerValue();
-            string _value_string = string.Empty;
-            if (_value != null)
+            object ownerValue = this.GetOwnerValue();
+            string ownerValueString = string.Empty;
+            if (ownerValue != null)
             {
-                _value_string = _value.ToString();
+                ownerValueString = ownerValue.ToString();
             }
-            string value_string = string.Empty;
+            string valueString = string.Empty;
             if (value != null)
             {
-                value_string = value.ToString();
+                valueString = value.ToString();
             }
 
             // Values are compared as strings, with null treated as "". So 5 and "5" count as
             // equal, and null and "" count as equal; an equal value is not written, which avoids a
             // redundant PropertyChanged.
-            if (value_string == _value_string)
+            if (valueString == ownerValueString)
             { 
                 return; 
             }
 
             BindingFlags bf = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
-            Type t = this.Owner.GetType();
-            PropertyInfo pi = t.GetProperty(this.ModelPropertyName, bf);
-            if (pi == null) 
+            Type ownerType = this.Owner.GetType();
+            PropertyInfo propertyInfo = ownerType.GetProperty(this.ModelPropertyName, bf);
+            if (propertyInfo == null) 
             { 
                 return; 
             }
-            pi.SetValue(this.Owner, value, null);
+            propertyInfo.SetValue(this.Owner, value, null);
         }
 
         public void SetControlValue(object value)
@@ -155,57 +155,57 @@ namespace landetro.NSM.WinForms.Controls
             // and blocks until it is done.
             if (this.InvokeRequired)
             { 
-                Action<object> a = SetControlValue;
-                this.Invoke(a, value); 
+                Action<object> setControlValue = SetControlValue;
+                this.Invoke(setControlValue, value); 
                 return; 
             }
 
-            IList _dataSource = this.DataSource as IList;
-            if (_dataSource == null)
+            IList dataSource = this.DataSource as IList;
+            if (dataSource == null)
             {
                 this.SelectedIndex = this.Items.Count > 0 ? 0 : -1;
                 return;
             }
 
-            string value_string = string.Empty;
+            string valueString = string.Empty;
             if (value != null)
             {
-                value_string = value.ToString();
+                valueString = value.ToString();
             }
 
-            object _control_value = this.GetControlValue();
-            string _control_value_string = string.Empty;
-            if (_control_value != null)
+            object controlValue = this.GetControlValue();
+            string controlValueString = string.Empty;
+            if (controlValue != null)
             {
-                _control_value_string = _control_value.ToString();
+                controlValueString = controlValue.ToString();
             }
-            if (_control_value_string == value_string)
+            if (controlValueString == valueString)
             {
                 return;
             }
 
             string valueMember = this.ValueMember;
             BindingFlags bf = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-            PropertyInfo pi = null;
-            for (int i=0;i<_dataSource.Count;i++) 
+            PropertyInfo propertyInfo = null;
+            for (int i=0;i<dataSource.Count;i++) 
             { 
-                object obj = _dataSource[i];
+                object item = dataSource[i];
 
                 // The property is looked up on the first item's type and reused, so all items must
                 // share that type.
-                if (pi == null)
+                if (propertyInfo == null)
                 {
-                    pi = obj.GetType().GetProperty(valueMember, bf);
+                    propertyInfo = item.GetType().GetProperty(valueMember, bf);
                 }
-                object v = pi.GetValue(obj, null);
+                object itemValue = propertyInfo.GetValue(item, null);
 
-                string v_string = string.Empty;
-                if (v != null)
+                string itemValueString = string.Empty;
+                if (itemValue != null)
                 {
-                    v_string = v.ToString();
+                    itemValueString = itemValue.ToString();
                 }
 
-                if (v_string == value_string)
+                if (itemValueString == valueString)
                 {
                     this.SelectedIndex = i;
                     return;
@@ -225,34 +225,34 @@ namespace landetro.NSM.WinForms.Controls
         private static void SetComboValue(ComboBox control, string value)
         {
             string valueMember = control.ValueMember;
-            IList _dataSource = control.DataSource as IList;
-            if (_dataSource == null || _dataSource.Count == 0)
+            IList dataSource = control.DataSource as IList;
+            if (dataSource == null || dataSource.Count == 0)
             {
                 control.SelectedItem = null;
                 control.SelectedValue = string.Empty;
                 return;
             }
             BindingFlags bf = BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
-            PropertyInfo pi = null;
-            foreach (object obj in _dataSource)
+            PropertyInfo propertyInfo = null;
+            foreach (object item in dataSource)
             {
-                if (pi == null)
+                if (propertyInfo == null)
                 {
-                    pi = obj.GetType().GetProperty(valueMember, bf);
+                    propertyInfo = item.GetType().GetProperty(valueMember, bf);
                 }
-                string v = string.Empty;
-                object value_v = pi.GetValue(obj, null);
-                if (value_v != null)
+                string itemValueString = string.Empty;
+                object itemValue = propertyInfo.GetValue(item, null);
+                if (itemValue != null)
                 {
-                    v = value_v.ToString();
+                    itemValueString = itemValue.ToString();
                 }
-                if (v == value)
+                if (itemValueString == value)
                 {
-                    control.SelectedItem = obj;
+                    control.SelectedItem = item;
                     return;
                 }
             }
-            control.SelectedItem = _dataSource[0];
+            control.SelectedItem = dataSource[0];
         }
     }
 }
