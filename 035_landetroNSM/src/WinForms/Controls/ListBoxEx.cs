@@ -60,7 +60,7 @@ namespace landetro.NSM.WinForms.Controls
         /// </summary>
         public void SetDataSource(System.Collections.IList dataSource, string valueMember, string displayMamber)
         {
-            this.SelectedIndexChanged -= ComboBoxEx_SelectedIndexChanged;
+            this.SelectedIndexChanged -= ListBoxEx_SelectedIndexChanged;
 
             if (this.ValueMember != valueMember || this.DisplayMember != displayMamber)
             {
@@ -73,7 +73,7 @@ namespace landetro.NSM.WinForms.Controls
 
             this.DataSource = dataSource;
             SetControlValue(GetOwnerValue());
-            this.SelectedIndexChanged += ComboBoxEx_SelectedIndexChanged;
+            this.SelectedIndexChanged += ListBoxEx_SelectedIndexChanged;
         }
 
         /// <summary>
@@ -81,16 +81,16 @@ namespace landetro.NSM.WinForms.Controls
         /// SetControlValue and SelectedIndex. The finally block re-attaches even if the setter
         /// throws.
         /// </summary>
-        private void ComboBoxEx_SelectedIndexChanged(object sender, EventArgs e)
+        private void ListBoxEx_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
             {
-                this.SelectedIndexChanged -= ComboBoxEx_SelectedIndexChanged;
+                this.SelectedIndexChanged -= ListBoxEx_SelectedIndexChanged;
                 SetOwnerValue(SelectedValue);
             }
             finally
             {
-                this.SelectedIndexChanged += ComboBoxEx_SelectedIndexChanged;
+                this.SelectedIndexChanged += ListBoxEx_SelectedIndexChanged;
             }
         }
 
