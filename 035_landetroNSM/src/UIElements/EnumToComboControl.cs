@@ -69,10 +69,10 @@ namespace landetro.NSM.UIElements
             // other type throws here.
             int val = (int)prop.GetValue(Owner, null);
 
-            SetOwnerValue(val);
+            ShowValue(val);
         }
 
-        private void SetOwnerValue(int newValue)
+        private void ShowValue(int newValue)
         {
             // First throws when no item carries the value, so the owner must never hold a number
             // outside the listed enum items, the initial -1 included.
@@ -137,7 +137,7 @@ namespace landetro.NSM.UIElements
                 if (_enumValue == value)
                     return;
                 _enumValue = value;
-                SetOwnerValue(value);
+                ShowValue(value);
             }
         }
 

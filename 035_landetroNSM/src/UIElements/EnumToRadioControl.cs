@@ -56,7 +56,7 @@ namespace landetro.NSM.UIElements
                 rb.Height = 20;
                 rb.AutoEllipsis = false;
                 rb.AutoCheck = true;
-                // The enum value is kept in Tag; the handlers and SetOwnerValue read it back with
+                // The enum value is kept in Tag; the handlers and ShowValue read it back with
                 // a hard int cast.
                 rb.Tag = item.Value;
 
@@ -146,11 +146,11 @@ namespace landetro.NSM.UIElements
             {
                 if (_enumValue == value) return;
                 _enumValue = value;
-                SetOwnerValue(value);
+                ShowValue(value);
             }
         }
 
-        private void SetOwnerValue(int newValue)
+        private void ShowValue(int newValue)
         {
             foreach (var ctrl in EnumRadioButtons())
             {
