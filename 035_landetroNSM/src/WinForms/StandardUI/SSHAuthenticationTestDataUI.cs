@@ -226,15 +226,15 @@ namespace landetro.NSM.WinForms.StandardUI
                 var helper = Helper as h.SSHAuthenticationTestDataUIHelper;
                 var model = helper.ObjectModel as CustomCheckPropeties;
 
-                OpenFileDialog d = new OpenFileDialog();
-                d.Title = Ex.Translate("Select private key file");
+                OpenFileDialog fileDialog = new OpenFileDialog();
+                fileDialog.Title = Ex.Translate("Select private key file");
                 // The dialog opens on the key path already set.
-                d.FileName = model.PrivateKey;
+                fileDialog.FileName = model.PrivateKey;
 
                 // On cancel the model's key path is left unchanged.
-                if (d.ShowDialog(this) != System.Windows.Forms.DialogResult.OK) return;
+                if (fileDialog.ShowDialog(this) != System.Windows.Forms.DialogResult.OK) return;
 
-                model.PrivateKey = d.FileName;
+                model.PrivateKey = fileDialog.FileName;
             }
             finally
             {
@@ -244,7 +244,7 @@ namespace landetro.NSM.WinForms.StandardUI
 
         private void testButton_Click(object sender, EventArgs e)
         {
-            MessageBoxIcon m = MessageBoxIcon.Asterisk;
+            MessageBoxIcon icon = MessageBoxIcon.Asterisk;
             var helper = Helper as h.SSHAuthenticationTestDataUIHelper;
             var model = helper.ObjectModel as CustomCheckPropeties;
 
@@ -264,9 +264,9 @@ namespace landetro.NSM.WinForms.StandardUI
             {
                 // The failure is reported with the exception message; the finally block restores
                 // the cursor either way.
-                string s = Ex.Translate("An error occured: ") + Environment.NewLine + ex.Message;
-                m = MessageBoxIcon.Hand;
-                MsgBox.Show(s, MessageBoxButtons.OK, m);
+                string message = Ex.Translate("An error occured: ") + Environment.NewLine + ex.Message;
+                icon = MessageBoxIcon.Hand;
+                MsgBox.Show(message, MessageBoxButtons.OK, icon);
             }
             finally
             {
