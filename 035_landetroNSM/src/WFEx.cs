@@ -50,19 +50,19 @@ namespace landetro.NSM
         /// </summary>
         public static T Cast<T>(this SqlCeDataReader reader, String name)
         {
-            Object obj = reader[name];
-            if(obj == null || obj == DBNull.Value)
+            Object value = reader[name];
+            if(value == null || value == DBNull.Value)
             {
                 if (typeof(T) == typeof(String))
                 {
-                    obj = String.Empty;
+                    value = String.Empty;
                 }
                 else
                 {
-                    obj = default(T);
+                    value = default(T);
                 }
             }
-            return (T)obj;
+            return (T)value;
         }
 
         /// <summary>
@@ -703,10 +703,10 @@ namespace landetro.NSM
         public static selmcrmi.FilteringConfig.FilterLine AddFilterLine(this PresentationControls.CheckBoxComboBox combo, string fieldName, List<selmcrmi.FilteringConfig.FilterLine> toList, 
             selmcrmi.FilteringConfig.FieldOperator fieldOperator = selmcrmi.FilteringConfig.FieldOperator.EqualTo)
         {
-            selmcrmi.FilteringConfig.FilterLine tnl = new selmcrmi.FilteringConfig.FilterLine();
-            if (tnl.ListValue == null)
+            selmcrmi.FilteringConfig.FilterLine filterLine = new selmcrmi.FilteringConfig.FilterLine();
+            if (filterLine.ListValue == null)
             {
-                tnl.ListValue = new List<String>();
+                filterLine.ListValue = new List<String>();
             }
             // Index 0 is skipped, so the first check box item never contributes a value; only
             // items from index 1 on are read.
@@ -715,34 +715,34 @@ namespace landetro.NSM
                 PresentationControls.CheckBoxComboBoxItem checkComboItem = combo.CheckBoxItems[j];
                 if (checkComboItem.Checked)
                 {
-                    tnl.ListValue.Add(checkComboItem.Text);
+                    filterLine.ListValue.Add(checkComboItem.Text);
                 }
             }
             // With nothing checked the line is returned without a field name and is not added to
             // toList, so callers can treat it as "no filter".
-            if (tnl.ListValue.Count == 0) { return tnl; }
+            if (filterLine.ListValue.Count == 0) { return filterLine; }
 
 
-            tnl.FieldName = fieldName;
-            tnl.OpenedBracketsCount = 1;
-            tnl.ClosedBracketsCount = 1;
-            tnl.LineLinkOperator = selmcrmi.FilteringConfig.LineLinkOperator.And;
+            filterLine.FieldName = fieldName;
+            filterLine.OpenedBracketsCount = 1;
+            filterLine.ClosedBracketsCount = 1;
+            filterLine.LineLinkOperator = selmcrmi.FilteringConfig.LineLinkOperator.And;
             // One checked value becomes a single comparison with the requested operator; two or
             // more become an In test over ListValue. For example checking "Up" alone with Like
             // gives StringValue "Up*", while checking "Up" and "Down" gives In with both values.
-            if (tnl.ListValue.Count == 1)
+            if (filterLine.ListValue.Count == 1)
             {
-                tnl.FieldOperator = fieldOperator;
-                tnl.StringValue = tnl.ListValue[0];
-                if (tnl.FieldOperator == selmcrmi.FilteringConfig.FieldOperator.Like)
-                    tnl.StringValue = tnl.StringValue + "*";
+                filterLine.FieldOperator = fieldOperator;
+                filterLine.StringValue = filterLine.ListValue[0];
+                if (filterLine.FieldOperator == selmcrmi.FilteringConfig.FieldOperator.Like)
+                    filterLine.StringValue = filterLine.StringValue + "*";
             }
             else
             {
-                tnl.FieldOperator = selmcrmi.FilteringConfig.FieldOperator.In;
+                filterLine.FieldOperator = selmcrmi.FilteringConfig.FieldOperator.In;
             }
-            toList.Add(tnl);
-            return tnl;
+            toList.Add(filterLine);
+            return filterLine;
         }
         #endregion PresentationControls.CheckBoxComboBox
 
