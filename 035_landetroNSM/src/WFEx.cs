@@ -408,8 +408,7 @@ namespace landetro.NSM
 			// model is read through uiHelper afterwards.
 			using(OKCancelForm frm = new OKCancelForm(uiHelper, uiControl, new System.Drawing.Size(fixedWidth, fixedHeight)))
 			{
-				DialogResult result = frm.ShowDialog(owner);
-				return result;
+				return frm.ShowDialog(owner);
 			}
 		}
 		
@@ -421,8 +420,7 @@ namespace landetro.NSM
 
 			using(OKCancelForm frm = new OKCancelForm(uiHelper, uiControl, icon, tabPageCaption, new System.Drawing.Size(fixedWidth, fixedHeight), formText))
 			{
-				DialogResult result = frm.ShowDialog();
-				return result;
+				return frm.ShowDialog();
 			}
 		}
 
@@ -475,8 +473,7 @@ namespace landetro.NSM
 					continue;
 				// The helper type must have a constructor accepting the instance, otherwise
 				// CreateInstance throws.
-				object helperObj = Activator.CreateInstance(helperType, instance);
-				return helperObj as UIHelper;
+				return Activator.CreateInstance(helperType, instance) as UIHelper;
 			}
             // Fallback used only when no dedicated helper type matched.
             if (typeof(ICheckAllProperties).IsAssignableFrom(type))
