@@ -99,9 +99,9 @@ namespace landetro.NSM.WinForms.Controls
         /// </summary>
         private static string Errors(IExDataErrorInfo part)
         {
-            string text = part.Error;
-            if (!string.IsNullOrWhiteSpace(text))
-                return text.Trim();
+            string error = part.Error;
+            if (!string.IsNullOrWhiteSpace(error))
+                return error.Trim();
             return string.Join(Environment.NewLine, part.GetType().GetProperties()
                 .Where(p => p.GetIndexParameters().Length == 0)
                 .Select(p => part[p.Name]).Where(t => !string.IsNullOrEmpty(t)).ToArray());
