@@ -21,11 +21,11 @@ namespace landetro.NSM.WinForms.Helpers {
 			{
 				// Inheriting is disabled for items that sit directly under PropertiesRoot, since
 				// they have no parent to inherit from.
-				var itemAsChild = ( (landetro.NSM.Interfaces.IChild)model ).Parent as AllProperties;
+				var parent = ( (landetro.NSM.Interfaces.IChild)model ).Parent as AllProperties;
 
-				// Throws if the parent is not AllProperties, because itemAsChild would be null.
-				var p = PropertiesRoot.Instance.Children.FirstOrDefault( x => x.Id == itemAsChild.Id );
-				ctrl.Enabled = ( p== null );
+				// Throws if the parent is not AllProperties, because parent would be null.
+				var rootChild = PropertiesRoot.Instance.Children.FirstOrDefault( x => x.Id == parent.Id );
+				ctrl.Enabled = ( rootChild== null );
 			}
 			// Each count box is enabled only when its matching RunEvery mode is selected.
 			if ( Ex.OR( name, () => model.RunEveryMinutes ) )
