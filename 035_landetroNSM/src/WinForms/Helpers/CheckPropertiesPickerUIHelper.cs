@@ -111,10 +111,10 @@ namespace landetro.NSM.WinForms.Helpers {
 			public void SortAsc() {
 				Comparison<PickerBaseItem> compare = ( a, b ) => String.Compare( a.Name, b.Name );
 				Children.Sort( compare );
-				foreach ( var p in Children ) {
-					var c = p as CategoryItem;
-					if ( c != null )
-						c.SortAsc();
+				foreach ( var child in Children ) {
+					var childCategory = child as CategoryItem;
+					if ( childCategory != null )
+						childCategory.SortAsc();
 				}
 			}
 		}
@@ -135,15 +135,15 @@ namespace landetro.NSM.WinForms.Helpers {
 
 			private void Init( Type type ) {
 				CheckType = type;
-				var cptype = type.BaseType.GetGenericArguments()[0];
+				var customPropertiesType = type.BaseType.GetGenericArguments()[0];
 				var name = type.Name;
 				var description = String.Empty;
-				var attr = cptype.FindFirstAttribute<CTAttribute>( true );
-				if ( attr != null )
-					name = attr.GetDescription( cptype );
-				var cattr = cptype.FindFirstAttribute<CDAttribute>( true );
-				if ( cattr != null )
-					description = cattr.GetDescription( cptype );
+				var ctAttribute = customPropertiesType.FindFirstAttribute<CTAttribute>( true );
+				if ( ctAttribute != null )
+					name = ctAttribute.GetDescription( customPropertiesType );
+				var cdAttribute = customPropertiesType.FindFirstAttribute<CDAttribute>( true );
+				if ( cdAttribute != null )
+					description = cdAttribute.GetDescription( customPropertiesType );
 				Name = name;
 				Description = description;
 			}
@@ -232,12 +232,12 @@ namespace landetro.NSM.WinForms.Helpers {
 			if ( checkTypeItem != null ) {
 				return checkTypeItem.Name.ToLowerInvariant().Contains( filter.ToLowerInvariant() );
 			}
-			var ctgryItem = item as CategoryItem;
-			if ( ctgryItem != null ) {
-				var show = ctgryItem.Name.ToLowerInvariant().Contains( filter.ToLowerInvariant() );
+			var categoryItem = item as CategoryItem;
+			if ( categoryItem != null ) {
+				var show = categoryItem.Name.ToLowerInvariant().Contains( filter.ToLowerInvariant() );
 				if ( show )
 					return true;
-				foreach ( var child in ctgryItem.Children ) {
+				foreach ( var child in categoryItem.Children ) {
 					show = CanShow( child, filter );
 					if ( show )
 						return true;
