@@ -85,20 +85,20 @@ namespace landetro.NSM.WinForms.StandardUI
         {
             base.Bind( uiHelper );
             var model = Helper.ObjectModel as ActionEvents;
-            var uihel = uiHelper as ActionEventsUIHelper;
+            var actionEventsHelper = uiHelper as ActionEventsUIHelper;
 
-            WFEx.MapControl( uiHelper, triggerTypeEnumToComboControl, typeof( GenerateTriggerTypes ), ( Expression<Func<object>> )( () => ( object )uihel.Model.GenerateTriggerType ) );
-            WFEx.MapControl<CheckBox>(uiHelper, generateAuditEventsCheckBox, (Expression<Func<object>>)(() => (object)uihel.Model.GenerateAuditEventAfterRecoverState));
-            WFEx.MapControl<TextBox>(uiHelper, everyMinutesTextBox, (Expression<Func<object>>)(() => (object)uihel.Model.RunEveryMinutes)).TextAlign = HorizontalAlignment.Right;
-            WFEx.MapControl<TextBox>(uiHelper, everyMessagesTextBox, (Expression<Func<object>>)(() => (object)uihel.Model.RunEveryMessages)).TextAlign = HorizontalAlignment.Right;
-            WFEx.MapControl(uiHelper, failedSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)uihel.Model.FailedSeverity));
-            WFEx.MapControl(uiHelper, successSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)uihel.Model.SuccessSeverity));
-            WFEx.MapControl(uiHelper, WhenCheckFailsRunEveryEToR, typeof(ActionEventsRunEvery), (Expression<Func<object>>)(() => (object)uihel.Model.RunEvery));
+            WFEx.MapControl( uiHelper, triggerTypeEnumToComboControl, typeof( GenerateTriggerTypes ), ( Expression<Func<object>> )( () => ( object )actionEventsHelper.Model.GenerateTriggerType ) );
+            WFEx.MapControl<CheckBox>(uiHelper, generateAuditEventsCheckBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.GenerateAuditEventAfterRecoverState));
+            WFEx.MapControl<TextBox>(uiHelper, everyMinutesTextBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEveryMinutes)).TextAlign = HorizontalAlignment.Right;
+            WFEx.MapControl<TextBox>(uiHelper, everyMessagesTextBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEveryMessages)).TextAlign = HorizontalAlignment.Right;
+            WFEx.MapControl(uiHelper, failedSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.FailedSeverity));
+            WFEx.MapControl(uiHelper, successSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.SuccessSeverity));
+            WFEx.MapControl(uiHelper, WhenCheckFailsRunEveryEToR, typeof(ActionEventsRunEvery), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEvery));
             var showInheritButton = true;
-            var ff = ((IChild)model).Parent as FolderAllProperties;
-            if (ff != null)
+            var parentFolder = ((IChild)model).Parent as FolderAllProperties;
+            if (parentFolder != null)
             {
-                showInheritButton = (!ff.IsRootFolder);
+                showInheritButton = (!parentFolder.IsRootFolder);
             }
             // A root folder has no parent to inherit from, so the flag is cleared in the model
             // itself and the inherit row is hidden. A parent that is not a FolderAllProperties
