@@ -87,13 +87,13 @@ namespace landetro.NSM.WinForms.StandardUI
             var model = Helper.ObjectModel as ActionEvents;
             var actionEventsHelper = uiHelper as ActionEventsUIHelper;
 
-            WFEx.MapControl( uiHelper, triggerTypeEnumToComboControl, typeof( GenerateTriggerTypes ), ( Expression<Func<object>> )( () => ( object )actionEventsHelper.Model.GenerateTriggerType ) );
-            WFEx.MapControl<CheckBox>(uiHelper, generateAuditEventsCheckBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.GenerateAuditEventAfterRecoverState));
-            WFEx.MapControl<TextBox>(uiHelper, everyMinutesTextBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEveryMinutes)).TextAlign = HorizontalAlignment.Right;
-            WFEx.MapControl<TextBox>(uiHelper, everyMessagesTextBox, (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEveryMessages)).TextAlign = HorizontalAlignment.Right;
-            WFEx.MapControl(uiHelper, failedSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.FailedSeverity));
-            WFEx.MapControl(uiHelper, successSeverityCombo, typeof(Severity), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.SuccessSeverity));
-            WFEx.MapControl(uiHelper, WhenCheckFailsRunEveryEToR, typeof(ActionEventsRunEvery), (Expression<Func<object>>)(() => (object)actionEventsHelper.Model.RunEvery));
+            WFEx.MapControl( uiHelper, triggerTypeEnumToComboControl, typeof( GenerateTriggerTypes ), () => ( object )actionEventsHelper.Model.GenerateTriggerType );
+            WFEx.MapControl<CheckBox>(uiHelper, generateAuditEventsCheckBox, () => (object)actionEventsHelper.Model.GenerateAuditEventAfterRecoverState);
+            WFEx.MapControl<TextBox>(uiHelper, everyMinutesTextBox, () => (object)actionEventsHelper.Model.RunEveryMinutes).TextAlign = HorizontalAlignment.Right;
+            WFEx.MapControl<TextBox>(uiHelper, everyMessagesTextBox, () => (object)actionEventsHelper.Model.RunEveryMessages).TextAlign = HorizontalAlignment.Right;
+            WFEx.MapControl(uiHelper, failedSeverityCombo, typeof(Severity), () => (object)actionEventsHelper.Model.FailedSeverity);
+            WFEx.MapControl(uiHelper, successSeverityCombo, typeof(Severity), () => (object)actionEventsHelper.Model.SuccessSeverity);
+            WFEx.MapControl(uiHelper, WhenCheckFailsRunEveryEToR, typeof(ActionEventsRunEvery), () => (object)actionEventsHelper.Model.RunEvery);
             var showInheritButton = true;
             var parentFolder = ((IChild)model).Parent as FolderAllProperties;
             if (parentFolder != null)
@@ -108,7 +108,7 @@ namespace landetro.NSM.WinForms.StandardUI
                     model.InheritFromParent = false;
             inheritCheckBox.Enabled = true ;
             inheritPanel.Visible = showInheritButton ;               
-            WFEx.BindChecked( inheritCheckBox, (Expression<Func<object>>)(() => (object)model.InheritFromParent), uiHelper.ModelBindingSource);
+            WFEx.BindChecked( inheritCheckBox, () => (object)model.InheritFromParent, uiHelper.ModelBindingSource);
 
             ((INotifyPropertyChanged)model).PropertyChanged += ActionEventsUI_PropertyChanged;
             // This sets the initial state. After this, ActionEventsUI_PropertyChanged keeps
