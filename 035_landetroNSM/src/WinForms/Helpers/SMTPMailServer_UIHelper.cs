@@ -98,13 +98,13 @@ namespace landetro.NSM.WinForms.Helpers
 
 			// The snapshot has to be taken before the form opens, because the editor changes the
 			// same recipient object in place.
-			object o = (m.SMTPEMailRecipient as IPersistentState).SaveState();
-			UIHelper uih = m.SMTPEMailRecipient.GetUIHelper();
+			object savedState = (m.SMTPEMailRecipient as IPersistentState).SaveState();
+			UIHelper recipientHelper = m.SMTPEMailRecipient.GetUIHelper();
 
-			if ( System.Windows.Forms.DialogResult.OK ==    uih.ShowTabForm(Ex.Translate("General"), 416, 436))
+			if ( System.Windows.Forms.DialogResult.OK ==    recipientHelper.ShowTabForm(Ex.Translate("General"), 416, 436))
 				return;
 
-			(m.SMTPEMailRecipient as IPersistentState).RestoreState(o);
+			(m.SMTPEMailRecipient as IPersistentState).RestoreState(savedState);
 
 		}
 
