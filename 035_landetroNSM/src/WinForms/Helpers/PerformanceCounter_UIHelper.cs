@@ -81,9 +81,9 @@ namespace landetro.NSM.WinForms.Helpers
             // The dialog edits a copy made by a serialize and deserialize round trip, so
             // cancelling leaves the live model untouched.
             byte[] data = Ex.BinSerialize(this.Model);
-            var m_data = Ex.BinDeserialize<PerformanceCounter_CustomProperties>(data);
+            var editedCopy = Ex.BinDeserialize<PerformanceCounter_CustomProperties>(data);
 
-            var ui = new PerformanceCounterSelection_UIHelper(m_data);
+            var ui = new PerformanceCounterSelection_UIHelper(editedCopy);
 
             GetUI().UniversalControl.ShowWaitCursor();
 
@@ -92,10 +92,10 @@ namespace landetro.NSM.WinForms.Helpers
                 // The copy is written back only when the dialog returns OK.
                 if (System.Windows.Forms.DialogResult.OK == WFEx.ShowTabForm(ui, Ex.Translate("Performance counter selection"), 416, 436, null))
                 {
-                    Model.CopyData(m_data);
+                    Model.CopyData(editedCopy);
                     // The password is assigned separately after CopyData, so the value chosen in
                     // the dialog is kept on the model.
-                    this.Model.ConfigurationPassword = m_data.ConfigurationPassword;
+                    this.Model.ConfigurationPassword = editedCopy.ConfigurationPassword;
                 }
             }
             finally
