@@ -91,8 +91,8 @@ public class BaseUI : UserControl, IUI, INotifyPropertyChanged
 	}
 
 	private void SetReadOnly(){
-		Authentication.Rights ur = _MainPage.MonitoringMainPageNew.UserRight;
-        bool updateRight = ( ur & Authentication.Rights.Update ) == Authentication.Rights.Update;
+		Authentication.Rights userRight = _MainPage.MonitoringMainPageNew.UserRight;
+        bool updateRight = ( userRight & Authentication.Rights.Update ) == Authentication.Rights.Update;
 
         // Users holding the Update right keep every field editable; only users without it get the
         // controls below disabled.
