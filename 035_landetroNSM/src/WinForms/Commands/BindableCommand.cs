@@ -160,9 +160,9 @@ namespace landetro.NSM.WinForms.Commands
             }
             else
             {
-                var action2 = ExecuteAction as Action<object>;
-                if (action2 != null)
-                    action2(args);
+                var actionWithArgs = ExecuteAction as Action<object>;
+                if (actionWithArgs != null)
+                    actionWithArgs(args);
             }
         }
         [Bindable(BindableSupport.Yes)]
