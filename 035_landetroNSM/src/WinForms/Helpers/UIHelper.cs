@@ -307,8 +307,8 @@ namespace landetro.NSM.WinForms.Helpers
                     try
                     {
                         var args = new PropertyChangedEventArgs(name);
-                        var hand = invocation as PropertyChangedEventHandler;
-                        hand(this, args);
+                        var handler = invocation as PropertyChangedEventHandler;
+                        handler(this, args);
                     }
                     catch (Exception ex)
                     {
