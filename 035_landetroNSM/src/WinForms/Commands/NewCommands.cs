@@ -94,15 +94,15 @@ namespace landetro.NSM.WinForms.Commands
                 // args is dereferenced on the next line before any null check. Callers must pass a
                 // MainPageCommandArgs, and the later args != null test does not protect this line.
                 var args = a as MainPageCommandArgs;
-                var tv = args.Tag as System.Windows.Forms.TreeView;
+                var treeView = args.Tag as System.Windows.Forms.TreeView;
                 bool success = false;
                 try
                 {
                     // An early return here still runs the finally block, so the callback fires
                     // with success false.
-                    if (tv == null)
+                    if (treeView == null)
                         return;
-                    tv.ExpandAll();
+                    treeView.ExpandAll();
                     success = true;
                 }
                 finally
@@ -119,13 +119,13 @@ namespace landetro.NSM.WinForms.Commands
             action = (a) =>
             {
                 var args = a as MainPageCommandArgs;
-                var tv = args.Tag as System.Windows.Forms.TreeView;
+                var treeView = args.Tag as System.Windows.Forms.TreeView;
                 bool success = false;
                 try
                 {
-                    if (tv == null)
+                    if (treeView == null)
                         return;
-                    tv.CollapseAll();
+                    treeView.CollapseAll();
                     success = true;
                 }
                 finally
@@ -213,7 +213,7 @@ namespace landetro.NSM.WinForms.Commands
                             selectedItem = args.SelectedItems[0] as FolderAllProperties;
                     }
                     else
-                        selectedItem = (AllProperties)provider.MainPage.TreeSelectedFolder;
+                        selectedItem = provider.MainPage.TreeSelectedFolder;
                     // The cast to Object makes this a reference comparison, bypassing any ==
                     // overload on AllProperties.
                     if ((Object)selectedItem == null)
@@ -251,18 +251,18 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
-                    var firstItem = foundMedia[0];
+                    var firstItem = selectedItems[0];
                     // The question comes from the first item only. A mixed selection is worded by
                     // its first element.
                     bool isFolder = firstItem is FolderAllProperties;
                     string itemName = firstItem.GeneralPropeties.Name;
                     string question;
-                    if (foundMedia.Length == 1)
+                    if (selectedItems.Length == 1)
                     {
                         question = Ex.Translate("Are you sure you want to delete the selected check?");
                         if (isFolder)
@@ -281,19 +281,19 @@ namespace landetro.NSM.WinForms.Commands
                         // Each item is saved, announced and audited on its own. If one item
                         // throws, the items before it stay deleted, the rest are skipped, and the
                         // exception is only logged.
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
                             // FindParent looks the item up in the current tree, so an item removed
                             // earlier in this loop, for example a child of a folder already
                             // deleted, is not guarded here.
-                            var parent = landetro.NSM.Properties.PropertiesRoot.Instance.FindParent(foundMedia_item);
-                            parent.RemoveChildren(foundMedia_item);
+                            var parent = landetro.NSM.Properties.PropertiesRoot.Instance.FindParent(selectedItem);
+                            parent.RemoveChildren(selectedItem);
                             landetro.NSM.Properties.PropertiesRoot.Instance.Save();
-                            mainPageHelper.RaiseNodesNotification(parent, foundMedia_item, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Removed);
-                            if (foundMedia_item is FolderAllProperties)
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + foundMedia_item.GeneralPropeties.Name);
+                            mainPageHelper.RaiseNodesNotification(parent, selectedItem, _MainPage.MonitoringMainPageNew.NodeOperationTypes.Removed);
+                            if (selectedItem is FolderAllProperties)
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted folder and all checks - Folder name: " + selectedItem.GeneralPropeties.Name);
                             else
-                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + foundMedia_item.GeneralPropeties.Name);
+                                EventsManagerAudit.Audit.LogInfoDB(4, "Configuration - Active Monitoring - Deleted check: " + selectedItem.GeneralPropeties.Name);
                             // success becomes true once any single item was removed, even if a
                             // later item fails.
                             success = true;
@@ -372,18 +372,18 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
                             // EnableDisableAll is applied to every selected item, with no audit
                             // entry, unlike the disable counterpart.
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(foundMedia_item, true);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(selectedItem, true);
                         }
                         success = true;
                     }
@@ -412,16 +412,16 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(foundMedia_item, false);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisableAll(selectedItem, false);
                             // This writes one audit entry per selected item, with identical text.
                             EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled all checks");
                         }
@@ -450,21 +450,21 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(foundMedia_item, true);
-                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Enabled check: " + foundMedia_item.GeneralPropeties.Name);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(selectedItem, true);
+                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Enabled check: " + selectedItem.GeneralPropeties.Name);
                         }
                         // The command states are refreshed with sender null, so only the
                         // selection-driven rules apply.
-                        SetVisibleOrEnable(null, foundMedia);
+                        SetVisibleOrEnable(null, selectedItems);
                         success = true;
                     }
                     catch (Exception ex)
@@ -490,19 +490,19 @@ namespace landetro.NSM.WinForms.Commands
                 bool success = false;
                 try
                 {
-                    var foundMedia = args.SelectedItems;
-                    if (foundMedia == null)
+                    var selectedItems = args.SelectedItems;
+                    if (selectedItems == null)
                         return;
-                    if (foundMedia.Length == 0)
+                    if (selectedItems.Length == 0)
                         return;
                     try
                     {
-                        foreach (var foundMedia_item in foundMedia)
+                        foreach (var selectedItem in selectedItems)
                         {
-                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(foundMedia_item, false);
-                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled check: " + foundMedia_item.GeneralPropeties.Name);
+                            landetro.NSM.Properties.PropertiesRoot.Instance.EnableDisable(selectedItem, false);
+                            EventsManagerAudit.Audit.LogInfoDB(5, "Configuration - Active Monitoring - Disabled check: " + selectedItem.GeneralPropeties.Name);
                         }
-                        SetVisibleOrEnable(null, foundMedia);
+                        SetVisibleOrEnable(null, selectedItems);
                         success = true;
                     }
                     catch (Exception ex)
@@ -550,7 +550,7 @@ namespace landetro.NSM.WinForms.Commands
         /// </summary>
         public void SetTexts(object sender, AllProperties item)
         {
-            var newCheckSelected = item is ICheckAllProperties;
+            var checkSelected = item is ICheckAllProperties;
 
             /// EXPAND_ALL_CMD
             var command = Commands[EXPAND_ALL_CMD];
@@ -611,7 +611,7 @@ namespace landetro.NSM.WinForms.Commands
             //DISABLE_CHECK_CMD
             command = Commands[DISABLE_CHECK_CMD];
             command.Caption = Ex.Translate("Disable check");
-            if (newCheckSelected)
+            if (checkSelected)
                 command.Caption = Ex.Translate("Disable check");
             command.Description = command.Caption;
             command.ToolTip = command.Caption;
@@ -619,7 +619,7 @@ namespace landetro.NSM.WinForms.Commands
             //ENABLE_CHECK_CMD
             command = Commands[ENABLE_CHECK_CMD];
             command.Caption = Ex.Translate("Enable check");
-            if (newCheckSelected)
+            if (checkSelected)
                 command.Caption = Ex.Translate("Enable check");
             command.Description = command.Caption;
             command.ToolTip = command.Caption;
@@ -644,8 +644,8 @@ namespace landetro.NSM.WinForms.Commands
             // not full.
             bool isFullRights = ((right & fullRights) == fullRights);
 
-            var mainPage_SelectedFoldersOrChecks = sender is _MainPage.IMonitoringListViewMarker;
-            var mainPage_ItemsAreSelected = items != null && items.Length > 0;
+            var fromListView = sender is _MainPage.IMonitoringListViewMarker;
+            var itemsAreSelected = items != null && items.Length > 0;
 
             /// EXPAND_ALL_CMD
             var command = Commands[EXPAND_ALL_CMD];
@@ -661,7 +661,7 @@ namespace landetro.NSM.WinForms.Commands
             AllProperties item = null;
             if (items != null && items.Length == 1)
                 item = items[0];
-            var newCheckSelected = item is ICheckAllProperties;
+            var checkSelected = item is ICheckAllProperties;
             var folderSelected = item is FolderAllProperties;
 
             /// NEW_FOLDER_CMD
@@ -678,7 +678,7 @@ namespace landetro.NSM.WinForms.Commands
             command = Commands[NEW_CHECK_CMD];
             command.IsVisible = false;
             command.IsEnable = false;
-            if (mainPage_SelectedFoldersOrChecks)
+            if (fromListView)
             {
                 command.IsVisible = true;
                 command.IsEnable = true;
@@ -691,8 +691,8 @@ namespace landetro.NSM.WinForms.Commands
 
             //DELETE_ITEM_CMD
             command = Commands[DELETE_ITEM_CMD];
-            command.IsVisible = mainPage_ItemsAreSelected;
-            command.IsEnable = mainPage_ItemsAreSelected;
+            command.IsVisible = itemsAreSelected;
+            command.IsEnable = itemsAreSelected;
             if (item != null)
             {
                 // With one item selected, delete is hidden only when that item is in the exchange
@@ -710,9 +710,9 @@ namespace landetro.NSM.WinForms.Commands
                 {
                     // In a multi-selection, a single item inside the exchange folder is enough to
                     // hide delete for the whole selection.
-                    foreach (var foundMedia_item in items)
+                    foreach (var selectedItem in items)
                     {
-                        if (PropertiesRoot.IsInExchangeFolder(foundMedia_item))
+                        if (PropertiesRoot.IsInExchangeFolder(selectedItem))
                         {
                             command.IsVisible = false;
                             command.IsEnable = false;
@@ -726,15 +726,15 @@ namespace landetro.NSM.WinForms.Commands
             command = Commands[PROPERTIES_ITEM_CMD];
             command.IsVisible = false;
             command.IsEnable = false;
-            if (mainPage_SelectedFoldersOrChecks)
+            if (fromListView)
             {
-                if (newCheckSelected)
+                if (checkSelected)
                 {
                     command.IsVisible = true;
                     command.IsEnable = true;
                 }
             }
-            else if (folderSelected || newCheckSelected)
+            else if (folderSelected || checkSelected)
             {
                 command.IsVisible = true;
                 command.IsEnable = true;
@@ -754,7 +754,7 @@ namespace landetro.NSM.WinForms.Commands
             }
             else
             {
-                if (mainPage_ItemsAreSelected)
+                if (itemsAreSelected)
                 {
                     // For ENABLE_ALL and DISABLE_ALL, a single selected check leaves them hidden,
                     // while two or more items of any type show them.
@@ -780,7 +780,7 @@ namespace landetro.NSM.WinForms.Commands
             }
             else
             {
-                if (mainPage_ItemsAreSelected)
+                if (itemsAreSelected)
                 {
                     if (items.Length > 1)
                     {
@@ -797,7 +797,7 @@ namespace landetro.NSM.WinForms.Commands
             // The caption is reset on every call because a previous call may have switched it to
             // "Enable all".
             command.Caption = Ex.Translate("Enable check");
-            if (newCheckSelected)
+            if (checkSelected)
             {
                 // Only one of enable or disable is shown for a single check, depending on its
                 // current Enable flag. For example, an enabled check shows only Disable.
@@ -810,7 +810,7 @@ namespace landetro.NSM.WinForms.Commands
                 // With no single check selected, the command is always visible. It is enabled as
                 // "Enable all" only when the list view is the sender and something is selected.
                 command.IsVisible = true;
-                if (mainPage_SelectedFoldersOrChecks && mainPage_ItemsAreSelected != false)
+                if (fromListView && itemsAreSelected != false)
                 {
                     command.Caption = Ex.Translate("Enable all");
                     command.IsEnable = isFullRights;
@@ -824,7 +824,7 @@ namespace landetro.NSM.WinForms.Commands
             command.IsVisible = false;
             command.IsEnable = false;
             command.Caption = Ex.Translate("Disable check");
-            if (newCheckSelected)
+            if (checkSelected)
             {
                 command.IsVisible = item.GeneralPropeties.Enable;
                 if (item.GeneralPropeties.Enable)
@@ -833,9 +833,9 @@ namespace landetro.NSM.WinForms.Commands
             else
             {
                 command.IsVisible = true;
-                if (mainPage_SelectedFoldersOrChecks)
+                if (fromListView)
                 {
-                    if (mainPage_ItemsAreSelected)
+                    if (itemsAreSelected)
                     {
                         command.Caption = Ex.Translate("Disable all");
                         command.IsEnable = isFullRights;
