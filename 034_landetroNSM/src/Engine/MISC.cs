@@ -476,24 +476,24 @@ namespace landetro.NSM.Engine
                     NetUserGetInfo(hostName, userInfo.Username, 2, out retPtr);
                     var nui2 = (USER_INFO_2)Marshal.PtrToStructure(retPtr, typeof(USER_INFO_2));
                     // account disabled flag
-                    bool isLocked = ((nui2.usri2_flags & 2u) == 2u);
+                    bool isDisabled = ((nui2.usri2_flags & 2u) == 2u);
                     // Bit value 2 in usri2_flags is tested here. Accounts with it set are never
                     // reported.
-                    if (isLocked)
+                    if (isDisabled)
                     {
                         NetApiBufferFree(retPtr);
                         continue;
                     }
                     //
-                    DateTime dtTemp = new DateTime(1970, 1, 1, 0, 0, 0);
+                    DateTime lastLogon = new DateTime(1970, 1, 1, 0, 0, 0);
                     // usri2_last_logon counts seconds from 1970-01-01, for example 86400 gives
                     // 1970-01-02. A value of zero gives 1970, so an account that never logged on
                     // counts as inactive.
-                    dtTemp = dtTemp.AddSeconds(nui2.usri2_last_logon);
+                    lastLogon = lastLogon.AddSeconds(nui2.usri2_last_logon);
                     //--;
-                    TimeSpan ddTemp = DateTime.Now - dtTemp;
+                    TimeSpan sinceLastLogon = DateTime.Now - lastLogon;
                     //--;
-                    if (ddTemp.TotalDays > props.DaysElapsed)
+                    if (sinceLastLogon.TotalDays > props.DaysElapsed)
                     {
                         // Names are joined with ';', and the list keeps a trailing separator.
                         retMsg += nui2.usri2_name + ";";
