@@ -720,22 +720,22 @@ namespace landetro.NSM.Engine
                     // Lines starting with the known labels are collected. A WARNING or
                     // access-denied line fails the check only if it comes before any label was
                     // collected.
-                    string linaea = retTexts[indx];
+                    string line = retTexts[indx];
                     //
-                    if (linaea.StartsWith("Source Machine") ||
-                        linaea.StartsWith("GPO Name") ||
-                        linaea.StartsWith("Local IPsec Policy Name") ||
-                        linaea.StartsWith("Local IPsec Policy DN") ||
-                        linaea.StartsWith("IPsec Policy Assigned") ||
-                        linaea.StartsWith("IPsec Policy Assigned"))
+                    if (line.StartsWith("Source Machine") ||
+                        line.StartsWith("GPO Name") ||
+                        line.StartsWith("Local IPsec Policy Name") ||
+                        line.StartsWith("Local IPsec Policy DN") ||
+                        line.StartsWith("IPsec Policy Assigned") ||
+                        line.StartsWith("IPsec Policy Assigned"))
                     {
-                        szRet.AppendLine(linaea);
+                        szRet.AppendLine(line);
                         continue;
                     }
                     //------;
-                    if (szRet.Length == 0 && (linaea.StartsWith("WARNING:") || linaea.StartsWith("Access is denied")))
+                    if (szRet.Length == 0 && (line.StartsWith("WARNING:") || line.StartsWith("Access is denied")))
                     {
-                        result.SetEndMessage(false, linaea);
+                        result.SetEndMessage(false, line);
                         return;
                     }
                 }
