@@ -377,32 +377,32 @@ namespace landetro.NSM.Engine
                         bool retResult = false;
                         // The reader is opened with CloseConnection, so closing it also closes the
                         // connection.
-                        using (var com = con.CreateCommand())
+                        using (var command = con.CreateCommand())
                         {
-                            com.CommandType = System.Data.CommandType.Text;
-                            com.CommandText = props.SQLStatement;
+                            command.CommandType = System.Data.CommandType.Text;
+                            command.CommandText = props.SQLStatement;
                             //
-                            using (var dread = com.ExecuteReader(System.Data.CommandBehavior.CloseConnection))
+                            using (var reader = command.ExecuteReader(System.Data.CommandBehavior.CloseConnection))
                             {
-                                while (dread.Read())
+                                while (reader.Read())
                                 {
-                                    object[] retRow = new object[dread.FieldCount];
-                                    dread.GetValues(retRow);
+                                    object[] retRow = new object[reader.FieldCount];
+                                    reader.GetValues(retRow);
                                     if (retRow == null) continue;
                                     foreach (object value in retRow)
                                     {
                                         if (value == null) continue;
                                         if (DBNull.Value.Equals(value)) continue;
-                                        string resone = value.ToString().Trim();
+                                        string cellText = value.ToString().Trim();
                                         // Trimmed, case-insensitive comparison. One matching cell
                                         // in any row is enough. The break leaves only the cell
                                         // loop, so the remaining rows are still read.
-                                        if (string.Compare(resString, resone, true) != 0) continue;
+                                        if (string.Compare(resString, cellText, true) != 0) continue;
                                         retResult = true;
                                         break;
                                     }
                                 }
-                                dread.Close();
+                                reader.Close();
                             }
                         }
                         ret = retResult;
