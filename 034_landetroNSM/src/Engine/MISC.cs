@@ -892,7 +892,6 @@ namespace landetro.NSM.Engine
                     // separate entries with new lines, other runs with "; ".
                     foreach (string failone in failList)
                     {
-                        var failmsg = failone;
                         if (!string.IsNullOrWhiteSpace(retMsg))
                         {
                             if (result.IsTest)
@@ -904,12 +903,11 @@ namespace landetro.NSM.Engine
                                 retMsg += "; ";
                             }
                         }
-                        retMsg += failmsg;
+                        retMsg += failone;
                     }
                     //---------;
                     foreach (string sucone in successList)
                     {
-                        var failmsg = sucone;
                         if (!string.IsNullOrWhiteSpace(retMsg))
                         {
                             if (result.IsTest)
