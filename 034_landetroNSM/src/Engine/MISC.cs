@@ -1062,9 +1062,9 @@ namespace landetro.NSM.Engine
                 // host.
                 folderHandle = ConnectToFolder(hostName, cw.UserName, cw.Password);
                 //----------;
-                var ex = PerformanceCounterCategory.CounterExists(props.PerformanceCounter,
+                var exists = PerformanceCounterCategory.CounterExists(props.PerformanceCounter,
                     props.PerformanceCategory, hostName);
-                if (!ex)
+                if (!exists)
                 {
                     result.SetEndMessage(false, Ex.Translate("Counter not found"));
                     return;
@@ -1073,9 +1073,9 @@ namespace landetro.NSM.Engine
                 if (!string.IsNullOrWhiteSpace(props.PerformanceCounterInstance))
                 {
                     // The instance is checked only when one is configured.
-                    ex = PerformanceCounterCategory.InstanceExists(props.PerformanceCounterInstance,
+                    exists = PerformanceCounterCategory.InstanceExists(props.PerformanceCounterInstance,
                     props.PerformanceCategory, hostName);
-                    if (!ex)
+                    if (!exists)
                     {
                         ret = false;
                         result.SetEndMessage(false, Ex.Translate("Instance not found"));
