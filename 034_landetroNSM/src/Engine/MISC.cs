@@ -988,24 +988,24 @@ namespace landetro.NSM.Engine
                 // page are still returned.
                 ds.SizeLimit = int.MaxValue;
                 ds.PageSize = int.MaxValue;
-                var compnames = ds.FindAll();
-                foreach (SearchResult sr in compnames)
+                var results = ds.FindAll();
+                foreach (SearchResult sr in results)
                 {
                     DirectoryEntry entry = sr.GetDirectoryEntry();
                     String compname = entry.Properties["Name"].Value.ToString();
-                    long ldate = long.MinValue;
-                    IADsLargeInteger al;
+                    long lastLogonFileTime = long.MinValue;
+                    IADsLargeInteger lastLogonValue;
                     // LastLogOn comes back as an ADSI large integer. A null value, meaning no
                     // logon was recorded, skips the computer, so it is never listed as inactive.
-                    al = (IADsLargeInteger)entry.Properties["LastLogOn"].Value;
-                    if (al == null) continue;
+                    lastLogonValue = (IADsLargeInteger)entry.Properties["LastLogOn"].Value;
+                    if (lastLogonValue == null) continue;
                     // Joins the two 32-bit halves into a 64-bit FILETIME value.
-                    ldate = ((long)al.HighPart << 32) + al.LowPart;
-                    DateTime d = DateTime.FromFileTime(ldate);
-                    string showmsg = Ex.Translate("{0} last logon: {1}", compname, d.ToString());
+                    lastLogonFileTime = ((long)lastLogonValue.HighPart << 32) + lastLogonValue.LowPart;
+                    DateTime lastLogon = DateTime.FromFileTime(lastLogonFileTime);
+                    string showmsg = Ex.Translate("{0} last logon: {1}", compname, lastLogon.ToString());
                     // A computer is inactive when its last logon plus DaysElapsed lies before now.
                     // For example, with 30 days, a last logon 31 days ago is listed.
-                    if (d.AddDays(props.DaysElapsed) < dtNow) inactiveMachines.Add(showmsg);
+                    if (lastLogon.AddDays(props.DaysElapsed) < dtNow) inactiveMachines.Add(showmsg);
                     // Test runs report every computer, not only the inactive ones.
                     if (result.IsTest) result.RaiseMessage(showmsg);
                 }
