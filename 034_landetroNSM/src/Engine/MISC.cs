@@ -1493,8 +1493,8 @@ namespace landetro.NSM.Engine
                 }
                 catch (SocketException ex)
                 {
-                    var sscError = ex.SocketErrorCode;
-                    var sMsg = GetSocketError(sscError);
+                    var socketError = ex.SocketErrorCode;
+                    var sMsg = GetSocketError(socketError);
                     result.SetEndMessage(false, sMsg);
                     result.SetErrorOcurred(sMsg);
                 }
@@ -1779,8 +1779,8 @@ namespace landetro.NSM.Engine
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 ret = false;
                 textRet = sMsg;
                 result.SetErrorOcurred(textRet);
@@ -1949,8 +1949,8 @@ namespace landetro.NSM.Engine
                 }
                 catch (SocketException ex)
                 {
-                    var sscError = ex.SocketErrorCode;
-                    var sMsg = GetSocketError(sscError);
+                    var socketError = ex.SocketErrorCode;
+                    var sMsg = GetSocketError(socketError);
                     result.SetEndMessage(false, sMsg);
                     result.SetErrorOcurred(sMsg);
                 }
@@ -2111,8 +2111,8 @@ namespace landetro.NSM.Engine
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 result.SetEndMessage(false, sMsg);
                 result.SetErrorOcurred(sMsg);
             }
@@ -2713,8 +2713,8 @@ get-process | where ($_.handles -gt 400)
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 ret = false;
                 netMessage = sMsg;
                 result.SetErrorOcurred(sMsg);
