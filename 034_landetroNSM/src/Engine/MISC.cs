@@ -1432,34 +1432,34 @@ namespace landetro.NSM.Engine
                     bool ret = true;
                     if (performMailCount)
                     {
-                        int retVal = pop.GetMailCount();
-                        returnText = sMailCount + retVal.ToString();
+                        int mailCount = pop.GetMailCount();
+                        returnText = sMailCount + mailCount.ToString();
                         // The server's count is compared with the configured value. An unlisted
                         // operator leaves the check passing.
                         switch (op)
                         {
                             case Equality_Operators.EqualTo:
-                                if (!(retVal == compareWith))
+                                if (!(mailCount == compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.NotEqualTo:
-                                if (retVal == compareWith)
+                                if (mailCount == compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThan:
-                                if (!(retVal < compareWith))
+                                if (!(mailCount < compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThanOrEqual:
-                                if (retVal > compareWith)
+                                if (mailCount > compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.GreaterThan:
-                                if (!(retVal > compareWith))
+                                if (!(mailCount > compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.GratherThanOrEqual:
-                                if (retVal < compareWith)
+                                if (mailCount < compareWith)
                                     ret = false;
                                 break;
                             default:
@@ -1886,33 +1886,33 @@ namespace landetro.NSM.Engine
                     bool ret = true;
                     if (performMailCount)
                     {
-                        int retVal = pop.GetMailCount();
-                        returnText = sMailCount + retVal.ToString();
+                        int mailCount = pop.GetMailCount();
+                        returnText = sMailCount + mailCount.ToString();
                         // An unlisted operator leaves the check passing.
                         switch (op)
                         {
                             case Equality_Operators.EqualTo:
-                                if (!(retVal == compareWith))
+                                if (!(mailCount == compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.NotEqualTo:
-                                if (retVal == compareWith)
+                                if (mailCount == compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThan:
-                                if (!(retVal < compareWith))
+                                if (!(mailCount < compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThanOrEqual:
-                                if (retVal > compareWith)
+                                if (mailCount > compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.GreaterThan:
-                                if (!(retVal > compareWith))
+                                if (!(mailCount > compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.GratherThanOrEqual:
-                                if (retVal < compareWith)
+                                if (mailCount < compareWith)
                                     ret = false;
                                 break;
                             default:
