@@ -1874,19 +1874,19 @@ namespace landetro.NSM.Engine
 
 
             // Uses the configured mailbox folder. The flow matches the POP3 check.
-            using (var pop = new IMAPMail(folderName, host, port, connectionEncrypted))
+            using (var imap = new IMAPMail(folderName, host, port, connectionEncrypted))
             {
                 try
                 {
-                    pop.Connect(timeout);
+                    imap.Connect(timeout);
                     if (serverAuth)
-                        pop.LogOn(user, password);
+                        imap.LogOn(user, password);
                     //
                     string returnText = string.Empty;
                     bool ret = true;
                     if (performMailCount)
                     {
-                        int mailCount = pop.GetMailCount();
+                        int mailCount = imap.GetMailCount();
                         returnText = sMailCount + mailCount.ToString();
                         // An unlisted operator leaves the check passing.
                         switch (op)
@@ -1920,8 +1920,8 @@ namespace landetro.NSM.Engine
                         }
                     }
                     //
-                    pop.Quit();
-                    pop.Close();
+                    imap.Quit();
+                    imap.Close();
                     //
                     if (ret == false)
                     {
