@@ -1564,27 +1564,27 @@ namespace landetro.NSM.Engine
             //
             try
             {
-                var wr = WebRequest.Create(linkAddress) as HttpWebRequest;
+                var request = WebRequest.Create(linkAddress) as HttpWebRequest;
                 if (useAuth)
                 {
-                    wr.Credentials = credential;
+                    request.Credentials = credential;
                 }
                 // For 4xx and 5xx replies, HttpWebRequest throws a WebException, so the non-OK
                 // branch below sees only other statuses.
-                var wp = wr.GetResponse() as HttpWebResponse;
+                var response = request.GetResponse() as HttpWebResponse;
                 try
                 {
-                    if (wp.StatusCode != HttpStatusCode.OK)
+                    if (response.StatusCode != HttpStatusCode.OK)
                     {
                         returnValue = false;
-                        retMsg = wp.StatusDescription;
+                        retMsg = response.StatusDescription;
                         // A non-OK status does not stop the page check. Later results and the
                         // final SetEndMessage can overwrite this message.
                         result.SetEndMessage(returnValue, retMsg);
                     }
                     if (cType == CheckHTTP_CheckTypes.CheckPage)
                     {
-                        using (StreamReader sr = new StreamReader(wp.GetResponseStream()))
+                        using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                         {
                             string pageText = sr.ReadToEnd();
                             // The text match is case-sensitive.
@@ -1612,7 +1612,7 @@ namespace landetro.NSM.Engine
                 }
                 finally
                 {
-                    wp.Close();
+                    response.Close();
                 }
             }
             catch (WebException ex)
@@ -1673,23 +1673,23 @@ namespace landetro.NSM.Engine
             //
             try
             {
-                var wr = WebRequest.Create(linkAddress) as FtpWebRequest;
+                var request = WebRequest.Create(linkAddress) as FtpWebRequest;
                 if (useAuth)
                 {
-                    wr.Credentials = credential;
+                    request.Credentials = credential;
                 }
                 // Lists the directory so that both login and data transfer are exercised.
-                wr.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
-                var wp = wr.GetResponse() as FtpWebResponse;
+                request.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
+                var response = request.GetResponse() as FtpWebResponse;
                 // Only OpeningData counts as success. Any other status code fails the check.
-                if (wp.StatusCode != FtpStatusCode.OpeningData)
+                if (response.StatusCode != FtpStatusCode.OpeningData)
                 {
                     returnValue = false;
-                    retMsg = wp.StatusDescription;
+                    retMsg = response.StatusDescription;
                     result.SetEndMessage(returnValue, retMsg);
                     return;                    
                 }
-                using (StreamReader sr = new StreamReader(wp.GetResponseStream()))
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                 {
                     // On success, the directory listing becomes the result message.
                     retMsg = sr.ReadToEnd();
