@@ -1550,10 +1550,10 @@ namespace landetro.NSM.Engine
                 }
             }
             //
-            CheckHTTP_CheckTypes cType = props.CheckType;
-            CheckHTTP_CheckStringOnPage_Operators cOp =
+            CheckHTTP_CheckTypes checkType = props.CheckType;
+            CheckHTTP_CheckStringOnPage_Operators checkOperator =
                 props.CheckStringOperator;
-            string cString = props.StringToCheck;
+            string stringToCheck = props.StringToCheck;
             //
             bool useAuth = props.UseAuthentication;
             bool useProxy = props.UseProxyServer;
@@ -1582,19 +1582,19 @@ namespace landetro.NSM.Engine
                         // final SetEndMessage can overwrite this message.
                         result.SetEndMessage(returnValue, retMsg);
                     }
-                    if (cType == CheckHTTP_CheckTypes.CheckPage)
+                    if (checkType == CheckHTTP_CheckTypes.CheckPage)
                     {
                         using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                         {
                             string pageText = sr.ReadToEnd();
                             // The text match is case-sensitive.
-                            bool contains = pageText.Contains(cString);
-                            if (cOp == CheckHTTP_CheckStringOnPage_Operators.Contains)
+                            bool contains = pageText.Contains(stringToCheck);
+                            if (checkOperator == CheckHTTP_CheckStringOnPage_Operators.Contains)
                             {
                                 if (!contains)
                                 {
                                     returnValue = false;
-                                    retMsg = cString + Ex.Translate(": string not found");
+                                    retMsg = stringToCheck + Ex.Translate(": string not found");
                                     result.SetEndMessage(returnValue, retMsg);
                                 }
                             }
@@ -1603,7 +1603,7 @@ namespace landetro.NSM.Engine
                                 if (contains)
                                 {
                                     returnValue = false;
-                                    retMsg = cString + Ex.Translate(": string found");
+                                    retMsg = stringToCheck + Ex.Translate(": string found");
                                     result.SetEndMessage(returnValue, retMsg);
                                 }
                             }
