@@ -1823,8 +1823,8 @@ namespace landetro.NSM.Engine
                     }
                     // Reading the property forces the bind, so connection or logon errors surface
                     // here as COMException.
-                    string ds = (string)entry.Properties["defaultNamingContext"][0];
-                    result.AddMessage(ds);
+                    string namingContext = (string)entry.Properties["defaultNamingContext"][0];
+                    result.AddMessage(namingContext);
                 }
 
                 result.SetEndMessage(true, "");
