@@ -2049,19 +2049,19 @@ namespace landetro.NSM.Engine
                 {
                     using (var client = new TcpClient())
                     {
-                        var result2 = client.BeginConnect(host, port, null, null);
-                        var waitHandle = result2.AsyncWaitHandle;
+                        var connectResult = client.BeginConnect(host, port, null, null);
+                        var waitHandle = connectResult.AsyncWaitHandle;
                         client.SendTimeout = timeout;
                         client.ReceiveTimeout = timeout;
                         try{
                             // Waits up to the timeout for the connect. On expiry, the client is
                             // closed and TimeoutException is thrown, which is caught below.
-                            if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                            if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                             {
                                 client.Close();
                                 throw new TimeoutException();
                             }
-                            client.EndConnect(result2);
+                            client.EndConnect(connectResult);
                         }
                         finally{
                             waitHandle.Close();
@@ -2152,18 +2152,18 @@ namespace landetro.NSM.Engine
             {
                 using (var client = new TcpClient())
                 {
-                    var result2 = client.BeginConnect(host, port, null, null);
-                    var waitHandle = result2.AsyncWaitHandle;
+                    var connectResult = client.BeginConnect(host, port, null, null);
+                    var waitHandle = connectResult.AsyncWaitHandle;
                     client.SendTimeout = timeout;
                     client.ReceiveTimeout = timeout;
                     try
                     {
-                        if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                        if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                         {
                             client.Close();
                             throw new TimeoutException();
                         }
-                        client.EndConnect(result2);
+                        client.EndConnect(connectResult);
                     }
                     finally
                     {
@@ -2286,18 +2286,18 @@ namespace landetro.NSM.Engine
             #region MainCode
             using (var client = new TcpClient())
             {
-                var result2 = client.BeginConnect(hostName, port, null, null);
-                var waitHandle = result2.AsyncWaitHandle;
+                var connectResult = client.BeginConnect(hostName, port, null, null);
+                var waitHandle = connectResult.AsyncWaitHandle;
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
                 try
                 {
-                    if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                    if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                     {
                         client.Close();
                         throw new TimeoutException();
                     }
-                    client.EndConnect(result2);
+                    client.EndConnect(connectResult);
                 }
                 finally
                 {
@@ -2487,18 +2487,18 @@ namespace landetro.NSM.Engine
             //
             using (var client = new TcpClient())
             {
-                var result2 = client.BeginConnect(host, port, null, null);
-                var waitHandle = result2.AsyncWaitHandle;
+                var connectResult = client.BeginConnect(host, port, null, null);
+                var waitHandle = connectResult.AsyncWaitHandle;
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
                 try
                 {
-                    if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                    if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                     {
                         client.Close();
                         throw new TimeoutException();
                     }
-                    client.EndConnect(result2);
+                    client.EndConnect(connectResult);
                 }
                 finally
                 {
