@@ -2206,19 +2206,19 @@ namespace landetro.NSM.Engine
                                     // Keeps reading after the first line until end of stream or a
                                     // read error such as the receive timeout, pausing 2 ms per
                                     // character.
-                                    int indx = 0;
+                                    int nextChar = 0;
                                     while (true)
                                     {
                                         try
                                         {
-                                            indx = sr.Read();
+                                            nextChar = sr.Read();
                                         }
                                         catch (Exception)
                                         {
                                             break;
                                         }
-                                        if (indx == -1) break;
-                                        flushResult += (char)indx;
+                                        if (nextChar == -1) break;
+                                        flushResult += (char)nextChar;
                                         System.Threading.Thread.Sleep(2);
                                     }
                                     //
