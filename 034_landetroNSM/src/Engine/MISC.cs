@@ -2142,7 +2142,7 @@ namespace landetro.NSM.Engine
             //
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2198,7 +2198,7 @@ namespace landetro.NSM.Engine
                             {
                                 using (var sr = new StreamReader(nStream))
                                 {
-                                    sw.WriteLine(text);
+                                    sw.WriteLine(command);
                                     sw.Flush();
                                     string flushResult = string.Empty;
                                     //
@@ -2274,7 +2274,7 @@ namespace landetro.NSM.Engine
 
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2332,7 +2332,7 @@ namespace landetro.NSM.Engine
                         if (sendCommand)
                         {
 
-                            sw.WriteLine(text);
+                            sw.WriteLine(command);
                             sw.Flush();
                             // Only the first reply line is checked.
                             resultText = sr.ReadLine();
@@ -2479,7 +2479,7 @@ namespace landetro.NSM.Engine
             string host = cw.Name;
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2524,7 +2524,7 @@ namespace landetro.NSM.Engine
                         {
                             using (var sr = new StreamReader(nStream))
                             {
-                                sw.WriteLine(text);
+                                sw.WriteLine(command);
                                 sw.Flush();
                                 // Reads one line, and only when the response is to be checked.
                                 if (checkResponse)
