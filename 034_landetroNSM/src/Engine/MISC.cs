@@ -2392,7 +2392,7 @@ namespace landetro.NSM.Engine
             UMTypes type = props.UMType;
             // Divisor for the configured unit. Sizes are compared in that unit.
             ulong mult = Ex.GetMultiplier(type);
-            var szCheck = props.SizeValue;
+            var sizeLimit = props.SizeValue;
             //
             long folderSize = 0;
             double sizeOut = 0;
@@ -2403,9 +2403,9 @@ namespace landetro.NSM.Engine
 
             using (ConnectToFolderManager2 cf = new ConnectToFolderManager2())
             {
-                Func<string, long> dxz = null;
+                Func<string, long> sumFolderSize = null;
                 // Recursive sum of file sizes. An unreadable subfolder throws and ends the check.
-                dxz = dirName =>
+                sumFolderSize = dirName =>
                 {
                     long size = 0;
                     #region Files
@@ -2421,7 +2421,7 @@ namespace landetro.NSM.Engine
                     // Recurse into subdirectories of this directory.
                     string[] subdirEntries = System.IO.Directory.GetDirectories(dirName);
                     foreach (string subdir in subdirEntries)
-                        size = size + dxz(subdir);
+                        size = size + sumFolderSize(subdir);
                     #endregion Directories
                     return size;
                 };
@@ -2443,7 +2443,7 @@ namespace landetro.NSM.Engine
                     return;
                 }
                 //-------;
-                folderSize = dxz(path);
+                folderSize = sumFolderSize(path);
             }
             #endregion Main code
             //
@@ -2451,7 +2451,7 @@ namespace landetro.NSM.Engine
             sizeOut = Math.Round(folderSize / ((double)mult), 2);
             // Passes when the rounded size is no more than the limit, for example 1536 bytes with
             // a divisor of 1024 gives 1.5.
-            ret = sizeOut <= szCheck;
+            ret = sizeOut <= sizeLimit;
             retMsg = string.Format(Ex.Translate("current size: {0} {1} ({2} bytes)"), 
                 sizeOut, type, folderSize);
             result.SetEndMessage(ret, retMsg);
