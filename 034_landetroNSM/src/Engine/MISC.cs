@@ -2558,7 +2558,7 @@ namespace landetro.NSM.Engine
             //
             bool ret = true;
             string retMsg = "";
-            string scrfs = Ex.Translate("File not found: {0}");
+            string fileNotFoundFormat = Ex.Translate("File not found: {0}");
             // Default text, always replaced by the file content once the file exists.
             string ScriptText = @"
 #Param($Param1,$Param2)
@@ -2574,7 +2574,7 @@ get-process | where ($_.handles -gt 400)
                 if (!File.Exists(ai.ScriptToRun))
                 {
                     ret = false;
-                    retMsg = string.Format(scrfs, ai.ScriptToRun);
+                    retMsg = string.Format(fileNotFoundFormat, ai.ScriptToRun);
                     return;
                 }
                 ScriptText = File.ReadAllText(ai.ScriptToRun);
