@@ -2693,8 +2693,8 @@ get-process | where ($_.handles -gt 400)
                     // The reply is read into a 10240-byte buffer. A receive timeout raises
                     // SocketException.
                     mySocket.Receive(data, SocketFlags.None);
-                    SNMPPacket packname = new SNMPPacket(ref data);
-                    string actualResult = Convert.ToString(packname.Value);
+                    SNMPPacket reply = new SNMPPacket(ref data);
+                    string actualResult = Convert.ToString(reply.Value);
 
                     // An unlisted data type leaves the check passing.
                     switch (props.DataType)
