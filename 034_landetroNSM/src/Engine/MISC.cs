@@ -2731,38 +2731,38 @@ get-process | where ($_.handles -gt 400)
         private static bool ResolveNumeric(SNMP_Operators op, string value, string data)
         {
             bool ret;
-            long vaLong, daLong;
+            long configuredNumber, replyNumber;
             // Both values must parse as long. Otherwise the method throws, and that exception is
             // not caught as a SocketException in SNMP.
-            if (!long.TryParse(value, out vaLong))
+            if (!long.TryParse(value, out configuredNumber))
             {
                 throw new Exception(Ex.Translate("The value: '{0}' is not a numeric value.", value));
             }
-            if (!long.TryParse(data, out daLong))
+            if (!long.TryParse(data, out replyNumber))
             {
                 throw new Exception(Ex.Translate("The SNMP result value: '{0}' is not a numeric value.", data));
             }
             switch (op)
             {
                 case SNMP_Operators.EqualTo:
-                    ret = vaLong == daLong;
+                    ret = configuredNumber == replyNumber;
                     break;
                 case SNMP_Operators.NotEqualTo:
-                    ret = !(vaLong == daLong);
+                    ret = !(configuredNumber == replyNumber);
                     break;
                 case SNMP_Operators.LessThan:
                     // The SNMP reply is the left operand, for example LessThan passes when the
                     // reply is below the configured value.
-                    ret = daLong < vaLong;
+                    ret = replyNumber < configuredNumber;
                     break;
                 case SNMP_Operators.LessOrEqualTo:
-                    ret = daLong <= vaLong;
+                    ret = replyNumber <= configuredNumber;
                     break;
                 case SNMP_Operators.GreaterThan:
-                    ret = daLong > vaLong;
+                    ret = replyNumber > configuredNumber;
                     break;
                 case SNMP_Operators.GreaterOrEqualTo:
-                    ret = daLong >= vaLong;
+                    ret = replyNumber >= configuredNumber;
                     break;
                 default:
                     throw new Exception(Ex.Translate("Invalid operator"));
