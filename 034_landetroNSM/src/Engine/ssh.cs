@@ -75,7 +75,7 @@ namespace landetro.NSM.Engine
 
         public static string[] ReadRemoteFiles(ComputerInfoWrapper computerInfo, params string[] fileNames)
         {
-            List<string> retVal = new List<string>();
+            List<string> contents = new List<string>();
             ConnectionInfo conInfo = GetLinuxConnectionInfo(computerInfo);
             string scriptPath = string.Empty;
 
@@ -90,7 +90,7 @@ namespace landetro.NSM.Engine
                     {
                         using (StreamReader sr = sftp.OpenText(remoteFileName))
                         {
-                            retVal.Add(sr.ReadToEnd());
+                            contents.Add(sr.ReadToEnd());
                             sr.Close();
                         }
                     }
@@ -101,7 +101,7 @@ namespace landetro.NSM.Engine
                 }
             }//using
 
-            return retVal.ToArray();
+            return contents.ToArray();
         }
 
         public void RunScript(ConnectionInfo connectionInfo, string dosScript, string args, out string result, out int retunCode)
@@ -590,8 +590,8 @@ fi
             string endMessage = "";
             try
             {
-                string[] retVal = ReadRemoteFiles(computer, "/etc/cups/printers.conf");
-                var printersContent = retVal[0];
+                string[] fileContents = ReadRemoteFiles(computer, "/etc/cups/printers.conf");
+                var printersContent = fileContents[0];
 
                 endMessage = string.Format(Ex.Translate("Printer {0} not found.", new string[] { }), props.PrinterName);
                 success = false;
@@ -751,10 +751,10 @@ fi
                 allowedMembersDictionary[user.Trim()] = null;
             }
 
-            string[] retVal = ReadRemoteFiles(computer, "/etc/group", "/etc/passwd");
+            string[] fileContents = ReadRemoteFiles(computer, "/etc/group", "/etc/passwd");
             char[] remote_NewLine = "\n".ToCharArray();
-            string[] groups = retVal[0].Split(remote_NewLine);
-            string[] passwdResults = retVal[1].Split(remote_NewLine);
+            string[] groups = fileContents[0].Split(remote_NewLine);
+            string[] passwdResults = fileContents[1].Split(remote_NewLine);
             bool success = true;
 
             string groupID = string.Empty;
@@ -830,9 +830,9 @@ fi
             string message = Ex.Translate("Partiton not found: ", new string[] { }) + diskName;
             try
             {
-                string[] retVal = ReadRemoteFiles(computer, "/proc/partitions");
+                string[] fileContents = ReadRemoteFiles(computer, "/proc/partitions");
                 char newLine = '\n';
-                string[] partList = retVal[0].Split(new char[] { newLine });
+                string[] partList = fileContents[0].Split(new char[] { newLine });
 
                 foreach (string part in partList)
                 {
