@@ -874,10 +874,10 @@ exit 0
 
             ulong multiplier = Ex.GetMultiplier(props.UMType);
             ulong sizeKB = (ulong)((long)multiplier * props.Value) / Ex.GetMultiplier(UMTypes.KB);
-            int retVal;
-            string scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+            int exitCode;
+            string scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
 
-            if (retVal != 0)
+            if (exitCode != 0)
             {
                 result.SetEndMessage(false, scriptResult);
                 return;
@@ -948,14 +948,14 @@ exit 0
 ";
             script = Ex.LoadSshScript(script, "DaemonCheck");
             script = string.Format(script, QuoteShellArgument(props.DaemonName));
-            int retVal;
+            int exitCode;
 
             bool success = true;
             string endMessage = string.Empty;
             bool isRunning = false;
             try
             {
-                string scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+                string scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
                 string strCommand = string.Format("service {0} status", props.DaemonName);
                 if (scriptResult.Contains(strCommand))
                 {
@@ -965,7 +965,7 @@ exit 0
 ";
                     script = Ex.LoadSshScript(script, "DaemonCheck2");
                     script = string.Format(script, QuoteShellArgument(props.DaemonName));
-                    scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+                    scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
                     isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
@@ -974,7 +974,7 @@ exit 0
                     isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
-                if (retVal != 0)
+                if (exitCode != 0)
                 {
                     result.SetEndMessage(false, scriptResult);
                     return;
