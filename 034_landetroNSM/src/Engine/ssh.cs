@@ -211,8 +211,8 @@ namespace landetro.NSM.Engine
                 var privateKey = File.ReadAllBytes(sshPrivateKeyFileName);
 
                 var memStream = new System.IO.MemoryStream(privateKey);
-                var keyPath = SSHEx.GetPrivateKeyAuthentificationMethod(sshUser, memStream, passPhrase);
-                conInfo = new ConnectionInfo(host, sshUser, keyPath);
+                var keyAuthentication = SSHEx.GetPrivateKeyAuthentificationMethod(sshUser, memStream, passPhrase);
+                conInfo = new ConnectionInfo(host, sshUser, keyAuthentication);
 
                 try
                 {
