@@ -665,9 +665,9 @@ namespace landetro.NSM.Engine
                                     string sResultsPath = String.Empty;
                                     String output = String.Empty;
 
-                                    using (ConnectToFolderManager2 ctftm = new ConnectToFolderManager2())
+                                    using (ConnectToFolderManager2 folderManager = new ConnectToFolderManager2())
                                     {
-                                        ctftm.ConnectToFolder(shareFolder, userName, pswd);
+                                        folderManager.ConnectToFolder(shareFolder, userName, pswd);
                                         try
                                         {
                                             DirectoryInfo dirInfo = new DirectoryInfo(shareFolder);
@@ -727,7 +727,7 @@ namespace landetro.NSM.Engine
                                                 }
                                             }
                                         }
-                                        ctftm.DisconectFromFolder();
+                                        folderManager.DisconectFromFolder();
                                     }
 
                                     // Only the text after the last colon is the count, because the
