@@ -303,9 +303,9 @@ namespace landetro.NSM.Engine
             ulong usedSpace = size - freespace;
 
             String endMessge = Ex.Translate("total space: {0} MB, used space: {1} MB, free space: {2} MB ({3}%)",
-                        (size / (ulong)multiplier).ToString("#,###"),
-                        (usedSpace / (ulong)multiplier).ToString("#,###"),
-                        (freespace / (ulong)multiplier).ToString("#,###"),
+                        (size / multiplier).ToString("#,###"),
+                        (usedSpace / multiplier).ToString("#,###"),
+                        (freespace / multiplier).ToString("#,###"),
                         diskSpacePercent.ToString("#.00"));
             successfully = diskSpacePercent >= cust.Value;
             result.SetEndMessage(successfully, endMessge);
