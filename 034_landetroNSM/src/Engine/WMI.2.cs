@@ -149,10 +149,10 @@ namespace landetro.NSM.Engine
 						calculate.nr = 2;
 						Instance.EnumerateWMI(path, options, Win32_PerfRawData_PerfProc_Process_MOW.FIELDS_ONE_MIN, ONE_MIN, Win32_PerfRawData_PerfProc_Process_MOW.NO_WHERE, handlerPerformanceProcess);
 
-						double differenz = calculate.nano1 - calculate.nano2;
+						double timestampDifference = calculate.nano1 - calculate.nano2;
 						// Two samples with the same time stamp would divide by zero, so all three
 						// percentages are reported as 0 instead.
-						if (differenz == 0)
+						if (timestampDifference == 0)
 						{
 							calculate.percentProcessorTime1 = 0;
 							calculate.percentUserTime1 = 0;
