@@ -303,8 +303,8 @@ namespace landetro.NSM.Engine
 				#endregion
 
 				#region 2. WMI query for printer info
-				EnumerateWMIHandler<Win32_Printer_MOW> handlerProcess = new EnumerateWMIHandler<Win32_Printer_MOW>(printer.Printer_Win32_OnRow);
-				Instance.EnumerateWMI(path, options, Win32_Printer_MOW.FIELDS_ONE_MIN, ONE_SEC, Win32_Printer_MOW.NO_WHERE, handlerProcess);
+				EnumerateWMIHandler<Win32_Printer_MOW> handlerPrinter = new EnumerateWMIHandler<Win32_Printer_MOW>(printer.Printer_Win32_OnRow);
+				Instance.EnumerateWMI(path, options, Win32_Printer_MOW.FIELDS_ONE_MIN, ONE_SEC, Win32_Printer_MOW.NO_WHERE, handlerPrinter);
 				#endregion
 
                 // The list of detected printers is added to the result before the not-found test,
