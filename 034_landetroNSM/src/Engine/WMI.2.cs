@@ -573,7 +573,7 @@ namespace landetro.NSM.Engine
 				string resultFileName = Path.GetRandomFileName();
 				resultFileName = resultFileName.Replace(".", string.Empty) + ".cmd";
 
-				string tempRootDirUNCPath = Path.GetRandomFileName();
+				string outputFileName = Path.GetRandomFileName();
 
 				string dirPath = string.Format(@"\\{0}\C$", host); // admin root directory 
 				string tempSubDirUNCPath = string.Empty;
@@ -593,7 +593,7 @@ namespace landetro.NSM.Engine
 
 						// running the script 
 						fullCommand = string.Format(fullCommand,fileToRun,parameters);
-						resultFilePath = Path.Combine(tempSubDirUNCPath, tempRootDirUNCPath);
+						resultFilePath = Path.Combine(tempSubDirUNCPath, outputFileName);
 						// The command runs through cmd.exe on the remote host, and ">>" appends
 						// its standard output to the file in the temp folder, which is read back
 						// over the share afterwards.
@@ -608,7 +608,7 @@ namespace landetro.NSM.Engine
 							// The path is rebuilt here because the try block may have failed
 							// before it was set; if the folder was never created the combined path
 							// does not exist and the output stays empty.
-							resultFilePath = Path.Combine(tempSubDirUNCPath, tempRootDirUNCPath);
+							resultFilePath = Path.Combine(tempSubDirUNCPath, outputFileName);
 							if (File.Exists(resultFilePath))
 							{
 								using(StreamReader resultFile = File.OpenText(resultFilePath))
