@@ -118,7 +118,7 @@ namespace landetro.NSM.Engine
 
 						#region 4. prepare performance values
 						CalculatePerformanceProcess calculate = new CalculatePerformanceProcess();
-						calculate.ds = process;
+						calculate.process = process;
 						calculate.percentProcessorTime1 = 0;
 						calculate.percentUserTime1 = 0;
 						calculate.percentPrivilegedTime1 = 0;

@@ -137,14 +137,14 @@ namespace landetro.NSM.Engine
         /// </summary>
         private class CalculatePerformanceProcess
         {
-            public ProcessPropertiesWMIClass ds;
+            public ProcessPropertiesWMIClass process;
             public int nr;
             public double percentProcessorTime1, percentUserTime1, percentPrivilegedTime1, nano1, virtualBytes1, workingSet1;
             public double percentProcessorTime2, percentUserTime2, percentPrivilegedTime2, nano2, virtualBytes2, workingSet2;
 
             public bool Win32_PerfRawData_PerfProc_Process_OnRow(Win32_PerfRawData_PerfProc_Process_MOW data)
             {
-                if (data.IDProcess != ds.processID)
+                if (data.IDProcess != process.processID)
                     return true;
                 if (nr == 1)
                 {
