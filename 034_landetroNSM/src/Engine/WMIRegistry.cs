@@ -142,9 +142,9 @@ namespace landetro.NSM.Engine {
                         // Strings and multi-strings come back in sValue, binary and DWORD values
                         // in uValue; a DWORD arrives boxed as uint.
                         object keyValue = getValResult.Properties[propertyName].Value;
-                        bool continue2 = true;
-                        callBack(valueName, keyType, keyValue, ref continue2);
-                        if(!continue2) {
+                        bool continueEnumeration = true;
+                        callBack(valueName, keyType, keyValue, ref continueEnumeration);
+                        if(!continueEnumeration) {
                             break;
                         }
                     }
@@ -178,9 +178,9 @@ namespace landetro.NSM.Engine {
                     }
 
                     foreach(string name in names) {
-                        bool continue2 = true;
-                        callBack(name, ref continue2);
-                        if(!continue2) {
+                        bool continueEnumeration = true;
+                        callBack(name, ref continueEnumeration);
+                        if(!continueEnumeration) {
                             break;
                         }
                     }
