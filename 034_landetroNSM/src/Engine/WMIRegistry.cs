@@ -351,16 +351,16 @@ namespace landetro.NSM.Engine {
             // not enumerated.
             EnumKey(host, connectionOptions, registryKey, enumKeyCallback);
 
-            foreach(string displanename in displayNames) {
+            foreach(string displayName in displayNames) {
                 // A display name must equal a signature exactly, ignoring case; partial names do
                 // not match.
-                if(applications.ContainsKey(displanename)) {
-                    applications.Remove(displanename);
+                if(applications.ContainsKey(displayName)) {
+                    applications.Remove(displayName);
                     isFound = true;
                 }
                 if(result.IsTest)
                 {
-                    result.AddMessage(displanename);
+                    result.AddMessage(displayName);
                     // Keeps the Windows Forms UI responsive while test output is added one line
                     // per display name.
                     Application.DoEvents();
