@@ -54,9 +54,9 @@ namespace landetro.NSM.Properties
             if (OR(propertyName, () => Name))
             {
                 // Assumes instance implements IChild; otherwise this throws outside the try below.
-                var tmp = (instance as Interfaces.IChild).Parent;
+                var parent = (instance as Interfaces.IChild).Parent;
                 string defValue;
-                if (tmp is FolderAllProperties)
+                if (parent is FolderAllProperties)
                 {
                     defValue = Translate("New folder");
                 }
@@ -75,9 +75,9 @@ namespace landetro.NSM.Properties
 
                         if (cp != null)
                         {
-                            var tmp2 = cp.FindDescription<CTAttribute>();
-                            if (!string.IsNullOrWhiteSpace(tmp2))
-                                defValue = tmp2;
+                            var title = cp.FindDescription<CTAttribute>();
+                            if (!string.IsNullOrWhiteSpace(title))
+                                defValue = title;
                         }
 
                     }
