@@ -70,9 +70,9 @@ namespace landetro.NSM.CustomProperties
                 if (_password == value) return;
                 _password = value;
 
-                var tmp = EncryptionModule.Encrypter.Encrypt(value);
-                if (tmp != _encryptedPassword)
-                    _encryptedPassword = tmp;
+                var encrypted = EncryptionModule.Encrypter.Encrypt(value);
+                if (encrypted != _encryptedPassword)
+                    _encryptedPassword = encrypted;
 
                 ((IExNotifyPropertyChanged)this).RaisePropertyChanged(Ex.N(() => Password));
             }
@@ -87,10 +87,10 @@ namespace landetro.NSM.CustomProperties
             set
             {
                 _encryptedPassword = value;
-                var tmp = EncryptionModule.Encrypter.Decrypt(value);
-                if (tmp != TestPassword)
+                var decrypted = EncryptionModule.Encrypter.Decrypt(value);
+                if (decrypted != TestPassword)
                 {
-                    _password = tmp;
+                    _password = decrypted;
                     ((IExNotifyPropertyChanged)this).RaisePropertyChanged(Ex.N(() => Password));
                 }
 
