@@ -29,14 +29,12 @@ namespace landetro.NSM
             if (_disposedHandler == null) return;
 
             var delList = _disposedHandler.GetInvocationList();
-            Delegate dyna;
             EventHandler handler;
             foreach (var del in delList)
             {
-                dyna = del as Delegate;
                 try
                 {
-                    handler = dyna as EventHandler;
+                    handler = del as EventHandler;
                     handler(this, EventArgs.Empty);
                 }
                 catch (Exception ex)
