@@ -76,9 +76,9 @@ namespace landetro.NSM.Misc
 		{
 			if (!typeof(IChild).IsAssignableFrom(typeof(T)))
 				return;
-			foreach (T xx in this)
+			foreach (T item in this)
 			{
-				IChild child = xx as IChild;
+				IChild child = item as IChild;
 				if (child == null)
 					continue;
 				child.Parent = this;
