@@ -76,8 +76,8 @@ namespace landetro.NSM
                 // Read-only and write-only properties are not expected to be serialized.
                 if (!pi.CanRead || !pi.CanWrite)
                     continue;
-                var an = pi.GetCustomAttribute<NoDataMemberAttribute>(false);
-                if (an.Length > 0)
+                var noDataMember = pi.GetCustomAttribute<NoDataMemberAttribute>(false);
+                if (noDataMember.Length > 0)
                     continue; //blocked
                 attrs = pi.GetCustomAttributes(typeof(System.Runtime.Serialization.DataMemberAttribute), false);
                 if (attrs.Length > 0)
