@@ -101,8 +101,7 @@ namespace landetro.NSM.CustomProperties
         protected override void CustomRun(ICheckRunArguments args, CheckResult result)
         {
             // The ping itself is delegated to the shared MISC instance, which fills in the result.
-            var misc = MISC.Instance;
-            misc.Ping(args,result);
+            MISC.Instance.Ping(args,result);
         }
     }
 }
