@@ -332,7 +332,7 @@ namespace landetro.NSM.Properties
 				Guid parent = parentBase.Id;
 				AllProperties parentProperties = (root as AllProperties).Find(parent);
 				if (null == parentProperties)
-					parentProperties = root as AllProperties;
+					parentProperties = root;
 
 				CustomCheckPropeties child = exchange.CustomPropertiesObject as CustomCheckPropeties;
 				if (child != null)
@@ -498,7 +498,7 @@ namespace landetro.NSM.Properties
 		}
 		public AllProperties GetAllProperties(GeneralPropeties generalPropeties)
 		{
-			return GetAllProperties(this as AllProperties, generalPropeties);
+			return GetAllProperties(this, generalPropeties);
 		}
 		AllProperties GetAllProperties(AllProperties allProp, GeneralPropeties generalPropeties)
 		{
