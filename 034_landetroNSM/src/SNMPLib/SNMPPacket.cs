@@ -331,8 +331,7 @@ namespace landetro.NSM.SNMPLib
 
         private int GetSNMPLength(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        int Len = buffer[Pos++];
+	        int Len = Packet[Pos++];
 	        // A first byte above 0x80 gives the number of length bytes that follow, read
 	        // big-endian. A value of exactly 0x80 (indefinite length) is returned as 128.
 	        if (Len > 0x80)
@@ -347,8 +346,7 @@ namespace landetro.NSM.SNMPLib
 
         private long GetSNMPInteger(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != (byte)SnmpType.Integer) throw new Exception("ASN.1 Integer expected.");
+	        if (Packet[Pos++] != (byte)SnmpType.Integer) throw new Exception("ASN.1 Integer expected.");
             int Len = GetSNMPLength(ref Packet,ref Pos);
             
 	        long Val = 0;
@@ -362,8 +360,7 @@ namespace landetro.NSM.SNMPLib
 
         private long GetSNMPInteger(ref byte[] Packet,ref int Pos,int Tag)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != Tag) throw new Exception("ASN.1 Integer "+String.Format("0x{0:x}",Tag)+" expected.");
+	        if (Packet[Pos++] != Tag) throw new Exception("ASN.1 Integer "+String.Format("0x{0:x}",Tag)+" expected.");
             int Len = GetSNMPLength(ref Packet,ref Pos);
 
 	        long Val = 0;
@@ -375,8 +372,7 @@ namespace landetro.NSM.SNMPLib
 
         private string GetSNMPString(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != (byte)SnmpType.OctetString) throw new Exception("ASN.1 String expected.");
+	        if (Packet[Pos++] != (byte)SnmpType.OctetString) throw new Exception("ASN.1 String expected.");
 	        int Len = GetSNMPLength(ref Packet,ref Pos);
 
             // Heuristic: an octet string whose first bytes look like a date with a year between
@@ -421,8 +417,7 @@ namespace landetro.NSM.SNMPLib
 
         private string GetSNMPNull(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != (byte)SnmpType.Null) throw new Exception("ASN.1 Null expected.");
+	        if (Packet[Pos++] != (byte)SnmpType.Null) throw new Exception("ASN.1 Null expected.");
 	        // Skips the length byte only, so a Null value must have a zero length.
 	        Pos++;
             return "";
@@ -431,8 +426,7 @@ namespace landetro.NSM.SNMPLib
 
         private string GetSNMPObjectID(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != (byte)SnmpType.ObjectIdentifier) throw new Exception("ASN.1 ObjectID expected.");
+	        if (Packet[Pos++] != (byte)SnmpType.ObjectIdentifier) throw new Exception("ASN.1 ObjectID expected.");
 	        int Len = GetSNMPLength(ref Packet,ref Pos);
 	        string Val = "";
 	        for (int i=Pos;i<Pos+Len;i++)
@@ -459,8 +453,7 @@ namespace landetro.NSM.SNMPLib
 
         private int GetSNMPSequence(ref byte[] Packet,ref int Pos,int Tag)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != Tag) throw new Exception("ASN.1 "+String.Format("0x{0:x}",Tag)+" expected.");
+	        if (Packet[Pos++] != Tag) throw new Exception("ASN.1 "+String.Format("0x{0:x}",Tag)+" expected.");
 	        // Returns the length without skipping any content, so the caller continues reading
 	        // inside the sequence.
 	        return GetSNMPLength(ref Packet,ref Pos);
@@ -468,8 +461,7 @@ namespace landetro.NSM.SNMPLib
 
         private string GetSNMPIPAddress(ref byte[] Packet,ref int Pos)
         {
-	        byte [] buffer = Packet;
-	        if (buffer[Pos++] != (int)SnmpType.IPAddress) throw new Exception("ASN.1 IPAddress expected.");
+	        if (Packet[Pos++] != (int)SnmpType.IPAddress) throw new Exception("ASN.1 IPAddress expected.");
 	        int Len = GetSNMPLength(ref Packet,ref Pos);
 	        string Val = "";
 	        for (int i=0;i<Len;i++)
