@@ -544,7 +544,7 @@ namespace landetro.NSM.Engine
             IntPtr pStructList = IntPtr.Zero;
             uint ReturnedEntryCount = 0;
             uint Position = 0;
-            MISC.NET_API_STATUS lret = MISC.NET_API_STATUS.ERROR_MORE_DATA;
+            MISC.NET_API_STATUS status = MISC.NET_API_STATUS.ERROR_MORE_DATA;
             // Asks for up to 100 entries per call and keeps calling while the status is
             // ERROR_MORE_DATA.
             uint nrOfElements = 100;
@@ -553,11 +553,11 @@ namespace landetro.NSM.Engine
             //
             MISC.NET_DISPLAY_USER oNetDisplayUser = new MISC.NET_DISPLAY_USER();
             int ElementSize = Marshal.SizeOf(typeof(MISC.NET_DISPLAY_USER));
-            while (lret == MISC.NET_API_STATUS.ERROR_MORE_DATA)
+            while (status == MISC.NET_API_STATUS.ERROR_MORE_DATA)
             {
                 // A preferred maximum length close to uint.MaxValue leaves the buffer size to the
                 // function.
-                lret = NetQueryDisplayInformation(
+                status = NetQueryDisplayInformation(
                     DomainController, 
                     1, 
                     Position, 
@@ -567,7 +567,7 @@ namespace landetro.NSM.Engine
                     out QueryResult);
                 // Listed error codes throw. Success, ERROR_MORE_DATA and unlisted codes return, so
                 // the paging loop decides whether to continue.
-                CheckErrorEndThrow(lret);
+                CheckErrorEndThrow(status);
                 if (ReturnedEntryCount != 0)
                 {
                     pStructList = QueryResult;
@@ -607,9 +607,9 @@ namespace landetro.NSM.Engine
         /// Throws a translated exception for known failure codes. Success and any unlisted code
         /// return silently, which includes ERROR_MORE_DATA.
         /// </summary>
-        private static void CheckErrorEndThrow(NET_API_STATUS lret)
+        private static void CheckErrorEndThrow(NET_API_STATUS status)
         {
-            switch (lret)
+            switch (status)
             {
                 case NET_API_STATUS.NERR_Success:
                     return;
