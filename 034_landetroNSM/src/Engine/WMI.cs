@@ -56,7 +56,7 @@ namespace landetro.NSM.Engine
                 string[] toChkSplit = servicesToChk.Split(',');
 
                 // process all the names for whitespace and make dictionary w/ name as key
-                var processToCheckHash = new Dictionary<string, object>();
+                var unmatchedServices = new Dictionary<string, object>();
                 foreach (string s in toChkSplit)
                 {
                     // Names are trimmed and lowercased, so " Spooler" and "spooler" are the same
@@ -65,18 +65,18 @@ namespace landetro.NSM.Engine
                     if (string.IsNullOrWhiteSpace(st))
                         continue;
                     // add to hash, won't add duplicates
-                    processToCheckHash[st] = null;
+                    unmatchedServices[st] = null;
                 }
 
                 EnumerateWMIHandler<Win32_Service_MOW> p = delegate(Win32_Service_MOW data)
                     {
                         // Every service is listed, and each configured name that appears and is
                         // running is removed. What is left are names missing or not running.
-                        bool isFound = processToCheckHash.ContainsKey(data.Name.ToLowerInvariant());
+                        bool isFound = unmatchedServices.ContainsKey(data.Name.ToLowerInvariant());
                         if (isFound && data.Started)
                         {
                             // remove found processes
-                            processToCheckHash.Remove(data.Name.ToLowerInvariant());
+                            unmatchedServices.Remove(data.Name.ToLowerInvariant());
                         }
                         return true;
                     };
@@ -91,7 +91,7 @@ namespace landetro.NSM.Engine
 
                 // The check passes only when every configured name was matched. An empty list
                 // passes at once.
-                status = processToCheckHash.Count == 0;
+                status = unmatchedServices.Count == 0;
 
                 if (!status)
                 {
@@ -99,7 +99,7 @@ namespace landetro.NSM.Engine
                     // if there's missing services, process message
                     // dump any remaining services into error message
                     String notFoundMsg = String.Empty;
-                    foreach(string key in processToCheckHash.Keys)
+                    foreach(string key in unmatchedServices.Keys)
                     {
                         // add spacer if necessary
                         if(!string.IsNullOrWhiteSpace(notFoundMsg))
