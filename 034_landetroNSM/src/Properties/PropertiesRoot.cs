@@ -24,7 +24,7 @@ namespace landetro.NSM.Properties
 		/// sees the properties file change, so the next access reads the file again.
 		/// </summary>
 		private static PropertiesRoot _lastRead = null;
-		private static readonly object syncRoorS = new object();
+		private static readonly object syncRoot = new object();
 
 		#region All Properties Changed
 		public static event EventHandler<AllPropertiesChangedEventArgs> AllPropertiesChanged;
@@ -419,7 +419,7 @@ namespace landetro.NSM.Properties
 		}
 		private static void fileSystemWatcher_Changed(object sender, FileSystemEventArgs e)
 		{
-			lock (syncRoorS)
+			lock (syncRoot)
 			{
 				// When changes are done they will fire twice. So here is to prevent the 
 				// second fire to regenerate the object again. Because the second one is not done yet.
@@ -435,13 +435,13 @@ namespace landetro.NSM.Properties
 		}
 		/// <summary>
 		/// Unlike Instance, this reloads after the properties file changes on disk. Both the read
-		/// and the reset happen under syncRoorS.
+		/// and the reset happen under syncRoot.
 		/// </summary>
 		public static PropertiesRoot ServiceInstance
 		{
 			get
 			{
-				lock (syncRoorS)
+				lock (syncRoot)
 				{
 					if (null == _lastRead)
 					{
