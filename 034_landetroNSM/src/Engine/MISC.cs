@@ -370,11 +370,11 @@ namespace landetro.NSM.Engine
                     //
                     if (!props.CheckOnlyOpenConnection)
                     {
-                        string resString;
-                        resString = props.SQLResult;
-                        if (resString == null) resString = string.Empty;
-                        resString = resString.Trim();
-                        bool retResult = false;
+                        string expectedResult;
+                        expectedResult = props.SQLResult;
+                        if (expectedResult == null) expectedResult = string.Empty;
+                        expectedResult = expectedResult.Trim();
+                        bool matched = false;
                         // The reader is opened with CloseConnection, so closing it also closes the
                         // connection.
                         using (var command = con.CreateCommand())
@@ -397,20 +397,20 @@ namespace landetro.NSM.Engine
                                         // Trimmed, case-insensitive comparison. One matching cell
                                         // in any row is enough. The break leaves only the cell
                                         // loop, so the remaining rows are still read.
-                                        if (string.Compare(resString, cellText, true) != 0) continue;
-                                        retResult = true;
+                                        if (string.Compare(expectedResult, cellText, true) != 0) continue;
+                                        matched = true;
                                         break;
                                     }
                                 }
                                 reader.Close();
                             }
                         }
-                        ret = retResult;
+                        ret = matched;
                         // DoesNotContain inverts the result: the check passes only when no cell
                         // matched.
                         if (props.SQLCheckType == SQLCheckTypes.DoesNotContain)
                         {
-                            ret = !retResult;
+                            ret = !matched;
                         }
                     }
                 }
