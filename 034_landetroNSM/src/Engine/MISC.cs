@@ -705,7 +705,7 @@ namespace landetro.NSM.Engine
                 p.Kill();
             }
             p.WaitForExit();
-            StringBuilder szRet = new StringBuilder();
+            StringBuilder policyLines = new StringBuilder();
             // Fewer than two output lines ends the check as a pass whose message holds the single
             // line, if there is one.
             if (retTexts.Count < 2)
@@ -729,11 +729,11 @@ namespace landetro.NSM.Engine
                         line.StartsWith("IPsec Policy Assigned") ||
                         line.StartsWith("IPsec Policy Assigned"))
                     {
-                        szRet.AppendLine(line);
+                        policyLines.AppendLine(line);
                         continue;
                     }
                     //------;
-                    if (szRet.Length == 0 && (line.StartsWith("WARNING:") || line.StartsWith("Access is denied")))
+                    if (policyLines.Length == 0 && (line.StartsWith("WARNING:") || line.StartsWith("Access is denied")))
                     {
                         result.SetEndMessage(false, line);
                         return;
@@ -741,10 +741,10 @@ namespace landetro.NSM.Engine
                 }
             }
             // The result depends only on whether any label line was found.
-            if (szRet.Length > 0)
+            if (policyLines.Length > 0)
             {
                 returnValue = true;
-                retMsg = Ex.Translate("Found ipsec policy info {0}", szRet.ToString()); 
+                retMsg = Ex.Translate("Found ipsec policy info {0}", policyLines.ToString()); 
             }
             else 
             {
