@@ -370,47 +370,47 @@ namespace landetro.NSM.Engine
                     //
                     if (!props.CheckOnlyOpenConnection)
                     {
-                        string resString;
-                        resString = props.SQLResult;
-                        if (resString == null) resString = string.Empty;
-                        resString = resString.Trim();
-                        bool retResult = false;
+                        string expectedResult;
+                        expectedResult = props.SQLResult;
+                        if (expectedResult == null) expectedResult = string.Empty;
+                        expectedResult = expectedResult.Trim();
+                        bool matched = false;
                         // The reader is opened with CloseConnection, so closing it also closes the
                         // connection.
-                        using (var com = con.CreateCommand())
+                        using (var command = con.CreateCommand())
                         {
-                            com.CommandType = System.Data.CommandType.Text;
-                            com.CommandText = props.SQLStatement;
+                            command.CommandType = System.Data.CommandType.Text;
+                            command.CommandText = props.SQLStatement;
                             //
-                            using (var dread = com.ExecuteReader(System.Data.CommandBehavior.CloseConnection))
+                            using (var reader = command.ExecuteReader(System.Data.CommandBehavior.CloseConnection))
                             {
-                                while (dread.Read())
+                                while (reader.Read())
                                 {
-                                    object[] retRow = new object[dread.FieldCount];
-                                    dread.GetValues(retRow);
+                                    object[] retRow = new object[reader.FieldCount];
+                                    reader.GetValues(retRow);
                                     if (retRow == null) continue;
                                     foreach (object value in retRow)
                                     {
                                         if (value == null) continue;
                                         if (DBNull.Value.Equals(value)) continue;
-                                        string resone = value.ToString().Trim();
+                                        string cellText = value.ToString().Trim();
                                         // Trimmed, case-insensitive comparison. One matching cell
                                         // in any row is enough. The break leaves only the cell
                                         // loop, so the remaining rows are still read.
-                                        if (string.Compare(resString, resone, true) != 0) continue;
-                                        retResult = true;
+                                        if (string.Compare(expectedResult, cellText, true) != 0) continue;
+                                        matched = true;
                                         break;
                                     }
                                 }
-                                dread.Close();
+                                reader.Close();
                             }
                         }
-                        ret = retResult;
+                        ret = matched;
                         // DoesNotContain inverts the result: the check passes only when no cell
                         // matched.
                         if (props.SQLCheckType == SQLCheckTypes.DoesNotContain)
                         {
-                            ret = !retResult;
+                            ret = !matched;
                         }
                     }
                 }
@@ -476,24 +476,24 @@ namespace landetro.NSM.Engine
                     NetUserGetInfo(hostName, userInfo.Username, 2, out retPtr);
                     var nui2 = (USER_INFO_2)Marshal.PtrToStructure(retPtr, typeof(USER_INFO_2));
                     // account disabled flag
-                    bool isLocked = ((nui2.usri2_flags & 2u) == 2u);
+                    bool isDisabled = ((nui2.usri2_flags & 2u) == 2u);
                     // Bit value 2 in usri2_flags is tested here. Accounts with it set are never
                     // reported.
-                    if (isLocked)
+                    if (isDisabled)
                     {
                         NetApiBufferFree(retPtr);
                         continue;
                     }
                     //
-                    DateTime dtTemp = new DateTime(1970, 1, 1, 0, 0, 0);
+                    DateTime lastLogon = new DateTime(1970, 1, 1, 0, 0, 0);
                     // usri2_last_logon counts seconds from 1970-01-01, for example 86400 gives
                     // 1970-01-02. A value of zero gives 1970, so an account that never logged on
                     // counts as inactive.
-                    dtTemp = dtTemp.AddSeconds(nui2.usri2_last_logon);
+                    lastLogon = lastLogon.AddSeconds(nui2.usri2_last_logon);
                     //--;
-                    TimeSpan ddTemp = DateTime.Now - dtTemp;
+                    TimeSpan sinceLastLogon = DateTime.Now - lastLogon;
                     //--;
-                    if (ddTemp.TotalDays > props.DaysElapsed)
+                    if (sinceLastLogon.TotalDays > props.DaysElapsed)
                     {
                         // Names are joined with ';', and the list keeps a trailing separator.
                         retMsg += nui2.usri2_name + ";";
@@ -544,7 +544,7 @@ namespace landetro.NSM.Engine
             IntPtr pStructList = IntPtr.Zero;
             uint ReturnedEntryCount = 0;
             uint Position = 0;
-            MISC.NET_API_STATUS lret = MISC.NET_API_STATUS.ERROR_MORE_DATA;
+            MISC.NET_API_STATUS status = MISC.NET_API_STATUS.ERROR_MORE_DATA;
             // Asks for up to 100 entries per call and keeps calling while the status is
             // ERROR_MORE_DATA.
             uint nrOfElements = 100;
@@ -553,11 +553,11 @@ namespace landetro.NSM.Engine
             //
             MISC.NET_DISPLAY_USER oNetDisplayUser = new MISC.NET_DISPLAY_USER();
             int ElementSize = Marshal.SizeOf(typeof(MISC.NET_DISPLAY_USER));
-            while (lret == MISC.NET_API_STATUS.ERROR_MORE_DATA)
+            while (status == MISC.NET_API_STATUS.ERROR_MORE_DATA)
             {
                 // A preferred maximum length close to uint.MaxValue leaves the buffer size to the
                 // function.
-                lret = NetQueryDisplayInformation(
+                status = NetQueryDisplayInformation(
                     DomainController, 
                     1, 
                     Position, 
@@ -567,7 +567,7 @@ namespace landetro.NSM.Engine
                     out QueryResult);
                 // Listed error codes throw. Success, ERROR_MORE_DATA and unlisted codes return, so
                 // the paging loop decides whether to continue.
-                CheckErrorEndThrow(lret);
+                CheckErrorEndThrow(status);
                 if (ReturnedEntryCount != 0)
                 {
                     pStructList = QueryResult;
@@ -607,9 +607,9 @@ namespace landetro.NSM.Engine
         /// Throws a translated exception for known failure codes. Success and any unlisted code
         /// return silently, which includes ERROR_MORE_DATA.
         /// </summary>
-        private static void CheckErrorEndThrow(NET_API_STATUS lret)
+        private static void CheckErrorEndThrow(NET_API_STATUS status)
         {
-            switch (lret)
+            switch (status)
             {
                 case NET_API_STATUS.NERR_Success:
                     return;
@@ -705,7 +705,7 @@ namespace landetro.NSM.Engine
                 p.Kill();
             }
             p.WaitForExit();
-            StringBuilder szRet = new StringBuilder();
+            StringBuilder policyLines = new StringBuilder();
             // Fewer than two output lines ends the check as a pass whose message holds the single
             // line, if there is one.
             if (retTexts.Count < 2)
@@ -720,31 +720,31 @@ namespace landetro.NSM.Engine
                     // Lines starting with the known labels are collected. A WARNING or
                     // access-denied line fails the check only if it comes before any label was
                     // collected.
-                    string linaea = retTexts[indx];
+                    string line = retTexts[indx];
                     //
-                    if (linaea.StartsWith("Source Machine") ||
-                        linaea.StartsWith("GPO Name") ||
-                        linaea.StartsWith("Local IPsec Policy Name") ||
-                        linaea.StartsWith("Local IPsec Policy DN") ||
-                        linaea.StartsWith("IPsec Policy Assigned") ||
-                        linaea.StartsWith("IPsec Policy Assigned"))
+                    if (line.StartsWith("Source Machine") ||
+                        line.StartsWith("GPO Name") ||
+                        line.StartsWith("Local IPsec Policy Name") ||
+                        line.StartsWith("Local IPsec Policy DN") ||
+                        line.StartsWith("IPsec Policy Assigned") ||
+                        line.StartsWith("IPsec Policy Assigned"))
                     {
-                        szRet.AppendLine(linaea);
+                        policyLines.AppendLine(line);
                         continue;
                     }
                     //------;
-                    if (szRet.Length == 0 && (linaea.StartsWith("WARNING:") || linaea.StartsWith("Access is denied")))
+                    if (policyLines.Length == 0 && (line.StartsWith("WARNING:") || line.StartsWith("Access is denied")))
                     {
-                        result.SetEndMessage(false, linaea);
+                        result.SetEndMessage(false, line);
                         return;
                     }
                 }
             }
             // The result depends only on whether any label line was found.
-            if (szRet.Length > 0)
+            if (policyLines.Length > 0)
             {
                 returnValue = true;
-                retMsg = Ex.Translate("Found ipsec policy info {0}", szRet.ToString()); 
+                retMsg = Ex.Translate("Found ipsec policy info {0}", policyLines.ToString()); 
             }
             else 
             {
@@ -892,7 +892,6 @@ namespace landetro.NSM.Engine
                     // separate entries with new lines, other runs with "; ".
                     foreach (string failone in failList)
                     {
-                        var failmsg = failone;
                         if (!string.IsNullOrWhiteSpace(retMsg))
                         {
                             if (result.IsTest)
@@ -904,12 +903,11 @@ namespace landetro.NSM.Engine
                                 retMsg += "; ";
                             }
                         }
-                        retMsg += failmsg;
+                        retMsg += failone;
                     }
                     //---------;
                     foreach (string sucone in successList)
                     {
-                        var failmsg = sucone;
                         if (!string.IsNullOrWhiteSpace(retMsg))
                         {
                             if (result.IsTest)
@@ -990,24 +988,24 @@ namespace landetro.NSM.Engine
                 // page are still returned.
                 ds.SizeLimit = int.MaxValue;
                 ds.PageSize = int.MaxValue;
-                var compnames = ds.FindAll();
-                foreach (SearchResult sr in compnames)
+                var results = ds.FindAll();
+                foreach (SearchResult sr in results)
                 {
                     DirectoryEntry entry = sr.GetDirectoryEntry();
                     String compname = entry.Properties["Name"].Value.ToString();
-                    long ldate = long.MinValue;
-                    IADsLargeInteger al;
+                    long lastLogonFileTime = long.MinValue;
+                    IADsLargeInteger lastLogonValue;
                     // LastLogOn comes back as an ADSI large integer. A null value, meaning no
                     // logon was recorded, skips the computer, so it is never listed as inactive.
-                    al = (IADsLargeInteger)entry.Properties["LastLogOn"].Value;
-                    if (al == null) continue;
+                    lastLogonValue = (IADsLargeInteger)entry.Properties["LastLogOn"].Value;
+                    if (lastLogonValue == null) continue;
                     // Joins the two 32-bit halves into a 64-bit FILETIME value.
-                    ldate = ((long)al.HighPart << 32) + al.LowPart;
-                    DateTime d = DateTime.FromFileTime(ldate);
-                    string showmsg = Ex.Translate("{0} last logon: {1}", compname, d.ToString());
+                    lastLogonFileTime = ((long)lastLogonValue.HighPart << 32) + lastLogonValue.LowPart;
+                    DateTime lastLogon = DateTime.FromFileTime(lastLogonFileTime);
+                    string showmsg = Ex.Translate("{0} last logon: {1}", compname, lastLogon.ToString());
                     // A computer is inactive when its last logon plus DaysElapsed lies before now.
                     // For example, with 30 days, a last logon 31 days ago is listed.
-                    if (d.AddDays(props.DaysElapsed) < dtNow) inactiveMachines.Add(showmsg);
+                    if (lastLogon.AddDays(props.DaysElapsed) < dtNow) inactiveMachines.Add(showmsg);
                     // Test runs report every computer, not only the inactive ones.
                     if (result.IsTest) result.RaiseMessage(showmsg);
                 }
@@ -1064,9 +1062,9 @@ namespace landetro.NSM.Engine
                 // host.
                 folderHandle = ConnectToFolder(hostName, cw.UserName, cw.Password);
                 //----------;
-                var ex = PerformanceCounterCategory.CounterExists(props.PerformanceCounter,
+                var exists = PerformanceCounterCategory.CounterExists(props.PerformanceCounter,
                     props.PerformanceCategory, hostName);
-                if (!ex)
+                if (!exists)
                 {
                     result.SetEndMessage(false, Ex.Translate("Counter not found"));
                     return;
@@ -1075,9 +1073,9 @@ namespace landetro.NSM.Engine
                 if (!string.IsNullOrWhiteSpace(props.PerformanceCounterInstance))
                 {
                     // The instance is checked only when one is configured.
-                    ex = PerformanceCounterCategory.InstanceExists(props.PerformanceCounterInstance,
+                    exists = PerformanceCounterCategory.InstanceExists(props.PerformanceCounterInstance,
                     props.PerformanceCategory, hostName);
-                    if (!ex)
+                    if (!exists)
                     {
                         ret = false;
                         result.SetEndMessage(false, Ex.Translate("Instance not found"));
@@ -1434,34 +1432,34 @@ namespace landetro.NSM.Engine
                     bool ret = true;
                     if (performMailCount)
                     {
-                        int retVal = pop.GetMailCount();
-                        returnText = sMailCount + retVal.ToString();
+                        int mailCount = pop.GetMailCount();
+                        returnText = sMailCount + mailCount.ToString();
                         // The server's count is compared with the configured value. An unlisted
                         // operator leaves the check passing.
                         switch (op)
                         {
                             case Equality_Operators.EqualTo:
-                                if (!(retVal == compareWith))
+                                if (!(mailCount == compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.NotEqualTo:
-                                if (retVal == compareWith)
+                                if (mailCount == compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThan:
-                                if (!(retVal < compareWith))
+                                if (!(mailCount < compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThanOrEqual:
-                                if (retVal > compareWith)
+                                if (mailCount > compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.GreaterThan:
-                                if (!(retVal > compareWith))
+                                if (!(mailCount > compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.GratherThanOrEqual:
-                                if (retVal < compareWith)
+                                if (mailCount < compareWith)
                                     ret = false;
                                 break;
                             default:
@@ -1495,8 +1493,8 @@ namespace landetro.NSM.Engine
                 }
                 catch (SocketException ex)
                 {
-                    var sscError = ex.SocketErrorCode;
-                    var sMsg = GetSocketError(sscError);
+                    var socketError = ex.SocketErrorCode;
+                    var sMsg = GetSocketError(socketError);
                     result.SetEndMessage(false, sMsg);
                     result.SetErrorOcurred(sMsg);
                 }
@@ -1552,10 +1550,10 @@ namespace landetro.NSM.Engine
                 }
             }
             //
-            CheckHTTP_CheckTypes cType = props.CheckType;
-            CheckHTTP_CheckStringOnPage_Operators cOp =
+            CheckHTTP_CheckTypes checkType = props.CheckType;
+            CheckHTTP_CheckStringOnPage_Operators checkOperator =
                 props.CheckStringOperator;
-            string cString = props.StringToCheck;
+            string stringToCheck = props.StringToCheck;
             //
             bool useAuth = props.UseAuthentication;
             bool useProxy = props.UseProxyServer;
@@ -1566,37 +1564,37 @@ namespace landetro.NSM.Engine
             //
             try
             {
-                var wr = WebRequest.Create(linkAddress) as HttpWebRequest;
+                var request = WebRequest.Create(linkAddress) as HttpWebRequest;
                 if (useAuth)
                 {
-                    wr.Credentials = credential;
+                    request.Credentials = credential;
                 }
                 // For 4xx and 5xx replies, HttpWebRequest throws a WebException, so the non-OK
                 // branch below sees only other statuses.
-                var wp = wr.GetResponse() as HttpWebResponse;
+                var response = request.GetResponse() as HttpWebResponse;
                 try
                 {
-                    if (wp.StatusCode != HttpStatusCode.OK)
+                    if (response.StatusCode != HttpStatusCode.OK)
                     {
                         returnValue = false;
-                        retMsg = wp.StatusDescription;
+                        retMsg = response.StatusDescription;
                         // A non-OK status does not stop the page check. Later results and the
                         // final SetEndMessage can overwrite this message.
                         result.SetEndMessage(returnValue, retMsg);
                     }
-                    if (cType == CheckHTTP_CheckTypes.CheckPage)
+                    if (checkType == CheckHTTP_CheckTypes.CheckPage)
                     {
-                        using (StreamReader sr = new StreamReader(wp.GetResponseStream()))
+                        using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                         {
                             string pageText = sr.ReadToEnd();
                             // The text match is case-sensitive.
-                            bool contains = pageText.Contains(cString);
-                            if (cOp == CheckHTTP_CheckStringOnPage_Operators.Contains)
+                            bool contains = pageText.Contains(stringToCheck);
+                            if (checkOperator == CheckHTTP_CheckStringOnPage_Operators.Contains)
                             {
                                 if (!contains)
                                 {
                                     returnValue = false;
-                                    retMsg = cString + Ex.Translate(": string not found");
+                                    retMsg = stringToCheck + Ex.Translate(": string not found");
                                     result.SetEndMessage(returnValue, retMsg);
                                 }
                             }
@@ -1605,7 +1603,7 @@ namespace landetro.NSM.Engine
                                 if (contains)
                                 {
                                     returnValue = false;
-                                    retMsg = cString + Ex.Translate(": string found");
+                                    retMsg = stringToCheck + Ex.Translate(": string found");
                                     result.SetEndMessage(returnValue, retMsg);
                                 }
                             }
@@ -1614,7 +1612,7 @@ namespace landetro.NSM.Engine
                 }
                 finally
                 {
-                    wp.Close();
+                    response.Close();
                 }
             }
             catch (WebException ex)
@@ -1675,23 +1673,23 @@ namespace landetro.NSM.Engine
             //
             try
             {
-                var wr = WebRequest.Create(linkAddress) as FtpWebRequest;
+                var request = WebRequest.Create(linkAddress) as FtpWebRequest;
                 if (useAuth)
                 {
-                    wr.Credentials = credential;
+                    request.Credentials = credential;
                 }
                 // Lists the directory so that both login and data transfer are exercised.
-                wr.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
-                var wp = wr.GetResponse() as FtpWebResponse;
+                request.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
+                var response = request.GetResponse() as FtpWebResponse;
                 // Only OpeningData counts as success. Any other status code fails the check.
-                if (wp.StatusCode != FtpStatusCode.OpeningData)
+                if (response.StatusCode != FtpStatusCode.OpeningData)
                 {
                     returnValue = false;
-                    retMsg = wp.StatusDescription;
+                    retMsg = response.StatusDescription;
                     result.SetEndMessage(returnValue, retMsg);
                     return;                    
                 }
-                using (StreamReader sr = new StreamReader(wp.GetResponseStream()))
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                 {
                     // On success, the directory listing becomes the result message.
                     retMsg = sr.ReadToEnd();
@@ -1781,8 +1779,8 @@ namespace landetro.NSM.Engine
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 ret = false;
                 textRet = sMsg;
                 result.SetErrorOcurred(textRet);
@@ -1825,8 +1823,8 @@ namespace landetro.NSM.Engine
                     }
                     // Reading the property forces the bind, so connection or logon errors surface
                     // here as COMException.
-                    string ds = (string)entry.Properties["defaultNamingContext"][0];
-                    result.AddMessage(ds);
+                    string namingContext = (string)entry.Properties["defaultNamingContext"][0];
+                    result.AddMessage(namingContext);
                 }
 
                 result.SetEndMessage(true, "");
@@ -1876,45 +1874,45 @@ namespace landetro.NSM.Engine
 
 
             // Uses the configured mailbox folder. The flow matches the POP3 check.
-            using (var pop = new IMAPMail(folderName, host, port, connectionEncrypted))
+            using (var imap = new IMAPMail(folderName, host, port, connectionEncrypted))
             {
                 try
                 {
-                    pop.Connect(timeout);
+                    imap.Connect(timeout);
                     if (serverAuth)
-                        pop.LogOn(user, password);
+                        imap.LogOn(user, password);
                     //
                     string returnText = string.Empty;
                     bool ret = true;
                     if (performMailCount)
                     {
-                        int retVal = pop.GetMailCount();
-                        returnText = sMailCount + retVal.ToString();
+                        int mailCount = imap.GetMailCount();
+                        returnText = sMailCount + mailCount.ToString();
                         // An unlisted operator leaves the check passing.
                         switch (op)
                         {
                             case Equality_Operators.EqualTo:
-                                if (!(retVal == compareWith))
+                                if (!(mailCount == compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.NotEqualTo:
-                                if (retVal == compareWith)
+                                if (mailCount == compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThan:
-                                if (!(retVal < compareWith))
+                                if (!(mailCount < compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.LessThanOrEqual:
-                                if (retVal > compareWith)
+                                if (mailCount > compareWith)
                                     ret = false;
                                 break;
                             case Equality_Operators.GreaterThan:
-                                if (!(retVal > compareWith))
+                                if (!(mailCount > compareWith))
                                     ret = false;
                                 break;
                             case Equality_Operators.GratherThanOrEqual:
-                                if (retVal < compareWith)
+                                if (mailCount < compareWith)
                                     ret = false;
                                 break;
                             default:
@@ -1922,8 +1920,8 @@ namespace landetro.NSM.Engine
                         }
                     }
                     //
-                    pop.Quit();
-                    pop.Close();
+                    imap.Quit();
+                    imap.Close();
                     //
                     if (ret == false)
                     {
@@ -1951,8 +1949,8 @@ namespace landetro.NSM.Engine
                 }
                 catch (SocketException ex)
                 {
-                    var sscError = ex.SocketErrorCode;
-                    var sMsg = GetSocketError(sscError);
+                    var socketError = ex.SocketErrorCode;
+                    var sMsg = GetSocketError(socketError);
                     result.SetEndMessage(false, sMsg);
                     result.SetErrorOcurred(sMsg);
                 }
@@ -2051,19 +2049,19 @@ namespace landetro.NSM.Engine
                 {
                     using (var client = new TcpClient())
                     {
-                        var result2 = client.BeginConnect(host, port, null, null);
-                        var waitHandle = result2.AsyncWaitHandle;
+                        var connectResult = client.BeginConnect(host, port, null, null);
+                        var waitHandle = connectResult.AsyncWaitHandle;
                         client.SendTimeout = timeout;
                         client.ReceiveTimeout = timeout;
                         try{
                             // Waits up to the timeout for the connect. On expiry, the client is
                             // closed and TimeoutException is thrown, which is caught below.
-                            if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                            if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                             {
                                 client.Close();
                                 throw new TimeoutException();
                             }
-                            client.EndConnect(result2);
+                            client.EndConnect(connectResult);
                         }
                         finally{
                             waitHandle.Close();
@@ -2113,8 +2111,8 @@ namespace landetro.NSM.Engine
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 result.SetEndMessage(false, sMsg);
                 result.SetErrorOcurred(sMsg);
             }
@@ -2144,7 +2142,7 @@ namespace landetro.NSM.Engine
             //
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2154,18 +2152,18 @@ namespace landetro.NSM.Engine
             {
                 using (var client = new TcpClient())
                 {
-                    var result2 = client.BeginConnect(host, port, null, null);
-                    var waitHandle = result2.AsyncWaitHandle;
+                    var connectResult = client.BeginConnect(host, port, null, null);
+                    var waitHandle = connectResult.AsyncWaitHandle;
                     client.SendTimeout = timeout;
                     client.ReceiveTimeout = timeout;
                     try
                     {
-                        if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                        if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                         {
                             client.Close();
                             throw new TimeoutException();
                         }
-                        client.EndConnect(result2);
+                        client.EndConnect(connectResult);
                     }
                     finally
                     {
@@ -2200,7 +2198,7 @@ namespace landetro.NSM.Engine
                             {
                                 using (var sr = new StreamReader(nStream))
                                 {
-                                    sw.WriteLine(text);
+                                    sw.WriteLine(command);
                                     sw.Flush();
                                     string flushResult = string.Empty;
                                     //
@@ -2208,19 +2206,19 @@ namespace landetro.NSM.Engine
                                     // Keeps reading after the first line until end of stream or a
                                     // read error such as the receive timeout, pausing 2 ms per
                                     // character.
-                                    int indx = 0;
+                                    int nextChar = 0;
                                     while (true)
                                     {
                                         try
                                         {
-                                            indx = sr.Read();
+                                            nextChar = sr.Read();
                                         }
                                         catch (Exception)
                                         {
                                             break;
                                         }
-                                        if (indx == -1) break;
-                                        flushResult += (char)indx;
+                                        if (nextChar == -1) break;
+                                        flushResult += (char)nextChar;
                                         System.Threading.Thread.Sleep(2);
                                     }
                                     //
@@ -2276,7 +2274,7 @@ namespace landetro.NSM.Engine
 
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2288,18 +2286,18 @@ namespace landetro.NSM.Engine
             #region MainCode
             using (var client = new TcpClient())
             {
-                var result2 = client.BeginConnect(hostName, port, null, null);
-                var waitHandle = result2.AsyncWaitHandle;
+                var connectResult = client.BeginConnect(hostName, port, null, null);
+                var waitHandle = connectResult.AsyncWaitHandle;
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
                 try
                 {
-                    if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                    if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                     {
                         client.Close();
                         throw new TimeoutException();
                     }
-                    client.EndConnect(result2);
+                    client.EndConnect(connectResult);
                 }
                 finally
                 {
@@ -2334,7 +2332,7 @@ namespace landetro.NSM.Engine
                         if (sendCommand)
                         {
 
-                            sw.WriteLine(text);
+                            sw.WriteLine(command);
                             sw.Flush();
                             // Only the first reply line is checked.
                             resultText = sr.ReadLine();
@@ -2394,7 +2392,7 @@ namespace landetro.NSM.Engine
             UMTypes type = props.UMType;
             // Divisor for the configured unit. Sizes are compared in that unit.
             ulong mult = Ex.GetMultiplier(type);
-            var szCheck = props.SizeValue;
+            var sizeLimit = props.SizeValue;
             //
             long folderSize = 0;
             double sizeOut = 0;
@@ -2405,9 +2403,9 @@ namespace landetro.NSM.Engine
 
             using (ConnectToFolderManager2 cf = new ConnectToFolderManager2())
             {
-                Func<string, long> dxz = null;
+                Func<string, long> sumFolderSize = null;
                 // Recursive sum of file sizes. An unreadable subfolder throws and ends the check.
-                dxz = dirName =>
+                sumFolderSize = dirName =>
                 {
                     long size = 0;
                     #region Files
@@ -2423,7 +2421,7 @@ namespace landetro.NSM.Engine
                     // Recurse into subdirectories of this directory.
                     string[] subdirEntries = System.IO.Directory.GetDirectories(dirName);
                     foreach (string subdir in subdirEntries)
-                        size = size + dxz(subdir);
+                        size = size + sumFolderSize(subdir);
                     #endregion Directories
                     return size;
                 };
@@ -2445,7 +2443,7 @@ namespace landetro.NSM.Engine
                     return;
                 }
                 //-------;
-                folderSize = dxz(path);
+                folderSize = sumFolderSize(path);
             }
             #endregion Main code
             //
@@ -2453,7 +2451,7 @@ namespace landetro.NSM.Engine
             sizeOut = Math.Round(folderSize / ((double)mult), 2);
             // Passes when the rounded size is no more than the limit, for example 1536 bytes with
             // a divisor of 1024 gives 1.5.
-            ret = sizeOut <= szCheck;
+            ret = sizeOut <= sizeLimit;
             retMsg = string.Format(Ex.Translate("current size: {0} {1} ({2} bytes)"), 
                 sizeOut, type, folderSize);
             result.SetEndMessage(ret, retMsg);
@@ -2481,7 +2479,7 @@ namespace landetro.NSM.Engine
             string host = cw.Name;
             int port = props.Port;
             bool sendCommand = props.SendCommandWhenConnected;
-            string text = props.CommadText;
+            string command = props.CommadText;
             bool checkResponse = props.CheckResponseText;
             string response = props.ResponseText;
             int timeout = props.TimeoutMs;
@@ -2489,18 +2487,18 @@ namespace landetro.NSM.Engine
             //
             using (var client = new TcpClient())
             {
-                var result2 = client.BeginConnect(host, port, null, null);
-                var waitHandle = result2.AsyncWaitHandle;
+                var connectResult = client.BeginConnect(host, port, null, null);
+                var waitHandle = connectResult.AsyncWaitHandle;
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
                 try
                 {
-                    if (!result2.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
+                    if (!connectResult.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(timeout), false))
                     {
                         client.Close();
                         throw new TimeoutException();
                     }
-                    client.EndConnect(result2);
+                    client.EndConnect(connectResult);
                 }
                 finally
                 {
@@ -2526,7 +2524,7 @@ namespace landetro.NSM.Engine
                         {
                             using (var sr = new StreamReader(nStream))
                             {
-                                sw.WriteLine(text);
+                                sw.WriteLine(command);
                                 sw.Flush();
                                 // Reads one line, and only when the response is to be checked.
                                 if (checkResponse)
@@ -2560,7 +2558,7 @@ namespace landetro.NSM.Engine
             //
             bool ret = true;
             string retMsg = "";
-            string scrfs = Ex.Translate("File not found: {0}");
+            string fileNotFoundFormat = Ex.Translate("File not found: {0}");
             // Default text, always replaced by the file content once the file exists.
             string ScriptText = @"
 #Param($Param1,$Param2)
@@ -2576,7 +2574,7 @@ get-process | where ($_.handles -gt 400)
                 if (!File.Exists(ai.ScriptToRun))
                 {
                     ret = false;
-                    retMsg = string.Format(scrfs, ai.ScriptToRun);
+                    retMsg = string.Format(fileNotFoundFormat, ai.ScriptToRun);
                     return;
                 }
                 ScriptText = File.ReadAllText(ai.ScriptToRun);
@@ -2695,8 +2693,8 @@ get-process | where ($_.handles -gt 400)
                     // The reply is read into a 10240-byte buffer. A receive timeout raises
                     // SocketException.
                     mySocket.Receive(data, SocketFlags.None);
-                    SNMPPacket packname = new SNMPPacket(ref data);
-                    string actualResult = Convert.ToString(packname.Value);
+                    SNMPPacket reply = new SNMPPacket(ref data);
+                    string actualResult = Convert.ToString(reply.Value);
 
                     // An unlisted data type leaves the check passing.
                     switch (props.DataType)
@@ -2715,8 +2713,8 @@ get-process | where ($_.handles -gt 400)
             }
             catch (SocketException ex)
             {
-                var sscError = ex.SocketErrorCode;
-                var sMsg = GetSocketError(sscError);
+                var socketError = ex.SocketErrorCode;
+                var sMsg = GetSocketError(socketError);
                 ret = false;
                 netMessage = sMsg;
                 result.SetErrorOcurred(sMsg);
@@ -2733,38 +2731,38 @@ get-process | where ($_.handles -gt 400)
         private static bool ResolveNumeric(SNMP_Operators op, string value, string data)
         {
             bool ret;
-            long vaLong, daLong;
+            long configuredNumber, replyNumber;
             // Both values must parse as long. Otherwise the method throws, and that exception is
             // not caught as a SocketException in SNMP.
-            if (!long.TryParse(value, out vaLong))
+            if (!long.TryParse(value, out configuredNumber))
             {
                 throw new Exception(Ex.Translate("The value: '{0}' is not a numeric value.", value));
             }
-            if (!long.TryParse(data, out daLong))
+            if (!long.TryParse(data, out replyNumber))
             {
                 throw new Exception(Ex.Translate("The SNMP result value: '{0}' is not a numeric value.", data));
             }
             switch (op)
             {
                 case SNMP_Operators.EqualTo:
-                    ret = vaLong == daLong;
+                    ret = configuredNumber == replyNumber;
                     break;
                 case SNMP_Operators.NotEqualTo:
-                    ret = !(vaLong == daLong);
+                    ret = !(configuredNumber == replyNumber);
                     break;
                 case SNMP_Operators.LessThan:
                     // The SNMP reply is the left operand, for example LessThan passes when the
                     // reply is below the configured value.
-                    ret = daLong < vaLong;
+                    ret = replyNumber < configuredNumber;
                     break;
                 case SNMP_Operators.LessOrEqualTo:
-                    ret = daLong <= vaLong;
+                    ret = replyNumber <= configuredNumber;
                     break;
                 case SNMP_Operators.GreaterThan:
-                    ret = daLong > vaLong;
+                    ret = replyNumber > configuredNumber;
                     break;
                 case SNMP_Operators.GreaterOrEqualTo:
-                    ret = daLong >= vaLong;
+                    ret = replyNumber >= configuredNumber;
                     break;
                 default:
                     throw new Exception(Ex.Translate("Invalid operator"));

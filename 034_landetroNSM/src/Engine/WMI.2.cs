@@ -118,7 +118,7 @@ namespace landetro.NSM.Engine
 
 						#region 4. prepare performance values
 						CalculatePerformanceProcess calculate = new CalculatePerformanceProcess();
-						calculate.ds = process;
+						calculate.process = process;
 						calculate.percentProcessorTime1 = 0;
 						calculate.percentUserTime1 = 0;
 						calculate.percentPrivilegedTime1 = 0;
@@ -149,10 +149,10 @@ namespace landetro.NSM.Engine
 						calculate.nr = 2;
 						Instance.EnumerateWMI(path, options, Win32_PerfRawData_PerfProc_Process_MOW.FIELDS_ONE_MIN, ONE_MIN, Win32_PerfRawData_PerfProc_Process_MOW.NO_WHERE, handlerPerformanceProcess);
 
-						double differenz = calculate.nano1 - calculate.nano2;
+						double timestampDifference = calculate.nano1 - calculate.nano2;
 						// Two samples with the same time stamp would divide by zero, so all three
 						// percentages are reported as 0 instead.
-						if (differenz == 0)
+						if (timestampDifference == 0)
 						{
 							calculate.percentProcessorTime1 = 0;
 							calculate.percentUserTime1 = 0;
@@ -303,8 +303,8 @@ namespace landetro.NSM.Engine
 				#endregion
 
 				#region 2. WMI query for printer info
-				EnumerateWMIHandler<Win32_Printer_MOW> handlerProcess = new EnumerateWMIHandler<Win32_Printer_MOW>(printer.Printer_Win32_OnRow);
-				Instance.EnumerateWMI(path, options, Win32_Printer_MOW.FIELDS_ONE_MIN, ONE_SEC, Win32_Printer_MOW.NO_WHERE, handlerProcess);
+				EnumerateWMIHandler<Win32_Printer_MOW> handlerPrinter = new EnumerateWMIHandler<Win32_Printer_MOW>(printer.Printer_Win32_OnRow);
+				Instance.EnumerateWMI(path, options, Win32_Printer_MOW.FIELDS_ONE_MIN, ONE_SEC, Win32_Printer_MOW.NO_WHERE, handlerPrinter);
 				#endregion
 
                 // The list of detected printers is added to the result before the not-found test,
@@ -573,7 +573,7 @@ namespace landetro.NSM.Engine
 				string resultFileName = Path.GetRandomFileName();
 				resultFileName = resultFileName.Replace(".", string.Empty) + ".cmd";
 
-				string tempRootDirUNCPath = Path.GetRandomFileName();
+				string outputFileName = Path.GetRandomFileName();
 
 				string dirPath = string.Format(@"\\{0}\C$", host); // admin root directory 
 				string tempSubDirUNCPath = string.Empty;
@@ -593,7 +593,7 @@ namespace landetro.NSM.Engine
 
 						// running the script 
 						fullCommand = string.Format(fullCommand,fileToRun,parameters);
-						resultFilePath = Path.Combine(tempSubDirUNCPath, tempRootDirUNCPath);
+						resultFilePath = Path.Combine(tempSubDirUNCPath, outputFileName);
 						// The command runs through cmd.exe on the remote host, and ">>" appends
 						// its standard output to the file in the temp folder, which is read back
 						// over the share afterwards.
@@ -608,7 +608,7 @@ namespace landetro.NSM.Engine
 							// The path is rebuilt here because the try block may have failed
 							// before it was set; if the folder was never created the combined path
 							// does not exist and the output stays empty.
-							resultFilePath = Path.Combine(tempSubDirUNCPath, tempRootDirUNCPath);
+							resultFilePath = Path.Combine(tempSubDirUNCPath, outputFileName);
 							if (File.Exists(resultFilePath))
 							{
 								using(StreamReader resultFile = File.OpenText(resultFilePath))

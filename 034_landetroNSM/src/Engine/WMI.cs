@@ -56,7 +56,7 @@ namespace landetro.NSM.Engine
                 string[] toChkSplit = servicesToChk.Split(',');
 
                 // process all the names for whitespace and make dictionary w/ name as key
-                var processToCheckHash = new Dictionary<string, object>();
+                var unmatchedServices = new Dictionary<string, object>();
                 foreach (string s in toChkSplit)
                 {
                     // Names are trimmed and lowercased, so " Spooler" and "spooler" are the same
@@ -65,18 +65,18 @@ namespace landetro.NSM.Engine
                     if (string.IsNullOrWhiteSpace(st))
                         continue;
                     // add to hash, won't add duplicates
-                    processToCheckHash[st] = null;
+                    unmatchedServices[st] = null;
                 }
 
                 EnumerateWMIHandler<Win32_Service_MOW> p = delegate(Win32_Service_MOW data)
                     {
                         // Every service is listed, and each configured name that appears and is
                         // running is removed. What is left are names missing or not running.
-                        bool isFound = processToCheckHash.ContainsKey(data.Name.ToLowerInvariant());
+                        bool isFound = unmatchedServices.ContainsKey(data.Name.ToLowerInvariant());
                         if (isFound && data.Started)
                         {
                             // remove found processes
-                            processToCheckHash.Remove(data.Name.ToLowerInvariant());
+                            unmatchedServices.Remove(data.Name.ToLowerInvariant());
                         }
                         return true;
                     };
@@ -91,7 +91,7 @@ namespace landetro.NSM.Engine
 
                 // The check passes only when every configured name was matched. An empty list
                 // passes at once.
-                status = processToCheckHash.Count == 0;
+                status = unmatchedServices.Count == 0;
 
                 if (!status)
                 {
@@ -99,7 +99,7 @@ namespace landetro.NSM.Engine
                     // if there's missing services, process message
                     // dump any remaining services into error message
                     String notFoundMsg = String.Empty;
-                    foreach(string key in processToCheckHash.Keys)
+                    foreach(string key in unmatchedServices.Keys)
                     {
                         // add spacer if necessary
                         if(!string.IsNullOrWhiteSpace(notFoundMsg))
@@ -303,9 +303,9 @@ namespace landetro.NSM.Engine
             ulong usedSpace = size - freespace;
 
             String endMessge = Ex.Translate("total space: {0} MB, used space: {1} MB, free space: {2} MB ({3}%)",
-                        (size / (ulong)multiplier).ToString("#,###"),
-                        (usedSpace / (ulong)multiplier).ToString("#,###"),
-                        (freespace / (ulong)multiplier).ToString("#,###"),
+                        (size / multiplier).ToString("#,###"),
+                        (usedSpace / multiplier).ToString("#,###"),
+                        (freespace / multiplier).ToString("#,###"),
                         diskSpacePercent.ToString("#.00"));
             successfully = diskSpacePercent >= cust.Value;
             result.SetEndMessage(successfully, endMessge);
@@ -665,9 +665,9 @@ namespace landetro.NSM.Engine
                                     string sResultsPath = String.Empty;
                                     String output = String.Empty;
 
-                                    using (ConnectToFolderManager2 ctftm = new ConnectToFolderManager2())
+                                    using (ConnectToFolderManager2 folderManager = new ConnectToFolderManager2())
                                     {
-                                        ctftm.ConnectToFolder(shareFolder, userName, pswd);
+                                        folderManager.ConnectToFolder(shareFolder, userName, pswd);
                                         try
                                         {
                                             DirectoryInfo dirInfo = new DirectoryInfo(shareFolder);
@@ -727,7 +727,7 @@ namespace landetro.NSM.Engine
                                                 }
                                             }
                                         }
-                                        ctftm.DisconectFromFolder();
+                                        folderManager.DisconectFromFolder();
                                     }
 
                                     // Only the text after the last colon is the count, because the

@@ -142,9 +142,9 @@ namespace landetro.NSM.Engine {
                         // Strings and multi-strings come back in sValue, binary and DWORD values
                         // in uValue; a DWORD arrives boxed as uint.
                         object keyValue = getValResult.Properties[propertyName].Value;
-                        bool continue2 = true;
-                        callBack(valueName, keyType, keyValue, ref continue2);
-                        if(!continue2) {
+                        bool continueEnumeration = true;
+                        callBack(valueName, keyType, keyValue, ref continueEnumeration);
+                        if(!continueEnumeration) {
                             break;
                         }
                     }
@@ -178,9 +178,9 @@ namespace landetro.NSM.Engine {
                     }
 
                     foreach(string name in names) {
-                        bool continue2 = true;
-                        callBack(name, ref continue2);
-                        if(!continue2) {
+                        bool continueEnumeration = true;
+                        callBack(name, ref continueEnumeration);
+                        if(!continueEnumeration) {
                             break;
                         }
                     }
@@ -351,16 +351,16 @@ namespace landetro.NSM.Engine {
             // not enumerated.
             EnumKey(host, connectionOptions, registryKey, enumKeyCallback);
 
-            foreach(string displanename in displayNames) {
+            foreach(string displayName in displayNames) {
                 // A display name must equal a signature exactly, ignoring case; partial names do
                 // not match.
-                if(applications.ContainsKey(displanename)) {
-                    applications.Remove(displanename);
+                if(applications.ContainsKey(displayName)) {
+                    applications.Remove(displayName);
                     isFound = true;
                 }
                 if(result.IsTest)
                 {
-                    result.AddMessage(displanename);
+                    result.AddMessage(displayName);
                     // Keeps the Windows Forms UI responsive while test output is added one line
                     // per display name.
                     Application.DoEvents();

@@ -75,7 +75,7 @@ namespace landetro.NSM.Engine
 
         public static string[] ReadRemoteFiles(ComputerInfoWrapper computerInfo, params string[] fileNames)
         {
-            List<string> retVal = new List<string>();
+            List<string> contents = new List<string>();
             ConnectionInfo conInfo = GetLinuxConnectionInfo(computerInfo);
             string scriptPath = string.Empty;
 
@@ -90,7 +90,7 @@ namespace landetro.NSM.Engine
                     {
                         using (StreamReader sr = sftp.OpenText(remoteFileName))
                         {
-                            retVal.Add(sr.ReadToEnd());
+                            contents.Add(sr.ReadToEnd());
                             sr.Close();
                         }
                     }
@@ -101,7 +101,7 @@ namespace landetro.NSM.Engine
                 }
             }//using
 
-            return retVal.ToArray();
+            return contents.ToArray();
         }
 
         public void RunScript(ConnectionInfo connectionInfo, string dosScript, string args, out string result, out int retunCode)
@@ -211,8 +211,8 @@ namespace landetro.NSM.Engine
                 var privateKey = File.ReadAllBytes(sshPrivateKeyFileName);
 
                 var memStream = new System.IO.MemoryStream(privateKey);
-                var keyPath = SSHEx.GetPrivateKeyAuthentificationMethod(sshUser, memStream, passPhrase);
-                conInfo = new ConnectionInfo(host, sshUser, keyPath);
+                var keyAuthentication = SSHEx.GetPrivateKeyAuthentificationMethod(sshUser, memStream, passPhrase);
+                conInfo = new ConnectionInfo(host, sshUser, keyAuthentication);
 
                 try
                 {
@@ -590,8 +590,8 @@ fi
             string endMessage = "";
             try
             {
-                string[] retVal = ReadRemoteFiles(computer, "/etc/cups/printers.conf");
-                var printersContent = retVal[0];
+                string[] fileContents = ReadRemoteFiles(computer, "/etc/cups/printers.conf");
+                var printersContent = fileContents[0];
 
                 endMessage = string.Format(Ex.Translate("Printer {0} not found.", new string[] { }), props.PrinterName);
                 success = false;
@@ -751,10 +751,10 @@ fi
                 allowedMembersDictionary[user.Trim()] = null;
             }
 
-            string[] retVal = ReadRemoteFiles(computer, "/etc/group", "/etc/passwd");
+            string[] fileContents = ReadRemoteFiles(computer, "/etc/group", "/etc/passwd");
             char[] remote_NewLine = "\n".ToCharArray();
-            string[] groups = retVal[0].Split(remote_NewLine);
-            string[] passwdResults = retVal[1].Split(remote_NewLine);
+            string[] groups = fileContents[0].Split(remote_NewLine);
+            string[] passwdResults = fileContents[1].Split(remote_NewLine);
             bool success = true;
 
             string groupID = string.Empty;
@@ -830,9 +830,9 @@ fi
             string message = Ex.Translate("Partiton not found: ", new string[] { }) + diskName;
             try
             {
-                string[] retVal = ReadRemoteFiles(computer, "/proc/partitions");
+                string[] fileContents = ReadRemoteFiles(computer, "/proc/partitions");
                 char newLine = '\n';
-                string[] partList = retVal[0].Split(new char[] { newLine });
+                string[] partList = fileContents[0].Split(new char[] { newLine });
 
                 foreach (string part in partList)
                 {
@@ -874,10 +874,10 @@ exit 0
 
             ulong multiplier = Ex.GetMultiplier(props.UMType);
             ulong sizeKB = (ulong)((long)multiplier * props.Value) / Ex.GetMultiplier(UMTypes.KB);
-            int retVal;
-            string scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+            int exitCode;
+            string scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
 
-            if (retVal != 0)
+            if (exitCode != 0)
             {
                 result.SetEndMessage(false, scriptResult);
                 return;
@@ -948,14 +948,14 @@ exit 0
 ";
             script = Ex.LoadSshScript(script, "DaemonCheck");
             script = string.Format(script, QuoteShellArgument(props.DaemonName));
-            int retVal;
+            int exitCode;
 
             bool success = true;
             string endMessage = string.Empty;
             bool isRunning = false;
             try
             {
-                string scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+                string scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
                 string strCommand = string.Format("service {0} status", props.DaemonName);
                 if (scriptResult.Contains(strCommand))
                 {
@@ -965,7 +965,7 @@ exit 0
 ";
                     script = Ex.LoadSshScript(script, "DaemonCheck2");
                     script = string.Format(script, QuoteShellArgument(props.DaemonName));
-                    scriptResult = GetScriptTextResult(script, parameters, args, result, out retVal);
+                    scriptResult = GetScriptTextResult(script, parameters, args, result, out exitCode);
                     isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
@@ -974,7 +974,7 @@ exit 0
                     isRunning = scriptResult.Contains("running") && !scriptResult.Contains("not running");
                     endMessage = scriptResult;
                 }
-                if (retVal != 0)
+                if (exitCode != 0)
                 {
                     result.SetEndMessage(false, scriptResult);
                     return;
