@@ -184,7 +184,7 @@ namespace ConfigCustomLogs
         private void DCustomLogsProperties_SaveData(bool isNew, CommonUtils.PropertyPage.PropertyPageBase sender)
         {
             string deletedLogNames = "";
-            string changeLogName = "";
+            string changedLogNames = "";
             string addedLogNames = "";
 
             //deleted logs first
@@ -234,16 +234,16 @@ namespace ConfigCustomLogs
                     logInfo.Id = log.ID;
 
                     //old name of the log
-                    string logName = selmcrmi.DbStructure.DbStructureInfo.GetLogTableInfoById(logInfo.Id).LogName;
+                    string oldLogName = selmcrmi.DbStructure.DbStructureInfo.GetLogTableInfoById(logInfo.Id).LogName;
 
                     selmcrmi.DbStructure.DbStructureInfo.UpdateLogTableInfo(logInfo);
 
                     //update the filter of the log table to the new name
-                    CustomLogsFilters.UpdateCustomLogsFilter(logName, logInfo.LogName);
+                    CustomLogsFilters.UpdateCustomLogsFilter(oldLogName, logInfo.LogName);
 
                     // Every existing log is reported as changed on each save, even when its name
                     // was not edited.
-                    changeLogName += ", " + logInfo.LogName;
+                    changedLogNames += ", " + logInfo.LogName;
                 }
             }
 
@@ -261,11 +261,11 @@ namespace ConfigCustomLogs
             }
 
             //audit of changed log names
-            if (!string.IsNullOrEmpty(changeLogName))
+            if (!string.IsNullOrEmpty(changedLogNames))
             {
-                EventsManagerAudit.Audit.LogInfo(Properties.Resources.AuditUpdateCustomLog, changeLogName.Trim(',').Trim());
+                EventsManagerAudit.Audit.LogInfo(Properties.Resources.AuditUpdateCustomLog, changedLogNames.Trim(',').Trim());
 
-                EventsManagerAudit.Audit.LogInfoDB(EventsManagerAudit.AuditCategories.CUSTOM_LOG_UPDATE, String.Format(Properties.Resources.AuditUpdateCustomLog, changeLogName.Trim(',').Trim()));
+                EventsManagerAudit.Audit.LogInfoDB(EventsManagerAudit.AuditCategories.CUSTOM_LOG_UPDATE, String.Format(Properties.Resources.AuditUpdateCustomLog, changedLogNames.Trim(',').Trim()));
             }
 
             //audit of deleted log names
