@@ -33,7 +33,7 @@ namespace ConfigCustomLogs
         /// <summary>
         /// Names of all custom logs currently in the list.
         /// </summary>
-        private List<string> NewAddedCustomLogs
+        private List<string> ListedLogNames
         {
             get
             {
@@ -102,7 +102,7 @@ namespace ConfigCustomLogs
             DNewCustomLog dialog = new DNewCustomLog();
 
             // Passes the current names so the dialog can check the new name against them.
-            dialog.NewAddedLogs = NewAddedCustomLogs;
+            dialog.ListedLogNames = ListedLogNames;
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {
@@ -167,7 +167,7 @@ namespace ConfigCustomLogs
             // edit.
             dialog.LogName = lvLogs.SelectedItems[0].Text;
 
-            dialog.NewAddedLogs =NewAddedCustomLogs;
+            dialog.ListedLogNames =ListedLogNames;
 
             if (dialog.ShowDialog() == DialogResult.OK)
             {

@@ -8,7 +8,7 @@ namespace ConfigCustomLogs
 {
     /// <summary>
     /// Asks for the name of a custom event log, new or renamed. OK refuses an empty name and a
-    /// name another custom log has: one of NewAddedLogs when the caller gives them, else one of the
+    /// name another custom log has: one of ListedLogNames when the caller gives them, else one of the
     /// stored custom logs. The log's own name (LogName when the dialog opens, LogId) is allowed.
     /// </summary>
     public class DNewCustomLog : Form
@@ -65,12 +65,12 @@ namespace ConfigCustomLogs
         /// <summary>
         /// The names of the custom logs the caller lists.
         /// </summary>
-        public List<string> NewAddedLogs { get; set; }
+        public List<string> ListedLogNames { get; set; }
 
         private bool IsNameTaken(string name)
         {
-            if (NewAddedLogs != null)
-                return string.Compare(name, originalName, true) != 0 && NewAddedLogs.Exists(n => string.Compare(n, name, true) == 0);
+            if (ListedLogNames != null)
+                return string.Compare(name, originalName, true) != 0 && ListedLogNames.Exists(n => string.Compare(n, name, true) == 0);
             return selmcrmi.DbStructure.DbStructureInfo.GetLogTablesInfo(selmcrmi.DbStructure.LogType.ltCustom)
                 .Exists(l => l.Id != LogId && string.Compare(l.LogName, name, true) == 0);
         }
