@@ -60,7 +60,7 @@ namespace ConfigCustomLogs
         //Help launch method
         private void LaunchHelp(System.String topicId)
         {
-            bool result = true;
+            bool isTopicId = true;
 
             try
             {
@@ -70,10 +70,10 @@ namespace ConfigCustomLogs
             }
             catch
             {
-                result = false;
+                isTopicId = false;
             }
 
-            if (result == true)
+            if (isTopicId == true)
                 Help.ShowHelp(this, helpFile, HelpNavigator.TopicId, topicId);
             else
                 Help.ShowHelp(this, helpFile, topicId);
@@ -82,8 +82,8 @@ namespace ConfigCustomLogs
         private void LoadHelpTopics()
         {
 
-            selmcrmi.GlobalConfig globObj = new selmcrmi.GlobalConfig();
-            String fileName = globObj.DataFolder + "\\" + "toolcfg_helpTopics.xml";
+            selmcrmi.GlobalConfig globalConfig = new selmcrmi.GlobalConfig();
+            String fileName = globalConfig.DataFolder + "\\" + "toolcfg_helpTopics.xml";
 
             XmlDocument xmlDoc = new XmlDocument();
 
@@ -92,7 +92,7 @@ namespace ConfigCustomLogs
             {
                 xmlDoc.Load(fileName);
                 // If the HelpFile node is missing, helpFile becomes just the home folder path.
-                helpFile = globObj.HomeFolder + GetHelpTopicValue(xmlDoc, "HelpFile");
+                helpFile = globalConfig.HomeFolder + GetHelpTopicValue(xmlDoc, "HelpFile");
                 // A missing node yields an empty string rather than null, so a loaded file with no
                 // topic is never reloaded.
                 helpTopicGeneral = GetHelpTopicValue(xmlDoc, "CustomEventlogsTopicId");
