@@ -70,15 +70,15 @@ namespace ConfigDatabase
         /// </summary>
         private void LoadHelpTopics()
         {
-            GlobalConfig gConfig = new GlobalConfig();
-            string help_xml = gConfig.DataFolder + @"\toolcfg_helpTopics.xml";
+            GlobalConfig globalConfig = new GlobalConfig();
+            string helpTopicsFile = globalConfig.DataFolder + @"\toolcfg_helpTopics.xml";
             XmlDocument doc = new XmlDocument();
             try
             {
-                doc.Load(help_xml);
+                doc.Load(helpTopicsFile);
                 // The help file name in the topics file is relative and is appended to the home
                 // folder.
-                helpFile = gConfig.HomeFolder + GetHelpTopicValue(doc, "HelpFile");
+                helpFile = globalConfig.HomeFolder + GetHelpTopicValue(doc, "HelpFile");
                 helpTopicGeneral = GetHelpTopicValue(doc, "DatabaseConfigTopicId");
                 faqLink = GetHelpTopicValue(doc, "FaqLink");
             }
@@ -93,8 +93,8 @@ namespace ConfigDatabase
         /// </summary>
         private string GetHelpTopicValue(XmlDocument xmlDoc, string name)
         {
-            XmlNode xn = xmlDoc.SelectSingleNode("/HelpTopics/" + name);
-            if (xn != null) return xn.InnerText;
+            XmlNode node = xmlDoc.SelectSingleNode("/HelpTopics/" + name);
+            if (node != null) return node.InnerText;
             return "";
         }
 
@@ -237,22 +237,22 @@ namespace ConfigDatabase
         /// </summary>
         private void editChangefilesfolderBackend_Click(object sender, EventArgs e)
         {
-            DArchiveFolder f = new DArchiveFolder();
-            f.ShowRotationPage = true;
+            DArchiveFolder dialog = new DArchiveFolder();
+            dialog.ShowRotationPage = true;
             // Runs before the current storage is read, so the dialog is seeded with the adjusted
             // path.
             DLib.Misc.DBaseMgr.AdjustDbPath();
-            f.FileConnection = selmcrmi.DbConnections.DbConnsMgr.MainFileStorage;
+            dialog.FileConnection = selmcrmi.DbConnections.DbConnsMgr.MainFileStorage;
             // Both bits 0 and 1 of the "Options.CustomEventLogs" policy must be set to allow
             // editing; e.g. 3 or 7 gives write access, 1 or 2 leaves the dialog read-only.
-            f.IsReadOnly = !(
+            dialog.IsReadOnly = !(
                 ((int)userRights.GetRightPolicy("Options.CustomEventLogs") & 3) == 3
                 );
-            if (f.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 // Stored only when the dialog returns OK; a cancel leaves the current file storage
                 // unchanged.
-                selmcrmi.DbConnections.DbConnsMgr.MainFileStorage = f.FileConnection;
+                selmcrmi.DbConnections.DbConnsMgr.MainFileStorage = dialog.FileConnection;
                 // Asks the browser page to refresh so it picks up the new storage folder.
                 Framework.SendRequest(ID, "idWinBrowser", 
                     "refresh", false, "");
