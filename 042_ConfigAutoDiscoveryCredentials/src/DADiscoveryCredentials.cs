@@ -13,7 +13,7 @@ namespace ConfigAutoDiscoveryCredentials
     public partial class DADiscoveryCredentials : PropertyPageBase
     {
         //string variable to display the dummy password
-        private string pass = "DummyPassword";
+        private string dummyPassword = "DummyPassword";
 
         /// <summary>
         /// Class constructor
@@ -44,7 +44,7 @@ namespace ConfigAutoDiscoveryCredentials
             txtBoxUsername.Text = AuthenticationSettings.AutoDiscoveryUser;
 
             //load the password
-            txtBoxPass.Text = pass;
+            txtBoxPass.Text = dummyPassword;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace ConfigAutoDiscoveryCredentials
             AuthenticationSettings.AutoDiscoveryUser = txtBoxUsername.Text;
 
             //set the new auto-discovery password; the dummy text shown for it leaves it unchanged
-            if (txtBoxPass.Text != pass)
+            if (txtBoxPass.Text != dummyPassword)
                 AuthenticationSettings.AutoDiscoveryPass = txtBoxPass.Text;
         }
     }
