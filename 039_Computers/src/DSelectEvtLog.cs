@@ -60,7 +60,7 @@ namespace Computers
             if (index < 0)
             {
                 LogTableInfo log = new LogTableInfo { LogName = name, DisplayString = name, TableName = "CUSTOM_LOGS", Type = LogType.ltCustom };
-                log.Index = Math.Max(DbStructureInfo.GetMaxIndexForType(LogType.ltCustom), DbStructureInfo.GetMaxIndexForType((LogType)8)) + 1;
+                log.Index = Math.Max(DbStructureInfo.GetMaxIndexForType(LogType.ltCustom), DbStructureInfo.GetMaxIndexForType(LogType.CustomAppLog)) + 1;
                 DbStructureInfo.AddLogTableInfo(log);
                 EventsManagerAudit.Audit.LogInfo(Resources.AuditCreateCustomLog, name);
                 logs.Add(log);
