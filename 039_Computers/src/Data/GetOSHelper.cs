@@ -165,15 +165,15 @@ internal class GetOSHelper
             ipc.lpProvider = null;
             // This stays -1 unless the server info is read, so every failure path returns -1.
             int majorVersion=-1;
-            int retVal;
+            int connectResult;
 
-            retVal = WNetAddConnection2(ref ipc, pass, username, 0);
-            if (retVal == 0)
+            connectResult = WNetAddConnection2(ref ipc, pass, username, 0);
+            if (connectResult == 0)
             {
                 IntPtr ptrServerInfo;
 
-                int retVal2 = NetServerGetInfo(@"\\"+computername, 101, out ptrServerInfo);
-                if (retVal2 == 0)
+                int serverInfoResult = NetServerGetInfo(@"\\"+computername, 101, out ptrServerInfo);
+                if (serverInfoResult == 0)
                 { //No errors
                     Type ptrinfotype = typeof(SERVER_INFO_101);
                     // PtrToStructure copies the fields, strings included, into managed memory, so
@@ -198,7 +198,7 @@ internal class GetOSHelper
                 }
                 else
                 {
-                    errorMsg = String.Format(errorMsg, computername, new Win32Exception(retVal2).Message, retVal2.ToString());
+                    errorMsg = String.Format(errorMsg, computername, new Win32Exception(serverInfoResult).Message, serverInfoResult.ToString());
                     LANDETROLog.LogWarning(errorMsg);
                 }
                 // This closes the IPC$ session even if it is in use, whatever the query result, so
@@ -207,7 +207,7 @@ internal class GetOSHelper
             }
             else
             {
-                errorMsg = String.Format(errorMsg, computername, new Win32Exception(retVal).Message, retVal.ToString());
+                errorMsg = String.Format(errorMsg, computername, new Win32Exception(connectResult).Message, connectResult.ToString());
                 LANDETROLog.LogWarning(errorMsg);
             }
             return majorVersion;
@@ -238,22 +238,22 @@ internal class GetOSHelper
             ipc.lpProvider = null;
             // This stays -1 for connection or query failures and becomes 1 as soon as the server
             // info is read.
-            int returnVal = -1;
-            int retVal;
+            int machineType = -1;
+            int connectResult;
 
-            retVal = WNetAddConnection2(ref ipc, pass, username, 0);
-            if (retVal == 0)
+            connectResult = WNetAddConnection2(ref ipc, pass, username, 0);
+            if (connectResult == 0)
             {
                 IntPtr ptrServerInfo;
 
-                int retVal2 = NetServerGetInfo(@"\\" + computername, 101, out ptrServerInfo);
-                if (retVal2 == 0)
+                int serverInfoResult = NetServerGetInfo(@"\\" + computername, 101, out ptrServerInfo);
+                if (serverInfoResult == 0)
                 { //No errors
                     Type ptrinfotype = typeof(SERVER_INFO_101);
                     SERVER_INFO_101 info = (SERVER_INFO_101)Marshal.PtrToStructure(ptrServerInfo, ptrinfotype);
                     try
                     {
-                        returnVal = 1;
+                        machineType = 1;
                         // Keeps only the low four bits. For example, VersionMajor 0x15 gives 5,
                         // and 6 stays 6.
                         int majorVersion = info.VersionMajor & MAJOR_VERSION_MASK;
@@ -263,7 +263,7 @@ internal class GetOSHelper
                         // checks, so a 6.x domain controller never reports 3.
                         if (checkOS && majorVersion > 5)
                         {
-                            returnVal = -2;
+                            machineType = -2;
                         }
                         else if ((info.Type & (SV_101_TYPES.SV_TYPE_SERVER_NT |
                                            SV_101_TYPES.SV_TYPE_DOMAIN_CTRL |                                                                     
@@ -278,18 +278,18 @@ internal class GetOSHelper
                                 // while 5.1 gives 1. Major 4 with any minor other than 1 gives 2.
                                 if (info.VersionMinor != 1)
                                 { // WinXP or Win2000/2003 or win NT
-                                    returnVal = 2;
+                                    machineType = 2;
                                 }
                             }
                             // Major 6 counts as a server whatever the minor. Majors other than 4,
                             // 5 and 6 stay at 1 even with server flags.
                             if (majorVersion == 6)
                             {
-                                returnVal = 2;
+                                machineType = 2;
                             }
                         }
                         //check if server is a Domain controller return type 3
-                        if (returnVal == 2)
+                        if (machineType == 2)
                         {
                             // Only a machine already classified as a server is checked. A 5.1
                             // machine with controller flags stays at 1.
@@ -297,7 +297,7 @@ internal class GetOSHelper
                                         SV_101_TYPES.SV_TYPE_DOMAIN_CTRL |
                                         SV_101_TYPES.SV_TYPE_DOMAIN_MASTER)) != 0)
                             {
-                                returnVal = 3;
+                                machineType = 3;
                             }
                         }
                         #endregion
@@ -312,7 +312,7 @@ internal class GetOSHelper
                 }
                 else
                 {   //there was an error
-                    errorMsg = String.Format(errorMsg, computername, new Win32Exception(retVal2).Message, retVal2.ToString());
+                    errorMsg = String.Format(errorMsg, computername, new Win32Exception(serverInfoResult).Message, serverInfoResult.ToString());
                     LANDETROLog.LogWarning(errorMsg);
                 }
                 WNetCancelConnection(ipc.lpRemoteName, 1);
@@ -320,10 +320,10 @@ internal class GetOSHelper
             else
             {
                 //there was an error
-                errorMsg = String.Format(errorMsg, computername, new Win32Exception(retVal).Message, retVal.ToString());
+                errorMsg = String.Format(errorMsg, computername, new Win32Exception(connectResult).Message, connectResult.ToString());
                 LANDETROLog.LogWarning(errorMsg);
             }
-            return returnVal;
+            return machineType;
         }
 
 
@@ -335,8 +335,8 @@ internal class GetOSHelper
         /// <returns></returns>
         public static bool LogonUser(String domain, String username, String pass)
         {
-            bool returnValue = false;
-		    int ret;
+            bool loggedOn = false;
+		    int errorCode;
             try
             {
                 LANDETROLog.LogInfo("Start impersonation... >>");
@@ -345,13 +345,13 @@ internal class GetOSHelper
 
                 // This calls the advapi32 import of the same name. Overload resolution picks it by
                 // its six arguments.
-                returnValue = LogonUser(username, domain, pass,
+                loggedOn = LogonUser(username, domain, pass,
 		             2, 0, ref tokenHandle);
 
-                if (!returnValue)
+                if (!loggedOn)
                 {
-                    ret = Marshal.GetLastWin32Error();
-                    LANDETROLog.LogInfo("LogonUser failed with error code : {0}", ret);
+                    errorCode = Marshal.GetLastWin32Error();
+                    LANDETROLog.LogInfo("LogonUser failed with error code : {0}", errorCode);
                 }
 
                 // With a zero handle the WindowsIdentity constructor throws, so a failed logon
@@ -366,7 +366,7 @@ internal class GetOSHelper
                 LANDETROLog.LogWarning("Error on impersonation : "+ex.Message);
                 return false;
             }
-            return returnValue;
+            return loggedOn;
         }
         /// <summary>
         /// undo impersonation done by LogonUser
@@ -484,7 +484,7 @@ internal class GetOSHelper
             string appLocation = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
             List<string> appListing = new List<string>();
             RegistryKey appKey = null;
-            bool isIsa = false;
+            bool isExchange = false;
             //List of applications: For the moment, just search Exchange
             appListing.Add("EXCHANGE");
 
@@ -520,7 +520,7 @@ internal class GetOSHelper
                         {
                             if (appName.ToLower(CultureInfo.InvariantCulture).Contains(appIt.ToLower(CultureInfo.InvariantCulture)))
                             {
-                                isIsa = true;
+                                isExchange = true;
                             }
                         }
                     }
@@ -528,13 +528,13 @@ internal class GetOSHelper
                 appKey.Close();
             }
 
-            if (isIsa)
+            if (isExchange)
                 LANDETROLog.LogInfo("Found exchange settings");
             else
                 LANDETROLog.LogInfo("Not found exchange settings");
 
             LANDETROLog.LogInfo("<< End Getting Info");
-            return isIsa;
+            return isExchange;
         }
 
 
