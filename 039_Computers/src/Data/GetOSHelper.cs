@@ -175,10 +175,9 @@ internal class GetOSHelper
                 int serverInfoResult = NetServerGetInfo(@"\\"+computername, 101, out ptrServerInfo);
                 if (serverInfoResult == 0)
                 { //No errors
-                    Type ptrinfotype = typeof(SERVER_INFO_101);
                     // PtrToStructure copies the fields, strings included, into managed memory, so
                     // freeing the buffer below leaves info intact.
-                    SERVER_INFO_101 info = (SERVER_INFO_101)Marshal.PtrToStructure(ptrServerInfo, ptrinfotype);
+                    SERVER_INFO_101 info = (SERVER_INFO_101)Marshal.PtrToStructure(ptrServerInfo, typeof(SERVER_INFO_101));
                     try
                     {
                         // Unlike GetMachineType, the raw value is returned without
@@ -249,8 +248,7 @@ internal class GetOSHelper
                 int serverInfoResult = NetServerGetInfo(@"\\" + computername, 101, out ptrServerInfo);
                 if (serverInfoResult == 0)
                 { //No errors
-                    Type ptrinfotype = typeof(SERVER_INFO_101);
-                    SERVER_INFO_101 info = (SERVER_INFO_101)Marshal.PtrToStructure(ptrServerInfo, ptrinfotype);
+                    SERVER_INFO_101 info = (SERVER_INFO_101)Marshal.PtrToStructure(ptrServerInfo, typeof(SERVER_INFO_101));
                     try
                     {
                         machineType = 1;
