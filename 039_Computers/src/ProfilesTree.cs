@@ -261,38 +261,38 @@ namespace Computers.UserControls
     {
       base.OnMouseDown(e);
 
-      TreeViewHitTestInfo hi = this.HitTest(e.X, e.Y);
+      TreeViewHitTestInfo hitInfo = this.HitTest(e.X, e.Y);
       // Only a left click on the state image toggles the check; a partly checked node becomes
       // fully checked.
-      if ((e.Button == MouseButtons.Left) && (hi.Location == TreeViewHitTestLocations.StateImage))
+      if ((e.Button == MouseButtons.Left) && (hitInfo.Location == TreeViewHitTestLocations.StateImage))
       {        
-        if (hi.Node.StateImageIndex == checkedImageIndex)
+        if (hitInfo.Node.StateImageIndex == checkedImageIndex)
         {
-          hi.Node.StateImageIndex = uncheckedImageIndex;
-          hi.Node.Checked = false;
+          hitInfo.Node.StateImageIndex = uncheckedImageIndex;
+          hitInfo.Node.Checked = false;
         }
         else
         {
-          hi.Node.StateImageIndex = checkedImageIndex;
-          hi.Node.Checked = true;
+          hitInfo.Node.StateImageIndex = checkedImageIndex;
+          hitInfo.Node.Checked = true;
         }
 
         // State images are set explicitly because the TreeView only draws the three-state look
         // through StateImageIndex; Checked alone shows two states.
-        CheckAllSubnodes(hi.Node, hi.Node.StateImageIndex == checkedImageIndex);
-        foreach (TreeNode nd in hi.Node.Nodes)
+        CheckAllSubnodes(hitInfo.Node, hitInfo.Node.StateImageIndex == checkedImageIndex);
+        foreach (TreeNode nd in hitInfo.Node.Nodes)
         {
-          nd.StateImageIndex = hi.Node.StateImageIndex;
+          nd.StateImageIndex = hitInfo.Node.StateImageIndex;
           nd.Checked = nd.StateImageIndex == checkedImageIndex;
         }
 
         // Every ancestor is recalculated, from the direct parent up to the top-level folder.
-        for (TreeNode p = hi.Node.Parent; p != null; p = p.Parent)
+        for (TreeNode p = hitInfo.Node.Parent; p != null; p = p.Parent)
           UpdateNodeState(p);
 
         // The change is made outside the TreeView's own check handling, so AfterCheck is raised
         // here for listeners.
-        OnAfterCheck(new TreeViewEventArgs(hi.Node));
+        OnAfterCheck(new TreeViewEventArgs(hitInfo.Node));
         return;
       }
     }
