@@ -480,8 +480,8 @@ namespace Computers
         /// </summary>
         private string LoadPagePath()
         {
-            GlobalConfig gc = new GlobalConfig();
-            string fName = gc.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
+            GlobalConfig globalConfig = new GlobalConfig();
+            string fName = globalConfig.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
             return fName;
         }
 
