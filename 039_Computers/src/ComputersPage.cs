@@ -481,8 +481,7 @@ namespace Computers
         private string LoadPagePath()
         {
             GlobalConfig globalConfig = new GlobalConfig();
-            string fName = globalConfig.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
-            return fName;
+            return globalConfig.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
         }
 
         /// <summary>
