@@ -343,11 +343,11 @@ namespace Computers
                     InitializeDataObjects();
                 if (userRights == null)
                     userRights = Framework.GetSharedObject("loginUserRightsPolicy") as UserRightsPolicy;
-                quickDiag = new QSDDialogs.DQuickStartDialog();
-                if (quickDiag.ShowDialog(this) != DialogResult.OK)
+                quickStartDialog = new QSDDialogs.DQuickStartDialog();
+                if (quickStartDialog.ShowDialog(this) != DialogResult.OK)
                     return;
-                EventsManagerAudit.AuditOperation.LogInfo("Computer Page : Quick start", quickDiag.SelectedAction.ToString());
-                switch (quickDiag.SelectedAction)
+                EventsManagerAudit.AuditOperation.LogInfo("Computer Page : Quick start", quickStartDialog.SelectedAction.ToString());
+                switch (quickStartDialog.SelectedAction)
                 {
                     case QSDDialogs.QuickStartAction.NewComputerGroup:
                         cbGroupType.SelectedIndex = 0;

@@ -105,7 +105,7 @@ namespace Computers
         /// Static, so every ComputersPage instance in the process shares this one flag.
         /// </summary>
         public static bool IsQuickStartOpened = false;
-        QSDDialogs.DQuickStartDialog quickDiag = null;
+        QSDDialogs.DQuickStartDialog quickStartDialog = null;
         private string faqLink;
 
         /// <summary>
