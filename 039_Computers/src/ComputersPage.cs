@@ -542,7 +542,7 @@ namespace Computers
             // The status bar is written only while this page is the selected one.
             if (pluginSelected)
             {
-                string strMsg = string.Format(Properties.Resources.ComputersCount, computersList.Count);
+                string statusText = string.Format(Properties.Resources.ComputersCount, computersList.Count);
                 // Nodes[0] is the root "All event sources" node and has no group Tag. Only group
                 // nodes hold a ComputerGroupInfo, so the root is skipped.
                 if (navGroups.SelectedNode != null && navGroups.SelectedNode != navGroups.Nodes[0])
@@ -556,11 +556,11 @@ namespace Computers
                         // tree icon.
                         if (selectedGroup.DomainSyncFlags != 0 && !String.IsNullOrEmpty(selectedGroup.DomainName))
                         {
-                            strMsg += string.Format(Properties.Resources.GroupSync, selectedGroup.DomainName);
+                            statusText += string.Format(Properties.Resources.GroupSync, selectedGroup.DomainName);
                         }
                     }
                 }
-                Framework.SetStatusBar(strMsg, -1, false);
+                Framework.SetStatusBar(statusText, -1, false);
             }           
         }
 
@@ -652,10 +652,10 @@ namespace Computers
                 TreeNode node = new TreeNode("All event sources");
                 List<selmcrmi.ComputersSettings.ComputerGroupInfo> groups = crmiComputersManager.GetComputersGroups();
 
-                foreach (selmcrmi.ComputersSettings.ComputerGroupInfo g in groups)
+                foreach (selmcrmi.ComputersSettings.ComputerGroupInfo group in groups)
                 {
-                    LANDETROLog.LogInfo("Adding group " + g.Name);
-                    AddComputerGroupToTree(g, node);
+                    LANDETROLog.LogInfo("Adding group " + group.Name);
+                    AddComputerGroupToTree(group, node);
                 }
 
                 node.Expand();
@@ -708,17 +708,17 @@ namespace Computers
                 // The settings are reloaded on each build. GetSqlServersByType later reads this
                 // same object.
                 sqlServerSettings = selmcrmi.SQLServerAudit.SQLServerAuditSettingsMgr.LoadSettings();
-                foreach (selmcrmi.SQLServerAudit.SQLGroupInfo g in sqlServerSettings.Groups)
+                foreach (selmcrmi.SQLServerAudit.SQLGroupInfo group in sqlServerSettings.Groups)
                 {
-                    LANDETROLog.LogInfo("Adding group " + g.Name);
+                    LANDETROLog.LogInfo("Adding group " + group.Name);
                     // Any type other than SqlServer is filed under the Oracle root.
-                    if (g.SqlServerType == selmcrmi.SQLType.SqlServer)
+                    if (group.SqlServerType == selmcrmi.SQLType.SqlServer)
                     {
-                        AddDatabaseServerGroupToTree(g, this.navGroups.Nodes[0]);
+                        AddDatabaseServerGroupToTree(group, this.navGroups.Nodes[0]);
                     }
                     else
                     {
-                        AddDatabaseServerGroupToTree(g, this.navGroups.Nodes[1]);
+                        AddDatabaseServerGroupToTree(group, this.navGroups.Nodes[1]);
                     }
                 }
 
