@@ -254,9 +254,9 @@ namespace Computers
 				// Groups synced from a domain (non-zero DomainSyncFlags) get icon 10 whatever
 				// their enabled state; others show 0 enabled or 2 disabled.
 				if (group.DomainSyncFlags != 0)
-					node.ImageIndex = 10;
+					node.ImageIndex = (int)PageImages.ImageComputersGroupXDomain;
 				else
-					node.ImageIndex = group.Enabled ? 0 : 2;
+					node.ImageIndex = group.Enabled ? (int)PageImages.ComputersGroupEnabled : (int)PageImages.ComputersGroupDisabled;
 				// The selected icon is kept the same as the normal one so the icon does not change
 				// when the node is clicked.
 				node.SelectedImageIndex = node.ImageIndex;
@@ -311,9 +311,9 @@ namespace Computers
 
 				node.Text = group.Name;
 				if (group.SqlServerType == (int)SqlServerType.SqlServer)
-					node.ImageIndex = group.Enabled ? 6 : 7;
+					node.ImageIndex = group.Enabled ? (int)PageImages.MsSqlGroupEnabled : (int)PageImages.MsSqlGroupDisabled;
 				else
-					node.ImageIndex = group.Enabled ? 11 : 12;
+					node.ImageIndex = group.Enabled ? (int)PageImages.OracleGroupEnabled : (int)PageImages.OracleGroupDisabled;
 
 				node.SelectedImageIndex = node.ImageIndex;
 				node.Tag = group;
