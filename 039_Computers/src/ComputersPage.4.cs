@@ -95,7 +95,7 @@ namespace Computers
         {
             e.Item = new ListViewItem();
             // Image 1 marks an enabled computer and image 3 a disabled one.
-            e.Item.ImageIndex = (listAllComputers[e.ItemIndex].State) ? 1 : 3;
+            e.Item.ImageIndex = (listAllComputers[e.ItemIndex].State) ? (int)PageImages.Computer : (int)PageImages.ComputerDisabled;
             e.Item.Text = (string)listAllComputers[e.ItemIndex].ComputerName;
             e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].GroupName);
             e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].LicType);
