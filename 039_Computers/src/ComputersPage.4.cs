@@ -362,10 +362,10 @@ namespace Computers
             e.Item = new ListViewItem();
             // Type 0 is a Microsoft SQL Server and any other type is an Oracle server. Images 8
             // and 11 show enabled servers, 9 and 12 disabled ones.
-            e.Item.ImageIndex = listAllSqlServers[e.ItemIndex].State ? (listAllSqlServers[e.ItemIndex].Type == 0 ? 8 : 11) : (listAllSqlServers[e.ItemIndex].Type == 0 ? 9 : 12);
+            e.Item.ImageIndex = listAllSqlServers[e.ItemIndex].State ? (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 8 : 11) : (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 9 : 12);
             e.Item.Text = listAllSqlServers[e.ItemIndex].ServerName;
             e.Item.SubItems.Add((string)listAllSqlServers[e.ItemIndex].GroupName);
-            e.Item.SubItems.Add((string)(listAllSqlServers[e.ItemIndex].Type == 0 ? Resources.MicrosoftSqlServerString : Resources.OracleServerString));
+            e.Item.SubItems.Add((string)(listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? Resources.MicrosoftSqlServerString : Resources.OracleServerString));
             if (listAllSqlServers[e.ItemIndex].State)
             {
                 e.Item.SubItems.Add(Resources.Enabled);
