@@ -96,9 +96,9 @@ namespace Computers
             e.Item = new ListViewItem();
             // Image 1 marks an enabled computer and image 3 a disabled one.
             e.Item.ImageIndex = (listAllComputers[e.ItemIndex].State) ? (int)PageImages.Computer : (int)PageImages.ComputerDisabled;
-            e.Item.Text = (string)listAllComputers[e.ItemIndex].ComputerName;
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].GroupName);
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].LicType);
+            e.Item.Text = listAllComputers[e.ItemIndex].ComputerName;
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].GroupName);
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].LicType);
             if (listAllComputers[e.ItemIndex].State)
             {
                 e.Item.SubItems.Add(Resources.Enabled);
@@ -107,7 +107,7 @@ namespace Computers
             {
                 e.Item.SubItems.Add(Resources.Disabled);
             }
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].Description);
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].Description);
         }
 
         private void lvAllComputers_ColumnClick(
@@ -364,8 +364,8 @@ namespace Computers
             // and 11 show enabled servers, 9 and 12 disabled ones.
             e.Item.ImageIndex = listAllSqlServers[e.ItemIndex].State ? (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 8 : 11) : (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 9 : 12);
             e.Item.Text = listAllSqlServers[e.ItemIndex].ServerName;
-            e.Item.SubItems.Add((string)listAllSqlServers[e.ItemIndex].GroupName);
-            e.Item.SubItems.Add((string)(listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? Resources.MicrosoftSqlServerString : Resources.OracleServerString));
+            e.Item.SubItems.Add(listAllSqlServers[e.ItemIndex].GroupName);
+            e.Item.SubItems.Add(listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? Resources.MicrosoftSqlServerString : Resources.OracleServerString);
             if (listAllSqlServers[e.ItemIndex].State)
             {
                 e.Item.SubItems.Add(Resources.Enabled);
