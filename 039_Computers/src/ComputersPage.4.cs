@@ -517,8 +517,7 @@ namespace Computers
             string workingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             reportProcess.StartInfo.FileName = Path.Combine(workingDirectory, "ProcessOutputViewer.exe");
             string source = e.Argument.ToString();
-            string sourceTmp = source;
-            string[] vars = sourceTmp.Split(new char[1] { ':' });
+            string[] vars = source.Split(new char[1] { ':' });
             string title = "Export Configuration For: ";
             // An empty argument (group report from the main node) has neither key, so the title
             // covers all event sources.
