@@ -517,18 +517,18 @@ namespace Computers
             string workingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             reportProcess.StartInfo.FileName = Path.Combine(workingDirectory, "ProcessOutputViewer.exe");
             string source = e.Argument.ToString();
-            string[] vars = source.Split(new char[1] { ':' });
+            string[] sourceParts = source.Split(new char[1] { ':' });
             string title = "Export Configuration For: ";
             // An empty argument (group report from the main node) has neither key, so the title
             // covers all event sources.
             if ((source.IndexOf("group") >= 0)
                 || (source.IndexOf("source") >= 0))
             {
-                // vars[1] is the text after the first ':' in "/group:\"name\"" or
+                // sourceParts[1] is the text after the first ':' in "/group:\"name\"" or
                 // "/source:\"name\""; the two Remove calls strip the closing and opening quote.
                 // For /source:"PC01" this gives PC01. A name that itself holds ':' is cut at that
                 // colon.
-                title += vars[1].Remove(vars[1].Length - 1, 1).Remove(0, 1);
+                title += sourceParts[1].Remove(sourceParts[1].Length - 1, 1).Remove(0, 1);
             }
             else
             {
