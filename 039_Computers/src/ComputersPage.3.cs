@@ -34,12 +34,12 @@ namespace Computers
 		{
 			// Drag data is the computer Ids, not list indices, so the drop target can find each
 			// computer even if the list is rebuilt during the drag.
-			List<Guid> list_comp = new List<Guid>();
+			List<Guid> computerIds = new List<Guid>();
 			foreach (int i in lvComputers.SelectedIndices)
 			{
-				list_comp.Add(computersList[i].Id);
+				computerIds.Add(computersList[i].Id);
 			}
-			lvComputers.DoDragDrop(list_comp, DragDropEffects.Move);
+			lvComputers.DoDragDrop(computerIds, DragDropEffects.Move);
 		}
 
 
@@ -878,14 +878,14 @@ namespace Computers
 				navGroups.SelectedNode.Tag != null &&
 				navGroups.SelectedNode.Tag is ComputerGroupInfo)
 			{
-				ComputerGroupInfo info = navGroups.SelectedNode.Tag as ComputerGroupInfo;
+				ComputerGroupInfo group = navGroups.SelectedNode.Tag as ComputerGroupInfo;
 				// The list is only rebuilt for synced groups and only when the config's change
 				// stamp is newer than the last one seen.
-				if (info.SyncType != (int)EventSourcesSyncType.None &&
+				if (group.SyncType != (int)EventSourcesSyncType.None &&
 					m_lastChange < ConfigMgr.LastEventSourcesChange)
 				{
 					NotifyComputerListChange();
-					BuildComputersList(info);
+					BuildComputersList(group);
 					m_lastChange = ConfigMgr.LastEventSourcesChange;
 				}
 			}
@@ -927,8 +927,8 @@ namespace Computers
 				}
 				
 				// Sync is signalled on a separate thread so the UI is not held up.
-				Thread thrSync = new Thread(SetSyncronizationEvtThread);
-				thrSync.Start();
+				Thread syncThread = new Thread(SetSyncronizationEvtThread);
+				syncThread.Start();
 			}
 		}
 		#endregion
