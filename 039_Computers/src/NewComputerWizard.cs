@@ -173,8 +173,8 @@ namespace Computers {
         /// querying any machine.
         /// </summary>
         private int CheckWinVersion() {
-            int ver1 = Environment.OSVersion.Version.Major;
-            int ver2, returnInd = -1;
+            int localMajorVersion = Environment.OSVersion.Version.Major;
+            int remoteMajorVersion, wrongRowIndex = -1;
  
             if (crmiComputersManager == null) {
                 crmiComputersManager = new ComputersManager();
@@ -183,7 +183,7 @@ namespace Computers {
             ComputerGroupInfo group = crmiComputersManager.GetGroup(this.GroupId);
             
             // current computer runs Windows 6.x
-			if (ver1 == 6)
+			if (localMajorVersion == 6)
 				return -1;
 
             // check others
@@ -192,24 +192,24 @@ namespace Computers {
                 // first, then the auto-discovery account if it returns -1.
                 if (!string.IsNullOrEmpty(group.UserName))
                 {
-                    ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, group.UserName, group.Password);
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, group.UserName, group.Password);
                 }
                 else
                 {
-                    ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, null, null);
-                    if (ver2 == -1)
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, null, null);
+                    if (remoteMajorVersion == -1)
                     {
-                        ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
+                        remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
                     }
                 }
 
-                if (ver2 == 6 && ver1 < 6) { // is the other machine Vista 
-                    returnInd = i;
+                if (remoteMajorVersion == 6 && localMajorVersion < 6) { // is the other machine Vista 
+                    wrongRowIndex = i;
                     break;
                 }
             }
            
-            return returnInd;
+            return wrongRowIndex;
         }
 
         /// <summary>
@@ -218,23 +218,23 @@ namespace Computers {
         /// </summary>
         private bool CheckIfVistaOS(string computer) {
             bool isVista = false;
-            int ver1 = Environment.OSVersion.Version.Major;
-            int ver2 = -1;
-            if (ver1 < 6) {
+            int localMajorVersion = Environment.OSVersion.Version.Major;
+            int remoteMajorVersion = -1;
+            if (localMajorVersion < 6) {
                 ComputerGroupInfo group = crmiComputersManager.GetGroup(this.GroupId);
                 if (group != null && !string.IsNullOrEmpty(group.UserName))
                 {
-                    ver2 = GetOSHelper.GetOsVersion(computer, group.UserName, group.Password);
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(computer, group.UserName, group.Password);
                 }
                 else
                 {
-                    ver2 = GetOSHelper.GetOsVersion(computer, null, null);
-                    if (ver2 == -1)
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(computer, null, null);
+                    if (remoteMajorVersion == -1)
                     {
-                        ver2 = GetOSHelper.GetOsVersion(computer, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
+                        remoteMajorVersion = GetOSHelper.GetOsVersion(computer, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
                     }
                 }
-                if (ver2 == 6) {
+                if (remoteMajorVersion == 6) {
                     isVista = true;
                 }
             }
