@@ -83,9 +83,9 @@ namespace Computers {
             this.InitializeComponent();
             this.computers = new List<string>();
             this.dictionaryComputers = new Dictionary<string, int>();
-            selmcrmi.GlobalConfig GlobalConfig = new selmcrmi.GlobalConfig();
+            selmcrmi.GlobalConfig globalConfig = new selmcrmi.GlobalConfig();
             // Known domains and machines come from this file and feed the name autocomplete.
-            string path = GlobalConfig.DataFolder + "\\toolcfg_computers.xml";
+            string path = globalConfig.DataFolder + "\\toolcfg_computers.xml";
             this.domains = Domains.LoadFromFile(path);
             this.RebuidComputersAutoComplete();
         }
@@ -673,8 +673,8 @@ namespace Computers {
         }
 
         private void btnSelect_Click(object sender, EventArgs e) {
-            selmcrmi.GlobalConfig GlobalConfig = new selmcrmi.GlobalConfig();
-            string path = GlobalConfig.DataFolder + "\\toolcfg_computers.xml";
+            selmcrmi.GlobalConfig globalConfig = new selmcrmi.GlobalConfig();
+            string path = globalConfig.DataFolder + "\\toolcfg_computers.xml";
             DSelectComputers dlg = new DSelectComputers();
             dlg.Domains = this.domains;
             if (dlg.ShowDialog() == DialogResult.OK) {
