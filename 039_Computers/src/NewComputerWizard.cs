@@ -623,11 +623,11 @@ namespace Computers {
                 this.computerToFind = this.edComputer.Text.Trim();
                 // The map key is the exact typed text, so an existing row with the same spelling
                 // is selected instead of being added twice.
-                int indx = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1;
-                if (indx > -1) {
+                int index = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1;
+                if (index > -1) {
                     this.lvComputers.SelectedIndices.Clear();
-                    this.lvComputers.SelectedIndices.Add(indx);
-                    this.lvComputers.EnsureVisible(indx);
+                    this.lvComputers.SelectedIndices.Add(index);
+                    this.lvComputers.EnsureVisible(index);
                 } else {
                     this.computers.Add(this.computerToFind);
                     dictionaryComputers.Add(this.computerToFind, this.computers.Count - 1);
@@ -678,12 +678,12 @@ namespace Computers {
             DSelectComputers dlg = new DSelectComputers();
             dlg.Domains = this.domains;
             if (dlg.ShowDialog() == DialogResult.OK) {
-                int indx;
+                int index;
                 foreach (string comp in dlg.SelectedComputers) {
                     this.computerToFind = comp;
                     // Picked machines are matched case-insensitively against the list.
-                    indx = this.computers.FindIndex(this.FindComputerPredicate);
-                    if (indx < 0) {
+                    index = this.computers.FindIndex(this.FindComputerPredicate);
+                    if (index < 0) {
                         this.computers.Add(comp);
                         dictionaryComputers.Add(comp, this.computers.Count - 1);
                     }
@@ -728,12 +728,12 @@ namespace Computers {
                     string lineRead;
                     while ((lineRead = reader.ReadLine()) != null) {
                         lineRead = GetValidString(lineRead);
-                        string[] arr = lineRead.Trim().Split(" ,/;".ToCharArray());
+                        string[] words = lineRead.Trim().Split(" ,/;".ToCharArray());
                         // A line is kept only if something is left after cleaning.
-                        if (lineRead.Trim().Length > 0 && arr.Length == 1) {
+                        if (lineRead.Trim().Length > 0 && words.Length == 1) {
                             this.computerToFind = lineRead;
-                            int indx = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1; 
-                            if (indx < 0) {
+                            int index = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1; 
+                            if (index < 0) {
                                 this.computers.Add(lineRead);
                                 dictionaryComputers.Add(lineRead, this.computers.Count - 1);
                             }
