@@ -1084,8 +1084,8 @@ namespace Computers
             this.lblSyslogPostProcessing.Enabled = this.chkInheritSyslog.Checked ? false : bLogSyslog;
             
             bool bLogSNMP = this.chkEnableSNMPTraps.Checked;
-            this.lblSNMPTrapsEnable.Enabled = (bool) !this.chkInheritSNMPTraps.Checked;
-            this.chkEnableSNMPTraps.Enabled = (bool) !this.chkInheritSNMPTraps.Checked;
+            this.lblSNMPTrapsEnable.Enabled = !this.chkInheritSNMPTraps.Checked;
+            this.chkEnableSNMPTraps.Enabled = !this.chkInheritSNMPTraps.Checked;
             this.chkDecryptSnmpMessages.Enabled = this.chkInheritSNMPTraps.Checked ? false : bLogSNMP;
             // The SNMP password box is usable only when traps are enabled here, not inherited, and
             // decryption is on.
