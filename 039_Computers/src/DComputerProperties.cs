@@ -1122,9 +1122,9 @@ namespace Computers
 		private bool CheckOSComputer()
 		{
             bool result = false;
-			int osVersion = Environment.OSVersion.Version.Major;
+			int localMajorVersion = Environment.OSVersion.Version.Major;
 			// Major version 6 on the console machine passes without any remote probe.
-			if (osVersion == 6)
+			if (localMajorVersion == 6)
 			{
 				result = true;
 			}
@@ -1134,10 +1134,10 @@ namespace Computers
                 ComputersSettings.ComputerGroupInfo group = manager.GetGroup(ComputerInfo.GroupId);
 				if (!String.IsNullOrEmpty(group.UserName))
 				{
-					int osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, group.UserName, group.Password);
+					int remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, group.UserName, group.Password);
 					// Fails only when the console is older than major 6 and the target reports 6;
 					// a probe that fails (-1) is allowed.
-					if (osVersion < 6 && osVer == 6)
+					if (localMajorVersion < 6 && remoteMajorVersion == 6)
 					{
 						result = false;
 					}
@@ -1148,16 +1148,16 @@ namespace Computers
 				}
 				else
 				{
-					int osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, null, null);
+					int remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, null, null);
 					// A failed anonymous probe is retried once with the auto-discovery account
 					// before the mismatch rule is applied.
-					if (osVer == -1)
+					if (remoteMajorVersion == -1)
 					{
-						osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name,
+						remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name,
 							Authentication.AuthenticationSettings.AutoDiscoveryUser,
 							Authentication.AuthenticationSettings.AutoDiscoveryPass);
 					}
-					if (osVersion < 6 && osVer == 6)
+					if (localMajorVersion < 6 && remoteMajorVersion == 6)
 					{
 						result = false;
 					}
@@ -1169,18 +1169,18 @@ namespace Computers
 			}
 			else if (chkLogonCredentials.Checked)
 			{
-				int osVer = -1;
+				int remoteMajorVersion = -1;
 				// While the password box still holds the placeholder, the stored password is used
 				// for the probe; once the text changes, the typed text is used.
 				if (ComputerInfo != null && !IsPasswordChange)
 				{
-					 osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, ComputerInfo.Password);
+					 remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, ComputerInfo.Password);
 				}
 				else
 				{
-					osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, edLogonPassword.Text);
+					remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, edLogonPassword.Text);
 				}
-				if (osVersion < 6 && osVer == 6)
+				if (localMajorVersion < 6 && remoteMajorVersion == 6)
 				{
 					result = false;
 				}
