@@ -29,7 +29,7 @@ namespace Computers
 		private int pageCode = -1;
 
 		Guid virtualLogsId = new Guid("EA719865-4729-4c41-87D4-5F27EEE6CCEF");
-		bool oSVersion = true;
+		bool isOSVersionValid = true;
 		bool IsPasswordChange = false;
 		bool isDecodeChecked = false;
 		bool isUnderServerProfile = false;
@@ -743,7 +743,7 @@ namespace Computers
 		private bool DComputerProperties_ValidateData()
 		{
 			bool result = false;
-			oSVersion = true;
+			isOSVersionValid = true;
 			// The OS check runs on the worker while the page validators run; a busy worker is
 			// asked to cancel first, but RunWorkerAsync throws if it is still busy.
 			if (backgroundWorkerCheckOS.IsBusy)
@@ -759,7 +759,7 @@ namespace Computers
 				result = true;
 			}
 			// On a failed validation the OS probe is cancelled; its completed handler then sets
-			// oSVersion to false, but no second message is shown because result is already false.
+			// isOSVersionValid to false, but no second message is shown because result is already false.
 			if (!result)
 			{
 				backgroundWorkerCheckOS.CancelAsync();
@@ -777,7 +777,7 @@ namespace Computers
 			UseWaitCursor = false;
 			// The OS mismatch message is shown only when every other check passed, so the user
 			// sees only one failure at a time.
-			if (!oSVersion)
+			if (!isOSVersionValid)
 			{
 				if (result == true)
 				{
@@ -1410,11 +1410,11 @@ namespace Computers
 		{
 			if (e.Cancelled)
 			{
-				oSVersion = false;
+				isOSVersionValid = false;
 			}
 			else
 			{
-				oSVersion = (bool) e.Result;
+				isOSVersionValid = (bool) e.Result;
 			}
 			this.UseWaitCursor = false;
 			this.Enabled = true;
