@@ -362,9 +362,9 @@ namespace Computers
             
             this.lvChecks.Items.Clear();
 
-            List<string> InternalChecks = selmcrmi.ChecksMgr.GetInternalChecks();
+            List<string> internalChecks = selmcrmi.ChecksMgr.GetInternalChecks();
 
-            foreach (string checkName in InternalChecks)
+            foreach (string checkName in internalChecks)
             {
                 item = new ListViewItem();
                 item.Text = checkName;
@@ -377,29 +377,29 @@ namespace Computers
 
         private string GetCheckTypeDescription(int checkType)
         {
-            string s = "";
+            string description = "";
             switch (checkType)
             {
                 case ((int) selmcrmi.CheckResultConstants.CheckResultLogTypeLocal):
-                    s="Local Machine Log";
+                    description="Local Machine Log";
                     break;
                 case ((int)selmcrmi.CheckResultConstants.CheckResultLogTypeRemote):
-                    s="Remote Machine Log";
+                    description="Remote Machine Log";
                     break;
                 default:
                     break;
             }
 
 
-            return s;
+            return description;
         }
 
         private int GetCheckType(string checkname)
         {
-            selmcrmi.Check c = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
-            if (c != null)
+            selmcrmi.Check check = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
+            if (check != null)
             {
-                return c.resultType;
+                return check.resultType;
             }
             else
             {
@@ -409,10 +409,10 @@ namespace Computers
 
         private string GetCheckDescription(string checkname)
         {
-            selmcrmi.Check c = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
-            if (c != null)
+            selmcrmi.Check check = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
+            if (check != null)
             {
-                return c.CheckInfo;
+                return check.CheckInfo;
             }
             else
             {
@@ -422,19 +422,19 @@ namespace Computers
 
         private bool IsCheckSelected(string check)
         {
-            bool retVal = false;
+            bool isSelected = false;
             if (this.ComputerInfo.Checks != null)
             {
-                foreach (string s in this.ComputerInfo.Checks)
+                foreach (string selectedCheck in this.ComputerInfo.Checks)
                 {
-                    if (String.Compare(s, check, true) == 0)
+                    if (String.Compare(selectedCheck, check, true) == 0)
                     {
-                        retVal = true;
+                        isSelected = true;
                         break;
                     }
                 }
             }
-            return retVal;
+            return isSelected;
         }
 
 		private void LoadLogsList()
@@ -1685,8 +1685,8 @@ namespace Computers
         private void LoadHelpTopics()
         {
 
-            selmcrmi.GlobalConfig glob = new GlobalConfig();
-            string file = glob.DataFolder + "\\toolcfg_helpTopics.xml";
+            selmcrmi.GlobalConfig globalConfig = new GlobalConfig();
+            string file = globalConfig.DataFolder + "\\toolcfg_helpTopics.xml";
 
             XmlDocument helpTopics = new XmlDocument();
             // The XML resolver is cleared so loading the topics file does not fetch external
@@ -1697,7 +1697,7 @@ namespace Computers
             {
                 helpTopics.Load(file);
 
-                this.helpFile = glob.HomeFolder + GetHelpTopicValue(helpTopics,"HelpFile");
+                this.helpFile = globalConfig.HomeFolder + GetHelpTopicValue(helpTopics,"HelpFile");
 
                 this.helpTopicGeneral= GetHelpTopicValue(helpTopics,"ComputersAuditTopicId");
             }
