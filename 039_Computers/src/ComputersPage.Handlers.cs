@@ -253,16 +253,16 @@ namespace Computers
         /// </summary>
         private void LoadHelpTopics()
         {
-            GlobalConfig glob = new GlobalConfig();
+            GlobalConfig globalConfig = new GlobalConfig();
             qGuideConfigSourcesPath = LoadPagePath();
-            qGuidePostInstallPath = glob.DataFolder + "\\Templates\\esm-qrg-post-installation.html";
+            qGuidePostInstallPath = globalConfig.DataFolder + "\\Templates\\esm-qrg-post-installation.html";
             faqLink = "";
             try
             {
                 XmlDocument helpTopics = new XmlDocument();
                 helpTopics.XmlResolver = null;
-                helpTopics.Load(glob.DataFolder + "\\toolcfg_helpTopics.xml");
-                helpFile = glob.HomeFolder + GetHelpTopicValue(helpTopics, "HelpFile");
+                helpTopics.Load(globalConfig.DataFolder + "\\toolcfg_helpTopics.xml");
+                helpFile = globalConfig.HomeFolder + GetHelpTopicValue(helpTopics, "HelpFile");
                 helpTopicGeneral = GetHelpTopicValue(helpTopics, "ComputersTopicId");
                 firstPageHelp = GetHelpTopicValue(helpTopics, "ComputersFirstPageTopicId");
                 faqLink = GetHelpTopicValue(helpTopics, "FaqLink");
