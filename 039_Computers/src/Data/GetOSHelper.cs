@@ -447,11 +447,11 @@ internal class GetOSHelper
                     catch (Exception ) { }
                     if (appName != null)
                     {
-                        foreach (String appIt in appListing)
+                        foreach (String listedApp in appListing)
                         {
                             // Lowering with the invariant culture keeps the match independent of
                             // the console's culture, for example Turkish casing of "I".
-                            if (appName.ToLower(CultureInfo.InvariantCulture).Contains(appIt.ToLower(CultureInfo.InvariantCulture)))
+                            if (appName.ToLower(CultureInfo.InvariantCulture).Contains(listedApp.ToLower(CultureInfo.InvariantCulture)))
                             {
                                 isIsa = true;
                             }
@@ -514,9 +514,9 @@ internal class GetOSHelper
                     catch (Exception ) { }
                     if (appName != null)
                     {
-                        foreach (String appIt in appListing)
+                        foreach (String listedApp in appListing)
                         {
-                            if (appName.ToLower(CultureInfo.InvariantCulture).Contains(appIt.ToLower(CultureInfo.InvariantCulture)))
+                            if (appName.ToLower(CultureInfo.InvariantCulture).Contains(listedApp.ToLower(CultureInfo.InvariantCulture)))
                             {
                                 isExchange = true;
                             }
