@@ -45,7 +45,7 @@ internal class GetOSHelper
         /// These are set by LogonUser and cleared by LogoutUser. A second LogonUser without a
         /// LogoutUser in between replaces both references.
         /// </summary>
-        public static System.Security.Principal.WindowsIdentity newId = null;
+        public static System.Security.Principal.WindowsIdentity loggedOnIdentity = null;
         public static System.Security.Principal.WindowsImpersonationContext impersonatedUser = null;
 
         /// <summary>
@@ -354,10 +354,10 @@ internal class GetOSHelper
 
                 // With a zero handle the WindowsIdentity constructor throws, so a failed logon
                 // ends in the catch and returns false.
-                newId = new WindowsIdentity(tokenHandle);
+                loggedOnIdentity = new WindowsIdentity(tokenHandle);
                 // From here the calling thread runs as the logged-on user until LogoutUser calls
                 // Undo.
-                impersonatedUser = newId.Impersonate();
+                impersonatedUser = loggedOnIdentity.Impersonate();
             }
             catch (Exception ex)
             {
@@ -387,7 +387,7 @@ internal class GetOSHelper
                 // Cleared so that a later LogoutUser without a new LogonUser fails at Undo and
                 // returns false.
                 impersonatedUser = null;
-                newId = null;
+                loggedOnIdentity = null;
                 return true;
             }
             catch (Exception ex)
