@@ -26,7 +26,7 @@ namespace Computers
 		protected const int NON_WIN_OS = 4;
 		protected const int DEFAULT_SERVER = 8;
 
-		private int pageCode = -1;
+		private int codePage = -1;
 
 		Guid virtualLogsId = new Guid("EA719865-4729-4c41-87D4-5F27EEE6CCEF");
 		bool isOSVersionValid = true;
@@ -499,7 +499,7 @@ namespace Computers
                 isDecodeChecked = ComputerInfo.SyslogDecodeMBCS;
                 // The code page is kept in a field and edited only through the advanced dialog; it
                 // is saved only while decoding is on, otherwise -1 is stored.
-                pageCode = ComputerInfo.SyslogCodePage;
+                codePage = ComputerInfo.SyslogCodePage;
                 this.profilesTreeSyslog.ProfilesList = ComputerInfo.Profiles;
                 this.syslogParsingSchema.SelectedIndex = ComputerInfo.SyslogParseSchema;
 			}
@@ -700,7 +700,7 @@ namespace Computers
                 ComputerInfo.SyslogDecodeMBCS = isDecodeChecked;
                 if (isDecodeChecked)
                 {
-                    ComputerInfo.SyslogCodePage = pageCode;
+                    ComputerInfo.SyslogCodePage = codePage;
                 }
                 else
                 {
@@ -1431,11 +1431,11 @@ namespace Computers
 		{
 			Dialogs.DEditMBCS dlg = new Dialogs.DEditMBCS();
             dlg.IsDecodeEnable = this.isDecodeChecked;
-            dlg.PageCode = this.pageCode;
+            dlg.CodePage = this.codePage;
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
                 isDecodeChecked = dlg.IsDecodeEnable;
-                pageCode = dlg.PageCode;
+                codePage = dlg.CodePage;
 
                 IsDirty = true;
 				UpdateDialog();

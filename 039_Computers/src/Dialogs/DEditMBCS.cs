@@ -35,7 +35,7 @@ namespace Computers.Dialogs
         /// <summary>
         /// -1 when none is set.
         /// </summary>
-        public int PageCode
+        public int CodePage
         {
             get { return (int)numCodePage.Value; }
             set { numCodePage.Value = Math.Max(0, value); }
@@ -47,7 +47,7 @@ namespace Computers.Dialogs
                 return true;
             try
             {
-                Encoding.GetEncoding(PageCode);
+                Encoding.GetEncoding(CodePage);
                 return true;
             }
             catch (Exception)
