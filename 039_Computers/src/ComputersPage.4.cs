@@ -95,10 +95,10 @@ namespace Computers
         {
             e.Item = new ListViewItem();
             // Image 1 marks an enabled computer and image 3 a disabled one.
-            e.Item.ImageIndex = (listAllComputers[e.ItemIndex].State) ? 1 : 3;
-            e.Item.Text = (string)listAllComputers[e.ItemIndex].ComputerName;
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].GroupName);
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].LicType);
+            e.Item.ImageIndex = (listAllComputers[e.ItemIndex].State) ? (int)PageImages.Computer : (int)PageImages.ComputerDisabled;
+            e.Item.Text = listAllComputers[e.ItemIndex].ComputerName;
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].GroupName);
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].LicType);
             if (listAllComputers[e.ItemIndex].State)
             {
                 e.Item.SubItems.Add(Resources.Enabled);
@@ -107,7 +107,7 @@ namespace Computers
             {
                 e.Item.SubItems.Add(Resources.Disabled);
             }
-            e.Item.SubItems.Add((string)listAllComputers[e.ItemIndex].Description);
+            e.Item.SubItems.Add(listAllComputers[e.ItemIndex].Description);
         }
 
         private void lvAllComputers_ColumnClick(
@@ -362,10 +362,10 @@ namespace Computers
             e.Item = new ListViewItem();
             // Type 0 is a Microsoft SQL Server and any other type is an Oracle server. Images 8
             // and 11 show enabled servers, 9 and 12 disabled ones.
-            e.Item.ImageIndex = listAllSqlServers[e.ItemIndex].State ? (listAllSqlServers[e.ItemIndex].Type == 0 ? 8 : 11) : (listAllSqlServers[e.ItemIndex].Type == 0 ? 9 : 12);
+            e.Item.ImageIndex = listAllSqlServers[e.ItemIndex].State ? (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 8 : 11) : (listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? 9 : 12);
             e.Item.Text = listAllSqlServers[e.ItemIndex].ServerName;
-            e.Item.SubItems.Add((string)listAllSqlServers[e.ItemIndex].GroupName);
-            e.Item.SubItems.Add((string)(listAllSqlServers[e.ItemIndex].Type == 0 ? Resources.MicrosoftSqlServerString : Resources.OracleServerString));
+            e.Item.SubItems.Add(listAllSqlServers[e.ItemIndex].GroupName);
+            e.Item.SubItems.Add(listAllSqlServers[e.ItemIndex].Type == selmcrmi.SQLType.SqlServer ? Resources.MicrosoftSqlServerString : Resources.OracleServerString);
             if (listAllSqlServers[e.ItemIndex].State)
             {
                 e.Item.SubItems.Add(Resources.Enabled);
@@ -517,19 +517,18 @@ namespace Computers
             string workingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             reportProcess.StartInfo.FileName = Path.Combine(workingDirectory, "ProcessOutputViewer.exe");
             string source = e.Argument.ToString();
-            string sourceTmp = source;
-            string[] vars = sourceTmp.Split(new char[1] { ':' });
+            string[] sourceParts = source.Split(new char[1] { ':' });
             string title = "Export Configuration For: ";
             // An empty argument (group report from the main node) has neither key, so the title
             // covers all event sources.
             if ((source.IndexOf("group") >= 0)
                 || (source.IndexOf("source") >= 0))
             {
-                // vars[1] is the text after the first ':' in "/group:\"name\"" or
+                // sourceParts[1] is the text after the first ':' in "/group:\"name\"" or
                 // "/source:\"name\""; the two Remove calls strip the closing and opening quote.
                 // For /source:"PC01" this gives PC01. A name that itself holds ':' is cut at that
                 // colon.
-                title += vars[1].Remove(vars[1].Length - 1, 1).Remove(0, 1);
+                title += sourceParts[1].Remove(sourceParts[1].Length - 1, 1).Remove(0, 1);
             }
             else
             {

@@ -253,16 +253,16 @@ namespace Computers
         /// </summary>
         private void LoadHelpTopics()
         {
-            GlobalConfig glob = new GlobalConfig();
+            GlobalConfig globalConfig = new GlobalConfig();
             qGuideConfigSourcesPath = LoadPagePath();
-            qGuidePostInstallPath = glob.DataFolder + "\\Templates\\esm-qrg-post-installation.html";
+            qGuidePostInstallPath = globalConfig.DataFolder + "\\Templates\\esm-qrg-post-installation.html";
             faqLink = "";
             try
             {
                 XmlDocument helpTopics = new XmlDocument();
                 helpTopics.XmlResolver = null;
-                helpTopics.Load(glob.DataFolder + "\\toolcfg_helpTopics.xml");
-                helpFile = glob.HomeFolder + GetHelpTopicValue(helpTopics, "HelpFile");
+                helpTopics.Load(globalConfig.DataFolder + "\\toolcfg_helpTopics.xml");
+                helpFile = globalConfig.HomeFolder + GetHelpTopicValue(helpTopics, "HelpFile");
                 helpTopicGeneral = GetHelpTopicValue(helpTopics, "ComputersTopicId");
                 firstPageHelp = GetHelpTopicValue(helpTopics, "ComputersFirstPageTopicId");
                 faqLink = GetHelpTopicValue(helpTopics, "FaqLink");
@@ -343,11 +343,11 @@ namespace Computers
                     InitializeDataObjects();
                 if (userRights == null)
                     userRights = Framework.GetSharedObject("loginUserRightsPolicy") as UserRightsPolicy;
-                quickDiag = new QSDDialogs.DQuickStartDialog();
-                if (quickDiag.ShowDialog(this) != DialogResult.OK)
+                quickStartDialog = new QSDDialogs.DQuickStartDialog();
+                if (quickStartDialog.ShowDialog(this) != DialogResult.OK)
                     return;
-                EventsManagerAudit.AuditOperation.LogInfo("Computer Page : Quick start", quickDiag.SelectedAction.ToString());
-                switch (quickDiag.SelectedAction)
+                EventsManagerAudit.AuditOperation.LogInfo("Computer Page : Quick start", quickStartDialog.SelectedAction.ToString());
+                switch (quickStartDialog.SelectedAction)
                 {
                     case QSDDialogs.QuickStartAction.NewComputerGroup:
                         cbGroupType.SelectedIndex = 0;

@@ -105,7 +105,7 @@ namespace Computers
         /// Static, so every ComputersPage instance in the process shares this one flag.
         /// </summary>
         public static bool IsQuickStartOpened = false;
-        QSDDialogs.DQuickStartDialog quickDiag = null;
+        QSDDialogs.DQuickStartDialog quickStartDialog = null;
         private string faqLink;
 
         /// <summary>
@@ -480,9 +480,8 @@ namespace Computers
         /// </summary>
         private string LoadPagePath()
         {
-            GlobalConfig gc = new GlobalConfig();
-            string fName = gc.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
-            return fName;
+            GlobalConfig globalConfig = new GlobalConfig();
+            return globalConfig.DataFolder + "\\Templates\\esm-qrg-configuring-event-sources.html";
         }
 
         /// <summary>
@@ -543,7 +542,7 @@ namespace Computers
             // The status bar is written only while this page is the selected one.
             if (pluginSelected)
             {
-                string strMsg = string.Format(Properties.Resources.ComputersCount, computersList.Count);
+                string statusText = string.Format(Properties.Resources.ComputersCount, computersList.Count);
                 // Nodes[0] is the root "All event sources" node and has no group Tag. Only group
                 // nodes hold a ComputerGroupInfo, so the root is skipped.
                 if (navGroups.SelectedNode != null && navGroups.SelectedNode != navGroups.Nodes[0])
@@ -557,11 +556,11 @@ namespace Computers
                         // tree icon.
                         if (selectedGroup.DomainSyncFlags != 0 && !String.IsNullOrEmpty(selectedGroup.DomainName))
                         {
-                            strMsg += string.Format(Properties.Resources.GroupSync, selectedGroup.DomainName);
+                            statusText += string.Format(Properties.Resources.GroupSync, selectedGroup.DomainName);
                         }
                     }
                 }
-                Framework.SetStatusBar(strMsg, -1, false);
+                Framework.SetStatusBar(statusText, -1, false);
             }           
         }
 
@@ -653,10 +652,10 @@ namespace Computers
                 TreeNode node = new TreeNode("All event sources");
                 List<selmcrmi.ComputersSettings.ComputerGroupInfo> groups = crmiComputersManager.GetComputersGroups();
 
-                foreach (selmcrmi.ComputersSettings.ComputerGroupInfo g in groups)
+                foreach (selmcrmi.ComputersSettings.ComputerGroupInfo group in groups)
                 {
-                    LANDETROLog.LogInfo("Adding group " + g.Name);
-                    AddComputerGroupToTree(g, node);
+                    LANDETROLog.LogInfo("Adding group " + group.Name);
+                    AddComputerGroupToTree(group, node);
                 }
 
                 node.Expand();
@@ -709,17 +708,17 @@ namespace Computers
                 // The settings are reloaded on each build. GetSqlServersByType later reads this
                 // same object.
                 sqlServerSettings = selmcrmi.SQLServerAudit.SQLServerAuditSettingsMgr.LoadSettings();
-                foreach (selmcrmi.SQLServerAudit.SQLGroupInfo g in sqlServerSettings.Groups)
+                foreach (selmcrmi.SQLServerAudit.SQLGroupInfo group in sqlServerSettings.Groups)
                 {
-                    LANDETROLog.LogInfo("Adding group " + g.Name);
+                    LANDETROLog.LogInfo("Adding group " + group.Name);
                     // Any type other than SqlServer is filed under the Oracle root.
-                    if (g.SqlServerType == selmcrmi.SQLType.SqlServer)
+                    if (group.SqlServerType == selmcrmi.SQLType.SqlServer)
                     {
-                        AddDatabaseServerGroupToTree(g, this.navGroups.Nodes[0]);
+                        AddDatabaseServerGroupToTree(group, this.navGroups.Nodes[0]);
                     }
                     else
                     {
-                        AddDatabaseServerGroupToTree(g, this.navGroups.Nodes[1]);
+                        AddDatabaseServerGroupToTree(group, this.navGroups.Nodes[1]);
                     }
                 }
 

@@ -26,10 +26,10 @@ namespace Computers
 		protected const int NON_WIN_OS = 4;
 		protected const int DEFAULT_SERVER = 8;
 
-		private int pageCode = -1;
+		private int codePage = -1;
 
 		Guid virtualLogsId = new Guid("EA719865-4729-4c41-87D4-5F27EEE6CCEF");
-		bool oSVersion = true;
+		bool isOSVersionValid = true;
 		bool IsPasswordChange = false;
 		bool isDecodeChecked = false;
 		bool isUnderServerProfile = false;
@@ -362,9 +362,9 @@ namespace Computers
             
             this.lvChecks.Items.Clear();
 
-            List<string> InternalChecks = selmcrmi.ChecksMgr.GetInternalChecks();
+            List<string> internalChecks = selmcrmi.ChecksMgr.GetInternalChecks();
 
-            foreach (string checkName in InternalChecks)
+            foreach (string checkName in internalChecks)
             {
                 item = new ListViewItem();
                 item.Text = checkName;
@@ -377,29 +377,29 @@ namespace Computers
 
         private string GetCheckTypeDescription(int checkType)
         {
-            string s = "";
+            string description = "";
             switch (checkType)
             {
                 case ((int) selmcrmi.CheckResultConstants.CheckResultLogTypeLocal):
-                    s="Local Machine Log";
+                    description="Local Machine Log";
                     break;
                 case ((int)selmcrmi.CheckResultConstants.CheckResultLogTypeRemote):
-                    s="Remote Machine Log";
+                    description="Remote Machine Log";
                     break;
                 default:
                     break;
             }
 
 
-            return s;
+            return description;
         }
 
         private int GetCheckType(string checkname)
         {
-            selmcrmi.Check c = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
-            if (c != null)
+            selmcrmi.Check check = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
+            if (check != null)
             {
-                return c.resultType;
+                return check.resultType;
             }
             else
             {
@@ -409,10 +409,10 @@ namespace Computers
 
         private string GetCheckDescription(string checkname)
         {
-            selmcrmi.Check c = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
-            if (c != null)
+            selmcrmi.Check check = selmcrmi.ChecksMgr.LoadCheckFile(checkname, true);
+            if (check != null)
             {
-                return c.CheckInfo;
+                return check.CheckInfo;
             }
             else
             {
@@ -422,19 +422,19 @@ namespace Computers
 
         private bool IsCheckSelected(string check)
         {
-            bool retVal = false;
+            bool isSelected = false;
             if (this.ComputerInfo.Checks != null)
             {
-                foreach (string s in this.ComputerInfo.Checks)
+                foreach (string selectedCheck in this.ComputerInfo.Checks)
                 {
-                    if (String.Compare(s, check, true) == 0)
+                    if (String.Compare(selectedCheck, check, true) == 0)
                     {
-                        retVal = true;
+                        isSelected = true;
                         break;
                     }
                 }
             }
-            return retVal;
+            return isSelected;
         }
 
 		private void LoadLogsList()
@@ -499,7 +499,7 @@ namespace Computers
                 isDecodeChecked = ComputerInfo.SyslogDecodeMBCS;
                 // The code page is kept in a field and edited only through the advanced dialog; it
                 // is saved only while decoding is on, otherwise -1 is stored.
-                pageCode = ComputerInfo.SyslogCodePage;
+                codePage = ComputerInfo.SyslogCodePage;
                 this.profilesTreeSyslog.ProfilesList = ComputerInfo.Profiles;
                 this.syslogParsingSchema.SelectedIndex = ComputerInfo.SyslogParseSchema;
 			}
@@ -700,7 +700,7 @@ namespace Computers
                 ComputerInfo.SyslogDecodeMBCS = isDecodeChecked;
                 if (isDecodeChecked)
                 {
-                    ComputerInfo.SyslogCodePage = pageCode;
+                    ComputerInfo.SyslogCodePage = codePage;
                 }
                 else
                 {
@@ -743,7 +743,7 @@ namespace Computers
 		private bool DComputerProperties_ValidateData()
 		{
 			bool result = false;
-			oSVersion = true;
+			isOSVersionValid = true;
 			// The OS check runs on the worker while the page validators run; a busy worker is
 			// asked to cancel first, but RunWorkerAsync throws if it is still busy.
 			if (backgroundWorkerCheckOS.IsBusy)
@@ -759,7 +759,7 @@ namespace Computers
 				result = true;
 			}
 			// On a failed validation the OS probe is cancelled; its completed handler then sets
-			// oSVersion to false, but no second message is shown because result is already false.
+			// isOSVersionValid to false, but no second message is shown because result is already false.
 			if (!result)
 			{
 				backgroundWorkerCheckOS.CancelAsync();
@@ -777,7 +777,7 @@ namespace Computers
 			UseWaitCursor = false;
 			// The OS mismatch message is shown only when every other check passed, so the user
 			// sees only one failure at a time.
-			if (!oSVersion)
+			if (!isOSVersionValid)
 			{
 				if (result == true)
 				{
@@ -1084,8 +1084,8 @@ namespace Computers
             this.lblSyslogPostProcessing.Enabled = this.chkInheritSyslog.Checked ? false : bLogSyslog;
             
             bool bLogSNMP = this.chkEnableSNMPTraps.Checked;
-            this.lblSNMPTrapsEnable.Enabled = (bool) !this.chkInheritSNMPTraps.Checked;
-            this.chkEnableSNMPTraps.Enabled = (bool) !this.chkInheritSNMPTraps.Checked;
+            this.lblSNMPTrapsEnable.Enabled = !this.chkInheritSNMPTraps.Checked;
+            this.chkEnableSNMPTraps.Enabled = !this.chkInheritSNMPTraps.Checked;
             this.chkDecryptSnmpMessages.Enabled = this.chkInheritSNMPTraps.Checked ? false : bLogSNMP;
             // The SNMP password box is usable only when traps are enabled here, not inherited, and
             // decryption is on.
@@ -1122,9 +1122,9 @@ namespace Computers
 		private bool CheckOSComputer()
 		{
             bool result = false;
-			int osVersion = Environment.OSVersion.Version.Major;
+			int localMajorVersion = Environment.OSVersion.Version.Major;
 			// Major version 6 on the console machine passes without any remote probe.
-			if (osVersion == 6)
+			if (localMajorVersion == 6)
 			{
 				result = true;
 			}
@@ -1134,10 +1134,10 @@ namespace Computers
                 ComputersSettings.ComputerGroupInfo group = manager.GetGroup(ComputerInfo.GroupId);
 				if (!String.IsNullOrEmpty(group.UserName))
 				{
-					int osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, group.UserName, group.Password);
+					int remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, group.UserName, group.Password);
 					// Fails only when the console is older than major 6 and the target reports 6;
 					// a probe that fails (-1) is allowed.
-					if (osVersion < 6 && osVer == 6)
+					if (localMajorVersion < 6 && remoteMajorVersion == 6)
 					{
 						result = false;
 					}
@@ -1148,16 +1148,16 @@ namespace Computers
 				}
 				else
 				{
-					int osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, null, null);
+					int remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, null, null);
 					// A failed anonymous probe is retried once with the auto-discovery account
 					// before the mismatch rule is applied.
-					if (osVer == -1)
+					if (remoteMajorVersion == -1)
 					{
-						osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name,
+						remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name,
 							Authentication.AuthenticationSettings.AutoDiscoveryUser,
 							Authentication.AuthenticationSettings.AutoDiscoveryPass);
 					}
-					if (osVersion < 6 && osVer == 6)
+					if (localMajorVersion < 6 && remoteMajorVersion == 6)
 					{
 						result = false;
 					}
@@ -1169,18 +1169,18 @@ namespace Computers
 			}
 			else if (chkLogonCredentials.Checked)
 			{
-				int osVer = -1;
+				int remoteMajorVersion = -1;
 				// While the password box still holds the placeholder, the stored password is used
 				// for the probe; once the text changes, the typed text is used.
 				if (ComputerInfo != null && !IsPasswordChange)
 				{
-					 osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, ComputerInfo.Password);
+					 remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, ComputerInfo.Password);
 				}
 				else
 				{
-					osVer = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, edLogonPassword.Text);
+					remoteMajorVersion = GetOSHelper.GetOsVersion(ComputerInfo.Name, edLogonUserName.Text, edLogonPassword.Text);
 				}
-				if (osVersion < 6 && osVer == 6)
+				if (localMajorVersion < 6 && remoteMajorVersion == 6)
 				{
 					result = false;
 				}
@@ -1410,11 +1410,11 @@ namespace Computers
 		{
 			if (e.Cancelled)
 			{
-				oSVersion = false;
+				isOSVersionValid = false;
 			}
 			else
 			{
-				oSVersion = (bool) e.Result;
+				isOSVersionValid = (bool) e.Result;
 			}
 			this.UseWaitCursor = false;
 			this.Enabled = true;
@@ -1431,11 +1431,11 @@ namespace Computers
 		{
 			Dialogs.DEditMBCS dlg = new Dialogs.DEditMBCS();
             dlg.IsDecodeEnable = this.isDecodeChecked;
-            dlg.PageCode = this.pageCode;
+            dlg.CodePage = this.codePage;
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
                 isDecodeChecked = dlg.IsDecodeEnable;
-                pageCode = dlg.PageCode;
+                codePage = dlg.CodePage;
 
                 IsDirty = true;
 				UpdateDialog();
@@ -1685,8 +1685,8 @@ namespace Computers
         private void LoadHelpTopics()
         {
 
-            selmcrmi.GlobalConfig glob = new GlobalConfig();
-            string file = glob.DataFolder + "\\toolcfg_helpTopics.xml";
+            selmcrmi.GlobalConfig globalConfig = new GlobalConfig();
+            string file = globalConfig.DataFolder + "\\toolcfg_helpTopics.xml";
 
             XmlDocument helpTopics = new XmlDocument();
             // The XML resolver is cleared so loading the topics file does not fetch external
@@ -1697,7 +1697,7 @@ namespace Computers
             {
                 helpTopics.Load(file);
 
-                this.helpFile = glob.HomeFolder + GetHelpTopicValue(helpTopics,"HelpFile");
+                this.helpFile = globalConfig.HomeFolder + GetHelpTopicValue(helpTopics,"HelpFile");
 
                 this.helpTopicGeneral= GetHelpTopicValue(helpTopics,"ComputersAuditTopicId");
             }

@@ -83,9 +83,9 @@ namespace Computers {
             this.InitializeComponent();
             this.computers = new List<string>();
             this.dictionaryComputers = new Dictionary<string, int>();
-            selmcrmi.GlobalConfig GlobalConfig = new selmcrmi.GlobalConfig();
+            selmcrmi.GlobalConfig globalConfig = new selmcrmi.GlobalConfig();
             // Known domains and machines come from this file and feed the name autocomplete.
-            string path = GlobalConfig.DataFolder + "\\toolcfg_computers.xml";
+            string path = globalConfig.DataFolder + "\\toolcfg_computers.xml";
             this.domains = Domains.LoadFromFile(path);
             this.RebuidComputersAutoComplete();
         }
@@ -173,8 +173,8 @@ namespace Computers {
         /// querying any machine.
         /// </summary>
         private int CheckWinVersion() {
-            int ver1 = Environment.OSVersion.Version.Major;
-            int ver2, returnInd = -1;
+            int localMajorVersion = Environment.OSVersion.Version.Major;
+            int remoteMajorVersion, wrongRowIndex = -1;
  
             if (crmiComputersManager == null) {
                 crmiComputersManager = new ComputersManager();
@@ -183,7 +183,7 @@ namespace Computers {
             ComputerGroupInfo group = crmiComputersManager.GetGroup(this.GroupId);
             
             // current computer runs Windows 6.x
-			if (ver1 == 6)
+			if (localMajorVersion == 6)
 				return -1;
 
             // check others
@@ -192,24 +192,24 @@ namespace Computers {
                 // first, then the auto-discovery account if it returns -1.
                 if (!string.IsNullOrEmpty(group.UserName))
                 {
-                    ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, group.UserName, group.Password);
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, group.UserName, group.Password);
                 }
                 else
                 {
-                    ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, null, null);
-                    if (ver2 == -1)
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, null, null);
+                    if (remoteMajorVersion == -1)
                     {
-                        ver2 = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
+                        remoteMajorVersion = GetOSHelper.GetOsVersion(lvComputers.Items[i].Text, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
                     }
                 }
 
-                if (ver2 == 6 && ver1 < 6) { // is the other machine Vista 
-                    returnInd = i;
+                if (remoteMajorVersion == 6 && localMajorVersion < 6) { // is the other machine Vista 
+                    wrongRowIndex = i;
                     break;
                 }
             }
            
-            return returnInd;
+            return wrongRowIndex;
         }
 
         /// <summary>
@@ -218,23 +218,23 @@ namespace Computers {
         /// </summary>
         private bool CheckIfVistaOS(string computer) {
             bool isVista = false;
-            int ver1 = Environment.OSVersion.Version.Major;
-            int ver2 = -1;
-            if (ver1 < 6) {
+            int localMajorVersion = Environment.OSVersion.Version.Major;
+            int remoteMajorVersion = -1;
+            if (localMajorVersion < 6) {
                 ComputerGroupInfo group = crmiComputersManager.GetGroup(this.GroupId);
                 if (group != null && !string.IsNullOrEmpty(group.UserName))
                 {
-                    ver2 = GetOSHelper.GetOsVersion(computer, group.UserName, group.Password);
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(computer, group.UserName, group.Password);
                 }
                 else
                 {
-                    ver2 = GetOSHelper.GetOsVersion(computer, null, null);
-                    if (ver2 == -1)
+                    remoteMajorVersion = GetOSHelper.GetOsVersion(computer, null, null);
+                    if (remoteMajorVersion == -1)
                     {
-                        ver2 = GetOSHelper.GetOsVersion(computer, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
+                        remoteMajorVersion = GetOSHelper.GetOsVersion(computer, AuthenticationSettings.AutoDiscoveryUser, AuthenticationSettings.AutoDiscoveryPass);
                     }
                 }
-                if (ver2 == 6) {
+                if (remoteMajorVersion == 6) {
                     isVista = true;
                 }
             }
@@ -623,11 +623,11 @@ namespace Computers {
                 this.computerToFind = this.edComputer.Text.Trim();
                 // The map key is the exact typed text, so an existing row with the same spelling
                 // is selected instead of being added twice.
-                int indx = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1;
-                if (indx > -1) {
+                int index = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1;
+                if (index > -1) {
                     this.lvComputers.SelectedIndices.Clear();
-                    this.lvComputers.SelectedIndices.Add(indx);
-                    this.lvComputers.EnsureVisible(indx);
+                    this.lvComputers.SelectedIndices.Add(index);
+                    this.lvComputers.EnsureVisible(index);
                 } else {
                     this.computers.Add(this.computerToFind);
                     dictionaryComputers.Add(this.computerToFind, this.computers.Count - 1);
@@ -673,17 +673,17 @@ namespace Computers {
         }
 
         private void btnSelect_Click(object sender, EventArgs e) {
-            selmcrmi.GlobalConfig GlobalConfig = new selmcrmi.GlobalConfig();
-            string path = GlobalConfig.DataFolder + "\\toolcfg_computers.xml";
+            selmcrmi.GlobalConfig globalConfig = new selmcrmi.GlobalConfig();
+            string path = globalConfig.DataFolder + "\\toolcfg_computers.xml";
             DSelectComputers dlg = new DSelectComputers();
             dlg.Domains = this.domains;
             if (dlg.ShowDialog() == DialogResult.OK) {
-                int indx;
+                int index;
                 foreach (string comp in dlg.SelectedComputers) {
                     this.computerToFind = comp;
                     // Picked machines are matched case-insensitively against the list.
-                    indx = this.computers.FindIndex(this.FindComputerPredicate);
-                    if (indx < 0) {
+                    index = this.computers.FindIndex(this.FindComputerPredicate);
+                    if (index < 0) {
                         this.computers.Add(comp);
                         dictionaryComputers.Add(comp, this.computers.Count - 1);
                     }
@@ -728,12 +728,12 @@ namespace Computers {
                     string lineRead;
                     while ((lineRead = reader.ReadLine()) != null) {
                         lineRead = GetValidString(lineRead);
-                        string[] arr = lineRead.Trim().Split(" ,/;".ToCharArray());
+                        string[] words = lineRead.Trim().Split(" ,/;".ToCharArray());
                         // A line is kept only if something is left after cleaning.
-                        if (lineRead.Trim().Length > 0 && arr.Length == 1) {
+                        if (lineRead.Trim().Length > 0 && words.Length == 1) {
                             this.computerToFind = lineRead;
-                            int indx = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1; 
-                            if (indx < 0) {
+                            int index = dictionaryComputers.ContainsKey(this.computerToFind) ? dictionaryComputers[this.computerToFind] : -1; 
+                            if (index < 0) {
                                 this.computers.Add(lineRead);
                                 dictionaryComputers.Add(lineRead, this.computers.Count - 1);
                             }
