@@ -199,29 +199,29 @@ namespace CalvaTro.UI
                 // holds the value read at the start of the pass. Otherwise the loop retries with
                 // the newer value, so concurrent add/remove calls never lose a handler. Every
                 // accessor below follows this pattern.
-                TreeViewEventHandler handler = this.AfterSelectEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterSelectEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterSelectEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterSelectEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                TreeViewEventHandler handler = this.AfterSelectEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterSelectEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
+                    expected = current;
                     // Removing a handler that was never added leaves the delegate unchanged, and
                     // the loop ends after one pass.
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterSelectEvent, handler3, handler2);
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterSelectEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -230,27 +230,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                TreeViewCancelEventHandler handler = this.BeforeSelectEvent;
-                TreeViewCancelEventHandler handler2;
+                TreeViewCancelEventHandler current = this.BeforeSelectEvent;
+                TreeViewCancelEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewCancelEventHandler handler3 = (TreeViewCancelEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeSelectEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewCancelEventHandler updated = (TreeViewCancelEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeSelectEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                TreeViewCancelEventHandler handler = this.BeforeSelectEvent;
-                TreeViewCancelEventHandler handler2;
+                TreeViewCancelEventHandler current = this.BeforeSelectEvent;
+                TreeViewCancelEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewCancelEventHandler handler3 = (TreeViewCancelEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeSelectEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewCancelEventHandler updated = (TreeViewCancelEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeSelectEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -259,27 +259,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                NodeLabelEditEventHandler handler = this.BeforeLabelEditEvent;
-                NodeLabelEditEventHandler handler2;
+                NodeLabelEditEventHandler current = this.BeforeLabelEditEvent;
+                NodeLabelEditEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    NodeLabelEditEventHandler handler3 = (NodeLabelEditEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.BeforeLabelEditEvent, handler3, handler2);
+                    expected = current;
+                    NodeLabelEditEventHandler updated = (NodeLabelEditEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.BeforeLabelEditEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                NodeLabelEditEventHandler handler = this.BeforeLabelEditEvent;
-                NodeLabelEditEventHandler handler2;
+                NodeLabelEditEventHandler current = this.BeforeLabelEditEvent;
+                NodeLabelEditEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    NodeLabelEditEventHandler handler3 = (NodeLabelEditEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.BeforeLabelEditEvent, handler3, handler2);
+                    expected = current;
+                    NodeLabelEditEventHandler updated = (NodeLabelEditEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.BeforeLabelEditEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -288,27 +288,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                NodeLabelEditEventHandler handler = this.AfterLabelEditEvent;
-                NodeLabelEditEventHandler handler2;
+                NodeLabelEditEventHandler current = this.AfterLabelEditEvent;
+                NodeLabelEditEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    NodeLabelEditEventHandler handler3 = (NodeLabelEditEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.AfterLabelEditEvent, handler3, handler2);
+                    expected = current;
+                    NodeLabelEditEventHandler updated = (NodeLabelEditEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.AfterLabelEditEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                NodeLabelEditEventHandler handler = this.AfterLabelEditEvent;
-                NodeLabelEditEventHandler handler2;
+                NodeLabelEditEventHandler current = this.AfterLabelEditEvent;
+                NodeLabelEditEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    NodeLabelEditEventHandler handler3 = (NodeLabelEditEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.AfterLabelEditEvent, handler3, handler2);
+                    expected = current;
+                    NodeLabelEditEventHandler updated = (NodeLabelEditEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<NodeLabelEditEventHandler>(ref this.AfterLabelEditEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -317,27 +317,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                TreeViewCancelEventHandler handler = this.BeforeExpandEvent;
-                TreeViewCancelEventHandler handler2;
+                TreeViewCancelEventHandler current = this.BeforeExpandEvent;
+                TreeViewCancelEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewCancelEventHandler handler3 = (TreeViewCancelEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeExpandEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewCancelEventHandler updated = (TreeViewCancelEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeExpandEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                TreeViewCancelEventHandler handler = this.BeforeExpandEvent;
-                TreeViewCancelEventHandler handler2;
+                TreeViewCancelEventHandler current = this.BeforeExpandEvent;
+                TreeViewCancelEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewCancelEventHandler handler3 = (TreeViewCancelEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeExpandEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewCancelEventHandler updated = (TreeViewCancelEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewCancelEventHandler>(ref this.BeforeExpandEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -346,27 +346,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                TreeViewEventHandler handler = this.AfterExpandEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterExpandEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterExpandEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterExpandEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                TreeViewEventHandler handler = this.AfterExpandEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterExpandEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterExpandEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterExpandEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -375,27 +375,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                TreeViewEventHandler handler = this.AfterCollapseEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterCollapseEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterCollapseEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterCollapseEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                TreeViewEventHandler handler = this.AfterCollapseEvent;
-                TreeViewEventHandler handler2;
+                TreeViewEventHandler current = this.AfterCollapseEvent;
+                TreeViewEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    TreeViewEventHandler handler3 = (TreeViewEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterCollapseEvent, handler3, handler2);
+                    expected = current;
+                    TreeViewEventHandler updated = (TreeViewEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<TreeViewEventHandler>(ref this.AfterCollapseEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -404,27 +404,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                KeyEventHandler handler = this.TreeKeyDownEvent;
-                KeyEventHandler handler2;
+                KeyEventHandler current = this.TreeKeyDownEvent;
+                KeyEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    KeyEventHandler handler3 = (KeyEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<KeyEventHandler>(ref this.TreeKeyDownEvent, handler3, handler2);
+                    expected = current;
+                    KeyEventHandler updated = (KeyEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<KeyEventHandler>(ref this.TreeKeyDownEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                KeyEventHandler handler = this.TreeKeyDownEvent;
-                KeyEventHandler handler2;
+                KeyEventHandler current = this.TreeKeyDownEvent;
+                KeyEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    KeyEventHandler handler3 = (KeyEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<KeyEventHandler>(ref this.TreeKeyDownEvent, handler3, handler2);
+                    expected = current;
+                    KeyEventHandler updated = (KeyEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<KeyEventHandler>(ref this.TreeKeyDownEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -433,27 +433,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                DragEventHandler handler = this.TreeDragOverEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragOverEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragOverEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragOverEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                DragEventHandler handler = this.TreeDragOverEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragOverEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragOverEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragOverEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -462,27 +462,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                DragEventHandler handler = this.TreeDragDropEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragDropEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragDropEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragDropEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                DragEventHandler handler = this.TreeDragDropEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragDropEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragDropEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragDropEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -491,27 +491,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                DragEventHandler handler = this.TreeDragEnterEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragEnterEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragEnterEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragEnterEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                DragEventHandler handler = this.TreeDragEnterEvent;
-                DragEventHandler handler2;
+                DragEventHandler current = this.TreeDragEnterEvent;
+                DragEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    DragEventHandler handler3 = (DragEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragEnterEvent, handler3, handler2);
+                    expected = current;
+                    DragEventHandler updated = (DragEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<DragEventHandler>(ref this.TreeDragEnterEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -520,27 +520,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                EventHandler handler = this.TreeDragLeaveEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeDragLeaveEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDragLeaveEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDragLeaveEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler handler = this.TreeDragLeaveEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeDragLeaveEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDragLeaveEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDragLeaveEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -549,27 +549,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                EventHandler handler = this.TreeItemDragEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeItemDragEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeItemDragEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeItemDragEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler handler = this.TreeItemDragEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeItemDragEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeItemDragEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeItemDragEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -578,27 +578,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                EventHandler handler = this.TreeDoubleClickEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeDoubleClickEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDoubleClickEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDoubleClickEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                EventHandler handler = this.TreeDoubleClickEvent;
-                EventHandler handler2;
+                EventHandler current = this.TreeDoubleClickEvent;
+                EventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    EventHandler handler3 = (EventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDoubleClickEvent, handler3, handler2);
+                    expected = current;
+                    EventHandler updated = (EventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.TreeDoubleClickEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -607,27 +607,27 @@ namespace CalvaTro.UI
         {
             add
             {
-                MouseEventHandler handler = this.TreeMouseClickEvent;
-                MouseEventHandler handler2;
+                MouseEventHandler current = this.TreeMouseClickEvent;
+                MouseEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    MouseEventHandler handler3 = (MouseEventHandler) System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<MouseEventHandler>(ref this.TreeMouseClickEvent, handler3, handler2);
+                    expected = current;
+                    MouseEventHandler updated = (MouseEventHandler) System.Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<MouseEventHandler>(ref this.TreeMouseClickEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                MouseEventHandler handler = this.TreeMouseClickEvent;
-                MouseEventHandler handler2;
+                MouseEventHandler current = this.TreeMouseClickEvent;
+                MouseEventHandler expected;
                 do
                 {
-                    handler2 = handler;
-                    MouseEventHandler handler3 = (MouseEventHandler) System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<MouseEventHandler>(ref this.TreeMouseClickEvent, handler3, handler2);
+                    expected = current;
+                    MouseEventHandler updated = (MouseEventHandler) System.Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange<MouseEventHandler>(ref this.TreeMouseClickEvent, updated, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
