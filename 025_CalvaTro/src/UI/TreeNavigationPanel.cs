@@ -688,18 +688,18 @@ namespace CalvaTro.UI
         /// </summary>
         private int CalculateTreeHeight()
         {
-            int num = 0;
+            int height = 0;
             foreach (TreeNode node in this.navigationTree.Nodes)
             {
-                num += node.Bounds.Height;
+                height += node.Bounds.Height;
                 // Only expanded roots with children are descended into. A collapsed root adds just
                 // its own row.
                 if ((node.IsExpanded && (node.Nodes.Count > 0)))
                 {
-                    num += this.CalculateTreeHeightHelper(node);
+                    height += this.CalculateTreeHeightHelper(node);
                 }
             }
-            return (num + 100);
+            return (height + 100);
         }
 
         /// <summary>
@@ -716,13 +716,13 @@ namespace CalvaTro.UI
         /// </summary>
         private int CalculateTreeHeightHelper(TreeNode parentNode)
         {
-            int num = 0;
+            int height = 0;
             foreach (TreeNode node in parentNode.Nodes)
             {
-                num += node.Bounds.Height;
-                num += this.CalculateTreeHeightHelper(node);
+                height += node.Bounds.Height;
+                height += this.CalculateTreeHeightHelper(node);
             }
-            return num;
+            return height;
         }
 
         /// <summary>
