@@ -39,10 +39,9 @@ namespace CalvaTro
             }
             if (registerdTypes.ContainsKey(type))
             {
-                Type t1 = registerdTypes[type];
                 // The concrete type needs a public parameterless constructor. Every later call
                 // returns the same cached instance.
-                object service = Activator.CreateInstance(t1);
+                object service = Activator.CreateInstance(registerdTypes[type]);
                 services.Add(type, service);
                 return service;
             }
