@@ -264,10 +264,8 @@ namespace CalvaTro
             FrmMain app = new FrmMain(frameworkController);
             // The form is sized from MainFormSize and MinMainFormSize, so set these, MainFormIcon
             // and CheckForNewerBuilds before Run; later changes are ignored.
-            Size maxSize = MainFormSize;
-            app.Size = maxSize;
-            Size minSize = MinMainFormSize;
-            app.MinimumSize = minSize;            
+            app.Size = MainFormSize;
+            app.MinimumSize = MinMainFormSize;            
             app.Icon = mainFormIcon;
             // The title must stay equal to ShortName; BringMainAppWindowToFront finds the running
             // copy by this text.
