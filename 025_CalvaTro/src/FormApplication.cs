@@ -108,13 +108,13 @@ namespace CalvaTro
             ShowSplashScreen();
             // Framework initialisation runs off the UI thread so the splash screen stays painted;
             // menu work is marshalled back through Invoke in Initialize().
-            Thread th = new Thread(new ThreadStart(InitializeThread));
+            Thread initializationThread = new Thread(new ThreadStart(InitializeThread));
             initializationError = null;
-            th.IsBackground = true;
-            th.Start();
+            initializationThread.IsBackground = true;
+            initializationThread.Start();
             // Pumps messages while the worker runs. Without DoEvents the Invoke from the worker
             // would wait on this thread forever and initialisation would deadlock.
-            while (th.IsAlive)
+            while (initializationThread.IsAlive)
             {
                 Thread.Sleep(100);
                 Application.DoEvents();
