@@ -168,11 +168,11 @@ namespace CalvaTro.UI
 		    if (error == null)
 			{
 				Branding brand = new Branding();
-			    Updater.UpdaterProcess pr = new UpdaterProcess();
+			    Updater.UpdaterProcess updaterProcess = new UpdaterProcess();
 			    updateHistory = new List<ESMUpdatePackage>();
 
 			    LANDETROLog.LogInfo("Get all installed patches!");
-				updateHistory = pr.LoadUpdateHistory(brand.GetProperty("ProductSignature"));
+				updateHistory = updaterProcess.LoadUpdateHistory(brand.GetProperty("ProductSignature"));
 
                 highestPatchBuildNumber = this.GetLastUpdate(updateHistory);
 
