@@ -24,11 +24,11 @@ namespace CalvaTro.UI
 		bool hotTrack=true, mouseIsInsideControl=false, mouseIsOverTitle=false;
 
 		public delegate void ClickedDelegate();
-		private ClickedDelegate f;
+		private ClickedDelegate clickedHandlers;
 		public event ClickedDelegate Clicked
 		{
-			add { f += value; }
-			remove { f -= value; }
+			add { clickedHandlers += value; }
+			remove { clickedHandlers -= value; }
 		}	   
 
 		public TaskPadItem()
@@ -335,17 +335,17 @@ namespace CalvaTro.UI
 			HitTestData hit=HitTest(e.X, e.Y);			
 			if (hit.Position==HitTestPosition.Title)
 			{					
-				// f is null while nobody subscribes.
-				if (f!=null) 
+				// clickedHandlers is null while nobody subscribes.
+				if (clickedHandlers!=null) 
                 {
-                    f();
+                    clickedHandlers();
                 }
 				
 				Refresh();
 			}
             else if (hit.Position == HitTestPosition.Image)
             {
-                if (f != null) { f(); }
+                if (clickedHandlers != null) { clickedHandlers(); }
             }
 		}
 
@@ -401,7 +401,7 @@ namespace CalvaTro.UI
 			// is still passed to the base class.
 			if(keyControlPress==Keys.Return)
 			{
-				if (f!=null) f();
+				if (clickedHandlers!=null) clickedHandlers();
 			}
 			return base.ProcessCmdKey (ref msg, keyData);
 		}
