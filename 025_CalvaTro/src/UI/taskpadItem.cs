@@ -188,14 +188,14 @@ namespace CalvaTro.UI
             // No hover highlight is drawn in the designer.
             if (this.DesignMode)
                 return;
-			Color c1=Color.FromArgb(218,242,252);
-			Color c2=Color.FromArgb(249,253,255);
-			Color b=Color.FromArgb(237,249,255);
-			LinearGradientBrush selectionBrush = new LinearGradientBrush(selectionRect, c2, b, LinearGradientMode.Vertical);
+			Color borderColor=Color.FromArgb(218,242,252);
+			Color topColor=Color.FromArgb(249,253,255);
+			Color bottomColor=Color.FromArgb(237,249,255);
+			LinearGradientBrush selectionBrush = new LinearGradientBrush(selectionRect, topColor, bottomColor, LinearGradientMode.Vertical);
 			using(GraphicsPath roundedRect=TaskPadItem.CreateRoundedRectanglePath(selectionRect, 2))
 			{
 				g.FillPath(selectionBrush, roundedRect);
-				g.DrawPath(new Pen(c1, 1.0f), roundedRect);
+				g.DrawPath(new Pen(borderColor, 1.0f), roundedRect);
 			}
 		}
 
