@@ -255,12 +255,12 @@ namespace CalvaTro.UI
 			int halfPadding = Padding.Left/2;
 				
 			// calculate general layout
-			Rectangle calculate=new Rectangle(Padding.Left, Padding.Top, 0,0);
-			calculate.Width = Width- calculate.Left-Padding.Right;
-			calculate.Height = Height- calculate.Top-Padding.Bottom;			
+			Rectangle layout=new Rectangle(Padding.Left, Padding.Top, 0,0);
+			layout.Width = Width- layout.Left-Padding.Right;
+			layout.Height = Height- layout.Top-Padding.Bottom;			
 			
 			// calc image Rect
-			imageRect = new Rectangle(calculate.Left, calculate.Top, 
+			imageRect = new Rectangle(layout.Left, layout.Top, 
 				imageMain==null?32:imageMain.Width, 
 				imageMain==null?32:imageMain.Height);			
 
@@ -268,30 +268,30 @@ namespace CalvaTro.UI
 			Size fullTitle=TextRenderer.MeasureText(title, titleFont);
 			// The title starts 10 px right of the image. With no image and Padding.Left 5, the
 			// image spans 5 to 37 and the title starts at 47.
-			titleRect = new Rectangle(imageRect.Right+10, calculate.Top, fullTitle.Width, fullTitle.Height);
+			titleRect = new Rectangle(imageRect.Right+10, layout.Top, fullTitle.Width, fullTitle.Height);
 			// A title wider than the room is clipped here and drawn with an ellipsis.
-			titleRect.Width = Math.Min(fullTitle.Width, (calculate.Width)-titleRect.Left);
+			titleRect.Width = Math.Min(fullTitle.Width, (layout.Width)-titleRect.Left);
 			
 			// calc desc rect
-			int maxDescWidth = Math.Min(maximumDescriptionWidth, calculate.Width-titleRect.Left);			
+			int maxDescWidth = Math.Min(maximumDescriptionWidth, layout.Width-titleRect.Left);			
 			// The description is measured with GDI+ because it is drawn with DrawString, so the
 			// wrapping matches the measurement.
-			SizeF rect=g.MeasureString(description, descriptionFont, maxDescWidth);
-			descriptionRect = new Rectangle(titleRect.Left, titleRect.Bottom+vSpace, (int)Math.Ceiling(rect.Width), (int)Math.Ceiling(rect.Height));
+			SizeF descriptionSize=g.MeasureString(description, descriptionFont, maxDescWidth);
+			descriptionRect = new Rectangle(titleRect.Left, titleRect.Bottom+vSpace, (int)Math.Ceiling(descriptionSize.Width), (int)Math.Ceiling(descriptionSize.Height));
 		   
 			// calc img/desc rect for height
 			int imgheight = imageMain==null?32:imageMain.Height;
 			// The item is as tall as the larger of the image and the text block. With Padding.Top
 			// 5, a 13 px title, vSpace 4 and a 26 px description, the text ends at 48, giving 43
 			// against 32, so 43 is used.
-			calculate.Height = Math.Max(imgheight, descriptionRect.Bottom-calculate.Top);
+			layout.Height = Math.Max(imgheight, descriptionRect.Bottom-layout.Top);
 			// Changing Height raises SizeChanged, which starts the timer and runs this method once
 			// more. That second pass settles because the height it computes is the same, so
 			// SizeChanged is not raised again.
-			this.Height=Padding.Top + calculate.Height + Padding.Bottom;
+			this.Height=Padding.Top + layout.Height + Padding.Bottom;
 
 			// calc the select rect
-			selectionRect=calculate;
+			selectionRect=layout;
 			// The highlight reaches half the left padding into the padding on every side. With
 			// Padding.Left 6 that is 3 px.
 			selectionRect.Inflate(halfPadding, halfPadding);
