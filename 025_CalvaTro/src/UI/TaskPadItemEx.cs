@@ -698,9 +698,7 @@ namespace CalvaTro.UI
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            Keys keyCode = keyData;
-
-            switch (keyCode)
+            switch (keyData)
             {
                 case Keys.Tab:
                 case Keys.Right:

@@ -396,10 +396,9 @@ namespace CalvaTro.UI
 
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			Keys keyControlPress = keyData;
 			// Only a bare Enter matches, so Enter with a modifier does not raise Clicked. The key
 			// is still passed to the base class.
-			if(keyControlPress==Keys.Return)
+			if(keyData==Keys.Return)
 			{
 				if (clickedHandlers!=null) clickedHandlers();
 			}
