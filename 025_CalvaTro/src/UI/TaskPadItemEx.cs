@@ -367,10 +367,10 @@ namespace CalvaTro.UI
                 return;
 
             Color borderColor = Color.FromArgb(218, 242, 252);
-            Color crTop = Color.FromArgb(249, 253, 255);
-            Color crBottom = Color.FromArgb(237, 249, 255);
+            Color topColor = Color.FromArgb(249, 253, 255);
+            Color bottomColor = Color.FromArgb(237, 249, 255);
 
-            using (LinearGradientBrush brush = new LinearGradientBrush(selectionRect, crTop, crBottom, LinearGradientMode.Vertical))
+            using (LinearGradientBrush brush = new LinearGradientBrush(selectionRect, topColor, bottomColor, LinearGradientMode.Vertical))
             using (Pen pen = new Pen(borderColor, 1.00f))
             using (GraphicsPath path = CreateRoundedRectanglePath(selectionRect, 2))
             {
