@@ -496,7 +496,7 @@ namespace CalvaTro.UI
         {
             // The selection rectangle is inflated by Padding.Left - 4 on every side. With
             // Padding.Left = 7 it reaches 3 px into the padding. Below 4 it shrinks instead.
-            int hSelFix = Padding.Left - 4;
+            int selectionInflate = Padding.Left - 4;
             Rectangle layout = new Rectangle(Padding.Left, Padding.Top, 0, 0);
             layout.Width = this.Width - layout.Left - Padding.Right;
             layout.Height = this.Height - layout.Top - Padding.Bottom;
@@ -564,7 +564,7 @@ namespace CalvaTro.UI
             this.Height = Padding.Top + layout.Height + Padding.Bottom;
             
             selectionRect = layout;
-            selectionRect.Inflate(hSelFix, hSelFix);
+            selectionRect.Inflate(selectionInflate, selectionInflate);
 
             this.Refresh();
         }
