@@ -554,8 +554,7 @@ namespace CalvaTro.UI
             {
                 // With no links, the content height is the image height, or 32 when there is no
                 // image. The title height is not used here.
-                int minHeight = (imageMain == null ? 32 : imageMain.Height);
-                layout.Height = minHeight;
+                layout.Height = (imageMain == null ? 32 : imageMain.Height);
             }
 
             // Setting Height raises SizeChanged only when the value changes, which restarts the
