@@ -203,19 +203,19 @@ namespace CalvaTro.UI
             rectUser.Height = this.Height - rectUser.Top - this.Padding.Bottom;
             //---------------------
             imageRect = new Rectangle(rectUser.Left, rectUser.Top, imageMain == null ? 32 : imageMain.Width, imageMain == null ? 32 : imageMain.Height);
-            Size s = TextRenderer.MeasureText(title, 
+            Size titleSize = TextRenderer.MeasureText(title, 
                                               titleFont);            
             // The title starts hSpace plus 5 pixels right of the image. With left padding 13 and
             // no image this gives 13 + 32 + 10 = 55.
-            titleRect = new Rectangle(imageRect.Right + hSpace + 5, rectUser.Top + 1, s.Width, s.Height);            
+            titleRect = new Rectangle(imageRect.Right + hSpace + 5, rectUser.Top + 1, titleSize.Width, titleSize.Height);            
             // The width is limited to the space left, so EndEllipsis in DrawTitle cuts long
             // titles.
-            titleRect.Width = Math.Min(s.Width, rectUser.Width - titleRect.Left);            
-            SizeF size = g.MeasureString(description, descriptionFont, rectUser.Width);
+            titleRect.Width = Math.Min(titleSize.Width, rectUser.Width - titleRect.Left);            
+            SizeF descriptionSize = g.MeasureString(description, descriptionFont, rectUser.Width);
             g.Dispose();
             // The description sits vSpace below the image and is capped at maxHeight. Longer text
             // is trimmed by EllipsisWord.
-            descriptionRect = new Rectangle(rectUser.Left - 2, imageRect.Bottom + vSpace, rectUser.Width, Math.Min((int)Math.Ceiling(size.Height), maxHeight));
+            descriptionRect = new Rectangle(rectUser.Left - 2, imageRect.Bottom + vSpace, rectUser.Width, Math.Min((int)Math.Ceiling(descriptionSize.Height), maxHeight));
             rectUser.Height = descriptionRect.Bottom - rectUser.Top;
             // Height comes from the image and description, not the title. With padding 13/3, no
             // image and a capped description: 13 + (87 - 13) + 3 = 90.
