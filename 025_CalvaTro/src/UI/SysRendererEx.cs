@@ -32,32 +32,32 @@ namespace CalvaTro.UI
                 // color. Every other button gets the opposite gradient with no border.
                 if (e.Item.Selected)
                 {
-                    LinearGradientBrush b1 = new LinearGradientBrush(r, Color.FromArgb(255, 171, 83), Color.FromArgb(255, 220, 150), LinearGradientMode.Vertical);
+                    LinearGradientBrush brush = new LinearGradientBrush(r, Color.FromArgb(255, 171, 83), Color.FromArgb(255, 220, 150), LinearGradientMode.Vertical);
                     try
                     {
-                        e.Graphics.FillRectangle(b1, r);
+                        e.Graphics.FillRectangle(brush, r);
                         e.Graphics.DrawRectangle(SystemPens.WindowText, r);
                     }
                     finally
                     {
-                        if (b1 != null)
+                        if (brush != null)
                         {
-                            b1.Dispose();
+                            brush.Dispose();
                         }
                     }
                 }
                 else
                 {
-                    LinearGradientBrush b2 = new LinearGradientBrush(r, Color.FromArgb(255, 220, 150), Color.FromArgb(255, 171, 83), LinearGradientMode.Vertical);
+                    LinearGradientBrush brush = new LinearGradientBrush(r, Color.FromArgb(255, 220, 150), Color.FromArgb(255, 171, 83), LinearGradientMode.Vertical);
                     try
                     {
-                        e.Graphics.FillRectangle(b2, r);
+                        e.Graphics.FillRectangle(brush, r);
                     }
                     finally
                     {
-                        if (b2 != null)
+                        if (brush != null)
                         {
-                            b2.Dispose();
+                            brush.Dispose();
                         }
                     }
                 }
