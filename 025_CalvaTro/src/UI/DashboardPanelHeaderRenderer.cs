@@ -21,11 +21,11 @@ namespace CalvaTro.UI {
                 // DrawRectangle covers width+1 by height+1 pixels, so shrinking by one keeps the
                 // right and bottom border edges inside the strip; e.g. a 200x25 strip is outlined
                 // from 0,0 to 199,24.
-                Rectangle r2 = new Rectangle(r.Left,
+                Rectangle outline = new Rectangle(r.Left,
                     e.AffectedBounds.Top,
                     e.AffectedBounds.Width - 1,
                     e.AffectedBounds.Height - 1);
-                e.Graphics.DrawRectangle(p, r2);
+                e.Graphics.DrawRectangle(p, outline);
             }
         }
 
