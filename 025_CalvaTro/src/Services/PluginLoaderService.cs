@@ -20,10 +20,10 @@ namespace CalvaTro.Services
         {
             if (File.Exists(dllPath))
             {
-                Assembly assem = Assembly.LoadFrom(dllPath);
+                Assembly assembly = Assembly.LoadFrom(dllPath);
                 // The first public, non-abstract type marked with PageAttribute or
                 // PagePartAttribute wins; any other such types in the dll are ignored.
-                foreach (Type classType in assem.GetTypes())
+                foreach (Type classType in assembly.GetTypes())
                 {
                     if (classType.IsPublic)
                     {
@@ -34,12 +34,12 @@ namespace CalvaTro.Services
                             {
                                 // If that type is not a PageControl, null is returned and later
                                 // types are not tried.
-                                return CreateObject(assem.GetType(classType.ToString()));
+                                return CreateObject(assembly.GetType(classType.ToString()));
                             }
                             attr = classType.GetCustomAttributes(typeof(PagePartAttribute),false);
                             if (attr != null && attr.Length > 0)
                             {
-                                return CreateObject(assem.GetType(classType.ToString()));
+                                return CreateObject(assembly.GetType(classType.ToString()));
                             }
                         }
 
