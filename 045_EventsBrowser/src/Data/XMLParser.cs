@@ -24,7 +24,7 @@ namespace EventsBrowser.Data
                 // to.
                 doc.XmlResolver = null;
                 doc.Load(pathFile);
-                nodeMain = (XmlNode)doc.SelectSingleNode("Templates/Template[@ID=\"Basic\"]");
+                nodeMain = doc.SelectSingleNode("Templates/Template[@ID=\"Basic\"]");
             }
             catch (Exception ex)
             {
