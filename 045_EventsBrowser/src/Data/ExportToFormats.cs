@@ -25,7 +25,7 @@ namespace EventsBrowser.Data
         /// </summary>
         private const int maxNoRecords = 20000;
 
-        String templateBasicPath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH + "basicTemplate.xml";
+        String templateBasicPath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH + Constants.BASIC_TEMPLATE;
         String templateStylePath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH;
         String templateDefinitionsPath = Config.DataFolder + Constants.TABLEDEFINITION_PATH;
 
