@@ -293,8 +293,7 @@ namespace EventsBrowser.Data
         private String CreateFooterHtml()
         {
             XMLParser xMLParser = new XMLParser(templateBasicPath);
-            String footer = xMLParser.GetProperty("Footer");
-            return footer;
+            return xMLParser.GetProperty("Footer");
         }
 
         private string GetStyleFromCSS(String styleFile)
