@@ -582,7 +582,7 @@ namespace EventsBrowser.Data
 
                 int noPages = -1;
                 // header
-                bool filesCreatedTotal = false;
+                bool deleteFile = false;
 
                 String header = CreateHeader(templateBasicPath);
                 // The header is written before the record count is checked, so an empty result
@@ -637,8 +637,7 @@ namespace EventsBrowser.Data
                     {
                         LANDETROLog.LogWarning("Error getting number of pages.");
                         result = 1;
-                        // This flag means the file should be removed, not that files were created.
-                        filesCreatedTotal = true;
+                        deleteFile = true;
                     }
                 }
                 else
@@ -648,10 +647,10 @@ namespace EventsBrowser.Data
                         LANDETROLog.LogWarning("Error getting number of records.");
                     }
                     result = 1;
-                    filesCreatedTotal = true;
+                    deleteFile = true;
                 }
 
-                if (filesCreatedTotal)
+                if (deleteFile)
                 {
                     try
                     {
