@@ -600,21 +600,21 @@ namespace EventsBrowser.Data
 
                     if (noPages != -1)
                     {
-                        for (int first = 0; first < noPages; first++)
+                        for (int page = 0; page < noPages; page++)
                         {
                             if (!CancelClicked)
                             {
                                 // Progress for a page is reported only after that page has been
                                 // written.
-                                GetRecordsSaveToFile(first);
+                                GetRecordsSaveToFile(page);
                                 #region progressBarUpdate
                                 // The footer goes only after the last page, so a cancelled export
                                 // leaves the file without one.
-                                if (first != noPages - 1)
+                                if (page != noPages - 1)
                                 {
                                     if (percentageForPage != 0)
                                     {
-                                        OnStatusNotification(new StatusNotification("Processing records...",(first + 1) * percentageForPage));
+                                        OnStatusNotification(new StatusNotification("Processing records...",(page + 1) * percentageForPage));
                                     }
                                 }
                                 else
