@@ -199,7 +199,7 @@ namespace EventsBrowser.Data
             string header = "";
 
             XMLParser xMLParser = new XMLParser(pTemplatePath);
-            String header1 = xMLParser.GetProperty("Header");
+            String templateHeader = xMLParser.GetProperty("Header");
             String styleContent = xMLParser.GetProperty("StyleFile");
             string bodyT = xMLParser.GetProperty("BodyT");
             //get the style from css file
@@ -207,13 +207,13 @@ namespace EventsBrowser.Data
             // The BodyT template is expected to use placeholders {0} to {3}: filter name, product
             // name, filter name again and today's long date.
             bodyT = String.Format(bodyT, FilterName, EsmProductName, FilterName, DateTime.Now.ToLongDateString());
-            string body1 = "<tr>";
+            string columnHeadersRow = "<tr>";
             foreach (string columnName in reportColumns)
             {
-                body1 = body1 + "<th>" + columnName + "</th>\n";
+                columnHeadersRow = columnHeadersRow + "<th>" + columnName + "</th>\n";
             }
-            body1 = body1 + "</tr>";
-            header = header1 + styleContentFromFile + bodyT + body1;
+            columnHeadersRow = columnHeadersRow + "</tr>";
+            header = templateHeader + styleContentFromFile + bodyT + columnHeadersRow;
 
             return header;
         }
@@ -253,19 +253,19 @@ namespace EventsBrowser.Data
         {
             String header = "";
             XMLParser xMLParser = new XMLParser(templateBasicPath);
-            String header1 = xMLParser.GetProperty("Header");
+            String templateHeader = xMLParser.GetProperty("Header");
             String styleContent = xMLParser.GetProperty("StyleFile");
             string bodyT = xMLParser.GetProperty("BodyT");
             //get the style from css file
             String styleContentFromFile = this.GetStyleFromCSS(styleContent);
             bodyT = String.Format(bodyT, FilterName, EsmProductName, FilterName, DateTime.Now.ToLongDateString());
-            string body1 = "<tr>";
+            string columnHeadersRow = "<tr>";
             foreach (FilteringConfig.ColumnInfo col in Columns)
             {
-                body1 = body1 + "<th>" + col.DisplayName + "</th>\n";
+                columnHeadersRow = columnHeadersRow + "<th>" + col.DisplayName + "</th>\n";
             }
-            body1 = body1 + "</tr>";
-            header = header1 + styleContentFromFile + bodyT + body1;
+            columnHeadersRow = columnHeadersRow + "</tr>";
+            header = templateHeader + styleContentFromFile + bodyT + columnHeadersRow;
 
             return header;
         }
