@@ -819,14 +819,14 @@ namespace EventsBrowser.Data
         /// Keeps the first occurrence of each header name, so the order follows the sorted
         /// definitions.
         /// </summary>
-        private List<string> LoadColumnsReport(List<FieldDefinitionExport> pLlistDefinition)
+        private List<string> LoadColumnsReport(List<FieldDefinitionExport> definitions)
         {
             List<string> listDefinitionColumns = new List<string>();
-            foreach (FieldDefinitionExport fieldD in pLlistDefinition)
+            foreach (FieldDefinitionExport definition in definitions)
             {
-                if (!listDefinitionColumns.Contains(fieldD.ColumnHeaderName))
+                if (!listDefinitionColumns.Contains(definition.ColumnHeaderName))
                 {
-                    listDefinitionColumns.Add(fieldD.ColumnHeaderName);
+                    listDefinitionColumns.Add(definition.ColumnHeaderName);
                 }
             }
 
