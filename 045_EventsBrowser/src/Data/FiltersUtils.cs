@@ -164,14 +164,12 @@ namespace EventsBrowser.Data
         public static string GetValueForDefaultField(FilteringConfig.DisplayValues displayValues, string displayValue,
             bool wholeWord)
         {
-            string res;
             foreach (FilteringConfig.StringPair pair in displayValues.ValuesMap)
             {
                 if ((String.Compare(pair.Value, displayValue, true) == 0 && wholeWord == true) ||
                      (pair.Value.ToLowerInvariant().Contains(displayValue.ToLowerInvariant()) && !wholeWord))
                 {
-                    res = pair.Key;
-                    return res;
+                    return pair.Key;
                 }
             }
             return "";
