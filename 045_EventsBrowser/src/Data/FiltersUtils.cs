@@ -119,7 +119,7 @@ namespace EventsBrowser.Data
         // if parentFilter == null iterate all top level filter names
         public static bool ExistsFilterName(FilteringConfig.Filter parentFilter, string filterName)
         {
-            bool res = false;
+            bool exists = false;
             try
             {
 
@@ -131,7 +131,7 @@ namespace EventsBrowser.Data
                         // different.
                         if (string.Compare(filter.Name, filterName, false) == 0)
                         {
-                            res = true;
+                            exists = true;
                             break;
                         }
                     }
@@ -144,7 +144,7 @@ namespace EventsBrowser.Data
                     {
                         if (string.Compare(filterName, FilteringConfig.FilteringConfig.QueryFilters[key].Name, false) == 0)
                         {
-                            res = true;
+                            exists = true;
                             break;
                         }
                     }
@@ -154,7 +154,7 @@ namespace EventsBrowser.Data
             {
                 LANDETROLog.LogException(e);
             }
-            return res;
+            return exists;
         }
 
         /// <summary>
