@@ -10,16 +10,16 @@ namespace EventsBrowser
         /// </summary>
         public static string Concat(this List<string> list)
         {
-            string rtn = string.Empty;
+            string joined = string.Empty;
             foreach (string item in list)
             {
                 // A separator is added only after non-blank text, so leading empty or whitespace
                 // items get none: {"", "a"} gives "[a]". An empty list gives "[]".
-                if (!string.IsNullOrWhiteSpace(rtn))
-                    rtn += ", ";
-                rtn += item;
+                if (!string.IsNullOrWhiteSpace(joined))
+                    joined += ", ";
+                joined += item;
             }
-            return "[" + rtn + "]";
+            return "[" + joined + "]";
         }
     }
 }
