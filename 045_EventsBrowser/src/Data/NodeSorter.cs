@@ -13,14 +13,14 @@ namespace EventsBrowser.Data
 		/// </summary>
 		public int Compare( object x, object y )
 		{
-			System.Windows.Forms.TreeNode t1 = x as System.Windows.Forms.TreeNode;
-			System.Windows.Forms.TreeNode t2 = y as System.Windows.Forms.TreeNode;
-			if( t1.Tag is System.Guid && t2.Tag is System.Guid )
+			System.Windows.Forms.TreeNode nodeX = x as System.Windows.Forms.TreeNode;
+			System.Windows.Forms.TreeNode nodeY = y as System.Windows.Forms.TreeNode;
+			if( nodeX.Tag is System.Guid && nodeY.Tag is System.Guid )
 			{
-				Filter f1 = EventsBrowserMain.FindFilter( (System.Guid)t1.Tag );
-				Filter f2 = EventsBrowserMain.FindFilter( (System.Guid)t2.Tag );
+				Filter filterX = EventsBrowserMain.FindFilter( (System.Guid)nodeX.Tag );
+				Filter filterY = EventsBrowserMain.FindFilter( (System.Guid)nodeY.Tag );
 
-				return f1.Priority - f2.Priority;
+				return filterX.Priority - filterY.Priority;
 			}
 			return 0;
 		}
