@@ -111,7 +111,7 @@ namespace EventsBrowser.Dialogs
 
         public delegate void ApplyEventHandler();
 
-        private ApplyEventHandler h;
+        private ApplyEventHandler applyHandlers;
 
         public event ApplyEventHandler Apply
         {
@@ -120,16 +120,16 @@ namespace EventsBrowser.Dialogs
                 ApplyEventHandler tmp;
                 ApplyEventHandler tmp2;
 
-                tmp = this.h;
+                tmp = this.applyHandlers;
 
-                // Lock-free add. If another thread swaps h between the read and CompareExchange,
+                // Lock-free add. If another thread swaps applyHandlers between the read and CompareExchange,
                 // the returned value differs from tmp2 and the combine is retried against the
                 // newer delegate.
                 do
                 {
                     tmp2 = tmp;
                     ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Combine(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref h, completeDelegate, tmp2);
+                    tmp = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, tmp2);
                 }
                 while (tmp != tmp2);
             }
@@ -138,13 +138,13 @@ namespace EventsBrowser.Dialogs
                 ApplyEventHandler tmp;
                 ApplyEventHandler tmp2;
 
-                tmp = this.h;
+                tmp = this.applyHandlers;
                 // Same retry loop as add, so a concurrent subscribe or unsubscribe is never lost.
                 do
                 {
                     tmp2 = tmp;
                     ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Remove(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref h, completeDelegate, tmp2);
+                    tmp = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, tmp2);
                 }
                 while (tmp != tmp2);
             }
@@ -155,9 +155,9 @@ namespace EventsBrowser.Dialogs
         /// </summary>
         private void OnApply()
         {
-            if (this.h != null)
+            if (this.applyHandlers != null)
             {
-                this.h();
+                this.applyHandlers();
             }
         }
 
