@@ -117,36 +117,36 @@ namespace EventsBrowser.Dialogs
         {
             add
             {
-                ApplyEventHandler tmp;
-                ApplyEventHandler tmp2;
+                ApplyEventHandler current;
+                ApplyEventHandler expected;
 
-                tmp = this.applyHandlers;
+                current = this.applyHandlers;
 
                 // Lock-free add. If another thread swaps applyHandlers between the read and CompareExchange,
-                // the returned value differs from tmp2 and the combine is retried against the
+                // the returned value differs from expected and the combine is retried against the
                 // newer delegate.
                 do
                 {
-                    tmp2 = tmp;
-                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Combine(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, tmp2);
+                    expected = current;
+                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, expected);
                 }
-                while (tmp != tmp2);
+                while (current != expected);
             }
             remove
             {
-                ApplyEventHandler tmp;
-                ApplyEventHandler tmp2;
+                ApplyEventHandler current;
+                ApplyEventHandler expected;
 
-                tmp = this.applyHandlers;
+                current = this.applyHandlers;
                 // Same retry loop as add, so a concurrent subscribe or unsubscribe is never lost.
                 do
                 {
-                    tmp2 = tmp;
-                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Remove(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, tmp2);
+                    expected = current;
+                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, expected);
                 }
-                while (tmp != tmp2);
+                while (current != expected);
             }
         }
 
