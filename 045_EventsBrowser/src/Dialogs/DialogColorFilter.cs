@@ -213,10 +213,10 @@ namespace EventsBrowser.Dialogs
             firstPair = listSortedPriority[firstIndex];
             secondPair = listSortedPriority[secondIndex];
 
-            int aux = firstPair.Value.Priority;
+            int firstPriority = firstPair.Value.Priority;
 
             firstPair.Value.Priority = secondPair.Value.Priority;
-            secondPair.Value.Priority = aux;
+            secondPair.Value.Priority = firstPriority;
 
             if (FilteringConfig.BrowserFilters.ContainsKey(firstPair.Key))
             {
