@@ -167,11 +167,11 @@ namespace EventsBrowser.Dialogs
         /// </summary>
         public List<string> GetFieldOperators(ColumnInfo col) 
         {
-            List<string> col1 = new List<string>();
+            List<string> operators = new List<string>();
             
             if (FilteringConfig.DisplayValues.ContainsKey(col.Name))
             {
-                col1.Add(Resources.Equal);
+                operators.Add(Resources.Equal);
             }
             else
             {
@@ -211,8 +211,8 @@ namespace EventsBrowser.Dialogs
                 }
             }
             
-            col1.Add(Resources.NotEqual);
-            return col1;
+            operators.Add(Resources.NotEqual);
+            return operators;
         }
 
         /// <summary>
