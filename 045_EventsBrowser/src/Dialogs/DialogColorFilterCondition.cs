@@ -153,9 +153,9 @@ namespace EventsBrowser.Dialogs
                 multipleControl.SelectedControl = ControlType.cmbCustomControl;
                 multipleControl.Items.Clear();
                 DisplayValues displayValues = FilteringConfig.DisplayValues[column.Name];
-                foreach (string i in displayValues.Values.Values)
+                foreach (string displayValue in displayValues.Values.Values)
                 {
-                    multipleControl.Items.Add(i);
+                    multipleControl.Items.Add(displayValue);
                 }
                 multipleControl.SelectedIndex = 0;
             }
