@@ -354,8 +354,7 @@ namespace EventsBrowser.Dialogs
             if (filterLine.FieldOperator == FieldOperator.IsInList)
             {
                 // Empty entries are kept: "a;;b" gives three items, the middle one empty.
-                List<string> strValues = new List<string>(filterLine.DisplayValue.Split(';'));
-                filterLine.ListValue = strValues;
+                filterLine.ListValue = new List<string>(filterLine.DisplayValue.Split(';'));
             }
             
             filterColor.Lines.Add(filterLine);
