@@ -443,8 +443,7 @@ namespace EventsBrowser.MainControls
                 {
                     // For example, "a;b;c" gives three entries and "a;;b" gives "a", "" and "b".
                     // Empty parts are kept.
-                    List<string> flList = new List<string>(flConditionLine.DisplayValue.Split(';'));
-                    flConditionLine.ListValue = flList;
+                    flConditionLine.ListValue = new List<string>(flConditionLine.DisplayValue.Split(';'));
                 }
                 
                 filter.Lines.Add(flConditionLine);
