@@ -429,7 +429,7 @@ namespace EventsBrowser.MainControls
                     // or "3000000000" leave it unset, because the parse exception is swallowed.
                     try
                     {
-                        int val = int.Parse(flConditionLine.DisplayValue);
+                        int.Parse(flConditionLine.DisplayValue);
                         flConditionLine.StringValue = flConditionLine.DisplayValue;
                     }
                     catch { }
