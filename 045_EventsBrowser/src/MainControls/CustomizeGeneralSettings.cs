@@ -411,10 +411,10 @@ namespace EventsBrowser.MainControls
                 flConditionLine.FieldName = col.Name;
                 flConditionLine.DisplayName = col.DisplayName;
                 flConditionLine.FieldType = FiltersUtils.GetFieldType(col);
-                string sOperator = (string) this.cbFieldOperator.SelectedItem;
-                flConditionLine.FieldOperator = FormatUtils.FormatFieldOperator(sOperator);
+                string operatorText = (string) this.cbFieldOperator.SelectedItem;
+                flConditionLine.FieldOperator = FormatUtils.FormatFieldOperator(operatorText);
                 // NotEqual is carried by NegateResult as well as by the formatted operator.
-                if (String.Compare(sOperator, Properties.Resources.NotEqual, true)==0)
+                if (String.Compare(operatorText, Properties.Resources.NotEqual, true)==0)
                 {
                     flConditionLine.NegateResult = true;
                 }
