@@ -483,9 +483,9 @@ namespace EventsBrowser.MainControls
         /// </summary>
         void UpdatePriorityColorFilters()
         {
-            foreach (string sColorFilterName in FilteringConfig.BrowserFilters.Keys)
+            foreach (string filterKey in FilteringConfig.BrowserFilters.Keys)
             {
-                FilteringConfig.BrowserFilters[sColorFilterName].Priority = FilteringConfig.BrowserFilters[sColorFilterName].Priority + 1;
+                FilteringConfig.BrowserFilters[filterKey].Priority = FilteringConfig.BrowserFilters[filterKey].Priority + 1;
             }
         }
 
