@@ -254,7 +254,7 @@ namespace EventsBrowser.MainControls
         /// <param name="cols">Columns to be displayed</param>
         internal void SetColumns(ColumnsMap cols)
         {
-            ColumnsManager cm = new ColumnsManager();
+            ColumnsManager columnsManager = new ColumnsManager();
 
             // The events view receives the new map before CurrentColumnMap is read below. The
             // settings strip's mapped columns are then computed from whatever map the view holds
@@ -262,7 +262,7 @@ namespace EventsBrowser.MainControls
             eventsMainView.SetColumns(cols);
             //update the columns
             customizeGeneralSettings.MappedColumns =
-                cm.GetMappedColumns(this.CurrentColumnMap.Columns, EventsBrowserMain.dataManager.Columns);
+                columnsManager.GetMappedColumns(this.CurrentColumnMap.Columns, EventsBrowserMain.dataManager.Columns);
         }
 
         /// <summary>
