@@ -206,9 +206,7 @@ namespace EventsBrowser.MainControls
         {
             try
             {
-                int p = Convert.ToInt32(edPage.Text);
-
-                Position = p;
+                Position = Convert.ToInt32(edPage.Text);
             }
             catch
             {
