@@ -239,9 +239,9 @@ namespace EventsBrowser.MainControls
                 {
                     // Empty or unparsable text leaves the position unchanged. MaxLength 8 keeps
                     // typed digits within Int32.
-                    int p = Convert.ToInt32(edPage.Text);
+                    int page = Convert.ToInt32(edPage.Text);
 
-                    Position = Math.Max(pagesCount > 0 ? 1 : 0, Math.Min(p, pagesCount));
+                    Position = Math.Max(pagesCount > 0 ? 1 : 0, Math.Min(page, pagesCount));
                 }
                 catch { }
 
