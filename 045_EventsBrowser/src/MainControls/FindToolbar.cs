@@ -228,12 +228,12 @@ namespace EventsBrowser.MainControls
             filterLine.DisplayValue = cbLookFor.Text;
             if (FilteringConfig.DisplayValues.ContainsKey(col.Name))
             {
-                String tempValue = Data.FiltersUtils.GetValueForDefaultField(FilteringConfig.DisplayValues[col.Name], filterLine.DisplayValue, mnuMatchWholeWord.Checked);
+                String storedValue = Data.FiltersUtils.GetValueForDefaultField(FilteringConfig.DisplayValues[col.Name], filterLine.DisplayValue, mnuMatchWholeWord.Checked);
                 // An Int field whose typed text has no mapped value is stored as "-1".
-                if (filterLine.FieldType == FieldType.Int && tempValue == "")
+                if (filterLine.FieldType == FieldType.Int && storedValue == "")
                     filterLine.StringValue = "-1";
                 else
-                    filterLine.StringValue = tempValue;
+                    filterLine.StringValue = storedValue;
             }
             else
                 filterLine.StringValue = Data.FiltersUtils.VerifyFieldValue(cbLookFor.Text, filterLine.FieldType);
@@ -283,13 +283,13 @@ namespace EventsBrowser.MainControls
             filterLine.DisplayValue = cbLookFor.Text;
             if (FilteringConfig.DisplayValues.ContainsKey(col.Name))
             {
-                String tempValue = Data.FiltersUtils.GetValueForDefaultField(FilteringConfig.DisplayValues[col.Name], filterLine.DisplayValue, mnuMatchWholeWord.Checked);
+                String storedValue = Data.FiltersUtils.GetValueForDefaultField(FilteringConfig.DisplayValues[col.Name], filterLine.DisplayValue, mnuMatchWholeWord.Checked);
                 switch (filterLine.FieldType)
                 {
                     case FieldType.Int:
                         // A lookup that gives "N/A" or nothing is stored as "-1", except for
                         // severity, where the typed text is kept as the value.
-                        if (tempValue == "N/A" || tempValue == "")
+                        if (storedValue == "N/A" || storedValue == "")
                         {
                             if (!filterLine.DisplayValue.Equals("") && col.Name.Equals("severity"))
                                 filterLine.StringValue = filterLine.DisplayValue;
@@ -297,15 +297,15 @@ namespace EventsBrowser.MainControls
                                 filterLine.StringValue = "-1";
                         }
                         else
-                            filterLine.StringValue = tempValue;
+                            filterLine.StringValue = storedValue;
                         break;
                     default:
                         // Any other type whose typed text has no mapped value is stored as "-1".
-                        filterLine.StringValue = tempValue;
-                        if (tempValue == "")
+                        filterLine.StringValue = storedValue;
+                        if (storedValue == "")
                             filterLine.StringValue = "-1";
                         else
-                            filterLine.StringValue = tempValue;
+                            filterLine.StringValue = storedValue;
                         break;
                 }
             }
