@@ -386,8 +386,7 @@ namespace EventsBrowser.MainControls
 
         private List<FilterLine> CreateFilterLine()
         {
-            List<FilterLine> filterList = new List<FilterLine>();
-            return filterList;
+            return new List<FilterLine>();
         }
 
         private void FindToolbar_Load(object sender, EventArgs e)
