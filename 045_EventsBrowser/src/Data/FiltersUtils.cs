@@ -15,17 +15,15 @@ namespace EventsBrowser.Data
         /// </summary>
         public static FilteringConfig.Filter CloneFilter(FilteringConfig.Filter filter)
         {
-            int start = 0;
             FilteringConfig.Filter cloned = new FilteringConfig.Filter();
             cloned.Id = filter.Id;
             cloned.Name = filter.Name;
             cloned.Priority = filter.Priority;
             cloned.Lines.Clear();
 
-            for (int i = start; i < filter.Lines.Count; ++i)
+            for (int i = 0; i < filter.Lines.Count; ++i)
             {
-                FilteringConfig.FilterLine line = filter.Lines[i];
-                cloned.Lines.Add(CloneFilterLine(line));
+                cloned.Lines.Add(CloneFilterLine(filter.Lines[i]));
             }
 
             return cloned;
