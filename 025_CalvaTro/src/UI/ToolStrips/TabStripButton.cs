@@ -73,9 +73,7 @@ namespace CalvaTro.UI.ToolStrips
             {
                 // Adds 7 px to the left and right margins, e.g. a base left margin of 0 becomes 7.
                 // Top and bottom stay as in the base.
-                Padding padding = base.DefaultMargin;
-
-                return new Padding(padding.Left + 7, base.DefaultMargin.Top,
+                return new Padding(base.DefaultMargin.Left + 7, base.DefaultMargin.Top,
                     base.DefaultMargin.Right + 7, base.DefaultMargin.Bottom);
             }
         }
@@ -89,9 +87,7 @@ namespace CalvaTro.UI.ToolStrips
             {
                 // Reports 10 px more width than the layout gives, e.g. 60 becomes 70. The tab
                 // renderer draws the selected tab and its shadow from these bounds.
-                Rectangle rectangle = base.Bounds;
-
-                return new Rectangle(rectangle.X, base.Bounds.Y, base.Bounds.Width + 10, base.Bounds.Height);
+                return new Rectangle(base.Bounds.X, base.Bounds.Y, base.Bounds.Width + 10, base.Bounds.Height);
             }
         }
 
