@@ -17,11 +17,10 @@ namespace CalvaTro.UI {
 
         protected override void OnRenderToolStripBorder(ToolStripRenderEventArgs e) {
             using (Pen p = new Pen(DisplayInformation.ColorTable.BorderDark)) {
-                Rectangle r = e.AffectedBounds;
                 // DrawRectangle covers width+1 by height+1 pixels, so shrinking by one keeps the
                 // right and bottom border edges inside the strip; e.g. a 200x25 strip is outlined
                 // from 0,0 to 199,24.
-                Rectangle outline = new Rectangle(r.Left,
+                Rectangle outline = new Rectangle(e.AffectedBounds.Left,
                     e.AffectedBounds.Top,
                     e.AffectedBounds.Width - 1,
                     e.AffectedBounds.Height - 1);
