@@ -165,8 +165,7 @@ namespace CalvaTro.UI
             if (imageMain != null)
             {
                 // The image is drawn at its own size; imageRect only gives its position.
-                Point p = new Point(imageRect.Left, imageRect.Top);
-                g.DrawImage(imageMain, p);
+                g.DrawImage(imageMain, new Point(imageRect.Left, imageRect.Top));
             }
         }
         //----------------
