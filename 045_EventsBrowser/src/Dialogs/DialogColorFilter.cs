@@ -299,8 +299,7 @@ namespace EventsBrowser.Dialogs
              
             // The dialog edits a clone, so a cancelled edit leaves the stored filter and its row
             // untouched.
-            Filter        selectedFilter = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
-            dialogAddColor.FilterColor = selectedFilter;
+            dialogAddColor.FilterColor = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
            
             if (dialogAddColor.ShowDialog() == DialogResult.OK)
             {
