@@ -289,9 +289,9 @@ namespace EventsBrowser.Dialogs
 
         private void EditFilter()
         {
-            DialogColorFilterCondition dialogAddColor = new DialogColorFilterCondition();
-            dialogAddColor.ColumnsList = this.MappedColumnsList;
-            dialogAddColor.IsEdit = true;
+            DialogColorFilterCondition dialogEditColor = new DialogColorFilterCondition();
+            dialogEditColor.ColumnsList = this.MappedColumnsList;
+            dialogEditColor.IsEdit = true;
 
             KeyValuePair<string, Filter> pair = this.listSortedPriority[this.listView.SelectedIndices[0]];
 
@@ -299,25 +299,25 @@ namespace EventsBrowser.Dialogs
              
             // The dialog edits a clone, so a cancelled edit leaves the stored filter and its row
             // untouched.
-            dialogAddColor.FilterColor = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
+            dialogEditColor.FilterColor = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
            
-            if (dialogAddColor.ShowDialog() == DialogResult.OK)
+            if (dialogEditColor.ShowDialog() == DialogResult.OK)
             {
                 // The old key is removed before adding, because Dictionary.Add throws on a
                 // duplicate key and the edited filter may keep the same Id.
                 FilteringConfig.BrowserFilters.Remove(oldFilter.Id.ToString());
                 FilteringConfig.ColorMaps.Remove(oldFilter.Id.ToString());
                 
-                FilteringConfig.BrowserFilters.Add(dialogAddColor.FilterColor.Id.ToString(), dialogAddColor.FilterColor);
+                FilteringConfig.BrowserFilters.Add(dialogEditColor.FilterColor.Id.ToString(), dialogEditColor.FilterColor);
 
                 ColorMap colorMap = new ColorMap();
-                colorMap.Color = dialogAddColor.ColorToInt;
-                colorMap.FilterName = dialogAddColor.FilterColor.Id.ToString();
+                colorMap.Color = dialogEditColor.ColorToInt;
+                colorMap.FilterName = dialogEditColor.FilterColor.Id.ToString();
 
-                FilteringConfig.ColorMaps.Add(dialogAddColor.FilterColor.Id.ToString(), colorMap);
+                FilteringConfig.ColorMaps.Add(dialogEditColor.FilterColor.Id.ToString(), colorMap);
 
                 this.listSortedPriority.Remove(pair);
-                this.listSortedPriority.Add(new KeyValuePair<string, Filter>(dialogAddColor.FilterColor.Id.ToString(), dialogAddColor.FilterColor));
+                this.listSortedPriority.Add(new KeyValuePair<string, Filter>(dialogEditColor.FilterColor.Id.ToString(), dialogEditColor.FilterColor));
                 // The edited filter may carry a changed Priority, so the list is re-sorted rather
                 // than patched in place.
                 this.listSortedPriority.Sort(CompareFilters);
