@@ -108,13 +108,13 @@ namespace CalvaTro
             ShowSplashScreen();
             // Framework initialisation runs off the UI thread so the splash screen stays painted;
             // menu work is marshalled back through Invoke in Initialize().
-            Thread th = new Thread(new ThreadStart(InitializeThread));
+            Thread initializationThread = new Thread(new ThreadStart(InitializeThread));
             initializationError = null;
-            th.IsBackground = true;
-            th.Start();
+            initializationThread.IsBackground = true;
+            initializationThread.Start();
             // Pumps messages while the worker runs. Without DoEvents the Invoke from the worker
             // would wait on this thread forever and initialisation would deadlock.
-            while (th.IsAlive)
+            while (initializationThread.IsAlive)
             {
                 Thread.Sleep(100);
                 Application.DoEvents();
@@ -264,10 +264,8 @@ namespace CalvaTro
             FrmMain app = new FrmMain(frameworkController);
             // The form is sized from MainFormSize and MinMainFormSize, so set these, MainFormIcon
             // and CheckForNewerBuilds before Run; later changes are ignored.
-            Size maxSize = MainFormSize;
-            app.Size = maxSize;
-            Size minSize = MinMainFormSize;
-            app.MinimumSize = minSize;            
+            app.Size = MainFormSize;
+            app.MinimumSize = MinMainFormSize;            
             app.Icon = mainFormIcon;
             // The title must stay equal to ShortName; BringMainAppWindowToFront finds the running
             // copy by this text.

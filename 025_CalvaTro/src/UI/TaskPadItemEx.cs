@@ -367,10 +367,10 @@ namespace CalvaTro.UI
                 return;
 
             Color borderColor = Color.FromArgb(218, 242, 252);
-            Color crTop = Color.FromArgb(249, 253, 255);
-            Color crBottom = Color.FromArgb(237, 249, 255);
+            Color topColor = Color.FromArgb(249, 253, 255);
+            Color bottomColor = Color.FromArgb(237, 249, 255);
 
-            using (LinearGradientBrush brush = new LinearGradientBrush(selectionRect, crTop, crBottom, LinearGradientMode.Vertical))
+            using (LinearGradientBrush brush = new LinearGradientBrush(selectionRect, topColor, bottomColor, LinearGradientMode.Vertical))
             using (Pen pen = new Pen(borderColor, 1.00f))
             using (GraphicsPath path = CreateRoundedRectanglePath(selectionRect, 2))
             {
@@ -496,7 +496,7 @@ namespace CalvaTro.UI
         {
             // The selection rectangle is inflated by Padding.Left - 4 on every side. With
             // Padding.Left = 7 it reaches 3 px into the padding. Below 4 it shrinks instead.
-            int hSelFix = Padding.Left - 4;
+            int selectionInflate = Padding.Left - 4;
             Rectangle layout = new Rectangle(Padding.Left, Padding.Top, 0, 0);
             layout.Width = this.Width - layout.Left - Padding.Right;
             layout.Height = this.Height - layout.Top - Padding.Bottom;
@@ -554,8 +554,7 @@ namespace CalvaTro.UI
             {
                 // With no links, the content height is the image height, or 32 when there is no
                 // image. The title height is not used here.
-                int minHeight = (imageMain == null ? 32 : imageMain.Height);
-                layout.Height = minHeight;
+                layout.Height = (imageMain == null ? 32 : imageMain.Height);
             }
 
             // Setting Height raises SizeChanged only when the value changes, which restarts the
@@ -564,7 +563,7 @@ namespace CalvaTro.UI
             this.Height = Padding.Top + layout.Height + Padding.Bottom;
             
             selectionRect = layout;
-            selectionRect.Inflate(hSelFix, hSelFix);
+            selectionRect.Inflate(selectionInflate, selectionInflate);
 
             this.Refresh();
         }
@@ -698,9 +697,7 @@ namespace CalvaTro.UI
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            Keys keyCode = keyData;
-
-            switch (keyCode)
+            switch (keyData)
             {
                 case Keys.Tab:
                 case Keys.Right:

@@ -25,7 +25,7 @@ namespace EventsBrowser.Data
         /// </summary>
         private const int maxNoRecords = 20000;
 
-        String templateBasicPath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH + "basicTemplate.xml";
+        String templateBasicPath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH + Constants.BASIC_TEMPLATE;
         String templateStylePath = Config.DataFolder + Constants.TEMPLATEVIEWS_PATH;
         String templateDefinitionsPath = Config.DataFolder + Constants.TABLEDEFINITION_PATH;
 
@@ -199,7 +199,7 @@ namespace EventsBrowser.Data
             string header = "";
 
             XMLParser xMLParser = new XMLParser(pTemplatePath);
-            String header1 = xMLParser.GetProperty("Header");
+            String templateHeader = xMLParser.GetProperty("Header");
             String styleContent = xMLParser.GetProperty("StyleFile");
             string bodyT = xMLParser.GetProperty("BodyT");
             //get the style from css file
@@ -207,13 +207,13 @@ namespace EventsBrowser.Data
             // The BodyT template is expected to use placeholders {0} to {3}: filter name, product
             // name, filter name again and today's long date.
             bodyT = String.Format(bodyT, FilterName, EsmProductName, FilterName, DateTime.Now.ToLongDateString());
-            string body1 = "<tr>";
+            string columnHeadersRow = "<tr>";
             foreach (string columnName in reportColumns)
             {
-                body1 = body1 + "<th>" + columnName + "</th>\n";
+                columnHeadersRow = columnHeadersRow + "<th>" + columnName + "</th>\n";
             }
-            body1 = body1 + "</tr>";
-            header = header1 + styleContentFromFile + bodyT + body1;
+            columnHeadersRow = columnHeadersRow + "</tr>";
+            header = templateHeader + styleContentFromFile + bodyT + columnHeadersRow;
 
             return header;
         }
@@ -253,19 +253,19 @@ namespace EventsBrowser.Data
         {
             String header = "";
             XMLParser xMLParser = new XMLParser(templateBasicPath);
-            String header1 = xMLParser.GetProperty("Header");
+            String templateHeader = xMLParser.GetProperty("Header");
             String styleContent = xMLParser.GetProperty("StyleFile");
             string bodyT = xMLParser.GetProperty("BodyT");
             //get the style from css file
             String styleContentFromFile = this.GetStyleFromCSS(styleContent);
             bodyT = String.Format(bodyT, FilterName, EsmProductName, FilterName, DateTime.Now.ToLongDateString());
-            string body1 = "<tr>";
+            string columnHeadersRow = "<tr>";
             foreach (FilteringConfig.ColumnInfo col in Columns)
             {
-                body1 = body1 + "<th>" + col.DisplayName + "</th>\n";
+                columnHeadersRow = columnHeadersRow + "<th>" + col.DisplayName + "</th>\n";
             }
-            body1 = body1 + "</tr>";
-            header = header1 + styleContentFromFile + bodyT + body1;
+            columnHeadersRow = columnHeadersRow + "</tr>";
+            header = templateHeader + styleContentFromFile + bodyT + columnHeadersRow;
 
             return header;
         }
@@ -293,8 +293,7 @@ namespace EventsBrowser.Data
         private String CreateFooterHtml()
         {
             XMLParser xMLParser = new XMLParser(templateBasicPath);
-            String footer = xMLParser.GetProperty("Footer");
-            return footer;
+            return xMLParser.GetProperty("Footer");
         }
 
         private string GetStyleFromCSS(String styleFile)
@@ -583,7 +582,7 @@ namespace EventsBrowser.Data
 
                 int noPages = -1;
                 // header
-                bool filesCreatedTotal = false;
+                bool deleteFile = false;
 
                 String header = CreateHeader(templateBasicPath);
                 // The header is written before the record count is checked, so an empty result
@@ -601,21 +600,21 @@ namespace EventsBrowser.Data
 
                     if (noPages != -1)
                     {
-                        for (int first = 0; first < noPages; first++)
+                        for (int page = 0; page < noPages; page++)
                         {
                             if (!CancelClicked)
                             {
                                 // Progress for a page is reported only after that page has been
                                 // written.
-                                GetRecordsSaveToFile(first);
+                                GetRecordsSaveToFile(page);
                                 #region progressBarUpdate
                                 // The footer goes only after the last page, so a cancelled export
                                 // leaves the file without one.
-                                if (first != noPages - 1)
+                                if (page != noPages - 1)
                                 {
                                     if (percentageForPage != 0)
                                     {
-                                        OnStatusNotification(new StatusNotification("Processing records...",(first + 1) * percentageForPage));
+                                        OnStatusNotification(new StatusNotification("Processing records...",(page + 1) * percentageForPage));
                                     }
                                 }
                                 else
@@ -638,8 +637,7 @@ namespace EventsBrowser.Data
                     {
                         LANDETROLog.LogWarning("Error getting number of pages.");
                         result = 1;
-                        // This flag means the file should be removed, not that files were created.
-                        filesCreatedTotal = true;
+                        deleteFile = true;
                     }
                 }
                 else
@@ -649,10 +647,10 @@ namespace EventsBrowser.Data
                         LANDETROLog.LogWarning("Error getting number of records.");
                     }
                     result = 1;
-                    filesCreatedTotal = true;
+                    deleteFile = true;
                 }
 
-                if (filesCreatedTotal)
+                if (deleteFile)
                 {
                     try
                     {
@@ -821,14 +819,14 @@ namespace EventsBrowser.Data
         /// Keeps the first occurrence of each header name, so the order follows the sorted
         /// definitions.
         /// </summary>
-        private List<string> LoadColumnsReport(List<FieldDefinitionExport> pLlistDefinition)
+        private List<string> LoadColumnsReport(List<FieldDefinitionExport> definitions)
         {
             List<string> listDefinitionColumns = new List<string>();
-            foreach (FieldDefinitionExport fieldD in pLlistDefinition)
+            foreach (FieldDefinitionExport definition in definitions)
             {
-                if (!listDefinitionColumns.Contains(fieldD.ColumnHeaderName))
+                if (!listDefinitionColumns.Contains(definition.ColumnHeaderName))
                 {
-                    listDefinitionColumns.Add(fieldD.ColumnHeaderName);
+                    listDefinitionColumns.Add(definition.ColumnHeaderName);
                 }
             }
 

@@ -15,17 +15,15 @@ namespace EventsBrowser.Data
         /// </summary>
         public static FilteringConfig.Filter CloneFilter(FilteringConfig.Filter filter)
         {
-            int start = 0;
             FilteringConfig.Filter cloned = new FilteringConfig.Filter();
             cloned.Id = filter.Id;
             cloned.Name = filter.Name;
             cloned.Priority = filter.Priority;
             cloned.Lines.Clear();
 
-            for (int i = start; i < filter.Lines.Count; ++i)
+            for (int i = 0; i < filter.Lines.Count; ++i)
             {
-                FilteringConfig.FilterLine line = filter.Lines[i];
-                cloned.Lines.Add(CloneFilterLine(line));
+                cloned.Lines.Add(CloneFilterLine(filter.Lines[i]));
             }
 
             return cloned;
@@ -119,7 +117,7 @@ namespace EventsBrowser.Data
         // if parentFilter == null iterate all top level filter names
         public static bool ExistsFilterName(FilteringConfig.Filter parentFilter, string filterName)
         {
-            bool res = false;
+            bool exists = false;
             try
             {
 
@@ -131,7 +129,7 @@ namespace EventsBrowser.Data
                         // different.
                         if (string.Compare(filter.Name, filterName, false) == 0)
                         {
-                            res = true;
+                            exists = true;
                             break;
                         }
                     }
@@ -144,7 +142,7 @@ namespace EventsBrowser.Data
                     {
                         if (string.Compare(filterName, FilteringConfig.FilteringConfig.QueryFilters[key].Name, false) == 0)
                         {
-                            res = true;
+                            exists = true;
                             break;
                         }
                     }
@@ -154,7 +152,7 @@ namespace EventsBrowser.Data
             {
                 LANDETROLog.LogException(e);
             }
-            return res;
+            return exists;
         }
 
         /// <summary>
@@ -164,14 +162,12 @@ namespace EventsBrowser.Data
         public static string GetValueForDefaultField(FilteringConfig.DisplayValues displayValues, string displayValue,
             bool wholeWord)
         {
-            string res;
             foreach (FilteringConfig.StringPair pair in displayValues.ValuesMap)
             {
                 if ((String.Compare(pair.Value, displayValue, true) == 0 && wholeWord == true) ||
                      (pair.Value.ToLowerInvariant().Contains(displayValue.ToLowerInvariant()) && !wholeWord))
                 {
-                    res = pair.Key;
-                    return res;
+                    return pair.Key;
                 }
             }
             return "";

@@ -111,42 +111,42 @@ namespace EventsBrowser.Dialogs
 
         public delegate void ApplyEventHandler();
 
-        private ApplyEventHandler h;
+        private ApplyEventHandler applyHandlers;
 
         public event ApplyEventHandler Apply
         {
             add
             {
-                ApplyEventHandler tmp;
-                ApplyEventHandler tmp2;
+                ApplyEventHandler current;
+                ApplyEventHandler expected;
 
-                tmp = this.h;
+                current = this.applyHandlers;
 
-                // Lock-free add. If another thread swaps h between the read and CompareExchange,
-                // the returned value differs from tmp2 and the combine is retried against the
+                // Lock-free add. If another thread swaps applyHandlers between the read and CompareExchange,
+                // the returned value differs from expected and the combine is retried against the
                 // newer delegate.
                 do
                 {
-                    tmp2 = tmp;
-                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Combine(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref h, completeDelegate, tmp2);
+                    expected = current;
+                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, expected);
                 }
-                while (tmp != tmp2);
+                while (current != expected);
             }
             remove
             {
-                ApplyEventHandler tmp;
-                ApplyEventHandler tmp2;
+                ApplyEventHandler current;
+                ApplyEventHandler expected;
 
-                tmp = this.h;
+                current = this.applyHandlers;
                 // Same retry loop as add, so a concurrent subscribe or unsubscribe is never lost.
                 do
                 {
-                    tmp2 = tmp;
-                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Remove(tmp2, value);
-                    tmp = System.Threading.Interlocked.CompareExchange(ref h, completeDelegate, tmp2);
+                    expected = current;
+                    ApplyEventHandler completeDelegate = (ApplyEventHandler)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref applyHandlers, completeDelegate, expected);
                 }
-                while (tmp != tmp2);
+                while (current != expected);
             }
         }
 
@@ -155,9 +155,9 @@ namespace EventsBrowser.Dialogs
         /// </summary>
         private void OnApply()
         {
-            if (this.h != null)
+            if (this.applyHandlers != null)
             {
-                this.h();
+                this.applyHandlers();
             }
         }
 
@@ -213,10 +213,10 @@ namespace EventsBrowser.Dialogs
             firstPair = listSortedPriority[firstIndex];
             secondPair = listSortedPriority[secondIndex];
 
-            int aux = firstPair.Value.Priority;
+            int firstPriority = firstPair.Value.Priority;
 
             firstPair.Value.Priority = secondPair.Value.Priority;
-            secondPair.Value.Priority = aux;
+            secondPair.Value.Priority = firstPriority;
 
             if (FilteringConfig.BrowserFilters.ContainsKey(firstPair.Key))
             {
@@ -289,9 +289,9 @@ namespace EventsBrowser.Dialogs
 
         private void EditFilter()
         {
-            DialogColorFilterCondition dialogAddColor = new DialogColorFilterCondition();
-            dialogAddColor.ColumnsList = this.MappedColumnsList;
-            dialogAddColor.IsEdit = true;
+            DialogColorFilterCondition dialogEditColor = new DialogColorFilterCondition();
+            dialogEditColor.ColumnsList = this.MappedColumnsList;
+            dialogEditColor.IsEdit = true;
 
             KeyValuePair<string, Filter> pair = this.listSortedPriority[this.listView.SelectedIndices[0]];
 
@@ -299,26 +299,25 @@ namespace EventsBrowser.Dialogs
              
             // The dialog edits a clone, so a cancelled edit leaves the stored filter and its row
             // untouched.
-            Filter        selectedFilter = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
-            dialogAddColor.FilterColor = selectedFilter;
+            dialogEditColor.FilterColor = EventsBrowser.Data.FiltersUtils.CloneFilter(oldFilter);
            
-            if (dialogAddColor.ShowDialog() == DialogResult.OK)
+            if (dialogEditColor.ShowDialog() == DialogResult.OK)
             {
                 // The old key is removed before adding, because Dictionary.Add throws on a
                 // duplicate key and the edited filter may keep the same Id.
                 FilteringConfig.BrowserFilters.Remove(oldFilter.Id.ToString());
                 FilteringConfig.ColorMaps.Remove(oldFilter.Id.ToString());
                 
-                FilteringConfig.BrowserFilters.Add(dialogAddColor.FilterColor.Id.ToString(), dialogAddColor.FilterColor);
+                FilteringConfig.BrowserFilters.Add(dialogEditColor.FilterColor.Id.ToString(), dialogEditColor.FilterColor);
 
                 ColorMap colorMap = new ColorMap();
-                colorMap.Color = dialogAddColor.ColorToInt;
-                colorMap.FilterName = dialogAddColor.FilterColor.Id.ToString();
+                colorMap.Color = dialogEditColor.ColorToInt;
+                colorMap.FilterName = dialogEditColor.FilterColor.Id.ToString();
 
-                FilteringConfig.ColorMaps.Add(dialogAddColor.FilterColor.Id.ToString(), colorMap);
+                FilteringConfig.ColorMaps.Add(dialogEditColor.FilterColor.Id.ToString(), colorMap);
 
                 this.listSortedPriority.Remove(pair);
-                this.listSortedPriority.Add(new KeyValuePair<string, Filter>(dialogAddColor.FilterColor.Id.ToString(), dialogAddColor.FilterColor));
+                this.listSortedPriority.Add(new KeyValuePair<string, Filter>(dialogEditColor.FilterColor.Id.ToString(), dialogEditColor.FilterColor));
                 // The edited filter may carry a changed Priority, so the list is re-sorted rather
                 // than patched in place.
                 this.listSortedPriority.Sort(CompareFilters);

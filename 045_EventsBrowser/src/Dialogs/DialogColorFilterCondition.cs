@@ -153,9 +153,9 @@ namespace EventsBrowser.Dialogs
                 multipleControl.SelectedControl = ControlType.cmbCustomControl;
                 multipleControl.Items.Clear();
                 DisplayValues displayValues = FilteringConfig.DisplayValues[column.Name];
-                foreach (string i in displayValues.Values.Values)
+                foreach (string displayValue in displayValues.Values.Values)
                 {
-                    multipleControl.Items.Add(i);
+                    multipleControl.Items.Add(displayValue);
                 }
                 multipleControl.SelectedIndex = 0;
             }
@@ -167,11 +167,11 @@ namespace EventsBrowser.Dialogs
         /// </summary>
         public List<string> GetFieldOperators(ColumnInfo col) 
         {
-            List<string> col1 = new List<string>();
+            List<string> operators = new List<string>();
             
             if (FilteringConfig.DisplayValues.ContainsKey(col.Name))
             {
-                col1.Add(Resources.Equal);
+                operators.Add(Resources.Equal);
             }
             else
             {
@@ -211,8 +211,8 @@ namespace EventsBrowser.Dialogs
                 }
             }
             
-            col1.Add(Resources.NotEqual);
-            return col1;
+            operators.Add(Resources.NotEqual);
+            return operators;
         }
 
         /// <summary>
@@ -354,8 +354,7 @@ namespace EventsBrowser.Dialogs
             if (filterLine.FieldOperator == FieldOperator.IsInList)
             {
                 // Empty entries are kept: "a;;b" gives three items, the middle one empty.
-                List<string> strValues = new List<string>(filterLine.DisplayValue.Split(';'));
-                filterLine.ListValue = strValues;
+                filterLine.ListValue = new List<string>(filterLine.DisplayValue.Split(';'));
             }
             
             filterColor.Lines.Add(filterLine);

@@ -411,10 +411,10 @@ namespace EventsBrowser.MainControls
                 flConditionLine.FieldName = col.Name;
                 flConditionLine.DisplayName = col.DisplayName;
                 flConditionLine.FieldType = FiltersUtils.GetFieldType(col);
-                string sOperator = (string) this.cbFieldOperator.SelectedItem;
-                flConditionLine.FieldOperator = FormatUtils.FormatFieldOperator(sOperator);
+                string operatorText = (string) this.cbFieldOperator.SelectedItem;
+                flConditionLine.FieldOperator = FormatUtils.FormatFieldOperator(operatorText);
                 // NotEqual is carried by NegateResult as well as by the formatted operator.
-                if (String.Compare(sOperator, Properties.Resources.NotEqual, true)==0)
+                if (String.Compare(operatorText, Properties.Resources.NotEqual, true)==0)
                 {
                     flConditionLine.NegateResult = true;
                 }
@@ -429,7 +429,7 @@ namespace EventsBrowser.MainControls
                     // or "3000000000" leave it unset, because the parse exception is swallowed.
                     try
                     {
-                        int val = int.Parse(flConditionLine.DisplayValue);
+                        int.Parse(flConditionLine.DisplayValue);
                         flConditionLine.StringValue = flConditionLine.DisplayValue;
                     }
                     catch { }
@@ -443,8 +443,7 @@ namespace EventsBrowser.MainControls
                 {
                     // For example, "a;b;c" gives three entries and "a;;b" gives "a", "" and "b".
                     // Empty parts are kept.
-                    List<string> flList = new List<string>(flConditionLine.DisplayValue.Split(';'));
-                    flConditionLine.ListValue = flList;
+                    flConditionLine.ListValue = new List<string>(flConditionLine.DisplayValue.Split(';'));
                 }
                 
                 filter.Lines.Add(flConditionLine);
@@ -484,9 +483,9 @@ namespace EventsBrowser.MainControls
         /// </summary>
         void UpdatePriorityColorFilters()
         {
-            foreach (string sColorFilterName in FilteringConfig.BrowserFilters.Keys)
+            foreach (string filterKey in FilteringConfig.BrowserFilters.Keys)
             {
-                FilteringConfig.BrowserFilters[sColorFilterName].Priority = FilteringConfig.BrowserFilters[sColorFilterName].Priority + 1;
+                FilteringConfig.BrowserFilters[filterKey].Priority = FilteringConfig.BrowserFilters[filterKey].Priority + 1;
             }
         }
 
