@@ -164,7 +164,7 @@ namespace DLibCommon.FilterEval
                                 m_value = long.Parse(line.StringValue);
                                 break;
                             case FieldType.DOUBLE:
-                                m_value = (Double)double.Parse(line.StringValue);
+                                m_value = double.Parse(line.StringValue);
                                 break;
                             case FieldType.STRING:
                                 // The stored value is lowered once here, and row strings are

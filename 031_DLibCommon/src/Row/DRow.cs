@@ -509,7 +509,7 @@ namespace DLibCommon.Row
                             {
                                 Values[i] = new byte[ByteConverter.GetTypeSize(colInfo.Type)];
                             }
-                            dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, Values[i]), i, colInfo.Name);
+                            dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, Values[i]), i, colInfo.Name);
                         }
                         else if (TypeCode.DateTime == colInfo.Type)
                         {
@@ -543,7 +543,7 @@ namespace DLibCommon.Row
                                 }
                                 else if (TypeUtils.IsReal(colInfo.Type))
                                 {
-                                    dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
+                                    dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
                                 }
                                 else if (TypeCode.DateTime == colInfo.Type)
                                 {
@@ -595,7 +595,7 @@ namespace DLibCommon.Row
                                 }
                                 else if (TypeUtils.IsReal(colInfo.Type))
                                 {
-                                    dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
+                                    dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
                                 }
                                 else if (TypeCode.DateTime == colInfo.Type)
                                 {
