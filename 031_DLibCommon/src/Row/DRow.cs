@@ -62,9 +62,7 @@ namespace DLibCommon.Row
             // and "name"+"BOB" hash the same.
             string str = sb.ToString().ToLowerInvariant();
             // The shared static SHA1 instance is not safe to use from several threads at once.
-            string result = Convert.ToBase64String(m_sha1.ComputeHash(ByteConverter.ToByteArray(str)));
-
-            return result;
+            return Convert.ToBase64String(m_sha1.ComputeHash(ByteConverter.ToByteArray(str)));
         }
 
         //thread-safe
