@@ -51,11 +51,11 @@ namespace DLibCommon.Row
 
                 if (item == null)
                 {
-                    writer.Write((int)0);
+                    writer.Write(0);
                 }
                 else
                 {
-                    writer.Write((int)item.Length);
+                    writer.Write(item.Length);
                     writer.Write(item);
                 }
             }

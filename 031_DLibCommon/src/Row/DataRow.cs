@@ -83,7 +83,7 @@ namespace DLibCommon.Row {
       }
 
       for(int i = 0; i < valuesCount; i++) {
-        m_colNoToValuesMap[(long)reader.ReadInt64()] = reader.ReadInt32();
+        m_colNoToValuesMap[reader.ReadInt64()] = reader.ReadInt32();
       }
     }
 
@@ -102,7 +102,7 @@ namespace DLibCommon.Row {
         m_colNameToValuesMap[reader.ReadString().ToLowerInvariant()] = reader.ReadInt32();
 
       for(int i = 0; i < count; ++i)
-        m_colNoToValuesMap[(long)reader.ReadInt64()] = reader.ReadInt32();
+        m_colNoToValuesMap[reader.ReadInt64()] = reader.ReadInt32();
     }
 
     public Dictionary<string, int> ColNameToValuesMap {
