@@ -45,16 +45,16 @@ namespace DLibCommon.Row
         {
             // The unsigned compare also sends any column number past the fixed count to the
             // dynamic lookup.
-            if ((UInt32)colNo < (UInt32)FixedColValKeys.Length)
+            if (colNo < (UInt32)FixedColValKeys.Length)
             {
                 // Column number times 131072 plus the pool key; e.g. column 2 key 5 gives 262149.
                 // Keys must stay below 131072 for the results to stay distinct.
-                return (UInt32)(colNo * 131072u + FixedColValKeys[colNo]);
+                return colNo * 131072u + FixedColValKeys[colNo];
             }
             UInt32 valKey;
             if (m_dynColValKeys.TryGetValue((Int16)colNo, out valKey))
             {
-                return (UInt32)(colNo * 131072u + valKey);
+                return colNo * 131072u + valKey;
             }
             else
             {
