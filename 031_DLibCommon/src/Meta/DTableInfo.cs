@@ -36,10 +36,10 @@ namespace DLibCommon.Meta
         /// </summary>
         public void AdjustAfterLoad()
         {
-            List<DColInfo> list = new List<DColInfo>(Columns);
+            List<DColInfo> loadedColumns = new List<DColInfo>(Columns);
             Columns.Clear();
 
-            foreach(DColInfo curr in list)
+            foreach(DColInfo curr in loadedColumns)
             {
                 if(curr.Number < 0)
                 {
