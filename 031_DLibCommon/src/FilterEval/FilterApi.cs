@@ -35,12 +35,12 @@ namespace DLibCommon.FilterEval
         {
             text = text.ToLowerInvariant();
             pattern = pattern.ToLowerInvariant();
-            int t = 0;
+            int anySequenceCount = 0;
             for (int i = 0; i < pattern.Length; i++)
                 if (anySequence == pattern[i])
-                    t++;
+                    anySequenceCount++;
 
-            int patternFixedCount = pattern.Length - t;
+            int patternFixedCount = pattern.Length - anySequenceCount;
             int crtTextIndex = 0;
             int crtPatternIndex = 0;
             return LikeR(ref text,ref pattern,crtTextIndex,crtPatternIndex,patternFixedCount);
