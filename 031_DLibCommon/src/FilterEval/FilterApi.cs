@@ -67,10 +67,7 @@ namespace DLibCommon.FilterEval
                 crtPatternIndex++;
                 while (patternFixedCount <= text.Length - crtTextIndex)
                 {
-                    bool b =
-                    LikeR(ref text, ref pattern, crtTextIndex++, crtPatternIndex, patternFixedCount);
-
-                    if (b)
+                    if (LikeR(ref text, ref pattern, crtTextIndex++, crtPatternIndex, patternFixedCount))
                         return true;
                 }
                 return false;
