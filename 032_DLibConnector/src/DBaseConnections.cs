@@ -20,7 +20,7 @@ namespace DLibConnector
 
 		public static List<string> GetExistingDbs(string path, string name)
 		{
-			List<string> Dbs = new List<string>();
+			List<string> matchingDbs = new List<string>();
 			List<string> dbs = DLibAPI.DBaseEnum(path);
 			foreach (string db in dbs)
 			{
@@ -28,10 +28,10 @@ namespace DLibConnector
 				// number part is parsed later.
 				if (db == name || db.StartsWith(name + "#"))
 				{
-					Dbs.Add(db);
+					matchingDbs.Add(db);
 				}
 			}
-			return Dbs;
+			return matchingDbs;
 		}
 
 		public static long GetDbNumber(string dbName)
