@@ -41,8 +41,7 @@ namespace DLibConnector
 			{
 				// Parses with int, so a suffix outside int range, or one that is not all digits,
 				// throws; the result is then widened to long.
-				int number = int.Parse(dbName.Substring(dbName.IndexOf("#") + 1));
-				return number;
+				return int.Parse(dbName.Substring(dbName.IndexOf("#") + 1));
 			}
 			return -1;
 		}
@@ -51,8 +50,7 @@ namespace DLibConnector
 		{
 			if (dbName.Contains("#"))
 			{
-                string name = dbName.Substring(0, dbName.IndexOf("#"));
-				return name;
+                return dbName.Substring(0, dbName.IndexOf("#"));
 			}
 			return dbName;
 		}
