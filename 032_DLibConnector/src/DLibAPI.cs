@@ -315,11 +315,11 @@ namespace DLibConnector
                 return false;
 
             }
-            catch (System.Runtime.Remoting.RemotingException exR)
+            catch (System.Runtime.Remoting.RemotingException remotingException)
             {
                 errorMessage = "Failed to get dependencies list!\n" +
                         "The database server you are trying to connect is an older version which is incompatible with this version of LANDETRO EventsManager.\n" +
-                        "Please update your database server.\nError message: " + exR.Message;
+                        "Please update your database server.\nError message: " + remotingException.Message;
                 LANDETROLog.LogError(errorMessage);
                 return false;
             }
