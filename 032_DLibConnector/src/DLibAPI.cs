@@ -755,9 +755,9 @@ namespace DLibConnector
             {
                 filterLinesClone[0].OpenedBracketsCount += 1;
                 filterLinesClone[filterLinesClone.Count - 1].ClosedBracketsCount += 1;
-                // The caller's last line gets link operator 0 so that it joins the user's allowed
-                // lines with that operator rather than whatever the caller left there.
-                filterLinesClone[filterLinesClone.Count - 1].LineLinkOperator = 0;
+                // The caller's last line gets the AND link operator so that it joins the user's
+                // allowed lines with AND rather than whatever the caller left there.
+                filterLinesClone[filterLinesClone.Count - 1].LineLinkOperator = LineLinkOperator.AND;
 
                 allowedLines[0].OpenedBracketsCount += 1;
                 allowedLines[allowedLines.Count - 1].ClosedBracketsCount += 1;
