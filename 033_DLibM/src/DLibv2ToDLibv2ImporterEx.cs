@@ -432,7 +432,7 @@ namespace DLibM
         {
             // The destination manager merges the source descriptions into itself. The mapping it
             // returns goes from each source description ID to the matching destination ID.
-            DescriptionsMgrEx descrMgr1 = new DescriptionsMgrEx(new DConnectionInfo()
+            DescriptionsMgrEx destinationDescrMgr = new DescriptionsMgrEx(new DConnectionInfo()
             {
                 Name = this.destinationName,
                 Path = this.destinationPath,
@@ -440,7 +440,7 @@ namespace DLibM
                 IsEncrypted = !string.IsNullOrEmpty(this.destinationEncPass)
             });
 
-            DescriptionsMgrEx descrMgr2 = new DescriptionsMgrEx(new DConnectionInfo()
+            DescriptionsMgrEx sourceDescrMgr = new DescriptionsMgrEx(new DConnectionInfo()
             {
                 Name = this.sourceName,
                 Path = this.sourcePath,
@@ -448,7 +448,7 @@ namespace DLibM
                 IsEncrypted = !string.IsNullOrEmpty(this.sourceEncPass)
             });
 
-            return descrMgr1.MergeWith(descrMgr2, out sourceIDsIntoDestinationMapping);
+            return destinationDescrMgr.MergeWith(sourceDescrMgr, out sourceIDsIntoDestinationMapping);
         }
 
         /// <summary>
@@ -500,16 +500,16 @@ namespace DLibM
 
             long import_chunk_sz = 1000;
             long i = 0;
-            double chunk_step = 0, lst_step = 0, total_step = 0;
+            double chunk_step = 0, chunk_count = 0, total_step = 0;
 
             // Number of chunks, rounded up. Example: 2500 rows in chunks of 1000 give 3 chunks,
             // and each adds 80/3 to the progress.
-            lst_step = ((double)import_count / (double)import_chunk_sz);
-            lst_step = Math.Ceiling(lst_step);
+            chunk_count = ((double)import_count / (double)import_chunk_sz);
+            chunk_count = Math.Ceiling(chunk_count);
 
             // Appending covers the progress range from 20 to 100, so the chunk steps together add
             // at most 80.
-            chunk_step = 80 / lst_step;
+            chunk_step = 80 / chunk_count;
 
             int progress = 0;
 
@@ -565,7 +565,7 @@ namespace DLibM
             }
 
             // Copy row dynamic values
-            int rows_with_count = 0;
+            int dyn_values_count = 0;
 
             for (int i = 0; i < numSourceRows; ++i)
             {
@@ -606,7 +606,7 @@ namespace DLibM
                         rows[i].SafeSetValue(srcColName, dVal.Value, sourceTableInfo.GetColumnType(sourceTableInfo.GetColNoByName(srcColName)));
                     }
                 }
-                rows_with_count += sourceRows[i].DynValues.Count;
+                dyn_values_count += sourceRows[i].DynValues.Count;
             }
 
             // Actual insert
