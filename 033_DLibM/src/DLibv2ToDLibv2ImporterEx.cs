@@ -17,7 +17,7 @@ namespace DLibM
 {
     public class DLibv2ToDLibv2ImporterEx
     {
-        private const int progressBar = 6;
+        private const int progressTaskCount = 6;
 
         private bool syntaxOK;
         private bool connectionsOK;
@@ -360,7 +360,7 @@ namespace DLibM
             {
                 Console.WriteLine("Merging descriptions tables...");
                 LANDETROLog.LogInfo("Merging descriptions tables...");
-                DLibMUtils.DisplayProgressInfo(progressBar, 3, 5, "Merge tables!", "");
+                DLibMUtils.DisplayProgressInfo(progressTaskCount, 3, 5, "Merge tables!", "");
 
                 Dictionary<int, int> sourceIDsIntoDestinationMapping;
                 if (!this.MergeDescriptionsTables(out sourceIDsIntoDestinationMapping))
@@ -375,7 +375,7 @@ namespace DLibM
 
                 Console.WriteLine("Appending to events table...");
                 LANDETROLog.LogInfo("Appending to events table...");
-                DLibMUtils.DisplayProgressInfo(progressBar, 3, 5, "Append records!", "");
+                DLibMUtils.DisplayProgressInfo(progressTaskCount, 3, 5, "Append records!", "");
 
                 // Don't forget to remove query at the very end
                 string importFilterStringID;
@@ -415,7 +415,7 @@ namespace DLibM
                 Console.WriteLine("Source filter query removed.");
                 LANDETROLog.LogInfo("Source filter query removed.");
 
-                DLibMUtils.DisplayProgressInfo(progressBar, 6, 100, "Copy data finished!", "");
+                DLibMUtils.DisplayProgressInfo(progressTaskCount, 6, 100, "Copy data finished!", "");
 
                 return true;
             }
@@ -468,7 +468,7 @@ namespace DLibM
                 throw new Exception("Error adding query for table " + sourceTable.DBase.Id + "::" + sourceTable.Name + ": " + eval_retstr);
             }
 
-            DLibMUtils.DisplayProgressInfo(progressBar, 4, 20, "Append records!", "Executing copy filter query...");
+            DLibMUtils.DisplayProgressInfo(progressTaskCount, 4, 20, "Append records!", "Executing copy filter query...");
             Console.WriteLine("Executing copy filter query...");
             LANDETROLog.LogInfo("Executing copy filter query...");
 
@@ -536,7 +536,7 @@ namespace DLibM
                 total_step = total_step + chunk_step;
                 // Floored so the reported progress never goes over 20 + 80.
                 progress = (int)Math.Floor(total_step);
-                DLibMUtils.DisplayProgressInfo(progressBar, 5, 20 + progress, "Append records!", string.Format("Appended records from {0} to {1}.", i, end_of_chunk));
+                DLibMUtils.DisplayProgressInfo(progressTaskCount, 5, 20 + progress, "Append records!", string.Format("Appended records from {0} to {1}.", i, end_of_chunk));
                 Console.WriteLine("Appended records from {0} to {1}.", i, end_of_chunk);
                 LANDETROLog.LogInfo("Appending records from {0} to {1}.", i, end_of_chunk);
                 i = end_of_chunk + 1;
