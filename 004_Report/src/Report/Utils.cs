@@ -187,19 +187,19 @@ namespace Report
         /// <summary>
         /// Save the report information using xml serialization
         /// </summary>
-        public static void SaveReportInfo( Report reportInfo, string m_reportInfoFile )
+        public static void SaveReportInfo( Report reportInfo, string reportInfoFile )
         {
             try
             {
                 LANDETROLog.LogInfo( "Save report information to file" );
-                StreamWriter streamWriter = new StreamWriter( m_reportInfoFile );
+                StreamWriter streamWriter = new StreamWriter( reportInfoFile );
                 System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer( typeof( Report ) );
                 xmlSerializer.Serialize( streamWriter, reportInfo );
                 streamWriter.Close();
             }
             catch ( Exception ex )
             {                
-                LANDETROLog.LogError( "Failed to save report information to fie: {0}, {1}", m_reportInfoFile, ex.Message );
+                LANDETROLog.LogError( "Failed to save report information to fie: {0}, {1}", reportInfoFile, ex.Message );
             }            
         }
 
@@ -207,21 +207,21 @@ namespace Report
         /// <summary>
         /// Load the report information from the given file
         /// </summary>
-        /// <param name="m_reportInfoFile">the path to the report info file</param>
-        public static Report LoadReportInfo( Report reportInfo, string m_reportInfoFile )
+        /// <param name="reportInfoFile">the path to the report info file</param>
+        public static Report LoadReportInfo( Report reportInfo, string reportInfoFile )
         {
             try
             {
-                LANDETROLog.LogInfo( "Load {0}", m_reportInfoFile );
+                LANDETROLog.LogInfo( "Load {0}", reportInfoFile );
 
-                StreamReader streamReader = new StreamReader( m_reportInfoFile );
+                StreamReader streamReader = new StreamReader( reportInfoFile );
                 System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer( typeof( Report ) );
                 reportInfo = (Report)xmlSerializer.Deserialize( streamReader );
                 streamReader.Close();
             }
             catch ( Exception err )
             {
-                LANDETROLog.LogError( "Failed to load report information from file: {0}, {1}", m_reportInfoFile, err.Message );
+                LANDETROLog.LogError( "Failed to load report information from file: {0}, {1}", reportInfoFile, err.Message );
             }
 
             return reportInfo;
