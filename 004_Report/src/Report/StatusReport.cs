@@ -202,12 +202,11 @@ namespace Report
             // exact name. A match gets "sql" or "oracle" appended to its existing log kinds.
             if ( sqlMachines.Count > 0 )
             {
-                // Despite its m_ prefix, this is a local variable. It holds settings loaded once
-                // for the whole loop.
-                SQLServerAuditSettings m_sqlMgr = SQLServerAuditSettingsMgr.LoadSettings();
+                // The settings are loaded once for the whole loop.
+                SQLServerAuditSettings sqlAuditSettings = SQLServerAuditSettingsMgr.LoadSettings();
                 foreach ( SQLServerInfo machine in sqlMachines )
                 {
-                    m_sqlGroupInfo = m_sqlMgr.LookupGroupByServerName( machine.Name );
+                    m_sqlGroupInfo = sqlAuditSettings.LookupGroupByServerName( machine.Name );
                     if ( !computersNameList.Contains( machine.Name ) )
                     {
                         computersNameList.Add( machine.Name );
