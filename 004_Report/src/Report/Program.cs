@@ -209,9 +209,9 @@ namespace Report
                             Console.WriteLine(Resources.CHECK_IF_CONFIGURATION_HAS_CHANGED_SINCE_LAST_REPORT);
                             LANDETROLog.LogInfo("Check if configuration has changed since last report.");
 
-                            int eventSources =
+                            int eventSourcesComparison =
                                 DateTime.Compare(reportInfo.LastReport, ConfigMgr.LastEventSourcesChange);
-                            int eventProcessingRules =
+                            int eventProcessingRulesComparison =
                                 DateTime.Compare(reportInfo.LastReport, ConfigMgr.LastEventProcessingRulesChange);
 
                             LANDETROLog.LogInfo("LastReport date is: {0}", reportInfo.LastReport);
@@ -220,13 +220,13 @@ namespace Report
                             LANDETROLog.LogInfo("LastEventProcessingRulesChange date is: {0}",
                                            ConfigMgr.LastEventProcessingRulesChange.ToString());
 
-                            LANDETROLog.LogInfo("LastEventSourcesChange = {0}", eventSources.ToString());
-                            LANDETROLog.LogInfo("LastEventProcessingRulesChange = {0}", eventProcessingRules.ToString());
+                            LANDETROLog.LogInfo("LastEventSourcesChange = {0}", eventSourcesComparison.ToString());
+                            LANDETROLog.LogInfo("LastEventProcessingRulesChange = {0}", eventProcessingRulesComparison.ToString());
 
                             // A negative result means the last report is older than one of the two
                             // configuration changes, so the folder is moved aside and the report
                             // is built again.
-                            if (eventSources < 0 || eventProcessingRules < 0)
+                            if (eventSourcesComparison < 0 || eventProcessingRulesComparison < 0)
                             {
                                 LANDETROLog.LogInfo("Configuration has changed!");
 
