@@ -1387,10 +1387,10 @@ namespace Report
                 {
                     if (sibling.HasCol(field1_1))
                     {
-                        string val1 = (string)sibling.GetValue(field1_1);
+                        string domain = (string)sibling.GetValue(field1_1);
                         if (sibling.HasCol(field1_2))
                         {
-                            userIdentification = string.Format(contructed_value, val1, sibling.GetValue(field1_2));
+                            userIdentification = string.Format(contructed_value, domain, sibling.GetValue(field1_2));
                         }
                     }
                 }
@@ -1398,33 +1398,33 @@ namespace Report
                 {
                     if (sibling.HasCol(field2_1))
                     {
-                        string val1 = (string)sibling.GetValue(field2_1);
+                        string domain = (string)sibling.GetValue(field2_1);
                         if (sibling.HasCol(field2_2))
                         {
-                            string val2 = (string)sibling.GetValue(field2_2);
-                            userIdentification = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field2_2);
+                            userIdentification = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
                 else if (((eventId >= 529 && eventId <= 535) || eventId == 682 || eventId == 673 || eventId == 675 || eventId == 683 || eventId == 4625))
                 {
-                    string val2 = Properties.Resources.NA;
+                    string domain = Properties.Resources.NA;
                     if (sibling.HasCol(field3_1))
                     {
-                        val2 = (string)sibling.GetValue(field3_1);
+                        domain = (string)sibling.GetValue(field3_1);
                     }
                     if (sibling.HasCol(field3_2))
                     {
-                        string val1 = (string)sibling.GetValue(field3_2);
-                        userIdentification = string.Format(contructed_value, val2, val1);
+                        string user = (string)sibling.GetValue(field3_2);
+                        userIdentification = string.Format(contructed_value, domain, user);
                     }
                     if (sibling.HasCol(field4_1))
                     {
-                        val2 = (string)sibling.GetValue(field4_1);
+                        domain = (string)sibling.GetValue(field4_1);
                         if (sibling.HasCol(field4_2))
                         {
-                            string val1 = (string)sibling.GetValue(field4_2);
-                            userIdentification = string.Format(contructed_value, val2, val1);
+                            string user = (string)sibling.GetValue(field4_2);
+                            userIdentification = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -1492,11 +1492,11 @@ namespace Report
                 {
                     if (sibling.HasCol(field1_1))
                     {
-                        string val1 = (string)sibling.GetValue(field1_1);
+                        string domain = (string)sibling.GetValue(field1_1);
                         if (sibling.HasCol(field3_1))
                         {
-                            string val2 = (string)sibling.GetValue(field3_1);
-                            userManagingGroups = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field3_1);
+                            userManagingGroups = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -1504,11 +1504,11 @@ namespace Report
                 {
                     if (sibling.HasCol(field2_1))
                     {
-                        string val1 = (string)sibling.GetValue(field2_1);
+                        string domain = (string)sibling.GetValue(field2_1);
                         if (sibling.HasCol(field4_1))
                         {
-                            string val2 = (string)sibling.GetValue(field4_1);
-                            userManagingGroups = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field4_1);
+                            userManagingGroups = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -4767,9 +4767,9 @@ namespace Report
                 if (eventId == 6013 && sibling.HasCol(seconds))
                 {
                     string secondsData = (string)sibling.GetValue(seconds);
-                    int val1 = System.Convert.ToInt32(secondsData);
+                    int totalSeconds = System.Convert.ToInt32(secondsData);
 
-                    uptime = (val1 / (60 * 60)).ToString() + ":" + ((val1 % (60 * 60)) / (60)).ToString() + ":" + (val1 % (60)).ToString();
+                    uptime = (totalSeconds / (60 * 60)).ToString() + ":" + ((totalSeconds % (60 * 60)) / (60)).ToString() + ":" + (totalSeconds % (60)).ToString();
                 }
             }
             return uptime;
