@@ -1580,8 +1580,8 @@ namespace Report
             string pattern = "{0}\\{1}";
 
             string ret_val = string.Empty;
-            string field1 = string.Empty;
-            string field2 = string.Empty;
+            string domainValue = string.Empty;
+            string userValue = string.Empty;
 
             int[] eventIds1 = { 528, 529, 530, 531, 532, 533, 534, 535, 540, 576 };
             int[] eventIds2 = { 608, 609, 621, 622 };
@@ -1612,31 +1612,31 @@ namespace Report
             {
                 if (sibling.HasCol(domain))
                 {
-                    field1 = (string)sibling.GetValue(domain);
+                    domainValue = (string)sibling.GetValue(domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds1.Contains(eventId))
             {
                 if (sibling.HasCol(domain))
                 {
-                    field1 = (string)sibling.GetValue(domain);
+                    domainValue = (string)sibling.GetValue(domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds7.Contains(eventId))
             {
                 if (sibling.HasCol(user_id))
                 {
-                    field2 = (string)sibling.GetValue(user_id);
+                    userValue = (string)sibling.GetValue(user_id);
                 }
             }
             else if (eventIds10.Contains(eventId))
@@ -1644,113 +1644,113 @@ namespace Report
 
                 if (sibling.HasCol(subject_user_sid))
                 {
-                    field2 = (string)sibling.GetValue(subject_user_sid);
+                    userValue = (string)sibling.GetValue(subject_user_sid);
                 }
             }
             else if (eventIds11.Contains(eventId))
             {
                 if (sibling.HasCol(target_sid))
                 {
-                    field2 = (string)sibling.GetValue(target_sid);
+                    userValue = (string)sibling.GetValue(target_sid);
                 }
             }
             else if (eventIds12.Contains(eventId))
             {
                 if (sibling.HasCol(target_account_id))
                 {
-                    field2 = (string)sibling.GetValue(target_account_id);
+                    userValue = (string)sibling.GetValue(target_account_id);
                 }
             }
             else if (eventIds8.Contains(eventId))
             {
                 if (sibling.HasCol(supplied_realm_name))
                 {
-                    field1 = (string)sibling.GetValue(supplied_realm_name);
+                    domainValue = (string)sibling.GetValue(supplied_realm_name);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds9.Contains(eventId))
             {
                 if (sibling.HasCol(user_domain))
                 {
-                    field1 = (string)sibling.GetValue(user_domain);
+                    domainValue = (string)sibling.GetValue(user_domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds6.Contains(eventId))
             {
                 if (sibling.HasCol(target_user_name))
                 {
-                    field2 = (string)sibling.GetValue(target_user_name);
+                    userValue = (string)sibling.GetValue(target_user_name);
                 }
             }
             else if (eventIds3.Contains(eventId))
             {
                 if (sibling.HasCol(domainname))
                 {
-                    field1 = (string)sibling.GetValue(domainname);
+                    domainValue = (string)sibling.GetValue(domainname);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds4.Contains(eventId))
             {
                 if (sibling.HasCol(subject_domainName))
                 {
-                    field1 = (string)sibling.GetValue(subject_domainName);
+                    domainValue = (string)sibling.GetValue(subject_domainName);
                 }
                 if (sibling.HasCol(subject_userName))
                 {
-                    field2 = (string)sibling.GetValue(subject_userName);
+                    userValue = (string)sibling.GetValue(subject_userName);
                 }
             }
             else if (eventIds5.Contains(eventId))
             {
                 if (sibling.HasCol(caller_domain))
                 {
-                    field1 = (string)sibling.GetValue(caller_domain);
+                    domainValue = (string)sibling.GetValue(caller_domain);
                 }
 
                 if (sibling.HasCol(caller_user_name))
                 {
-                    field2 = (string)sibling.GetValue(caller_user_name);
+                    userValue = (string)sibling.GetValue(caller_user_name);
                 }
             }
             else if (eventIds13.Contains(eventId))
             {
                 if (sibling.HasCol(target_domain_name))
                 {
-                    field1 = (string)sibling.GetValue(target_domain_name);
+                    domainValue = (string)sibling.GetValue(target_domain_name);
                 }
                 if (sibling.HasCol(target_user_name))
                 {
-                    field2 = (string)sibling.GetValue(target_user_name);
+                    userValue = (string)sibling.GetValue(target_user_name);
                 }
             }
 
             // A domain and user pair is formatted only when a domain was found. Otherwise the bare
             // user field is returned, and if that is empty too, GetUserName is used.
-            if (field1 != string.Empty)
+            if (domainValue != string.Empty)
             {
-                ret_val = string.Format(pattern, field1, field2);
+                ret_val = string.Format(pattern, domainValue, userValue);
                 if (ret_val == "-\\-")
                 {
                     ret_val = Properties.Resources.NA;
                 }
             }
             else
-                ret_val = field2;
+                ret_val = userValue;
 
             if (ret_val == string.Empty)
             {
@@ -1762,7 +1762,7 @@ namespace Report
         private static string GetAccount(DataRow sibling)
         {
             string breturn_val = string.Empty;
-            string field1 = string.Empty;
+            string account = string.Empty;
             string target_user_name = "target user name";
             string user_name = "user name";
             string l_id = "logon id";
@@ -1791,68 +1791,68 @@ namespace Report
                 {
                     if (sibling.HasCol(target_user_name))
                     {
-                        field1 = (string)sibling.GetValue(target_user_name);
+                        account = (string)sibling.GetValue(target_user_name);
                     }
                 }
                 else if (eventIds2.Contains(eventId))
                 {
                     if (sibling.HasCol(user_name))
                     {
-                        field1 = (string)sibling.GetValue(user_name);
+                        account = (string)sibling.GetValue(user_name);
                     }
                 }
                 else if (eventIds3.Contains(eventId))
                 {
                     if (sibling.HasCol(l_id))
                     {
-                        field1 = (string)sibling.GetValue(l_id);
+                        account = (string)sibling.GetValue(l_id);
                     }
                 }
                 else if (eventIds4.Contains(eventId))
                 {
                     if (sibling.HasCol(target_l_id))
                     {
-                        field1 = (string)sibling.GetValue(target_l_id);
+                        account = (string)sibling.GetValue(target_l_id);
                     }
                 }
                 else if (eventIds5.Contains(eventId))
                 {
                     if (sibling.HasCol(target_account))
                     {
-                        field1 = (string)sibling.GetValue(target_account);
+                        account = (string)sibling.GetValue(target_account);
                     }
                 }
                 else if (eventIds6.Contains(eventId))
                 {
                     if (sibling.HasCol(member_name))
                     {
-                        field1 = (string)sibling.GetValue(member_name);
+                        account = (string)sibling.GetValue(member_name);
                     }
                 }
                 else if (eventIds7.Contains(eventId))
                 {
                     if (sibling.HasCol(logon_account))
                     {
-                        field1 = (string)sibling.GetValue(logon_account);
+                        account = (string)sibling.GetValue(logon_account);
                     }
                 }
                 else if (eventIds8.Contains(eventId))
                 {
                     if (sibling.HasCol(service_name))
                     {
-                        field1 = (string)sibling.GetValue(service_name);
+                        account = (string)sibling.GetValue(service_name);
                     }
                 }
                 else if (eventIds9.Contains(eventId))
                 {
                     if (sibling.HasCol(from_account))
-                        field1 = (string)sibling.GetValue(from_account);
+                        account = (string)sibling.GetValue(from_account);
                 }
 
             }
             // An empty string is returned when no event set matches or the field is absent.
             // GetItemValue then shows N/A.
-            breturn_val = field1;
+            breturn_val = account;
             return breturn_val;
         }
 
