@@ -1761,7 +1761,6 @@ namespace Report
 
         private static string GetAccount(DataRow sibling)
         {
-            string breturn_val = string.Empty;
             string account = string.Empty;
             string target_user_name = "target user name";
             string user_name = "user name";
@@ -1852,8 +1851,7 @@ namespace Report
             }
             // An empty string is returned when no event set matches or the field is absent.
             // GetItemValue then shows N/A.
-            breturn_val = account;
-            return breturn_val;
+            return account;
         }
 
         private static string GetSharePointOperation(DataRow sibling)
