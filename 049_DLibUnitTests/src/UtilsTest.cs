@@ -38,11 +38,11 @@ namespace DLibUnitTests
             // Fixed seed 0 makes the 100 draws repeat on every run, so a failure can be
             // reproduced. a is not kept below b, so pairs where a > b are also checked and must
             // give false.
-            Random ro = new Random(0);
+            Random random = new Random(0);
             for(int i = 0; i < 100; i++) {
-                int rnd = ro.Next();
-                int a = ro.Next();
-                int b = ro.Next();
+                int rnd = random.Next();
+                int a = random.Next();
+                int b = random.Next();
                 // Both bounds are inclusive: rnd equal to a or b counts as in range.
                 bool expected = (rnd >= a) && (rnd <= b);
                 bool actual;
