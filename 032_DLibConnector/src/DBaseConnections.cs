@@ -20,7 +20,7 @@ namespace DLibConnector
 
 		public static List<string> GetExistingDbs(string path, string name)
 		{
-			List<string> Dbs = new List<string>();
+			List<string> matchingDbs = new List<string>();
 			List<string> dbs = DLibAPI.DBaseEnum(path);
 			foreach (string db in dbs)
 			{
@@ -28,10 +28,10 @@ namespace DLibConnector
 				// number part is parsed later.
 				if (db == name || db.StartsWith(name + "#"))
 				{
-					Dbs.Add(db);
+					matchingDbs.Add(db);
 				}
 			}
-			return Dbs;
+			return matchingDbs;
 		}
 
 		public static long GetDbNumber(string dbName)
@@ -41,8 +41,7 @@ namespace DLibConnector
 			{
 				// Parses with int, so a suffix outside int range, or one that is not all digits,
 				// throws; the result is then widened to long.
-				int number = int.Parse(dbName.Substring(dbName.IndexOf("#") + 1));
-				return number;
+				return int.Parse(dbName.Substring(dbName.IndexOf("#") + 1));
 			}
 			return -1;
 		}
@@ -51,8 +50,7 @@ namespace DLibConnector
 		{
 			if (dbName.Contains("#"))
 			{
-                string name = dbName.Substring(0, dbName.IndexOf("#"));
-				return name;
+                return dbName.Substring(0, dbName.IndexOf("#"));
 			}
 			return dbName;
 		}

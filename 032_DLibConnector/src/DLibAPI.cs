@@ -315,11 +315,11 @@ namespace DLibConnector
                 return false;
 
             }
-            catch (System.Runtime.Remoting.RemotingException exR)
+            catch (System.Runtime.Remoting.RemotingException remotingException)
             {
                 errorMessage = "Failed to get dependencies list!\n" +
                         "The database server you are trying to connect is an older version which is incompatible with this version of LANDETRO EventsManager.\n" +
-                        "Please update your database server.\nError message: " + exR.Message;
+                        "Please update your database server.\nError message: " + remotingException.Message;
                 LANDETROLog.LogError(errorMessage);
                 return false;
             }
@@ -755,9 +755,9 @@ namespace DLibConnector
             {
                 filterLinesClone[0].OpenedBracketsCount += 1;
                 filterLinesClone[filterLinesClone.Count - 1].ClosedBracketsCount += 1;
-                // The caller's last line gets link operator 0 so that it joins the user's allowed
-                // lines with that operator rather than whatever the caller left there.
-                filterLinesClone[filterLinesClone.Count - 1].LineLinkOperator = 0;
+                // The caller's last line gets the AND link operator so that it joins the user's
+                // allowed lines with AND rather than whatever the caller left there.
+                filterLinesClone[filterLinesClone.Count - 1].LineLinkOperator = LineLinkOperator.AND;
 
                 allowedLines[0].OpenedBracketsCount += 1;
                 allowedLines[allowedLines.Count - 1].ClosedBracketsCount += 1;

@@ -1387,10 +1387,10 @@ namespace Report
                 {
                     if (sibling.HasCol(field1_1))
                     {
-                        string val1 = (string)sibling.GetValue(field1_1);
+                        string domain = (string)sibling.GetValue(field1_1);
                         if (sibling.HasCol(field1_2))
                         {
-                            userIdentification = string.Format(contructed_value, val1, sibling.GetValue(field1_2));
+                            userIdentification = string.Format(contructed_value, domain, sibling.GetValue(field1_2));
                         }
                     }
                 }
@@ -1398,33 +1398,33 @@ namespace Report
                 {
                     if (sibling.HasCol(field2_1))
                     {
-                        string val1 = (string)sibling.GetValue(field2_1);
+                        string domain = (string)sibling.GetValue(field2_1);
                         if (sibling.HasCol(field2_2))
                         {
-                            string val2 = (string)sibling.GetValue(field2_2);
-                            userIdentification = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field2_2);
+                            userIdentification = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
                 else if (((eventId >= 529 && eventId <= 535) || eventId == 682 || eventId == 673 || eventId == 675 || eventId == 683 || eventId == 4625))
                 {
-                    string val2 = Properties.Resources.NA;
+                    string domain = Properties.Resources.NA;
                     if (sibling.HasCol(field3_1))
                     {
-                        val2 = (string)sibling.GetValue(field3_1);
+                        domain = (string)sibling.GetValue(field3_1);
                     }
                     if (sibling.HasCol(field3_2))
                     {
-                        string val1 = (string)sibling.GetValue(field3_2);
-                        userIdentification = string.Format(contructed_value, val2, val1);
+                        string user = (string)sibling.GetValue(field3_2);
+                        userIdentification = string.Format(contructed_value, domain, user);
                     }
                     if (sibling.HasCol(field4_1))
                     {
-                        val2 = (string)sibling.GetValue(field4_1);
+                        domain = (string)sibling.GetValue(field4_1);
                         if (sibling.HasCol(field4_2))
                         {
-                            string val1 = (string)sibling.GetValue(field4_2);
-                            userIdentification = string.Format(contructed_value, val2, val1);
+                            string user = (string)sibling.GetValue(field4_2);
+                            userIdentification = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -1492,11 +1492,11 @@ namespace Report
                 {
                     if (sibling.HasCol(field1_1))
                     {
-                        string val1 = (string)sibling.GetValue(field1_1);
+                        string domain = (string)sibling.GetValue(field1_1);
                         if (sibling.HasCol(field3_1))
                         {
-                            string val2 = (string)sibling.GetValue(field3_1);
-                            userManagingGroups = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field3_1);
+                            userManagingGroups = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -1504,11 +1504,11 @@ namespace Report
                 {
                     if (sibling.HasCol(field2_1))
                     {
-                        string val1 = (string)sibling.GetValue(field2_1);
+                        string domain = (string)sibling.GetValue(field2_1);
                         if (sibling.HasCol(field4_1))
                         {
-                            string val2 = (string)sibling.GetValue(field4_1);
-                            userManagingGroups = string.Format(contructed_value, val1, val2);
+                            string user = (string)sibling.GetValue(field4_1);
+                            userManagingGroups = string.Format(contructed_value, domain, user);
                         }
                     }
                 }
@@ -1580,8 +1580,8 @@ namespace Report
             string pattern = "{0}\\{1}";
 
             string ret_val = string.Empty;
-            string field1 = string.Empty;
-            string field2 = string.Empty;
+            string domainValue = string.Empty;
+            string userValue = string.Empty;
 
             int[] eventIds1 = { 528, 529, 530, 531, 532, 533, 534, 535, 540, 576 };
             int[] eventIds2 = { 608, 609, 621, 622 };
@@ -1612,31 +1612,31 @@ namespace Report
             {
                 if (sibling.HasCol(domain))
                 {
-                    field1 = (string)sibling.GetValue(domain);
+                    domainValue = (string)sibling.GetValue(domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds1.Contains(eventId))
             {
                 if (sibling.HasCol(domain))
                 {
-                    field1 = (string)sibling.GetValue(domain);
+                    domainValue = (string)sibling.GetValue(domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds7.Contains(eventId))
             {
                 if (sibling.HasCol(user_id))
                 {
-                    field2 = (string)sibling.GetValue(user_id);
+                    userValue = (string)sibling.GetValue(user_id);
                 }
             }
             else if (eventIds10.Contains(eventId))
@@ -1644,113 +1644,113 @@ namespace Report
 
                 if (sibling.HasCol(subject_user_sid))
                 {
-                    field2 = (string)sibling.GetValue(subject_user_sid);
+                    userValue = (string)sibling.GetValue(subject_user_sid);
                 }
             }
             else if (eventIds11.Contains(eventId))
             {
                 if (sibling.HasCol(target_sid))
                 {
-                    field2 = (string)sibling.GetValue(target_sid);
+                    userValue = (string)sibling.GetValue(target_sid);
                 }
             }
             else if (eventIds12.Contains(eventId))
             {
                 if (sibling.HasCol(target_account_id))
                 {
-                    field2 = (string)sibling.GetValue(target_account_id);
+                    userValue = (string)sibling.GetValue(target_account_id);
                 }
             }
             else if (eventIds8.Contains(eventId))
             {
                 if (sibling.HasCol(supplied_realm_name))
                 {
-                    field1 = (string)sibling.GetValue(supplied_realm_name);
+                    domainValue = (string)sibling.GetValue(supplied_realm_name);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds9.Contains(eventId))
             {
                 if (sibling.HasCol(user_domain))
                 {
-                    field1 = (string)sibling.GetValue(user_domain);
+                    domainValue = (string)sibling.GetValue(user_domain);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds6.Contains(eventId))
             {
                 if (sibling.HasCol(target_user_name))
                 {
-                    field2 = (string)sibling.GetValue(target_user_name);
+                    userValue = (string)sibling.GetValue(target_user_name);
                 }
             }
             else if (eventIds3.Contains(eventId))
             {
                 if (sibling.HasCol(domainname))
                 {
-                    field1 = (string)sibling.GetValue(domainname);
+                    domainValue = (string)sibling.GetValue(domainname);
                 }
 
                 if (sibling.HasCol(user_name))
                 {
-                    field2 = (string)sibling.GetValue(user_name);
+                    userValue = (string)sibling.GetValue(user_name);
                 }
             }
             else if (eventIds4.Contains(eventId))
             {
                 if (sibling.HasCol(subject_domainName))
                 {
-                    field1 = (string)sibling.GetValue(subject_domainName);
+                    domainValue = (string)sibling.GetValue(subject_domainName);
                 }
                 if (sibling.HasCol(subject_userName))
                 {
-                    field2 = (string)sibling.GetValue(subject_userName);
+                    userValue = (string)sibling.GetValue(subject_userName);
                 }
             }
             else if (eventIds5.Contains(eventId))
             {
                 if (sibling.HasCol(caller_domain))
                 {
-                    field1 = (string)sibling.GetValue(caller_domain);
+                    domainValue = (string)sibling.GetValue(caller_domain);
                 }
 
                 if (sibling.HasCol(caller_user_name))
                 {
-                    field2 = (string)sibling.GetValue(caller_user_name);
+                    userValue = (string)sibling.GetValue(caller_user_name);
                 }
             }
             else if (eventIds13.Contains(eventId))
             {
                 if (sibling.HasCol(target_domain_name))
                 {
-                    field1 = (string)sibling.GetValue(target_domain_name);
+                    domainValue = (string)sibling.GetValue(target_domain_name);
                 }
                 if (sibling.HasCol(target_user_name))
                 {
-                    field2 = (string)sibling.GetValue(target_user_name);
+                    userValue = (string)sibling.GetValue(target_user_name);
                 }
             }
 
             // A domain and user pair is formatted only when a domain was found. Otherwise the bare
             // user field is returned, and if that is empty too, GetUserName is used.
-            if (field1 != string.Empty)
+            if (domainValue != string.Empty)
             {
-                ret_val = string.Format(pattern, field1, field2);
+                ret_val = string.Format(pattern, domainValue, userValue);
                 if (ret_val == "-\\-")
                 {
                     ret_val = Properties.Resources.NA;
                 }
             }
             else
-                ret_val = field2;
+                ret_val = userValue;
 
             if (ret_val == string.Empty)
             {
@@ -1761,8 +1761,7 @@ namespace Report
 
         private static string GetAccount(DataRow sibling)
         {
-            string breturn_val = string.Empty;
-            string field1 = string.Empty;
+            string account = string.Empty;
             string target_user_name = "target user name";
             string user_name = "user name";
             string l_id = "logon id";
@@ -1791,69 +1790,68 @@ namespace Report
                 {
                     if (sibling.HasCol(target_user_name))
                     {
-                        field1 = (string)sibling.GetValue(target_user_name);
+                        account = (string)sibling.GetValue(target_user_name);
                     }
                 }
                 else if (eventIds2.Contains(eventId))
                 {
                     if (sibling.HasCol(user_name))
                     {
-                        field1 = (string)sibling.GetValue(user_name);
+                        account = (string)sibling.GetValue(user_name);
                     }
                 }
                 else if (eventIds3.Contains(eventId))
                 {
                     if (sibling.HasCol(l_id))
                     {
-                        field1 = (string)sibling.GetValue(l_id);
+                        account = (string)sibling.GetValue(l_id);
                     }
                 }
                 else if (eventIds4.Contains(eventId))
                 {
                     if (sibling.HasCol(target_l_id))
                     {
-                        field1 = (string)sibling.GetValue(target_l_id);
+                        account = (string)sibling.GetValue(target_l_id);
                     }
                 }
                 else if (eventIds5.Contains(eventId))
                 {
                     if (sibling.HasCol(target_account))
                     {
-                        field1 = (string)sibling.GetValue(target_account);
+                        account = (string)sibling.GetValue(target_account);
                     }
                 }
                 else if (eventIds6.Contains(eventId))
                 {
                     if (sibling.HasCol(member_name))
                     {
-                        field1 = (string)sibling.GetValue(member_name);
+                        account = (string)sibling.GetValue(member_name);
                     }
                 }
                 else if (eventIds7.Contains(eventId))
                 {
                     if (sibling.HasCol(logon_account))
                     {
-                        field1 = (string)sibling.GetValue(logon_account);
+                        account = (string)sibling.GetValue(logon_account);
                     }
                 }
                 else if (eventIds8.Contains(eventId))
                 {
                     if (sibling.HasCol(service_name))
                     {
-                        field1 = (string)sibling.GetValue(service_name);
+                        account = (string)sibling.GetValue(service_name);
                     }
                 }
                 else if (eventIds9.Contains(eventId))
                 {
                     if (sibling.HasCol(from_account))
-                        field1 = (string)sibling.GetValue(from_account);
+                        account = (string)sibling.GetValue(from_account);
                 }
 
             }
             // An empty string is returned when no event set matches or the field is absent.
             // GetItemValue then shows N/A.
-            breturn_val = field1;
-            return breturn_val;
+            return account;
         }
 
         private static string GetSharePointOperation(DataRow sibling)
@@ -4767,9 +4765,9 @@ namespace Report
                 if (eventId == 6013 && sibling.HasCol(seconds))
                 {
                     string secondsData = (string)sibling.GetValue(seconds);
-                    int val1 = System.Convert.ToInt32(secondsData);
+                    int totalSeconds = System.Convert.ToInt32(secondsData);
 
-                    uptime = (val1 / (60 * 60)).ToString() + ":" + ((val1 % (60 * 60)) / (60)).ToString() + ":" + (val1 % (60)).ToString();
+                    uptime = (totalSeconds / (60 * 60)).ToString() + ":" + ((totalSeconds % (60 * 60)) / (60)).ToString() + ":" + (totalSeconds % (60)).ToString();
                 }
             }
             return uptime;

@@ -62,9 +62,7 @@ namespace DLibCommon.Row
             // and "name"+"BOB" hash the same.
             string str = sb.ToString().ToLowerInvariant();
             // The shared static SHA1 instance is not safe to use from several threads at once.
-            string result = Convert.ToBase64String(m_sha1.ComputeHash(ByteConverter.ToByteArray(str)));
-
-            return result;
+            return Convert.ToBase64String(m_sha1.ComputeHash(ByteConverter.ToByteArray(str)));
         }
 
         //thread-safe
@@ -509,7 +507,7 @@ namespace DLibCommon.Row
                             {
                                 Values[i] = new byte[ByteConverter.GetTypeSize(colInfo.Type)];
                             }
-                            dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, Values[i]), i, colInfo.Name);
+                            dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, Values[i]), i, colInfo.Name);
                         }
                         else if (TypeCode.DateTime == colInfo.Type)
                         {
@@ -543,7 +541,7 @@ namespace DLibCommon.Row
                                 }
                                 else if (TypeUtils.IsReal(colInfo.Type))
                                 {
-                                    dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
+                                    dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
                                 }
                                 else if (TypeCode.DateTime == colInfo.Type)
                                 {
@@ -595,7 +593,7 @@ namespace DLibCommon.Row
                                 }
                                 else if (TypeUtils.IsReal(colInfo.Type))
                                 {
-                                    dataRow.AddValue((Double)TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
+                                    dataRow.AddValue(TypeUtils.ToReal(colInfo.Type, DynValues[colNo]), colNo, colInfo.Name);
                                 }
                                 else if (TypeCode.DateTime == colInfo.Type)
                                 {
