@@ -68,10 +68,10 @@ namespace CheckAdmin
             MachineName = machineName.ToUpperInvariant();
             UserName = userName;
             Password = password;
-            MachineDomainObject mdo = new MachineDomainObject(MachineName, true, userName, password);
-            DomainName = mdo.Domain;
-            MachinePDC = mdo.PDC;
-            IsDomainSnapshot = mdo.IsPDC;
+            MachineDomainObject machineDomainObject = new MachineDomainObject(MachineName, true, userName, password);
+            DomainName = machineDomainObject.Domain;
+            MachinePDC = machineDomainObject.PDC;
+            IsDomainSnapshot = machineDomainObject.IsPDC;
         }
 
         public string MachineName { get; set; }

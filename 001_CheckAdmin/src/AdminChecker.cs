@@ -235,7 +235,7 @@ namespace CheckAdmin
                 {
                     return false;
                 }
-                AccountSnapshot curentAEsnapshot;
+                AccountSnapshot domainSnapshot;
                 // Check if there is already a temporarly snapshot for this machine
                 if (temporarySnapshots.ContainsKey(_machineName))
                 {
@@ -246,9 +246,9 @@ namespace CheckAdmin
                 }
 
                 // Get the domain - expand snapshot for groups!
-                curentAEsnapshot = GetDomainSnapshot(_domain, _when, _user, _password, null);
+                domainSnapshot = GetDomainSnapshot(_domain, _when, _user, _password, null);
                 // If it's not available bail out!
-                if (curentAEsnapshot == null)
+                if (domainSnapshot == null)
                 {
                     // When no domain snapshot exists for _when, a cached temporary snapshot is
                     // still reported as a success.
@@ -258,13 +258,13 @@ namespace CheckAdmin
                 // the list of groups is different
                 // recalculate it
                 if (_tempSnapshot == null ||
-                    _tempSnapshot.TimeStamp < curentAEsnapshot.TimeStamp ||
+                    _tempSnapshot.TimeStamp < domainSnapshot.TimeStamp ||
                     !_tempSnapshot.CheckListOfDomainGroupsWhichAreAdmins(localSnapshot.DomainGroupsWhichAreLocalAdmins))
                 {
                     // Rebuilt when missing, older than the domain snapshot, or built from a
                     // different group list; the result is cached per machine until the session on
                     // that machine ends.
-                    _tempSnapshot = curentAEsnapshot.GetSnapshotFromGroups(localSnapshot.DomainGroupsWhichAreLocalAdmins);
+                    _tempSnapshot = domainSnapshot.GetSnapshotFromGroups(localSnapshot.DomainGroupsWhichAreLocalAdmins);
                     // Save this in the library - for a little bit more performance.
                     temporarySnapshots[_machineName] = _tempSnapshot;
                 }
@@ -635,11 +635,11 @@ namespace CheckAdmin
                 {
                     // File names follow "yyyyMMddHHmmss_DOMAIN.dmsp", so the text before the first
                     // underscore is the timestamp.
-                    int indexSemicolon = fileInfo.Name.IndexOf('_');
-                    if (indexSemicolon != -1)
+                    int indexOfUnderscore = fileInfo.Name.IndexOf('_');
+                    if (indexOfUnderscore != -1)
                     {
 
-                        string timestamp = fileInfo.Name.Substring(0, indexSemicolon);
+                        string timestamp = fileInfo.Name.Substring(0, indexOfUnderscore);
                         DateTime snapshotUpdateTimestamp;
                         // A name whose prefix does not match TIMESTAMP_TEMPLATE exactly is skipped
                         // for both loading and deleting.
@@ -835,8 +835,8 @@ namespace CheckAdmin
             string password = null;
             try
             {
-                ComputersManager crmi = new ComputersManager();
-                ComputerInfo computerInfo = crmi.GetComputerByName(_machineName);
+                ComputersManager computersManager = new ComputersManager();
+                ComputerInfo computerInfo = computersManager.GetComputerByName(_machineName);
 
                 if (computerInfo == null)
                 {
@@ -853,7 +853,7 @@ namespace CheckAdmin
                 {
                     // A machine that inherits credentials takes both user name and password from
                     // its group, replacing its own.
-                    ComputerGroupInfo groupInfo = crmi.GetGroup(computerInfo.GroupId);
+                    ComputerGroupInfo groupInfo = computersManager.GetGroup(computerInfo.GroupId);
                     userName = groupInfo.UserName;
                     password = groupInfo.Password;
                 }
