@@ -820,8 +820,7 @@ namespace CheckAdmin
         {
             // The PDC is resolved with the given credentials; null or empty means the domain
             // snapshot cannot be built.
-            MachineDomainObject mdo = new MachineDomainObject(_domain, false, _user, _password);
-            return mdo.PDC;
+            return new MachineDomainObject(_domain, false, _user, _password).PDC;
         }
 
         /// <summary>
