@@ -69,8 +69,7 @@ namespace CheckAdmin
         /// </summary>
         public static string GetShortName(string _userName)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         /// <summary>
@@ -79,8 +78,7 @@ namespace CheckAdmin
         /// </summary>
         public static string GetMachineOrDomain(string _userName)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         /// <summary>
@@ -114,8 +112,7 @@ namespace CheckAdmin
         {
             // The copy carries only name, SID, location and account type; a subclass with more
             // state has to override this to keep that state.
-            Account result = new Account(name, sid, locationType, accountType);
-            return result;
+            return new Account(name, sid, locationType, accountType);
         }
     }
 
