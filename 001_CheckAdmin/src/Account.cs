@@ -180,9 +180,9 @@ namespace CheckAdmin
         {
             // The clone gets its own member list through GetMemberNames, so later member changes
             // on either group do not reach the other.
-            GroupAccount ga = new GroupAccount(name, sid, locationType);
-            ga.members = GetMemberNames();
-            return ga;
+            GroupAccount clone = new GroupAccount(name, sid, locationType);
+            clone.members = GetMemberNames();
+            return clone;
         }
     }
 }

@@ -160,21 +160,21 @@ namespace CheckAdmin
 		{
 			// Each account is cloned, so the copy does not share Account objects with this
 			// snapshot.
-			SnapshotObjects obj = new SnapshotObjects();
+			SnapshotObjects clone = new SnapshotObjects();
 			
 			//clone all the users first
 			foreach(string key in users.Keys)
 			{
-                obj.users[key] = ((Account)users[key]).Clone();
+                clone.users[key] = ((Account)users[key]).Clone();
 			}
 
 			//clone all the groups now
 			foreach(string key in groups.Keys)
 			{
-				obj.groups[key] = ((Account)groups[key]).Clone();
+				clone.groups[key] = ((Account)groups[key]).Clone();
 			}
 
-			return obj;
+			return clone;
 		}
 
 		public bool IsGroup(string _accountName)
