@@ -43,28 +43,28 @@ namespace EvtMgrs
                 long resultsCount = descTable.QueryGetResultsCount(descFilterName);
                 LANDETROLog.LogInfo("Fetching {0} descriptions ...", resultsCount - numRecords);
 
-                // Batch size: each pass reads rows endRowNumber..endRowNumber+1000 inclusive, e.g.
+                // Batch size: each pass reads rows nextRowNumber..nextRowNumber+1000 inclusive, e.g.
                 // with 2500 results and numRecords 0 the ranges are 0-1000, 1001-2001, 2002-2499.
-                long startRowNumber = 1000;
-                long endRowNumber = numRecords;
-                while (endRowNumber < resultsCount)
+                long batchSize = 1000;
+                long nextRowNumber = numRecords;
+                while (nextRowNumber < resultsCount)
                 {
                     //maxId can't be bigger than result count -1 since getresultforquery is 0 based
-                    long maxId = Math.Min(resultsCount - 1, endRowNumber + startRowNumber);
+                    long maxId = Math.Min(resultsCount - 1, nextRowNumber + batchSize);
 
-                    List<DRow> descriptions = descTable.QueryGetResults(descFilterName, endRowNumber, maxId);
+                    List<DRow> descriptions = descTable.QueryGetResults(descFilterName, nextRowNumber, maxId);
 
                     foreach (DRow row in descriptions)
                     {
-                        DataRow drow = row.ToDataRow();
+                        DataRow dataRow = row.ToDataRow();
                         // A repeated description id overwrites the earlier cache entry.
-                        descCache[(int)drow.GetValue("description id")] = new DescriptionInfo
+                        descCache[(int)dataRow.GetValue("description id")] = new DescriptionInfo
                         {
-                            Description = (string)drow.GetValue("description"),
-                            OSVersion = (string)drow.GetValue("os version")
+                            Description = (string)dataRow.GetValue("description"),
+                            OSVersion = (string)dataRow.GetValue("os version")
                         };
                     }
-                    endRowNumber = maxId + 1;
+                    nextRowNumber = maxId + 1;
                 }
                 LANDETROLog.LogInfo("Descriptions fetched ...");
                 // Records how many rows are cached so the next call fetches only the new ones.
