@@ -84,48 +84,48 @@ namespace EvtMgrs
                 osVersion = "6.0";
             // Runs from field 27 down to 0 so %28 is replaced before %2, stopping %2 from eating
             // the start of %28; field n fills placeholder %n+1.
-            int nIndex = 27;
+            int fieldIndex = 27;
             while (!done)
             {
-                if (nIndex >= 0)
+                if (fieldIndex >= 0)
                 {
-                    string fieldNumber = "field ";
+                    string columnName = "field ";
 
-                    if (nIndex < 10)
+                    if (fieldIndex < 10)
                     {
                         // Column names are zero-padded to two digits, e.g. "field 05".
-                        fieldNumber += "0";
+                        columnName += "0";
                     }
 
-                    fieldNumber += nIndex.ToString();
+                    columnName += fieldIndex.ToString();
 
                     string fieldValue = null;
-                    if (row.HasCol(fieldNumber))
-                        fieldValue = row.GetValue(fieldNumber).ToString();
+                    if (row.HasCol(columnName))
+                        fieldValue = row.GetValue(columnName).ToString();
                     else if (string.Empty != osVersion)
                         //lookup in translation table
                     {
                         // Without a numbered column the tag name is taken from the event id, OS
                         // version and index, then used as a column name.
-                        fieldNumber = EvtManagers.GetExtTagsMgr().GetTagName((int)row.GetValue("event id"), osVersion, nIndex);
-                        if (!string.IsNullOrEmpty(fieldNumber))
+                        columnName = EvtManagers.GetExtTagsMgr().GetTagName((int)row.GetValue("event id"), osVersion, fieldIndex);
+                        if (!string.IsNullOrEmpty(columnName))
                         {
-                            fieldNumber = FieldMappings.SanitizeFieldName(fieldNumber);
-                            if (row.HasCol(fieldNumber))
+                            columnName = FieldMappings.SanitizeFieldName(columnName);
+                            if (row.HasCol(columnName))
                             {
-                                DataValue val = row.GetValue(fieldNumber);
-                                if (val.IsString)
-                                    fieldValue = (string)val;
+                                DataValue value = row.GetValue(columnName);
+                                if (value.IsString)
+                                    fieldValue = (string)value;
                             }
                             // try in the new mode, we add a suffix
                             if (fieldValue == null)
                             {
                                 // Newer rows may hold the string form under the same name with a "
                                 // str" suffix.
-                                if (row.HasCol(fieldNumber + " str"))
-                                    fieldNumber += " str";
-                                if (row.HasCol(fieldNumber))
-                                    fieldValue = row.GetValue(fieldNumber).ToString();
+                                if (row.HasCol(columnName + " str"))
+                                    columnName += " str";
+                                if (row.HasCol(columnName))
+                                    fieldValue = row.GetValue(columnName).ToString();
                             }
                         }
 
@@ -133,12 +133,12 @@ namespace EvtMgrs
 
                     if (fieldValue != null)
                     {
-                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), fieldValue);
+                        description = description.Replace(string.Format(fieldPlaceHolder, (fieldIndex + 1).ToString()), fieldValue);
                     }
                     else
                     {
                         // Placeholders with no value are removed rather than left in the text.
-                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), string.Empty);
+                        description = description.Replace(string.Format(fieldPlaceHolder, (fieldIndex + 1).ToString()), string.Empty);
                     }
 
                 }
@@ -147,7 +147,7 @@ namespace EvtMgrs
                     done = true;
                 }
 
-                nIndex--;
+                fieldIndex--;
             }
             return description;
         }
