@@ -83,8 +83,8 @@ namespace EvtMgrs
                             // \\srv1\C$; for other share names the replace usually changes
                             // nothing.
                             string localPath = fullShareName.Replace("IPC", "C");
-                            DirectoryInfo nd = new DirectoryInfo(localPath);
-                            if (!nd.Exists)
+                            DirectoryInfo shareDirectory = new DirectoryInfo(localPath);
+                            if (!shareDirectory.Exists)
                             {
                                 LANDETROLog.LogWarning("Share doesn't exist anymore {0}. Connection will be reset", fullShareName);
                                 returnCode = E_FAIL;
@@ -122,18 +122,18 @@ namespace EvtMgrs
 
                     //---- retrieve the password from the config manager
 
-                    ComputersManager cManager = new ComputersManager();
+                    ComputersManager computersManager = new ComputersManager();
                     // Credential order: computer entry, then the group named by the caller only
                     // when the computer is unknown, otherwise the computer's own group when
                     // InheritCredentials is set; with none, empty strings become null and the
                     // current identity is used.
-                    ComputerInfo computer = cManager.GetComputerByName(_machine);
+                    ComputerInfo computer = computersManager.GetComputerByName(_machine);
                     if (computer == null)
                     {
                         if (_computerGroup != null && _computerGroup.Length > 0)
                         {
                             // use the group of computers credentials
-                            ComputerGroupInfo group = cManager.GetGroupByName(_computerGroup);
+                            ComputerGroupInfo group = computersManager.GetGroupByName(_computerGroup);
                             if (group != null)
                             {
                                 userName = group.UserName;
@@ -151,7 +151,7 @@ namespace EvtMgrs
                             // use the group of computers credentials
                             // this is the case when credentials have been configured for this computer
                             // but the user wants them to be overriden by the group credentials
-                            ComputerGroupInfo group = cManager.GetGroup(computer.GroupId);
+                            ComputerGroupInfo group = computersManager.GetGroup(computer.GroupId);
                             userName = group.UserName;
                             password = group.Password;
                         }
@@ -189,14 +189,14 @@ namespace EvtMgrs
                         EnableLANguardLogging(_machine);
                         
                         // we got the connection, we need to add it to our connections hash
-                        ConnectionInfo ci = new ConnectionInfo(fullShareName);
+                        ConnectionInfo newConnection = new ConnectionInfo(fullShareName);
                         lock (connections)
                         {
                             // The WNet call runs outside the lock, so two threads may both
                             // connect; the loser recurses and takes the existing entry's reference
                             // path instead of adding a duplicate.
                             if (!connections.ContainsKey(fullShareName))
-                                connections[fullShareName] = ci;
+                                connections[fullShareName] = newConnection;
                             else
                             {
                                 // another thread already opened the connection and added it to the hashtable
@@ -334,7 +334,7 @@ namespace EvtMgrs
         /// </summary>
         protected void EnableLANguardLogging(string machine)
         {
-            RegistryKey landetroLogSubFolders = null;
+            RegistryKey lnssConfigKey = null;
             RegistryKey regKeyLanguard = null;
             RegistryKey regKeyMachine = null;
             try
@@ -383,10 +383,10 @@ namespace EvtMgrs
                 {
                     LANDETROLog.LogInfo("Found LNSS reg key {1} on machine {0}", machine, string.Format(@"SOFTWARE\LANDETRO\{0}\Config", lnssKey));
                     // Open the key
-                    landetroLogSubFolders = regKeyMachine.OpenSubKey(string.Format(@"SOFTWARE\LANDETRO\{0}\Config", lnssKey), true);
-                    if (landetroLogSubFolders != null)
+                    lnssConfigKey = regKeyMachine.OpenSubKey(string.Format(@"SOFTWARE\LANDETRO\{0}\Config", lnssKey), true);
+                    if (lnssConfigKey != null)
                     {
-                        landetroLogSubFolders.SetValue("EventLog", 1);
+                        lnssConfigKey.SetValue("EventLog", 1);
                         LANDETROLog.LogInfo("LNSS logging enabled on machine {0}", machine);
                     }
                     else
@@ -405,8 +405,8 @@ namespace EvtMgrs
             if (regKeyLanguard != null)
                 regKeyLanguard.Close();
 
-            if (landetroLogSubFolders != null)
-                landetroLogSubFolders.Close();
+            if (lnssConfigKey != null)
+                lnssConfigKey.Close();
 
             if (regKeyMachine != null)
                 regKeyMachine.Close();
