@@ -308,20 +308,20 @@ namespace EvtMgrs
 
                 }
 
-                String Cep;
-                String relCep;
-                if (mgr.RecomposeExtTags(tagsValues, tagsHashes, out Cep, out relCep))
+                String newExtTags;
+                String newRelExtTags;
+                if (mgr.RecomposeExtTags(tagsValues, tagsHashes, out newExtTags, out newRelExtTags))
                 {
                     // With hashes both columns are rewritten; without them the relative form goes
                     // into EXT_TAGS alone.
                     if (tagsHashes.Count > 0)
                     {
-                        _eventRow.SetStringField(Cep, "EXT_TAGS");
-                        _eventRow.SetStringField(relCep, "REL_EXT_TAGS");
+                        _eventRow.SetStringField(newExtTags, "EXT_TAGS");
+                        _eventRow.SetStringField(newRelExtTags, "REL_EXT_TAGS");
                     }
                     else
                     {
-                        _eventRow.SetStringField(relCep, "EXT_TAGS");
+                        _eventRow.SetStringField(newRelExtTags, "EXT_TAGS");
                     }
                 }
                 else
@@ -449,11 +449,11 @@ namespace EvtMgrs
                 EncryptSQLTag(tagsValues, tagsHashes, "1B", ref _anonFlags);
                 EncryptSQLTag(tagsValues, tagsHashes, "1C", ref _anonFlags);
 
-                String Cep;
-                String relCep;
-                if (mgr.RecomposeExtTags(tagsValues, tagsHashes, out Cep, out relCep))
+                String newExtTags;
+                String newRelExtTags;
+                if (mgr.RecomposeExtTags(tagsValues, tagsHashes, out newExtTags, out newRelExtTags))
                 {
-                    _eventRow.SetStringField(Cep, "EXT_TAGS");
+                    _eventRow.SetStringField(newExtTags, "EXT_TAGS");
                 }
                 else
                 {
