@@ -445,18 +445,18 @@ namespace EvtMgrs
 				DataRow row = cache.AddRow();
 				if (row != null)
 				{
-					int flag = 0;
+					int parsedNumber = 0;
 
 					row["EVENTID"] = _eventID;
 					
 					// A tag 2 value starting with "I" gives direction 0, anything else gives 1.
 					row["DIRECTION"] = (_relExtTags[2].StartsWith("I") ? 0 : 1);
-					// TryParse sets flag to 0 when parsing fails, so a port or protocol that
+					// TryParse sets parsedNumber to 0 when parsing fails, so a port or protocol that
 					// cannot be read is stored as 0.
-					int.TryParse(_relExtTags[6], out flag);
-					row["PORT"] = flag;
-					int.TryParse(_relExtTags[7], out flag);
-					row["PROTOCOL"] = flag;
+					int.TryParse(_relExtTags[6], out parsedNumber);
+					row["PORT"] = parsedNumber;
+					int.TryParse(_relExtTags[7], out parsedNumber);
+					row["PROTOCOL"] = parsedNumber;
 
 					row["COMPUTER"] = _computer;
 					row["USERNAME"] = _userName;
@@ -498,7 +498,7 @@ namespace EvtMgrs
 					return false;
 				}
 
-				int flag = 0;
+				int serviceState = 0;
 				string serviceName = "";
 
 				// Only IDs that set serviceName produce a row. The other listed IDs fall through
@@ -507,18 +507,18 @@ namespace EvtMgrs
 				{
 					case 7000: case 7001: case 7002: case 7003: case 7019: case 7020: case 7038: case 7039: case 7041:
 						serviceName = _relExtTags[0];
-						flag = SERVICE_FAILED_TO_START;
+						serviceState = SERVICE_FAILED_TO_START;
 						LANDETROLog.LogInfo("Service {0} failed to start", serviceName);
 						break;
 
 					case 7022:
 						serviceName = _relExtTags[0];
-						flag = SERVICE_HUNG_ON_START;
+						serviceState = SERVICE_HUNG_ON_START;
 						break;
 
 					case 7023: case 7024: case 7031: case 7034:
 						serviceName = _relExtTags[0];
-						flag = SERVICE_STOPPED_UNEXPECTEDLY;
+						serviceState = SERVICE_STOPPED_UNEXPECTEDLY;
 						LANDETROLog.LogInfo("Service {0} failed to start", serviceName);
 						break;
 
@@ -541,9 +541,9 @@ namespace EvtMgrs
 						
 						// Only store status changes
 						if (serviceNewState.ToUpperInvariant().StartsWith("R"))
-							flag = SERVICE_STARTED;
+							serviceState = SERVICE_STARTED;
 						else
-							flag = SERVICE_STOPPED;
+							serviceState = SERVICE_STOPPED;
 
 						break;
 
@@ -564,7 +564,7 @@ namespace EvtMgrs
 					if (row != null)
 					{
 						row["EVENTID"] = _eventID;
-						row["FLAGS"] = flag;
+						row["FLAGS"] = serviceState;
 						row["SCANNED_COMPUTER"] = _computer;
 						row["SERVICENAME"] = serviceName;
 
