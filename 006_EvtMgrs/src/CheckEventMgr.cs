@@ -75,7 +75,7 @@ namespace EvtMgrs
         /// </summary>
         public List<string> GetExtendedTags(int _eventID, string _eventDescription, ref string _importantField)
         {
-            List<string> lTags = new List<string>();
+            List<string> tags = new List<string>();
             if (mgr == null)
             {
                 mgr = EvtManagers.GetChecksCacheMgr();
@@ -104,13 +104,13 @@ namespace EvtMgrs
                     _importantField = result.computer;
                 }
 
-                lTags = new List<string>(result.resultDetails);
+                tags = new List<string>(result.resultDetails);
             }
             catch (Exception e)
             {
                 LANDETROLog.LogError("ERROR: unexpected error getting extended tags from {0}. Error: {1}, {2}", _eventDescription, e.Message, e.InnerException != null ? e.InnerException.Message : "");
             }
-            return lTags;
+            return tags;
         }
 
         public string GetDescription(int _eventID, int _categoryNumber)
@@ -143,17 +143,17 @@ namespace EvtMgrs
 
         public string GetComputer(string _eventDescription)
         {
-            string sComp = "";
+            string computer = "";
             try
             {
                 // Only __computer__ gives us back the computer 
-                GetExtendedTags(0, _eventDescription, ref sComp);
+                GetExtendedTags(0, _eventDescription, ref computer);
             }
             catch (Exception e)
             {
                 LANDETROLog.LogError("ERROR: unexpected error getting computer from {0}. Error: {1}, {2}", _eventDescription, e.Message, e.InnerException != null ? e.InnerException.Message : "");
             }
-            return sComp;
+            return computer;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace EvtMgrs
         }
         protected void AddEntryToCache(TagEntry entry)
         {
-            TagsPerEvent tPerEvent = null;
+            TagsPerEvent eventTags = null;
             try
             {
                 // The first entry for an event ID creates its TagsPerEvent; later entries for the
@@ -42,15 +42,15 @@ namespace EvtMgrs
                 // rejected.
                 if (!lstTags.ContainsKey(entry.eventID))
                 {
-                    tPerEvent = new TagsPerEvent(entry.eventID);
-                    lstTags.Add(entry.eventID, tPerEvent);
+                    eventTags = new TagsPerEvent(entry.eventID);
+                    lstTags.Add(entry.eventID, eventTags);
 
                 }
                 else
                 {
-                    tPerEvent = (TagsPerEvent)lstTags[entry.eventID];
+                    eventTags = (TagsPerEvent)lstTags[entry.eventID];
                 }
-                tPerEvent.AddEntryToCache(entry);
+                eventTags.AddEntryToCache(entry);
             }
             catch (Exception e)
             {
@@ -77,17 +77,17 @@ namespace EvtMgrs
 
             try
             {
-                TagList tList = TagList.LoadTags(filename);
+                TagList loadedTags = TagList.LoadTags(filename);
 
                 TagEntry entry = null;
 
-                for (int i = 0; i < tList.entries.Count; i++)
+                for (int i = 0; i < loadedTags.entries.Count; i++)
                 {
-                    entry = tList.entries[i];
+                    entry = loadedTags.entries[i];
                     this.AddEntryToCache(entry);
                 }
-                LANDETROLog.LogInfo("Added {0} entries to tags cache", tList.entries.Count);
-                if (tList.entries.Count > 0)
+                LANDETROLog.LogInfo("Added {0} entries to tags cache", loadedTags.entries.Count);
+                if (loadedTags.entries.Count > 0)
                 {
                     retVal = true;
                 }

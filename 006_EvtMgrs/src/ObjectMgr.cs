@@ -151,14 +151,14 @@ namespace EvtMgrs
                     else
                         sObjID = GetTagFromExtTags(_relTags, 2);
 
-                    System.Globalization.NumberStyles number = System.Globalization.NumberStyles.Integer;
+                    System.Globalization.NumberStyles numberStyle = System.Globalization.NumberStyles.Integer;
                     // Only a 0x prefix switches parsing to hex, otherwise decimal.
                     if (sObjID != null && sObjID.Length > 2 && sObjID[0] == '0' && sObjID[1] == 'x')
                     {
                         sObjID = sObjID.Substring(2);
-                        number = System.Globalization.NumberStyles.HexNumber;
+                        numberStyle = System.Globalization.NumberStyles.HexNumber;
                     }
-                    if (Int32.TryParse(sObjID, number, null, out objId))
+                    if (Int32.TryParse(sObjID, numberStyle, null, out objId))
                     {
                         ret = RemoveObjectFromMachine(objId, _machine);
                         // Only delete events return the removed object; close events remove it and
