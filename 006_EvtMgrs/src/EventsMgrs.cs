@@ -377,8 +377,7 @@ namespace EvtMgrs
 
       public List<string> GetCheckInputParams(string _checkName, string _computer)
       {
-         List<string> inputList = new List<string>();
-         return inputList;
+         return new List<string>();
       }
 
       public Hashtable GetChecksForComputer(string _computer)

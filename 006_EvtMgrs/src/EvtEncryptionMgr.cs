@@ -232,9 +232,7 @@ namespace EvtMgrs
         //To be used outside the database scope
         public bool EncryptEventByField(int _eventID, String _osVersion, int _fieldID, ref String _fieldValue)
         {
-            bool successfull = false;
-
-            return successfull;
+            return false;
         }
 
         /// <summary>
