@@ -1247,39 +1247,39 @@ namespace General
         /// This returns the group's setting for one feature. Null or empty lists count as off, and
         /// an unlisted item type returns false.
         /// </summary>
-        bool GetSettingsFromGroup(ComputerInfo comp, int log)
+        bool GetSettingsFromGroup(ComputerInfo comp, int itemType)
         {
             bool returnValue = false;
-            ComputerGroupInfo cgi = crmiComputers.GetGroup(comp.GroupId);
+            ComputerGroupInfo groupInfo = crmiComputers.GetGroup(comp.GroupId);
                         
-            switch (log)
+            switch (itemType)
             {
                 case (int)MonitoringConsoleItemType.WindowsEventLogs:
-                    if (cgi.WindowsEventsLogs != null && cgi.WindowsEventsLogs.Count != 0)
+                    if (groupInfo.WindowsEventsLogs != null && groupInfo.WindowsEventsLogs.Count != 0)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.W3CLogs:
-                    if (cgi.W3CFolders != null && cgi.W3CFolders.Count != 0)
+                    if (groupInfo.W3CFolders != null && groupInfo.W3CFolders.Count != 0)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.Syslog:
-                    if (cgi.SyslogProcessEvents == true)
+                    if (groupInfo.SyslogProcessEvents == true)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.SnmpTraps:
-                    if (cgi.SNMPTrapsProcessEvents == true)
+                    if (groupInfo.SNMPTrapsProcessEvents == true)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.Checks:
-                    if (cgi.ChecksEnabled == true)
+                    if (groupInfo.ChecksEnabled == true)
                     {
                         returnValue = true;
                     }
