@@ -897,7 +897,7 @@ namespace General
         void BuildComputerList()
         {
             bool isWorkstation = false;
-            bool hasInheritedTexLog = false;
+            bool hasInheritedSetting = false;
 
             if (this.crmiComputers == null)
                 this.crmiComputers = new ComputersManager();
@@ -1013,8 +1013,8 @@ namespace General
                 }
                 else
                 {
-                    hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.WindowsEventLogs);
-                    if (hasInheritedTexLog)
+                    hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.WindowsEventLogs);
+                    if (hasInheritedSetting)
                     {
                         item.SubItems.Add(Resources.YesString);
                     }
@@ -1047,8 +1047,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.W3CLogs);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.W3CLogs);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
 
@@ -1081,8 +1081,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.Syslog);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.Syslog);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
                         }
@@ -1115,8 +1115,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.SnmpTraps);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.SnmpTraps);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
                         }
@@ -1169,8 +1169,8 @@ namespace General
                     }
                     else
                     {
-                        bool sh_aud = this.GetSettingsFromGroup(ci,(int) MonitoringConsoleItemType.Checks);
-                        if (sh_aud)
+                        bool hasInheritedChecks = this.GetSettingsFromGroup(ci,(int) MonitoringConsoleItemType.Checks);
+                        if (hasInheritedChecks)
                         {
                             item.SubItems.Add(Resources.YesString);
 
