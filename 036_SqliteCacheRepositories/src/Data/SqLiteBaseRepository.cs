@@ -163,16 +163,16 @@ namespace SqliteCacheRepositories.Data
         /// </summary>
         public static SQLiteConnection MonitoringDbConnection()
         {
-            string mntrFilePath = MonitoringDbFile;
-            if (!File.Exists(mntrFilePath))
+            string dbFilePath = MonitoringDbFile;
+            if (!File.Exists(dbFilePath))
             {
-                SQLiteConnection.CreateFile(mntrFilePath);
-                using (SQLiteConnection dbc = new SQLiteConnection("Data Source=" + mntrFilePath))
+                SQLiteConnection.CreateFile(dbFilePath);
+                using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + dbFilePath))
                 {
-                    dbc.Open();
+                    connection.Open();
                     // Plain CREATE without "if not exists", so it runs only on the branch where
                     // the file was just created.
-                    dbc.Execute(@"CREATE TABLE Monitoring(
+                    connection.Execute(@"CREATE TABLE Monitoring(
                             [ID]                INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL,
                             [Event_Date]        DATETIME        NOT NULL,
                             [Computer]          VARCHAR(150)    NOT NULL,
@@ -186,12 +186,12 @@ namespace SqliteCacheRepositories.Data
                     // idx1 covers the CheckId, COMPUTER, EVENT_DATE lookup that
                     // MonitoringRepository.UpdateOrInsert runs for every item; event_date_idx
                     // serves the date-range delete.
-                    dbc.Execute("CREATE INDEX [event_date_idx] ON [Monitoring]([EVENT_DATE]  ASC)");
-                    dbc.Execute("CREATE INDEX [idx1] ON [Monitoring]([CheckId]  ASC, [COMPUTER]  ASC, [EVENT_DATE]  ASC)");
+                    connection.Execute("CREATE INDEX [event_date_idx] ON [Monitoring]([EVENT_DATE]  ASC)");
+                    connection.Execute("CREATE INDEX [idx1] ON [Monitoring]([CheckId]  ASC, [COMPUTER]  ASC, [EVENT_DATE]  ASC)");
                 }
             }
             // Opened without WAL, unlike the dashboard databases.
-            return new SQLiteConnection("Data Source=" + mntrFilePath);
+            return new SQLiteConnection("Data Source=" + dbFilePath);
         }
     }
 }
