@@ -50,7 +50,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableComputers(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="",
             string ruleName="", string computerGroup="")
         {
-            var computer = new List<string>();
+            var computers = new List<string>();
 
             var query = "Select COMPUTER from CriticalEvents WHERE";
 
@@ -77,7 +77,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         RuleName = ruleName,
@@ -87,9 +87,9 @@ namespace SqliteCacheRepositories.Data
 
                     // Only the Computer property is read. Other properties of CriticalEvent keep
                     // their defaults.
-                    computer = criticalEvent.Select(l => l.Computer).ToList();
+                    computers = criticalEvents.Select(l => l.Computer).ToList();
 
-                    return computer;
+                    return computers;
                 }
             }
         }
@@ -100,7 +100,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableGroupNames(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="", string computer = "",
             string ruleName ="")
         {
-            var groupName = new List<string>();
+            var groupNames = new List<string>();
 
             var query = "Select COMPUTER_GROUP AS ComputerGroup from CriticalEvents WHERE";
 
@@ -123,7 +123,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         Computer = computer,
@@ -131,9 +131,9 @@ namespace SqliteCacheRepositories.Data
                         TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                     });
 
-                    groupName = criticalEvent.Select(l => l.ComputerGroup).ToList();
+                    groupNames = criticalEvents.Select(l => l.ComputerGroup).ToList();
 
-                    return groupName;
+                    return groupNames;
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableRuleNames(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="", string computer = "",
             string computerGroup ="")
         {
-            var ruleName = new List<string>();
+            var ruleNames = new List<string>();
 
             var query = "Select RULE_NAME AS RuleName from CriticalEvents WHERE";
 
@@ -167,7 +167,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         Computer = computer,
@@ -175,9 +175,9 @@ namespace SqliteCacheRepositories.Data
                         TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                     });
 
-                    ruleName = criticalEvent.Select(l => l.RuleName).ToList();
+                    ruleNames = criticalEvents.Select(l => l.RuleName).ToList();
 
-                    return ruleName;
+                    return ruleNames;
                 }
             }
         }
@@ -262,16 +262,16 @@ namespace SqliteCacheRepositories.Data
                 if (alertLevel > 0) filterQuery += " AND ALERT_LEVEL = @AlertLevel";
                 if (!string.IsNullOrEmpty(tableSource)) filterQuery += " AND TABLE_SOURCE IN (@TableSource)";
 
-                var what = string.Empty;
+                var limitClause = string.Empty;
                 if (!string.IsNullOrEmpty(computerGroup))
                     filterQuery += " AND COMPUTER_GROUP IN (@ComputerGroup)";
                 else
-                    what = AddQueryLimit(filterQuery, "COMPUTER_GROUP");
+                    limitClause = AddQueryLimit(filterQuery, "COMPUTER_GROUP");
 
                 // AddQueryLimit's output begins without a space, while filterQuery ends with a
                 // condition or the date clause. The literal " AND " supplies the separating spaces
                 // on both sides.
-                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : " AND " + what) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
+                query += filterQuery + (string.IsNullOrEmpty(limitClause) ? string.Empty : " AND " + limitClause) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
 
                 con.Open();
 
@@ -322,13 +322,13 @@ namespace SqliteCacheRepositories.Data
                 if (alertLevel > 0) filterQuery += " AND ALERT_LEVEL = @AlertLevel";
                 if (!string.IsNullOrEmpty(tableSource)) filterQuery += " AND TABLE_SOURCE IN (@TableSource)";
 
-                var what = string.Empty;
+                var limitClause = string.Empty;
                 if (!string.IsNullOrEmpty(ruleName))
                     filterQuery += " AND RULE_NAME IN (@RuleName)";
                 else
-                    what = AddQueryLimit(filterQuery, "RULE_NAME");
+                    limitClause = AddQueryLimit(filterQuery, "RULE_NAME");
 
-                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : " AND " + what) + " GROUP BY RULE_NAME, EVENT_DATE";
+                query += filterQuery + (string.IsNullOrEmpty(limitClause) ? string.Empty : " AND " + limitClause) + " GROUP BY RULE_NAME, EVENT_DATE";
 
                 con.Open();
 
