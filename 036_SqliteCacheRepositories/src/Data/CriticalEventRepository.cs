@@ -225,9 +225,7 @@ namespace SqliteCacheRepositories.Data
                 // Parameter names are matched to the @-names case-insensitively, so the lower-case
                 // anonymous members bind to @Computer and the rest. fixDate and startDate are
                 // passed in but not referenced by the SQL.
-                var events = con.Query<CriticalEvent>(query, new {fixDate, startDate, computer, computerGroup, ruleName, alertLevel, tableSource}).ToList();
-
-                return events;
+                return con.Query<CriticalEvent>(query, new {fixDate, startDate, computer, computerGroup, ruleName, alertLevel, tableSource}).ToList();
             }
         }
 
@@ -275,7 +273,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         fixDate,
@@ -286,8 +284,6 @@ namespace SqliteCacheRepositories.Data
                         alertLevel,
                         tableSource
                     }).ToList();
-
-                return events;
             }
         }
 
@@ -332,7 +328,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query, new
+                return con.Query<CriticalEvent>(query, new
                 {
                     AlertLevel = alertLevel,
                     Computer = computer,
@@ -340,8 +336,6 @@ namespace SqliteCacheRepositories.Data
                     RuleName = ruleName,
                     TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                 }).ToList();
-
-                return events;
             }
         }
 
@@ -381,7 +375,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         AlertLevel = alertLevel,
@@ -391,8 +385,6 @@ namespace SqliteCacheRepositories.Data
                         TableSource = tableSource
                     })
                     .ToList();
-
-                return events;
             }
         }
 
@@ -433,7 +425,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         AlertLevel = alertLevel,
@@ -443,8 +435,6 @@ namespace SqliteCacheRepositories.Data
                         TableSource = tableSource
                     })
                     .ToList();
-
-                return events;
             }
         }
         

@@ -182,8 +182,7 @@ namespace SqliteCacheRepositories.Data
                 }
 
                 conn.Open();
-                var lst = conn.Query<TopService>(query, new { Computer = computer, Flag = flag, ServiceName = serviceName }).ToList();
-                return lst;
+                return conn.Query<TopService>(query, new { Computer = computer, Flag = flag, ServiceName = serviceName }).ToList();
             }
         }
 
