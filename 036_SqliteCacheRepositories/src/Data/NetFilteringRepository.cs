@@ -26,15 +26,15 @@ namespace SqliteCacheRepositories.Data
                 return;
             }
 
-            string date = string.Empty;
+            string sql = string.Empty;
             using (SQLiteConnection connection = SqLiteBaseRepository.SimpleNetFilteringDbConnection())
             {
                 connection.Open();
-                date = $"Delete from NetFilterings WHERE ";
+                sql = $"Delete from NetFilterings WHERE ";
                 // Both sides are reduced to a "yyyy-MM-dd" day, so 2020-03-05 23:59 and 2020-03-05
                 // 00:00 count as the same day.
-                date += $"date(EVENT_DATE) < strftime('%Y-%m-%d','{startDate.ToString("yyyy-MM-dd")}')";
-                connection.Execute(date);
+                sql += $"date(EVENT_DATE) < strftime('%Y-%m-%d','{startDate.ToString("yyyy-MM-dd")}')";
+                connection.Execute(sql);
 
                 using (SQLiteCommand command = connection.CreateCommand())
                 {

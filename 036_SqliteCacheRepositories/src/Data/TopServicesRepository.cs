@@ -93,7 +93,7 @@ namespace SqliteCacheRepositories.Data
         /// </summary>
         public List<string> GetAvailableServiceNames(DateTime? startDate, DateTime? fixDate, string computer = "", int flag = -1)
         {
-            var listComputers = new List<string>();
+            var serviceNames = new List<string>();
             var query = "Select SERVICE_NAME As ServiceName from TopServices WHERE";
             if (fixDate.HasValue)
             {
@@ -122,8 +122,8 @@ namespace SqliteCacheRepositories.Data
             {
                 conn.Open();
                 var result = conn.Query<TopService>(query, new { Computer = computer, Flag = flag });
-                listComputers = result.Select(l => l.ServiceName).ToList();
-                return listComputers;
+                serviceNames = result.Select(l => l.ServiceName).ToList();
+                return serviceNames;
             }
         }
 
@@ -164,7 +164,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     where += " AND  FLAG = @Flag ";
                 }
-                var serviceAndQuery = string.Empty;
+                var limitClause = string.Empty;
 
                 // With a service name given, only that service is returned; otherwise the result
                 // is limited to the top services by record count.
@@ -175,10 +175,10 @@ namespace SqliteCacheRepositories.Data
                 }
                 else
                 {
-                    serviceAndQuery = AddQueryLimit(where, "SERVICE_NAME");
+                    limitClause = AddQueryLimit(where, "SERVICE_NAME");
                     // The same where text is used both outside and inside the subquery, so the
                     // limit is ranked over the same day, computer and flag filters.
-                    query = query + where + " AND " + serviceAndQuery + " GROUP BY SERVICE_NAME, EVENT_DATE";
+                    query = query + where + " AND " + limitClause + " GROUP BY SERVICE_NAME, EVENT_DATE";
                 }
 
                 conn.Open();
@@ -193,13 +193,13 @@ namespace SqliteCacheRepositories.Data
         /// </summary>
         private static string AddQueryLimit(string query, string objectToLimit)
         {
-            var add = string.Empty;
-            add = add + objectToLimit + " IN (Select distinct " + objectToLimit + " from TopServices Where ";
-            add += query;
-            add = add + " Group By  " + objectToLimit + @",Event_date
+            var limitQuery = string.Empty;
+            limitQuery = limitQuery + objectToLimit + " IN (Select distinct " + objectToLimit + " from TopServices Where ";
+            limitQuery += query;
+            limitQuery = limitQuery + " Group By  " + objectToLimit + @",Event_date
                             order by   Sum(Records) desc
                             limit 10)";
-            return add;
+            return limitQuery;
         }
 
         /// <summary>
