@@ -471,13 +471,13 @@ namespace SqliteCacheRepositories.Data
         /// over a per-day grouping means fewer than ten names can come back when one name leads on
         /// several days.
         /// </summary>
-        private static string AddQueryLimit(string query, string objectToLimit)
+        private static string AddQueryLimit(string conditions, string objectToLimit)
         {
             var output = string.Empty;
 
             output += objectToLimit + " IN (Select distinct " + objectToLimit + " from CriticalEvents Where ";
 
-            output += query;
+            output += conditions;
 
             // The subquery groups by value and Event_date, so each candidate row is one day's
             // total for one name. For example, if machine group A has 50 records on two days and

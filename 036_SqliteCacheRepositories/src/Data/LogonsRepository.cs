@@ -156,11 +156,11 @@ namespace SqliteCacheRepositories.Data
         /// Returns a clause of the form "USERNAME IN (Select distinct USERNAME from Logons Where
         /// ... limit 10)" built from the given conditions.
         /// </summary>
-        private static string AddQueryLimit(string query, string objectToLimit)
+        private static string AddQueryLimit(string conditions, string objectToLimit)
         {
             string limitQuery = string.Empty;
             limitQuery += objectToLimit + " IN (Select distinct " + objectToLimit + " from Logons Where ";
-            limitQuery += query;
+            limitQuery += conditions;
             limitQuery += @" Group By  " + objectToLimit + @",Event_date
                             order by   Sum(Records) desc
                             limit 10)";

@@ -986,7 +986,7 @@ namespace SqliteCacheRepositories.Data
         /// keeps the first ten groups. DISTINCT then folds them to values. One value that leads on
         /// several days fills several of the ten slots, so fewer than ten values can come back.
         /// </summary>
-        private static string AddQueryLimit(string query, string objectToLimit)
+        private static string AddQueryLimit(string conditions, string objectToLimit)
         {
             string sql = string.Empty;
 
@@ -996,7 +996,7 @@ namespace SqliteCacheRepositories.Data
             sql += objectToLimit + " IN (Select distinct " + objectToLimit + " from NetFilterings Where ";
             // The caller joins this result to its own WHERE with " AND ". The text must therefore
             // be a single complete condition ending in the closing parenthesis.
-            sql += query + $" Group By  {objectToLimit},Event_date\r\n" +
+            sql += conditions + $" Group By  {objectToLimit},Event_date\r\n" +
                             "                            order by   Sum(Records) desc\r\n" +
                             "                            limit 10)";
 

@@ -191,11 +191,11 @@ namespace SqliteCacheRepositories.Data
         /// date, so one busy service over several days can fill several of the ten slots and fewer
         /// than ten distinct names may come back.
         /// </summary>
-        private static string AddQueryLimit(string query, string objectToLimit)
+        private static string AddQueryLimit(string conditions, string objectToLimit)
         {
             var limitQuery = string.Empty;
             limitQuery = limitQuery + objectToLimit + " IN (Select distinct " + objectToLimit + " from TopServices Where ";
-            limitQuery += query;
+            limitQuery += conditions;
             limitQuery = limitQuery + " Group By  " + objectToLimit + @",Event_date
                             order by   Sum(Records) desc
                             limit 10)";
