@@ -471,7 +471,7 @@ namespace W3CelffCollectorPlugin.Scanners
                         {
                             // Flushes a batch once it holds more than 2000 rows, before the
                             // current line is added, so batches hold 2001 rows.
-                            if (rows.Count > 2000)
+                            if (rows.Count > TextLogsCollector.EVENTS_TO_PROCESS)
                             {
                                 PerformanceAdjust.DelayByFactor(25);
                                 LogicProcessor.ProcessEventsSync(rows);
@@ -793,7 +793,7 @@ namespace W3CelffCollectorPlugin.Scanners
 
                     // Checked after every line, matched or not, so batches are flushed at exactly
                     // 2000 rows.
-                    if (rows.Count >= 2000)
+                    if (rows.Count >= TextLogsCollector.EVENTS_TO_PROCESS)
                     {
                         PerformanceAdjust.DelayByFactor(25);
 

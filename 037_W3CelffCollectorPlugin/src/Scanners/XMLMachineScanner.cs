@@ -90,7 +90,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                 // Rows are sent once the batch passes 2000, so a single call
                                 // carries 2001 rows. The delay comes before the synchronous send,
                                 // and a new list replaces the sent one instead of clearing it.
-                                if (rows.Count > 2000)
+                                if (rows.Count > TextLogsCollector.EVENTS_TO_PROCESS)
                                 {
                                     PerformanceAdjust.DelayByFactor(25);
                                     LogicProcessor.ProcessEventsSync(rows);
