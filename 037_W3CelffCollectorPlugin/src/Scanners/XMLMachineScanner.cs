@@ -124,11 +124,11 @@ namespace W3CelffCollectorPlugin.Scanners
                                                 iter.Current.MoveToFirstAttribute();
                                                 do
                                                 {
-                                                    dbNewRow.SetValue(iter.Current.Name, (string)iter.Current.Value);
+                                                    dbNewRow.SetValue(iter.Current.Name, iter.Current.Value);
                                                     // Dictionary.Add throws on a key that is already
                                                     // present. Within one node, attribute names are
                                                     // unique, and rawEvent is cleared for each node.
-                                                    rawEvent.Add(iter.Current.Name, (string)iter.Current.Value);
+                                                    rawEvent.Add(iter.Current.Name, iter.Current.Value);
                                                 } while (iter.Current.MoveToNextAttribute());
                                             }
                                             else
