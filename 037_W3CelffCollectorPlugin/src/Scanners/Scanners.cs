@@ -329,10 +329,10 @@ namespace W3CelffCollectorPlugin.Scanners
         /// </summary>
         public List<string> ParseLine(string line, char separator)
         {
-            List<string> ret = new List<string>();
+            List<string> values = new List<string>();
             int numberOfdoubleQuotes = 0;
 
-            StringBuilder crtValue = new StringBuilder();
+            StringBuilder currentValue = new StringBuilder();
             string finalValue = "";
 
             for (int index = 0; index < line.Length; index++)
@@ -345,30 +345,30 @@ namespace W3CelffCollectorPlugin.Scanners
                 {
                     if (line[index] == separator && (numberOfdoubleQuotes % 2 == 0))
                     {
-                        finalValue = crtValue.ToString().Trim().Replace("\"\"", "\"");
+                        finalValue = currentValue.ToString().Trim().Replace("\"\"", "\"");
 
                         if (finalValue.Length >= 0)
                         {
-                            ret.Add(finalValue);
+                            values.Add(finalValue);
                         }
 
-                        crtValue.Clear();
+                        currentValue.Clear();
                     }
                     else
                     {
-                        crtValue.Append(line[index]);
+                        currentValue.Append(line[index]);
                     }
                 }
             }
 
-            finalValue = crtValue.ToString().Trim().Replace("\"\"", "\"");
+            finalValue = currentValue.ToString().Trim().Replace("\"\"", "\"");
 
             if (finalValue.Length > 0)
             {
-                ret.Add(finalValue);
+                values.Add(finalValue);
             }
 
-            return ret;
+            return values;
         }
 
         protected override void ProcessFile(ref TextLogFile fileInfo)
@@ -605,16 +605,16 @@ namespace W3CelffCollectorPlugin.Scanners
         {
             try
             {
-                Regex toRet;
+                Regex regex;
 
-                if (!m_regexCache.TryGetValue(expression, out toRet))
+                if (!m_regexCache.TryGetValue(expression, out regex))
                 {
-                    toRet = new Regex(expression);
+                    regex = new Regex(expression);
 
-                    m_regexCache[expression] = toRet;
+                    m_regexCache[expression] = regex;
                 }
 
-                return toRet;
+                return regex;
             }
             catch (Exception e)
             {
@@ -633,26 +633,26 @@ namespace W3CelffCollectorPlugin.Scanners
         {
             if (fieldInfo.Type == TypeCode.DateTime)
             {
-                DateTime dTime;
+                DateTime dateValue;
 
-                if (!DateTime.TryParse(value, out dTime))
+                if (!DateTime.TryParse(value, out dateValue))
                 {
-                    dTime = DateTime.UtcNow;
+                    dateValue = DateTime.UtcNow;
                 }
 
-                row.SetValue(fieldInfo.Name, dTime);
+                row.SetValue(fieldInfo.Name, dateValue);
             }
 
             if (fieldInfo.Type == TypeCode.Int32)
             {
-                int iValue;
+                int intValue;
 
-                if (!int.TryParse(value, out iValue))
+                if (!int.TryParse(value, out intValue))
                 {
-                    iValue = 0;
+                    intValue = 0;
                 }
 
-                row.SetValue(fieldInfo.Name, iValue);
+                row.SetValue(fieldInfo.Name, intValue);
             }
 
             if (fieldInfo.Type == TypeCode.String)
@@ -676,7 +676,7 @@ namespace W3CelffCollectorPlugin.Scanners
 
                     if (FilterApi.Like(fileName, format.FileMask))
                     {
-                        Match mtch = null;
+                        Match match = null;
                         Regex expression = InitRegex(format.Regex);
 
                         if (expression == null)
@@ -686,7 +686,7 @@ namespace W3CelffCollectorPlugin.Scanners
 
                         try
                         {
-                            mtch = expression.Match(line);
+                            match = expression.Match(line);
                         }
                         catch (Exception e)
                         {
@@ -694,7 +694,7 @@ namespace W3CelffCollectorPlugin.Scanners
                             continue;
                         }
 
-                        if (mtch.Success)
+                        if (match.Success)
                         {
                             // Records which format matched, for example "custom:iis#2" for format
                             // index 2 of a schema named iis.
@@ -702,13 +702,13 @@ namespace W3CelffCollectorPlugin.Scanners
 
                             foreach (Field field in m_parseSchema.Fields)
                             {
-                                Group grp = mtch.Groups[field.GroupName];
+                                Group group = match.Groups[field.GroupName];
 
                                 // Optional groups that did not take part in the match leave the
                                 // column unset.
-                                if (grp.Success)
+                                if (group.Success)
                                 {
-                                    SetField(field, grp.Value, evt);
+                                    SetField(field, group.Value, evt);
                                 }
                             }
 
