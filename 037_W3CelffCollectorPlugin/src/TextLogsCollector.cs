@@ -72,10 +72,10 @@ namespace W3CelffCollectorPlugin
             LANDETROLog.LogInfo("Initializing plugin");
 
             // Add expected data to the configuration
-            ConfigurationObject co = (ConfigurationObject)initData;
+            ConfigurationObject configuration = (ConfigurationObject)initData;
             // The protocol is registered by type name, and ProcessData rejects any name that does
             // not equal this same string.
-            co.DataProtocols.Add(typeof(W3celffDP.W3celffScanStart).Name);
+            configuration.DataProtocols.Add(typeof(W3celffDP.W3celffScanStart).Name);
 
             // Mark as initialized
             lock (this)
@@ -109,9 +109,9 @@ namespace W3CelffCollectorPlugin
                 while (ActiveScansCount > 0)
                 {
                     // Tell the scanners to finish
-                    foreach (MachineScanner ms in m_scanners.Values)
+                    foreach (MachineScanner scanner in m_scanners.Values)
                     {
-                        ms.EndScan();
+                        scanner.EndScan();
                     }
                     Thread.Sleep(100);
                     LANDETROLog.LogInfo("Active scan count is: {0}", ActiveScansCount);
@@ -222,20 +222,20 @@ namespace W3CelffCollectorPlugin
                     if (m_scanners.ContainsKey(startScan.ComputerName))
                     {
                         LANDETROLog.LogInfo("Scanner found, reusing ...");
-                        MachineScanner ms = m_scanners[startScan.ComputerName];
+                        MachineScanner scanner = m_scanners[startScan.ComputerName];
                         // A second request while a scan runs is not queued. Its job is reported as
                         // started at 100 percent, and the call returns the failure value without
                         // scanning.
-                        if (!ms.ScanFinished)
+                        if (!scanner.ScanFinished)
                         {
                             LANDETROLog.LogInfo("Scan in progress, new job id: {0}, returning ...", startScan.JobId);
-                            JobInfo ji = new JobInfo();
-                            ji.Progress = 100;
-                            ji.JobId = startScan.JobId;
-                            ji.Started = true;
-                            ji.TargetComputer = startScan.ComputerName;
-                            ji.TargetLog = "text";
-                            MonitorDataManager.AddNotificationObject(ji);                            
+                            JobInfo jobInfo = new JobInfo();
+                            jobInfo.Progress = 100;
+                            jobInfo.JobId = startScan.JobId;
+                            jobInfo.Started = true;
+                            jobInfo.TargetComputer = startScan.ComputerName;
+                            jobInfo.TargetLog = "text";
+                            MonitorDataManager.AddNotificationObject(jobInfo);                            
                             return (ulong)UInt32.MaxValue;
                         }
                         // A finished scanner is discarded, so each scan gets a fresh instance
