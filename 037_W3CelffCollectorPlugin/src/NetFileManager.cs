@@ -371,15 +371,15 @@ namespace W3CelffCollectorPlugin
 
             // Keep saved files that belong to other folders, or that are still found in the current search (deleted files are dropped)
             string maskNormalized = ComposePath(machineAddress, mask).ToLowerInvariant();
-            foreach (TextLogFile t in savedFiles.Values)
+            foreach (TextLogFile savedFile in savedFiles.Values)
             {
                 // The substring test leaves records of files under other masks untouched. Records
                 // under this search folder survive only if the file was found again, so a deleted
                 // file loses its saved position.
-                if ((!t.Name.Contains(maskNormalized)) ||
-                    (fileNames.Contains(t.Name)))
+                if ((!savedFile.Name.Contains(maskNormalized)) ||
+                    (fileNames.Contains(savedFile.Name)))
                 {
-                    savedFilesClone[t.Name] = t;
+                    savedFilesClone[savedFile.Name] = savedFile;
                 }
             }
          
@@ -391,28 +391,28 @@ namespace W3CelffCollectorPlugin
             savedFiles = savedFilesClone;
 
             // Check for new files or files that have a different size from the persisted info, if so record the changes and add the file to process
-            foreach (string f in fileNames)
+            foreach (string filePath in fileNames)
             {
                 // Get file info
-                System.IO.FileInfo fileInfo = new System.IO.FileInfo(f);
+                System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
 
                 // Get info for file, if not found create new
-                TextLogFile tl = new TextLogFile() { Name = f, Size = fileInfo.Length };
-                TextLogFile savedTl;
+                TextLogFile textLogFile = new TextLogFile() { Name = filePath, Size = fileInfo.Length };
+                TextLogFile savedFile;
                 // A known file keeps its saved record, so its read offset, line count and header
                 // fields carry over and only Size is refreshed. This method does not save that
                 // size change.
-                if (savedFiles.ContainsKey(f))
+                if (savedFiles.ContainsKey(filePath))
                 {
-                    savedTl = savedFiles[f];
-                    savedTl.Size = tl.Size;
-                    tl = savedTl;
+                    savedFile = savedFiles[filePath];
+                    savedFile.Size = textLogFile.Size;
+                    textLogFile = savedFile;
                 }
                 
                 // If file size has changed since last check, add file to files pending to collect
-                if (tl.Size != tl.LastPosition)
+                if (textLogFile.Size != textLogFile.LastPosition)
                 {
-                    filesToProcess.Add(tl);
+                    filesToProcess.Add(textLogFile);
                 }
             }            
             return filesToProcess;
@@ -430,9 +430,9 @@ namespace W3CelffCollectorPlugin
                 TextLogFilesMgr.ToDictionary(TextLogFilesMgr.LoadFilesForMachine(machineName));
             // The store is reloaded here. Each processed file replaces the saved record with the
             // same name, and all other records stay as they are.
-            foreach (TextLogFile f in processedFiles)
+            foreach (TextLogFile processedFile in processedFiles)
             {
-                savedFiles[f.Name] = f;
+                savedFiles[processedFile.Name] = processedFile;
             }
             TextLogFilesMgr.SaveFilesForMachine(machineName, TextLogFilesMgr.FromDictionary(savedFiles));
         }
