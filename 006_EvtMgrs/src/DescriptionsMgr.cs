@@ -100,28 +100,28 @@ namespace EvtMgrs
 
                     DBase db = this.dbase ?? DLibConnector.DLibAPI.GetMainDBase();
                     DTable table = db.GetTable("descriptions");
-                    long noRows = table.RowCount;
+                    long rowCount = table.RowCount;
 
-                    LANDETROLog.LogInfo("Found {0} descriptions in the database", (object)noRows);
+                    LANDETROLog.LogInfo("Found {0} descriptions in the database", (object)rowCount);
 
                     int loopNo = 0, loadedRows = 0;
-                    if (noRows > 0)
+                    if (rowCount > 0)
                     {
                         // Rows are read in slices of at most 10000. With 25000 rows the bounds
                         // passed are 0-9999, 10000-19999 and 20000-24999, and loopNo ends at 3.
                         int batchSize = 10000;
-                        long restRows = noRows;
-                        long i_end = -1;
+                        long restRows = rowCount;
+                        long lastRowRead = -1;
                         while (restRows > 0)
                         {
-                            long i_incr;
+                            long rowsToRead;
                             if (restRows > batchSize)
-                                i_incr = batchSize;
+                                rowsToRead = batchSize;
                             else
-                                i_incr = restRows;
+                                rowsToRead = restRows;
 
-                            List<DRow> lstRows = DLibConnector.DLibAPI.TableGetRows(table, i_end + 1, i_end + i_incr, null);
-                            i_end += i_incr;
+                            List<DRow> lstRows = DLibConnector.DLibAPI.TableGetRows(table, lastRowRead + 1, lastRowRead + rowsToRead, null);
+                            lastRowRead += rowsToRead;
                             for (int j = 0; j < lstRows.Count; j++)
                             {
                                 DRow row = lstRows[j];
@@ -163,12 +163,12 @@ namespace EvtMgrs
                                 ++loadedRows;
                             }
 
-                            restRows -= i_incr;
+                            restRows -= rowsToRead;
                             ++loopNo;
                         }
 
                         LANDETROLog.LogInfo("Processed {0}/{3} descriptions from storage in {1} entries with {2} batches", 
-                            loadedRows, this.lstDescriptionsID.Count, loopNo, noRows);
+                            loadedRows, this.lstDescriptionsID.Count, loopNo, rowCount);
                     }
                 }
             }
