@@ -40,7 +40,7 @@ namespace EvtMgrs
 		// that have to do with tracking object states
 		public ObjectInfo ProcessEvent(int _eventID, string _machine, string _relTags, string _osVersion){
 
-            ObjectInfo ret = null;
+            ObjectInfo objectInfo = null;
 
 			string clientLogon="", clientDomain="", sObjID="";
 
@@ -57,19 +57,19 @@ namespace EvtMgrs
 
                 // 2000, 2003 open
                 case 560:
-                    ret = new ObjectInfo();
+                    objectInfo = new ObjectInfo();
                     sObjID = GetTagFromExtTags(_relTags, 4);
-                    // A failed parse leaves the object out of the table, yet ret is still dropped
+                    // A failed parse leaves the object out of the table, yet objectInfo is still dropped
                     // by the final return null.
-                    if (!Int32.TryParse(sObjID, out ret.objectID))
+                    if (!Int32.TryParse(sObjID, out objectInfo.objectID))
                     {
                         LANDETROLog.LogError("Cannot parse {0} into an handle id", sObjID);
                     }
                     else
                     {
-                        ret.objectName = GetTagFromExtTags(_relTags, 3);
+                        objectInfo.objectName = GetTagFromExtTags(_relTags, 3);
                         string sProcessId = GetTagFromExtTags(_relTags, 7);
-                        if (!Int32.TryParse(sProcessId, out ret.processID))
+                        if (!Int32.TryParse(sProcessId, out objectInfo.processID))
                         {
                             LANDETROLog.LogError("Cannot parse {0} into a pid", sProcessId);
                         }
@@ -97,45 +97,45 @@ namespace EvtMgrs
                                 clientDomain = GetTagFromExtTags(_relTags, clientUserTag + 1);
 
                             if (!string.IsNullOrEmpty(clientDomain))
-                                ret.clientUserName = String.Format("{0}\\{1}", clientDomain.ToUpperInvariant(), clientLogon.ToUpperInvariant());
+                                objectInfo.clientUserName = String.Format("{0}\\{1}", clientDomain.ToUpperInvariant(), clientLogon.ToUpperInvariant());
                             else
-                                ret.clientUserName = clientLogon.ToUpperInvariant();
+                                objectInfo.clientUserName = clientLogon.ToUpperInvariant();
 
 
-                            AddObjectToMachine(ret, _machine);
+                            AddObjectToMachine(objectInfo, _machine);
                         }
                     }
                     break;
 
                 // 2008 open
                 case 4656:
-                    ret = new ObjectInfo();
+                    objectInfo = new ObjectInfo();
                     sObjID = GetTagFromExtTags(_relTags, 8);
                     // Strips a 0x prefix before hex parsing; a bare "0x" keeps it and fails the
                     // parse.
                     if (sObjID != null && sObjID.Length > 2 && sObjID[0] == '0' && sObjID[1] == 'x')
                         sObjID = sObjID.Substring(2);
 
-                    if (!Int32.TryParse(sObjID, System.Globalization.NumberStyles.HexNumber, null, out ret.objectID))
+                    if (!Int32.TryParse(sObjID, System.Globalization.NumberStyles.HexNumber, null, out objectInfo.objectID))
                     {
                         LANDETROLog.LogError("Cannot parse {0} into an handle id", GetTagFromExtTags(_relTags, 8));
                     }
                     else
                     {
-                        ret.objectName = GetTagFromExtTags(_relTags, 7);
+                        objectInfo.objectName = GetTagFromExtTags(_relTags, 7);
                         sObjID = GetTagFromExtTags(_relTags, 14);
                         if (sObjID != null && sObjID.Length > 2 && sObjID[0] == '0' && sObjID[1] == 'x')
                             sObjID = sObjID.Substring(2);
 
-                        if (!Int32.TryParse(sObjID, System.Globalization.NumberStyles.HexNumber, null, out ret.processID))
+                        if (!Int32.TryParse(sObjID, System.Globalization.NumberStyles.HexNumber, null, out objectInfo.processID))
                         {
                             LANDETROLog.LogError("Cannot parse {0} into a pid", GetTagFromExtTags(_relTags, 14));
                         }
                         else
                         {
-                            ret.clientUserName = GetTagFromExtTags(_relTags, 1);
+                            objectInfo.clientUserName = GetTagFromExtTags(_relTags, 1);
 
-                            AddObjectToMachine(ret, _machine);
+                            AddObjectToMachine(objectInfo, _machine);
                         }
                     }
                     break;
@@ -160,11 +160,11 @@ namespace EvtMgrs
                     }
                     if (Int32.TryParse(sObjID, numberStyle, null, out objId))
                     {
-                        ret = RemoveObjectFromMachine(objId, _machine);
+                        objectInfo = RemoveObjectFromMachine(objId, _machine);
                         // Only delete events return the removed object; close events remove it and
                         // return null.
                         if (_eventID == 4660 || _eventID == 564)
-                            return ret;
+                            return objectInfo;
                     }
                     else
                     {
@@ -203,31 +203,31 @@ namespace EvtMgrs
 		}
 		//remove an object from an object list for a machine 
 		private ObjectInfo RemoveObjectFromMachine(int _objectID, string _machine){
-			ObjectInfo ret = null;
+			ObjectInfo removedObject = null;
 			Hashtable list = GetObjectListForMachine(_machine);
 			LANDETROLog.LogInfo("Removing object {0} from machine {1}", _objectID, _machine);
 			if(list!=null){
 				if(list.ContainsKey(_objectID)){
-					ret = (ObjectInfo) list[_objectID];
+					removedObject = (ObjectInfo) list[_objectID];
 					list.Remove(_objectID);
-					LANDETROLog.LogInfo("Object {0} found on machine {1}, object name {2}", _objectID, _machine, ret.objectName);
+					LANDETROLog.LogInfo("Object {0} found on machine {1}, object name {2}", _objectID, _machine, removedObject.objectName);
 				}
 				else
 				{
 					LANDETROLog.LogInfo("Object {0} NOT found on machine {1}", _objectID, _machine);
 				}
 			}
-			return ret;
+			return removedObject;
 		}
 		//extracts the value of a numbered tag delimited by %@NN@ and ~NN~%
 		private string GetTagFromExtTags(string _tags, uint _tagNumber)
 		{
-			string ret = null;
+			string tagValue = null;
 			try
 			{
 				// Tag numbers above 30 yield null.
 				if (string.IsNullOrEmpty(_tags) || _tagNumber > 30)
-					return ret;
+					return tagValue;
 
 				// Tag 7 is framed as %@07@value~07~%.
 				string startTag = string.Format("%@{0}@", _tagNumber.ToString("00"));
@@ -239,12 +239,12 @@ namespace EvtMgrs
 					// tag gives a negative length and throws, which is logged and returns null.
 					int endIndex = _tags.IndexOf(endTag);
 					if (endIndex > 0)
-						ret = _tags.Substring(startIndex + startTag.Length, endIndex - startIndex - startTag.Length);
+						tagValue = _tags.Substring(startIndex + startTag.Length, endIndex - startIndex - startTag.Length);
 					else
 					{
 						LANDETROLog.LogWarning("Warning: ending of the tag {0} not found in {1}", endTag, _tags);
 						// Without an end tag the rest of the string is returned.
-						ret = _tags.Substring(startIndex + startTag.Length);
+						tagValue = _tags.Substring(startIndex + startTag.Length);
 					}
 				}
 				else
@@ -256,7 +256,7 @@ namespace EvtMgrs
 			{
 				LANDETROLog.LogError("ERROR: unexpected error getting tag {0} from {1} , error: {2}", _tagNumber, _tags, ex.Message);
 			}
-			return ret;
+			return tagValue;
 		}
 	}
 }
