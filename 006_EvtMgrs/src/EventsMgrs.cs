@@ -106,9 +106,9 @@ namespace EvtMgrs
             {
                // Each inner table is cleared before the outer one so that other holders of those
                // tables also see them emptied.
-               foreach (Hashtable ht in computerDomainList.Values)
+               foreach (Hashtable domainCache in computerDomainList.Values)
                {
-                  ht.Clear();
+                  domainCache.Clear();
                }
                computerDomainList.Clear();
             }
@@ -303,17 +303,17 @@ namespace EvtMgrs
          try
          {
             UInt64 result;
-            string val;
+            string resultText;
             CheckInfo info;
             foreach (string key in _checkResults.Keys)
             {
                result = 0;
-               val = (string)_checkResults[key];
+               resultText = (string)_checkResults[key];
                // A value shorter than 16 characters makes Substring throw, and that aborts the
                // remaining keys.
-               if (!UInt64.TryParse(val.Substring(0, 16), System.Globalization.NumberStyles.HexNumber, null, out result))
+               if (!UInt64.TryParse(resultText.Substring(0, 16), System.Globalization.NumberStyles.HexNumber, null, out result))
                {
-                  LANDETROLog.LogError("ERROR decoding results from {0}", val);
+                  LANDETROLog.LogError("ERROR decoding results from {0}", resultText);
                }
                else
                {
@@ -322,7 +322,7 @@ namespace EvtMgrs
                   if (info != null)
                   {
                      cacheMgr.AddCheckData(info.header.checkID, result, (int)info.header.setID, _checkTime, _computer, _computerGroup,
-                           val.Length > 16 ? val.Substring(16) : "");
+                           resultText.Length > 16 ? resultText.Substring(16) : "");
                   }
                }
             }
