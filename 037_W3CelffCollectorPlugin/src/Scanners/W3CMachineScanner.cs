@@ -53,13 +53,13 @@ namespace W3CelffCollectorPlugin.Scanners
             LANDETROLog.LogInfo("Processing file {0} ...", fileInfo.Name);
 
             // Start processing the file
-            int startRes = m_collector.BeginFile(fileInfo.Name);
-            if (startRes != 0)
+            int beginResult = m_collector.BeginFile(fileInfo.Name);
+            if (beginResult != 0)
             {
                 // The file is skipped with its record untouched, so the next pass retries from the
                 // same position.
                 LANDETROLog.LogInfo("Cannot begin file {0}", fileInfo.Name);
-                MonitorHelper.SendMsg_Error(m_jobId, m_machineName, startRes, fileInfo.Name, "", true);
+                MonitorHelper.SendMsg_Error(m_jobId, m_machineName, beginResult, fileInfo.Name, "", true);
                 return;
             }
 
@@ -105,14 +105,14 @@ namespace W3CelffCollectorPlugin.Scanners
                 {
                     // Sets the machine name & log name
                     LANDETROLog.LogInfo("Adding machine & log name ...");
-                    foreach (DRow r in entries)
+                    foreach (DRow entry in entries)
                     {
                         PerformanceAdjust.Delay();
 
-                        r.SetValue("monitored machine", m_machineName);
-                        r.SetValue("log format", "text");
-                        r.SetValue("log name", "w3c");
-                        r.SetValue("event id", -1);
+                        entry.SetValue("monitored machine", m_machineName);
+                        entry.SetValue("log format", "text");
+                        entry.SetValue("log name", "w3c");
+                        entry.SetValue("event id", -1);
 
                         // We need to replace the file name stuff
                         string fileName = fileInfo.Name;
@@ -120,7 +120,7 @@ namespace W3CelffCollectorPlugin.Scanners
                         {
                             fileName = fileName.Replace(m_machineAddress, m_machineName);
                         }
-                        r.SetValue("file name", fileName);
+                        entry.SetValue("file name", fileName);
                     }
                     PerformanceAdjust.DelayByFactor(25);
 
