@@ -69,8 +69,7 @@ namespace CheckAdmin
         /// </summary>
         public static string GetShortName(string _userName)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         /// <summary>
@@ -79,8 +78,7 @@ namespace CheckAdmin
         /// </summary>
         public static string GetMachineOrDomain(string _userName)
         {
-            string result = "";
-            return result;
+            return "";
         }
 
         /// <summary>
@@ -114,8 +112,7 @@ namespace CheckAdmin
         {
             // The copy carries only name, SID, location and account type; a subclass with more
             // state has to override this to keep that state.
-            Account result = new Account(name, sid, locationType, accountType);
-            return result;
+            return new Account(name, sid, locationType, accountType);
         }
     }
 
@@ -183,9 +180,9 @@ namespace CheckAdmin
         {
             // The clone gets its own member list through GetMemberNames, so later member changes
             // on either group do not reach the other.
-            GroupAccount ga = new GroupAccount(name, sid, locationType);
-            ga.members = GetMemberNames();
-            return ga;
+            GroupAccount clone = new GroupAccount(name, sid, locationType);
+            clone.members = GetMemberNames();
+            return clone;
         }
     }
 }

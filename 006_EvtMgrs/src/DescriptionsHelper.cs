@@ -43,28 +43,28 @@ namespace EvtMgrs
                 long resultsCount = descTable.QueryGetResultsCount(descFilterName);
                 LANDETROLog.LogInfo("Fetching {0} descriptions ...", resultsCount - numRecords);
 
-                // Batch size: each pass reads rows endRowNumber..endRowNumber+1000 inclusive, e.g.
+                // Batch size: each pass reads rows nextRowNumber..nextRowNumber+1000 inclusive, e.g.
                 // with 2500 results and numRecords 0 the ranges are 0-1000, 1001-2001, 2002-2499.
-                long startRowNumber = 1000;
-                long endRowNumber = numRecords;
-                while (endRowNumber < resultsCount)
+                long batchSize = 1000;
+                long nextRowNumber = numRecords;
+                while (nextRowNumber < resultsCount)
                 {
                     //maxId can't be bigger than result count -1 since getresultforquery is 0 based
-                    long maxId = Math.Min(resultsCount - 1, endRowNumber + startRowNumber);
+                    long maxId = Math.Min(resultsCount - 1, nextRowNumber + batchSize);
 
-                    List<DRow> descriptions = descTable.QueryGetResults(descFilterName, endRowNumber, maxId);
+                    List<DRow> descriptions = descTable.QueryGetResults(descFilterName, nextRowNumber, maxId);
 
                     foreach (DRow row in descriptions)
                     {
-                        DataRow drow = row.ToDataRow();
+                        DataRow dataRow = row.ToDataRow();
                         // A repeated description id overwrites the earlier cache entry.
-                        descCache[(int)drow.GetValue("description id")] = new DescriptionInfo
+                        descCache[(int)dataRow.GetValue("description id")] = new DescriptionInfo
                         {
-                            Description = (string)drow.GetValue("description"),
-                            OSVersion = (string)drow.GetValue("os version")
+                            Description = (string)dataRow.GetValue("description"),
+                            OSVersion = (string)dataRow.GetValue("os version")
                         };
                     }
-                    endRowNumber = maxId + 1;
+                    nextRowNumber = maxId + 1;
                 }
                 LANDETROLog.LogInfo("Descriptions fetched ...");
                 // Records how many rows are cached so the next call fetches only the new ones.
@@ -84,48 +84,48 @@ namespace EvtMgrs
                 osVersion = "6.0";
             // Runs from field 27 down to 0 so %28 is replaced before %2, stopping %2 from eating
             // the start of %28; field n fills placeholder %n+1.
-            int nIndex = 27;
+            int fieldIndex = 27;
             while (!done)
             {
-                if (nIndex >= 0)
+                if (fieldIndex >= 0)
                 {
-                    string fieldNumber = "field ";
+                    string columnName = "field ";
 
-                    if (nIndex < 10)
+                    if (fieldIndex < 10)
                     {
                         // Column names are zero-padded to two digits, e.g. "field 05".
-                        fieldNumber += "0";
+                        columnName += "0";
                     }
 
-                    fieldNumber += nIndex.ToString();
+                    columnName += fieldIndex.ToString();
 
                     string fieldValue = null;
-                    if (row.HasCol(fieldNumber))
-                        fieldValue = row.GetValue(fieldNumber).ToString();
+                    if (row.HasCol(columnName))
+                        fieldValue = row.GetValue(columnName).ToString();
                     else if (string.Empty != osVersion)
                         //lookup in translation table
                     {
                         // Without a numbered column the tag name is taken from the event id, OS
                         // version and index, then used as a column name.
-                        fieldNumber = EvtManagers.GetExtTagsMgr().GetTagName((int)row.GetValue("event id"), osVersion, nIndex);
-                        if (!string.IsNullOrEmpty(fieldNumber))
+                        columnName = EvtManagers.GetExtTagsMgr().GetTagName((int)row.GetValue("event id"), osVersion, fieldIndex);
+                        if (!string.IsNullOrEmpty(columnName))
                         {
-                            fieldNumber = FieldMappings.SanitizeFieldName(fieldNumber);
-                            if (row.HasCol(fieldNumber))
+                            columnName = FieldMappings.SanitizeFieldName(columnName);
+                            if (row.HasCol(columnName))
                             {
-                                DataValue val = row.GetValue(fieldNumber);
-                                if (val.IsString)
-                                    fieldValue = (string)val;
+                                DataValue value = row.GetValue(columnName);
+                                if (value.IsString)
+                                    fieldValue = (string)value;
                             }
                             // try in the new mode, we add a suffix
                             if (fieldValue == null)
                             {
                                 // Newer rows may hold the string form under the same name with a "
                                 // str" suffix.
-                                if (row.HasCol(fieldNumber + " str"))
-                                    fieldNumber += " str";
-                                if (row.HasCol(fieldNumber))
-                                    fieldValue = row.GetValue(fieldNumber).ToString();
+                                if (row.HasCol(columnName + " str"))
+                                    columnName += " str";
+                                if (row.HasCol(columnName))
+                                    fieldValue = row.GetValue(columnName).ToString();
                             }
                         }
 
@@ -133,12 +133,12 @@ namespace EvtMgrs
 
                     if (fieldValue != null)
                     {
-                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), fieldValue);
+                        description = description.Replace(string.Format(fieldPlaceHolder, (fieldIndex + 1).ToString()), fieldValue);
                     }
                     else
                     {
                         // Placeholders with no value are removed rather than left in the text.
-                        description = description.Replace(string.Format(fieldPlaceHolder, (nIndex + 1).ToString()), string.Empty);
+                        description = description.Replace(string.Format(fieldPlaceHolder, (fieldIndex + 1).ToString()), string.Empty);
                     }
 
                 }
@@ -147,7 +147,7 @@ namespace EvtMgrs
                     done = true;
                 }
 
-                nIndex--;
+                fieldIndex--;
             }
             return description;
         }

@@ -897,7 +897,7 @@ namespace General
         void BuildComputerList()
         {
             bool isWorkstation = false;
-            bool hasInheritedTexLog = false;
+            bool hasInheritedSetting = false;
 
             if (this.crmiComputers == null)
                 this.crmiComputers = new ComputersManager();
@@ -1013,8 +1013,8 @@ namespace General
                 }
                 else
                 {
-                    hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.WindowsEventLogs);
-                    if (hasInheritedTexLog)
+                    hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.WindowsEventLogs);
+                    if (hasInheritedSetting)
                     {
                         item.SubItems.Add(Resources.YesString);
                     }
@@ -1047,8 +1047,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.W3CLogs);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.W3CLogs);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
 
@@ -1081,8 +1081,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.Syslog);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.Syslog);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
                         }
@@ -1115,8 +1115,8 @@ namespace General
                     }
                     else
                     {
-                        hasInheritedTexLog = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.SnmpTraps);
-                        if (hasInheritedTexLog)
+                        hasInheritedSetting = this.GetSettingsFromGroup(ci, (int)MonitoringConsoleItemType.SnmpTraps);
+                        if (hasInheritedSetting)
                         {
                             item.SubItems.Add(Resources.YesString);
                         }
@@ -1169,8 +1169,8 @@ namespace General
                     }
                     else
                     {
-                        bool sh_aud = this.GetSettingsFromGroup(ci,(int) MonitoringConsoleItemType.Checks);
-                        if (sh_aud)
+                        bool hasInheritedChecks = this.GetSettingsFromGroup(ci,(int) MonitoringConsoleItemType.Checks);
+                        if (hasInheritedChecks)
                         {
                             item.SubItems.Add(Resources.YesString);
 
@@ -1247,39 +1247,39 @@ namespace General
         /// This returns the group's setting for one feature. Null or empty lists count as off, and
         /// an unlisted item type returns false.
         /// </summary>
-        bool GetSettingsFromGroup(ComputerInfo comp, int log)
+        bool GetSettingsFromGroup(ComputerInfo comp, int itemType)
         {
             bool returnValue = false;
-            ComputerGroupInfo cgi = crmiComputers.GetGroup(comp.GroupId);
+            ComputerGroupInfo groupInfo = crmiComputers.GetGroup(comp.GroupId);
                         
-            switch (log)
+            switch (itemType)
             {
                 case (int)MonitoringConsoleItemType.WindowsEventLogs:
-                    if (cgi.WindowsEventsLogs != null && cgi.WindowsEventsLogs.Count != 0)
+                    if (groupInfo.WindowsEventsLogs != null && groupInfo.WindowsEventsLogs.Count != 0)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.W3CLogs:
-                    if (cgi.W3CFolders != null && cgi.W3CFolders.Count != 0)
+                    if (groupInfo.W3CFolders != null && groupInfo.W3CFolders.Count != 0)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.Syslog:
-                    if (cgi.SyslogProcessEvents == true)
+                    if (groupInfo.SyslogProcessEvents == true)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.SnmpTraps:
-                    if (cgi.SNMPTrapsProcessEvents == true)
+                    if (groupInfo.SNMPTrapsProcessEvents == true)
                     {
                         returnValue = true;
                     }
                     break;
                 case (int)MonitoringConsoleItemType.Checks:
-                    if (cgi.ChecksEnabled == true)
+                    if (groupInfo.ChecksEnabled == true)
                     {
                         returnValue = true;
                     }

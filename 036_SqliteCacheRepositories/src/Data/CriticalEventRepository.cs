@@ -50,7 +50,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableComputers(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="",
             string ruleName="", string computerGroup="")
         {
-            var computer = new List<string>();
+            var computers = new List<string>();
 
             var query = "Select COMPUTER from CriticalEvents WHERE";
 
@@ -77,7 +77,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         RuleName = ruleName,
@@ -87,9 +87,9 @@ namespace SqliteCacheRepositories.Data
 
                     // Only the Computer property is read. Other properties of CriticalEvent keep
                     // their defaults.
-                    computer = criticalEvent.Select(l => l.Computer).ToList();
+                    computers = criticalEvents.Select(l => l.Computer).ToList();
 
-                    return computer;
+                    return computers;
                 }
             }
         }
@@ -100,7 +100,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableGroupNames(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="", string computer = "",
             string ruleName ="")
         {
-            var groupName = new List<string>();
+            var groupNames = new List<string>();
 
             var query = "Select COMPUTER_GROUP AS ComputerGroup from CriticalEvents WHERE";
 
@@ -123,7 +123,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         Computer = computer,
@@ -131,9 +131,9 @@ namespace SqliteCacheRepositories.Data
                         TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                     });
 
-                    groupName = criticalEvent.Select(l => l.ComputerGroup).ToList();
+                    groupNames = criticalEvents.Select(l => l.ComputerGroup).ToList();
 
-                    return groupName;
+                    return groupNames;
                 }
             }
         }
@@ -144,7 +144,7 @@ namespace SqliteCacheRepositories.Data
         public List<string> GetAvailableRuleNames(DateTime? startDate, DateTime? fixDate, int alertLevel=0, string tableSource="", string computer = "",
             string computerGroup ="")
         {
-            var ruleName = new List<string>();
+            var ruleNames = new List<string>();
 
             var query = "Select RULE_NAME AS RuleName from CriticalEvents WHERE";
 
@@ -167,7 +167,7 @@ namespace SqliteCacheRepositories.Data
                 {
                     con.Open();
 
-                    var criticalEvent = con.Query<CriticalEvent>(query, new
+                    var criticalEvents = con.Query<CriticalEvent>(query, new
                     {
                         AlertLevel = alertLevel,
                         Computer = computer,
@@ -175,9 +175,9 @@ namespace SqliteCacheRepositories.Data
                         TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                     });
 
-                    ruleName = criticalEvent.Select(l => l.RuleName).ToList();
+                    ruleNames = criticalEvents.Select(l => l.RuleName).ToList();
 
-                    return ruleName;
+                    return ruleNames;
                 }
             }
         }
@@ -225,9 +225,7 @@ namespace SqliteCacheRepositories.Data
                 // Parameter names are matched to the @-names case-insensitively, so the lower-case
                 // anonymous members bind to @Computer and the rest. fixDate and startDate are
                 // passed in but not referenced by the SQL.
-                var events = con.Query<CriticalEvent>(query, new {fixDate, startDate, computer, computerGroup, ruleName, alertLevel, tableSource}).ToList();
-
-                return events;
+                return con.Query<CriticalEvent>(query, new {fixDate, startDate, computer, computerGroup, ruleName, alertLevel, tableSource}).ToList();
             }
         }
 
@@ -262,20 +260,20 @@ namespace SqliteCacheRepositories.Data
                 if (alertLevel > 0) filterQuery += " AND ALERT_LEVEL = @AlertLevel";
                 if (!string.IsNullOrEmpty(tableSource)) filterQuery += " AND TABLE_SOURCE IN (@TableSource)";
 
-                var what = string.Empty;
+                var limitClause = string.Empty;
                 if (!string.IsNullOrEmpty(computerGroup))
                     filterQuery += " AND COMPUTER_GROUP IN (@ComputerGroup)";
                 else
-                    what = AddQueryLimit(filterQuery, "COMPUTER_GROUP");
+                    limitClause = AddQueryLimit(filterQuery, "COMPUTER_GROUP");
 
                 // AddQueryLimit's output begins without a space, while filterQuery ends with a
                 // condition or the date clause. The literal " AND " supplies the separating spaces
                 // on both sides.
-                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : " AND " + what) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
+                query += filterQuery + (string.IsNullOrEmpty(limitClause) ? string.Empty : " AND " + limitClause) + " GROUP BY COMPUTER_GROUP, EVENT_DATE";
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         fixDate,
@@ -286,8 +284,6 @@ namespace SqliteCacheRepositories.Data
                         alertLevel,
                         tableSource
                     }).ToList();
-
-                return events;
             }
         }
 
@@ -322,17 +318,17 @@ namespace SqliteCacheRepositories.Data
                 if (alertLevel > 0) filterQuery += " AND ALERT_LEVEL = @AlertLevel";
                 if (!string.IsNullOrEmpty(tableSource)) filterQuery += " AND TABLE_SOURCE IN (@TableSource)";
 
-                var what = string.Empty;
+                var limitClause = string.Empty;
                 if (!string.IsNullOrEmpty(ruleName))
                     filterQuery += " AND RULE_NAME IN (@RuleName)";
                 else
-                    what = AddQueryLimit(filterQuery, "RULE_NAME");
+                    limitClause = AddQueryLimit(filterQuery, "RULE_NAME");
 
-                query += filterQuery + (string.IsNullOrEmpty(what) ? string.Empty : " AND " + what) + " GROUP BY RULE_NAME, EVENT_DATE";
+                query += filterQuery + (string.IsNullOrEmpty(limitClause) ? string.Empty : " AND " + limitClause) + " GROUP BY RULE_NAME, EVENT_DATE";
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query, new
+                return con.Query<CriticalEvent>(query, new
                 {
                     AlertLevel = alertLevel,
                     Computer = computer,
@@ -340,8 +336,6 @@ namespace SqliteCacheRepositories.Data
                     RuleName = ruleName,
                     TableSource = string.IsNullOrEmpty(tableSource) ? tableSource : tableSource.ToLowerInvariant()
                 }).ToList();
-
-                return events;
             }
         }
 
@@ -381,7 +375,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         AlertLevel = alertLevel,
@@ -391,8 +385,6 @@ namespace SqliteCacheRepositories.Data
                         TableSource = tableSource
                     })
                     .ToList();
-
-                return events;
             }
         }
 
@@ -433,7 +425,7 @@ namespace SqliteCacheRepositories.Data
 
                 con.Open();
 
-                var events = con.Query<CriticalEvent>(query,
+                return con.Query<CriticalEvent>(query,
                     new
                     {
                         AlertLevel = alertLevel,
@@ -443,8 +435,6 @@ namespace SqliteCacheRepositories.Data
                         TableSource = tableSource
                     })
                     .ToList();
-
-                return events;
             }
         }
         
@@ -481,13 +471,13 @@ namespace SqliteCacheRepositories.Data
         /// over a per-day grouping means fewer than ten names can come back when one name leads on
         /// several days.
         /// </summary>
-        private static string AddQueryLimit(string query, string objectToLimit)
+        private static string AddQueryLimit(string conditions, string objectToLimit)
         {
             var output = string.Empty;
 
             output += objectToLimit + " IN (Select distinct " + objectToLimit + " from CriticalEvents Where ";
 
-            output += query;
+            output += conditions;
 
             // The subquery groups by value and Event_date, so each candidate row is one day's
             // total for one name. For example, if machine group A has 50 records on two days and

@@ -90,7 +90,7 @@ namespace W3CelffCollectorPlugin.Scanners
                                 // Rows are sent once the batch passes 2000, so a single call
                                 // carries 2001 rows. The delay comes before the synchronous send,
                                 // and a new list replaces the sent one instead of clearing it.
-                                if (rows.Count > 2000)
+                                if (rows.Count > TextLogsCollector.EVENTS_TO_PROCESS)
                                 {
                                     PerformanceAdjust.DelayByFactor(25);
                                     LogicProcessor.ProcessEventsSync(rows);
@@ -124,11 +124,11 @@ namespace W3CelffCollectorPlugin.Scanners
                                                 iter.Current.MoveToFirstAttribute();
                                                 do
                                                 {
-                                                    dbNewRow.SetValue(iter.Current.Name, (string)iter.Current.Value);
+                                                    dbNewRow.SetValue(iter.Current.Name, iter.Current.Value);
                                                     // Dictionary.Add throws on a key that is already
                                                     // present. Within one node, attribute names are
                                                     // unique, and rawEvent is cleared for each node.
-                                                    rawEvent.Add(iter.Current.Name, (string)iter.Current.Value);
+                                                    rawEvent.Add(iter.Current.Name, iter.Current.Value);
                                                 } while (iter.Current.MoveToNextAttribute());
                                             }
                                             else
