@@ -155,9 +155,9 @@ namespace collector
                                     // The reset goes to the extractor family stored with the
                                     // running scan, not the one this order asks for.
                                     if (currentMachineState.isVistaPlusMachine)
-                                        Module1.ProcessDataVistaNative(3, scanResetParams, null);
+                                        Module1.ProcessDataVistaNative(Module1.OP_RESET, scanResetParams, null);
                                     else
-                                        Module1.ProcessDataNative(3, scanResetParams, null);
+                                        Module1.ProcessDataNative(Module1.OP_RESET, scanResetParams, null);
                                 }
                                 else
                                 {
