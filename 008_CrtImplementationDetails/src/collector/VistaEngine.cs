@@ -124,7 +124,7 @@ namespace collector
                 // repeated under lock(currentScannedMachines).
                 if (currentScannedMachines.ContainsKey(machineName))
                 {
-                    bool flag = false;
+                    bool resetPending = false;
                     currentMachineState = null;
                     // Resuming orders send no reset and do not wait. They go straight to the
                     // locked check below and are rejected while the machine is still busy.
@@ -136,7 +136,8 @@ namespace collector
                             {
                                 currentMachineState = (MachineInfo)currentScannedMachines[machineName];
                                 // isResetting makes sure only one reset is sent per running scan.
-                                // Later orders set flag, so they skip both the reset and the wait.
+                                // Later orders set resetPending, so they skip both the reset and the
+                                // wait.
                                 if (!currentMachineState.isResetting)
                                 {
                                     currentMachineState.isResetting = true;
@@ -161,11 +162,11 @@ namespace collector
                                 }
                                 else
                                 {
-                                    flag = true;
+                                    resetPending = true;
                                 }
                             }
                         }
-                        if (!flag)
+                        if (!resetPending)
                         {
                             LANDETROLog.LogInfo("Waiting for the previous task on machine {0} to finish", new Object[]
                             {
@@ -223,9 +224,9 @@ namespace collector
                         return null;
                     }
 
-                    MachineInfo myinf = new MachineInfo(_isVistaPlusMachine, (String)scanOrder.JobIDs[0]);
+                    MachineInfo machineInfo = new MachineInfo(_isVistaPlusMachine, (String)scanOrder.JobIDs[0]);
 
-                    currentScannedMachines[machineName] = myinf;
+                    currentScannedMachines[machineName] = machineInfo;
                     LANDETROLog.LogInfo("Previous task finished, adding a new scan task for machine {0}", new Object[]
                     {
                         machineName
@@ -408,9 +409,9 @@ namespace collector
                 }
                 // A major version above 5 means Vista or later. Only then is the second extractor
                 // started.
-                bool z = Environment.OSVersion.Version.Major > 5;
-                this.isCurrentMachineVista = z;
-                if (z)
+                bool isVista = Environment.OSVersion.Version.Major > 5;
+                this.isCurrentMachineVista = isVista;
+                if (isVista)
                 {
                     LANDETROLog.LogInfo("ESM is running from a Vista/Longhorn platform", new Object[0]);
                 }
@@ -418,9 +419,9 @@ namespace collector
                 {
                     LANDETROLog.LogInfo("ESM is running from a XP/2K3 or older platform", new Object[0]);
                 }
-                // num counts the extractors that started: 0, 1 (the evt extractor only) or 2. It
-                // is only logged.
-                int num = 0;
+                // startedExtractors counts the extractors that started: 0, 1 (the evt extractor
+                // only) or 2. It is only logged.
+                int startedExtractors = 0;
                 LANDETROLog.LogInfo("Initializing evt extractor - 1", new Object[0]);
                 val = Module1.InitNative(0);
                 if (val != 0L)
@@ -432,7 +433,7 @@ namespace collector
                 }
                 else
                 {
-                    num = 1;
+                    startedExtractors = 1;
                     if (this.isCurrentMachineVista)
                     {
                         LANDETROLog.LogInfo("Initializing vst extractor - 2", new Object[0]);
@@ -446,7 +447,7 @@ namespace collector
                         }
                         else
                         {
-                            num = 2;
+                            startedExtractors = 2;
                         }
                     }
                 }
@@ -460,7 +461,7 @@ namespace collector
                 }
                 LANDETROLog.LogInfo("Initialized {0} extractors", new Object[]
                 {
-                    num
+                    startedExtractors
                 });
             }
             catch (Exception ex)
@@ -506,17 +507,17 @@ namespace collector
                     do
                     {
                         ScanOrder scanOrder = machineList[i] as ScanOrder;
-                        int num = NSAdvancedSettings.NSPerformance.O_Performance.WinW3CScannThreads;
+                        int queueLimit = NSAdvancedSettings.NSPerformance.O_Performance.WinW3CScannThreads;
                         Queue queue = this.orderQueue;
                         if (!scanOrder.RealtimeScanRequired)
                         {
-                            num <<= 1;
+                            queueLimit <<= 1;
                             LANDETROLog.LogInfo("Enqueuing machine {0} to normal queue", new Object[]
                             {
                                 scanOrder.MachineName
                             });
                         }
-                        else if (this.realTimeOrderQueue.Count < num)
+                        else if (this.realTimeOrderQueue.Count < queueLimit)
                         {
                             queue = this.realTimeOrderQueue;
                             LANDETROLog.LogInfo("Enqueuing machine {0} to real time queue", new Object[]
@@ -530,18 +531,18 @@ namespace collector
                             {
                                 scanOrder.MachineName
                             });
-                            num <<= 2;
+                            queueLimit <<= 2;
                         }
                         // The caller is blocked here, polling every 200 ms, until the chosen queue
                         // has shrunk to the limit. The real-time branch never waits because its
-                        // count is already below num.
-                        if (queue.Count > num)
+                        // count is already below queueLimit.
+                        if (queue.Count > queueLimit)
                         {
                             do
                             {
                                 Thread.Sleep(200);
                             }
-                            while (queue.Count > num);
+                            while (queue.Count > queueLimit);
                         }
                         lock (queue)
                         {
