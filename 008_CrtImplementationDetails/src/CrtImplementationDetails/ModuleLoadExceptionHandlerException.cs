@@ -53,8 +53,8 @@ namespace CrtImplementationDetails
                 nestedExceptionString = string.Empty;
             }
             // Null texts become empty, so the format always gets four arguments for {0} to {3}.
-            object[] objArray1 = new object[] { base.GetType(), (base.Message != null) ? base.Message : string.Empty, (innerExceptionString != null) ? innerExceptionString : string.Empty, (nestedExceptionString != null) ? nestedExceptionString : string.Empty };
-            return string.Format(formatString, objArray1);
+            object[] formatArgs = new object[] { base.GetType(), (base.Message != null) ? base.Message : string.Empty, (innerExceptionString != null) ? innerExceptionString : string.Empty, (nestedExceptionString != null) ? nestedExceptionString : string.Empty };
+            return string.Format(formatString, formatArgs);
         }
 
         public Exception NestedException
