@@ -287,7 +287,7 @@ namespace Synchronizer
         protected void PerformSynchronization()
         {
             string machineDomain;
-            int syncType, ofsv;
+            int syncType, targetGroupFlags;
             string currentGroup;
             string targetGroup;
 
@@ -358,13 +358,13 @@ namespace Synchronizer
                 // for the moment sync only with the domains where we have groups interested in
                 domainsToGroups = Hashtable.Synchronized(new Hashtable());
 
-                IEnumerator enumDomExists = groupsDomainsToBeSynced.Keys.GetEnumerator();
+                IEnumerator groupNames = groupsDomainsToBeSynced.Keys.GetEnumerator();
 
                 machineDomain = null;
                 List<string> groupsForDomain = null;
-                while (enumDomExists.MoveNext())
+                while (groupNames.MoveNext())
                 {
-                    machineDomain = (string)groupsDomainsToBeSynced[(string)enumDomExists.Current];
+                    machineDomain = (string)groupsDomainsToBeSynced[(string)groupNames.Current];
                     if (machineDomain == null)
                     {
                         continue;
@@ -379,7 +379,7 @@ namespace Synchronizer
                     {
                         groupsForDomain = (List<string>)domainsToGroups[machineDomain];
                     }
-                    groupsForDomain.Add(((string)enumDomExists.Current));
+                    groupsForDomain.Add(((string)groupNames.Current));
 
                     // One thread per domain, even when several groups share it. Only the first
                     // group that introduced the domain is passed in the "domain;group" argument.
@@ -390,7 +390,7 @@ namespace Synchronizer
                         {
                             domainThreads[machineDomain] = thrForDomChange;
                         }
-                        string funcParamForDomChange = String.Format("{0};{1}", machineDomain, (string)enumDomExists.Current);
+                        string funcParamForDomChange = String.Format("{0};{1}", machineDomain, (string)groupNames.Current);
                         thrForDomChange.Start(funcParamForDomChange);
                     }
                 }
@@ -432,7 +432,7 @@ namespace Synchronizer
                 pr = new object[] { };
                 LANDETROLog.LogInfo("Sync complete, processing results..", pr);
 
-                IEnumerator enDomsAvail = domainInformation.Keys.GetEnumerator();
+                IEnumerator domains = domainInformation.Keys.GetEnumerator();
                 machinesInDomain = null;
                 info = null;
                 Hashtable groupsResults = Hashtable.Synchronized(new Hashtable());
@@ -441,10 +441,10 @@ namespace Synchronizer
                 groupBuilder = null;
                 found = false;
                 targetGroup = null;
-                ofsv = 0;
-                while (enDomsAvail.MoveNext())
+                targetGroupFlags = 0;
+                while (domains.MoveNext())
                 {
-                    machineDomain = (string)enDomsAvail.Current;
+                    machineDomain = (string)domains.Current;
                     machinesInDomain = (List<ComputerSyncInfo>)domainInformation[machineDomain];
                     // A domain that returned no computers is skipped, so its groups keep whatever
                     // was last written.
@@ -473,7 +473,7 @@ namespace Synchronizer
                             continue;
                         }
                         targetGroup = null;
-                        ofsv = 0;
+                        targetGroupFlags = 0;
 
                         found = false;
 
@@ -502,8 +502,8 @@ namespace Synchronizer
                             // remembered and later matches may replace it, so the last matching
                             // group of the domain's list usually wins. For example, groups A
                             // (flags 4) then B (flags 8) and a machine of type 12: A is taken
-                            // first while ofsv is 0, then B replaces it, and the machine is
-                            // written to B only.
+                            // first while targetGroupFlags is 0, then B replaces it, and the machine
+                            // is written to B only.
                             if ( ( info.type & syncType ) > 0 )
                             {
                                 found = true;
@@ -519,28 +519,28 @@ namespace Synchronizer
                                 if ((syncType & 16) != 0 || (syncType & 1) != 0)
                                 {
                                     targetGroup = currentGroup;
-                                    ofsv = syncType;
+                                    targetGroupFlags = syncType;
                                     break;
                                 }
 
                                 // 65535 covers all the single bits tested here, so the first match
-                                // with ofsv still 0 is always taken by this branch.
-                                if ((syncType & 65535) != 0 && ofsv == 0)
+                                // with targetGroupFlags still 0 is always taken by this branch.
+                                if ((syncType & 65535) != 0 && targetGroupFlags == 0)
                                 {
                                     targetGroup = currentGroup;
-                                    ofsv = syncType;
+                                    targetGroupFlags = syncType;
                                     continue;
                                 }
 
                                 if ((syncType & 2) != 0)
                                 {
-                                    // After the branch above, ofsv always has low bits set, so a
-                                    // later group with flag 2 replaces the earlier choice.
-                                    if (ofsv == 0 ||  (
-                                        (ofsv & 65535) != 0))
+                                    // After the branch above, targetGroupFlags always has low bits
+                                    // set, so a later group with flag 2 replaces the earlier choice.
+                                    if (targetGroupFlags == 0 ||  (
+                                        (targetGroupFlags & 65535) != 0))
                                     {
                                         targetGroup = currentGroup;
-                                        ofsv = syncType;
+                                        targetGroupFlags = syncType;
                                         continue;
                                     }
                                 }
@@ -548,14 +548,14 @@ namespace Synchronizer
                                 if ((syncType & 4) != 0)
                                 {
                                     targetGroup = currentGroup;
-                                    ofsv = syncType;
+                                    targetGroupFlags = syncType;
                                     continue;
                                 }
 
                                 if ((syncType & 8) != 0)
                                 {
                                     targetGroup = currentGroup;
-                                    ofsv = syncType;
+                                    targetGroupFlags = syncType;
                                     continue;
                                 }
 
@@ -625,7 +625,7 @@ namespace Synchronizer
 
                 DateTime timeSinceLastSyncResultsFileCheck = DateTime.Now;
 
-                TimeSpan r;
+                TimeSpan sinceLastSync;
 
                 int waitTimeMilis = 120000;
                 while (!stopSynchronization)
@@ -648,9 +648,9 @@ namespace Synchronizer
                         LANDETROLog.LogError("ERROR: error checking if sync now called {0}, {1}", p);
                     }
 
-                    r = ((DateTime.Now) - lastSyncDate);
+                    sinceLastSync = ((DateTime.Now) - lastSyncDate);
                     // SyncInterval is compared in minutes.
-                    if (syncNow || r.TotalMinutes > ComputersManager.SyncInterval)
+                    if (syncNow || sinceLastSync.TotalMinutes > ComputersManager.SyncInterval)
                     {
                         lastSyncDate = DateTime.Now;
                         PerformSynchronization();
@@ -822,7 +822,7 @@ namespace Synchronizer
                     LANDETROLog.LogError("ERROR: error null results groups", p1);
                     return;
                 }
-                IEnumerator enUsers = _resultsPerGroup.Keys.GetEnumerator();
+                IEnumerator groupNames = _resultsPerGroup.Keys.GetEnumerator();
                 groupName = null;
                 StreamWriter resultsFileStream;
                 string groupSyncFilePath;
@@ -831,9 +831,9 @@ namespace Synchronizer
                 // manager is skipped and its file is left untouched.
                 selmcrmi.ComputersSettings.ComputersManager cMgr = new selmcrmi.ComputersSettings.ComputersManager();
 
-                while (enUsers.MoveNext())
+                while (groupNames.MoveNext())
                 {
-                    groupName = (string)enUsers.Current;
+                    groupName = (string)groupNames.Current;
 
                     selmcrmi.ComputersSettings.ComputerGroupInfo groupInfo = cMgr.GetGroupByName(groupName);
                     if (groupInfo == null)
