@@ -34,12 +34,12 @@ namespace CheckPrerequisites
 
         public static bool LocalMachineKeyExists64(string keyName)
         {
-            UIntPtr outp;
+            UIntPtr keyHandle;
 
             // KEY_WOW64_64KEY makes a 32-bit process read the 64-bit registry view instead of the
             // redirected one. A return of 0 means the key opened. Any other code, whether the key
             // is missing or access is denied, counts as absent.
-            if (RegOpenKeyExW(HKEY_LOCAL_MACHINE, keyName, 0, KEY_READ | KEY_WOW64_64KEY, out outp) == 0)
+            if (RegOpenKeyExW(HKEY_LOCAL_MACHINE, keyName, 0, KEY_READ | KEY_WOW64_64KEY, out keyHandle) == 0)
                 return true;
             else
                 return false;
@@ -303,20 +303,20 @@ namespace CheckPrerequisites
             CopyFolder(m_prePathMSSQL + "\\Microsoft SQL Server", Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\Microsoft SQL Server");
             
             System.Diagnostics.Process process;
-            string regEdit = Environment.GetFolderPath(Environment.SpecialFolder.System).ToLowerInvariant();
+            string systemFolder = Environment.GetFolderPath(Environment.SpecialFolder.System).ToLowerInvariant();
 
             // ToLowerInvariant above is needed because Replace is case-sensitive and the folder
             // may come back as "System32". On 64-bit Windows the regedit from syswow64 is the
             // 32-bit one, so the imported keys land in the 32-bit registry view.
             if (Is64())
-                regEdit = regEdit.Replace("system32", "syswow64");
+                systemFolder = systemFolder.Replace("system32", "syswow64");
 
-            Console.WriteLine("System path is: " + regEdit);
+            Console.WriteLine("System path is: " + systemFolder);
 
             if (Is64())
-                process = System.Diagnostics.Process.Start(regEdit + "\\regedit.exe", "/s \"" + m_prePathMSSQL + "\\Microsoft SQL Server - x64.reg\"");
+                process = System.Diagnostics.Process.Start(systemFolder + "\\regedit.exe", "/s \"" + m_prePathMSSQL + "\\Microsoft SQL Server - x64.reg\"");
             else
-                process = System.Diagnostics.Process.Start(regEdit + "\\regedt32.exe", "/s \"" + m_prePathMSSQL + "\\Microsoft SQL Server - x86.reg\"");
+                process = System.Diagnostics.Process.Start(systemFolder + "\\regedt32.exe", "/s \"" + m_prePathMSSQL + "\\Microsoft SQL Server - x86.reg\"");
             process.WaitForExit();
 
 
