@@ -44,9 +44,9 @@ namespace ODBCModuleWrapper
         #region IDisposable Members
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool s)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
-            if (s)
+            if (disposing)
             {
                 if (m_pDbAccess != null)
                 {

@@ -22,9 +22,9 @@ namespace ODBCModuleWrapper
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool s)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
-            if (s) { Dispose_eh(); }
+            if (disposing) { Dispose_eh(); }
             else {
                 DisposeUnmanaged();
             }
