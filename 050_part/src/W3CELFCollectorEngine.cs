@@ -85,9 +85,9 @@ public partial class W3CELFCollectorEngine : IDisposable
     /// @brief	Releases the engine's resources
     /// @param	t	true when called from Dispose(), false when finalizing.
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose(bool t)
+    protected virtual void Dispose(bool disposing)
     {
-        if (t)
+        if (disposing)
         {
             Cleanup();
         }
