@@ -34,8 +34,8 @@ public partial class W3CELFCollectorEngine
 
     public unsafe W3CELFCollectorEngine()
     {
-        m_pND = (W3CCollectorEngineNativeData*)Marshal.AllocHGlobal(sizeof(W3CCollectorEngineNativeData));
-        *m_pND = new W3CCollectorEngineNativeData();
+        m_nativeData = (W3CCollectorEngineNativeData*)Marshal.AllocHGlobal(sizeof(W3CCollectorEngineNativeData));
+        *m_nativeData = new W3CCollectorEngineNativeData();
     }
 
     ~W3CELFCollectorEngine()
@@ -48,10 +48,10 @@ public partial class W3CELFCollectorEngine
     {
         CloseFile();
         m_rows = null;
-        if (m_pND != null)
+        if (m_nativeData != null)
         {
-            Marshal.FreeHGlobal((IntPtr)m_pND);
-            m_pND = null;
+            Marshal.FreeHGlobal((IntPtr)m_nativeData);
+            m_nativeData = null;
         }
     }
 
@@ -85,8 +85,8 @@ public partial class W3CELFCollectorEngine
             return ERROR_OPEN;
         }
         m_fileName = fileName;
-        m_pND->DataOffset = 0;
-        m_pND->LastCount = 0;
+        m_nativeData->DataOffset = 0;
+        m_nativeData->LastCount = 0;
         m_fields.Clear();
         return 0;
     }
@@ -95,7 +95,7 @@ public partial class W3CELFCollectorEngine
     /// 		its last "#Fields:" line named (comma-separated).
     internal unsafe void MoveToPosition(int linesProcessed, int dataOffset, string fields)
     {
-        m_pND->DataOffset = dataOffset;
+        m_nativeData->DataOffset = dataOffset;
         m_fields.Clear();
         foreach (string field in fields.Split(','))
         {
@@ -111,8 +111,8 @@ public partial class W3CELFCollectorEngine
     {
         List<List<string>> lines = new List<List<string>>();
         List<List<string>> lineFields = new List<List<string>>();
-        long offset = m_pND->DataOffset;
-        m_pND->LastCount = 0;
+        long offset = m_nativeData->DataOffset;
+        m_nativeData->LastCount = 0;
         m_file.Seek(offset, SeekOrigin.Begin);
         string line;
         while (lines.Count < count && (line = ReadLine(ref offset)) != null)
@@ -132,7 +132,7 @@ public partial class W3CELFCollectorEngine
 
         if (lines.Count == 0)
         {
-            m_pND->DataOffset = offset;
+            m_nativeData->DataOffset = offset;
             return new List<DRow>();
         }
         List<DRow> rows = CreateNRows(lines.Count);
@@ -140,19 +140,19 @@ public partial class W3CELFCollectorEngine
             return new List<DRow>();
         for (int i = 0; i < lines.Count; i++)
             FillRow(rows[i], lineFields[i], lines[i]);
-        m_pND->DataOffset = offset;
-        m_pND->LastCount = rows.Count;
+        m_nativeData->DataOffset = offset;
+        m_nativeData->LastCount = rows.Count;
         return rows;
     }
 
     internal unsafe int GetLastCount()
     {
-        return m_pND->LastCount;
+        return m_nativeData->LastCount;
     }
 
     internal unsafe long GetCurrentDataOffset()
     {
-        return m_pND->DataOffset;
+        return m_nativeData->DataOffset;
     }
 
     internal string GetLastHeaderFields()
@@ -163,7 +163,7 @@ public partial class W3CELFCollectorEngine
     /// @brief	Closes the file; with purge, a file read to its end is deleted.
     internal unsafe void EndFile(bool purge)
     {
-        bool readAll = m_file != null && m_pND->DataOffset >= m_file.Length;
+        bool readAll = m_file != null && m_nativeData->DataOffset >= m_file.Length;
         CloseFile();
         if (purge && readAll)
         {

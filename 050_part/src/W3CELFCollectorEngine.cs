@@ -28,7 +28,7 @@ public partial class W3CELFCollectorEngine : IDisposable
         Cleanup();
     }
 
-    private unsafe W3CCollectorEngineNativeData* m_pND;
+    private unsafe W3CCollectorEngineNativeData* m_nativeData;
     private List<DRow> m_rows;
     
     private List<DRow> CreateNRows(int count)
