@@ -33,7 +33,6 @@ public partial class W3CELFCollectorEngine : IDisposable
     
     private List<DRow> CreateNRows(int count)
     {
-        Exception ex = null;
         try
         {
             return DLibAPI.MainDBaseCreateNRows("events", count);
@@ -53,9 +52,8 @@ public partial class W3CELFCollectorEngine : IDisposable
             }
             catch (Exception ex2)
             {
-                ex = ex2;
                 LANDETROLog.LogError("Cannot create rows from table, reconnect failed.");
-                LANDETROLog.LogException(ex);
+                LANDETROLog.LogException(ex2);
                 // Null means both attempts failed, so callers must check for it.
                 return null;
             }
