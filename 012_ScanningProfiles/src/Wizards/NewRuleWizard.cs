@@ -215,7 +215,7 @@ namespace ScanningProfiles.Wizards
                 CustomLogAdded = true;
                 // The audit entry is written only after the log is registered and the tree
                 // refreshed, and only when the dialog returns OK.
-                Audit.LogInfoDB(3,
+                Audit.LogInfoDB(AuditCategories.CUSTOM_LOG_ADD,
                                   string.Format(Properties.Resources.AuditCreateCustomLog, log.LogName));
             }
         }
