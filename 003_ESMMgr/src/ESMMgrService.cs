@@ -180,7 +180,7 @@ namespace ESMMgr
                 }
 
                 int max = 0;
-                List<string> data = new List<string>();
+                List<string> reportArguments = new List<string>();
                 foreach (selmcrmi.Reporting.ReportHeader reportHeader in m_reportHeaders)
                 {
                     LANDETROLog.LogInfo("Processing {0}", reportHeader.Name);
@@ -207,18 +207,18 @@ namespace ESMMgr
                             // The chosen generation time is persisted by SaveData before any
                             // report starts.
                             reportHeader.RealScheduleInfo.GenerationTime = gentime;
-                            data.Add(string.Format("/type:events /repid:{0} /format:PDF /scheduled", reportHeader.ID));
+                            reportArguments.Add(string.Format("/type:events /repid:{0} /format:PDF /scheduled", reportHeader.ID));
                         }
                     }
                 }
-                if (data.Count > 0)
+                if (reportArguments.Count > 0)
                 {
                     LANDETROLog.LogInfo("Saving headers");
                     selmcrmi.Reporting.ReportHelper.SaveData(m_reportHeaders);
                     LANDETROLog.LogInfo("Running reports");
                     try
                     {
-                        foreach (string dat in data)
+                        foreach (string arguments in reportArguments)
                         {
                             //waiting for other reports to be executed.
                             while (Process.GetProcessesByName("esmreport").Length > 0)
@@ -226,8 +226,8 @@ namespace ESMMgr
                                 LANDETROLog.LogWarning("Another report is running, waiting for it to finish!");
                                 Thread.Sleep(100);
                             }
-                            Process p = Process.Start(System.IO.Path.Combine(Config.HomeFolder,"esmreport.exe"), dat);
-                            LANDETROLog.LogInfo("Report started: {0}", dat);
+                            Process p = Process.Start(System.IO.Path.Combine(Config.HomeFolder,"esmreport.exe"), arguments);
+                            LANDETROLog.LogInfo("Report started: {0}", arguments);
                             p.WaitForExit();
                             LANDETROLog.LogInfo("Report finished!");
                         }
