@@ -333,7 +333,7 @@ namespace ESMCmdConfig
         private static int ExecuteRegisterService(CmdLineCommon.Params parameters)
         {
             int retValue = 0;
-            int retESM = 0;
+            int monitorResult = 0;
             string usrName = "";
             string pass = "";
             
@@ -346,17 +346,17 @@ namespace ESMCmdConfig
 
             // The Monitor is installed before the Collector. Both installs are attempted even if
             // the first one fails.
-            retESM = ConfigMethods.InstallService(usrName, pass, ServiceType.ESMMonitor);
+            monitorResult = ConfigMethods.InstallService(usrName, pass, ServiceType.ESMMonitor);
             retValue = ConfigMethods.InstallService(usrName, pass, ServiceType.ESMCollector);
                         
 
             //first monitor service
-            if (retESM == 0)
+            if (monitorResult == 0)
             {
                 // InstallService has already started each service after a successful sc.exe run,
                 // so this call does nothing more when the service is already running.
-                retESM = ConfigMethods.StartService(ServiceType.ESMMonitor);
-                if(retESM!=0)
+                monitorResult = ConfigMethods.StartService(ServiceType.ESMMonitor);
+                if(monitorResult!=0)
                 {
                     ShowMessage("Error on starting the LANDETRO ESM Monitor Service");
                 }
