@@ -52,12 +52,12 @@ namespace ESMCmdConfig
             // The port falls back to 25 when the argument is empty or does not parse as an
             // integer, so a bad value never fails the call. For example "2525" gives 2525 and
             // "abc" gives 25.
-            int lPort = 25;
+            int portNumber = 25;
             if (!String.IsNullOrEmpty(port))
             {
                 try
                 {
-                    lPort = Int32.Parse(port);
+                    portNumber = Int32.Parse(port);
                 }
                 catch
                 {
@@ -76,7 +76,7 @@ namespace ESMCmdConfig
                 // it was typed.
                 C_Server server = new C_Server(Utils.SanitizeString(mailServerName));
                 server.Name = mailServerName;
-                server.Port = lPort;
+                server.Port = portNumber;
                 server.LogonRequired = usingAuth;
                 server.Username = username;
                 // Stored encrypted: the alerter (020) and AlertUtils (021) decrypt it.
@@ -436,12 +436,12 @@ namespace ESMCmdConfig
         public static bool CheckUIIsOpened()
         {
             bool result = false;
-            System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcesses();
-            foreach (System.Diagnostics.Process pr in pro)
+            System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
+            foreach (System.Diagnostics.Process process in processes)
             {
                 // This is a substring match, so any process whose name contains "esmui" counts as
                 // the console.
-                if (ProcessNameOf(pr).Contains("esmui"))
+                if (ProcessNameOf(process).Contains("esmui"))
                 {
                     result = true;
                     break;
@@ -454,11 +454,11 @@ namespace ESMCmdConfig
         /// The name of a listed process, or "" when it has ended since it was listed: Mono reads
         /// the name only when asked, and throws for a process that is gone.
         /// </summary>
-        private static string ProcessNameOf(System.Diagnostics.Process pr)
+        private static string ProcessNameOf(System.Diagnostics.Process process)
         {
             try
             {
-                return pr.ProcessName;
+                return process.ProcessName;
             }
             catch (InvalidOperationException)
             {
@@ -475,15 +475,15 @@ namespace ESMCmdConfig
             bool result = true;
             try
             {
-                System.Diagnostics.Process[] pro = System.Diagnostics.Process.GetProcesses();
-                foreach (System.Diagnostics.Process pr in pro)
+                System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
+                foreach (System.Diagnostics.Process process in processes)
                 {
-                    if (ProcessNameOf(pr).Contains("esmui"))
+                    if (ProcessNameOf(process).Contains("esmui"))
                     {
                         Console.WriteLine("Landetro EventsManager Console Management is running. Proccess will be killed.");
                         // Only the first matching process is killed. Returns true when no matching
                         // process is found.
-                        pr.Kill();
+                        process.Kill();
                         break;
                     }
                 }
@@ -506,12 +506,12 @@ namespace ESMCmdConfig
             try
             {
                 LANDETROLog.LogInfo("Create Shorcut >>");
-                selmcrmi.Branding ob = new Branding();
+                selmcrmi.Branding branding = new Branding();
                 // Uses the per-user Start Menu Programs folder. The product folder is deleted
                 // recursively and then recreated, so running this again replaces the shortcuts and
                 // removes anything else stored in that folder.
                 string destDir = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) + "\\Programs\\";
-                string dirName = ob.GetProperty("ProductNameShort");
+                string dirName = branding.GetProperty("ProductNameShort");
                 
                 string pathExeManConsole = Directory.GetCurrentDirectory() + "\\esmui.exe";
                 string pathIcoManConsole = Directory.GetCurrentDirectory() + "\\Data\\Graphics\\esm.ico";
@@ -620,9 +620,9 @@ namespace ESMCmdConfig
         private static string GetHelpTopicValue(System.Xml.XmlDocument xmlDoc, string name)
         {
             // The name is inserted into the XPath as given. A missing node yields an empty string.
-            System.Xml.XmlNode xml = xmlDoc.SelectSingleNode("/HelpTopics/" + name);
-            if (xml != null)
-                return xml.InnerText;
+            System.Xml.XmlNode node = xmlDoc.SelectSingleNode("/HelpTopics/" + name);
+            if (node != null)
+                return node.InnerText;
 
             return "";
         }
@@ -637,9 +637,9 @@ namespace ESMCmdConfig
             try
             {
                 LANDETROLog.LogInfo("Remove Shorcuts >>"); 
-                selmcrmi.Branding b = new Branding();
+                selmcrmi.Branding branding = new Branding();
                 string destDir = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) + "\\Programs\\";
-                string dirName = b.GetProperty("ProductNameShort");
+                string dirName = branding.GetProperty("ProductNameShort");
 
                 if (Directory.Exists(destDir + dirName))
                 {
@@ -675,9 +675,9 @@ namespace ESMCmdConfig
                 // writing.
                 if (filename != "")
                 {
-                    CountComputers cs = new CountComputers();
-                    cs.Workstations = ComputerTypes.WorkstationsCount;
-                    cs.Servers = ComputerTypes.ServersCount;
+                    CountComputers counts = new CountComputers();
+                    counts.Workstations = ComputerTypes.WorkstationsCount;
+                    counts.Servers = ComputerTypes.ServersCount;
 
                     if (File.Exists(Directory.GetCurrentDirectory() + "\\" + filename))
                     {
@@ -686,7 +686,7 @@ namespace ESMCmdConfig
 
                     System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(CountComputers));
                     TextWriter writer = new StreamWriter(Directory.GetCurrentDirectory() + "\\" + filename);
-                    serializer.Serialize(writer, cs);
+                    serializer.Serialize(writer, counts);
                     writer.Close();
 
                     Console.WriteLine("Result file: " + Directory.GetCurrentDirectory() + "\\" + filename);
