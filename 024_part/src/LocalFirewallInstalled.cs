@@ -33,7 +33,7 @@ public class LocalFirewallInstalled : ICheckInterface
         {
             connectionsMgr = EvtManagers.GetConnectionsMgr();
 
-            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == 0;
+            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
             if (!IsConnectedWMI)
             {
                 LANDETROLog.LogError("ERROR connecting to {0}. Aborting local firewalls check", new object[] { inputParameters[0] });

@@ -40,7 +40,7 @@ public class MSFirewallNotEnabled : ICheckInterface
 
             // OpenConnection returning 0 means connected. The flag decides whether the connection
             // is released at the end.
-            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == 0;
+            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
             if (!IsConnectedWMI)
             {
                 LANDETROLog.LogError("ERROR connecting to {0}. Aborting MS firewall enabled check", new object[] { inputParameters[0] }); 
