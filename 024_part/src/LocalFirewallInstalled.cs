@@ -22,7 +22,7 @@ public class LocalFirewallInstalled : ICheckInterface
     public virtual CheckResults ProcessCheck(CheckInfo check, cInputParameters inputParameters)
     {
         CheckResults results = null;
-        bool IsConnectedWMI= false;
+        bool connectionOpen= false;
         bool fwFound = false;
         RegistryKey remoteKeyLM = null;
         RegistryKey subkey = null;
@@ -33,8 +33,8 @@ public class LocalFirewallInstalled : ICheckInterface
         {
             connectionsMgr = EvtManagers.GetConnectionsMgr();
 
-            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
-            if (!IsConnectedWMI)
+            connectionOpen = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
+            if (!connectionOpen)
             {
                 LANDETROLog.LogError("ERROR connecting to {0}. Aborting local firewalls check", new object[] { inputParameters[0] });
                 return results;
@@ -150,7 +150,7 @@ public class LocalFirewallInstalled : ICheckInterface
         }
 
 
-        if (IsConnectedWMI)
+        if (connectionOpen)
         {
             connectionsMgr.ReleaseConnection(inputParameters[0], "", false, false);
         }

@@ -27,7 +27,7 @@ public class MSFirewallNotEnabled : ICheckInterface
         object firewallOn;
         RegistryKey remoteKeyLM = null;
         CheckResults results = null;
-        bool IsConnectedWMI = false;
+        bool connectionOpen = false;
 
         int fwStndOn = 0;
         int fwDomOn = 0;
@@ -40,8 +40,8 @@ public class MSFirewallNotEnabled : ICheckInterface
 
             // OpenConnection returning 0 means connected. The flag decides whether the connection
             // is released at the end.
-            IsConnectedWMI = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
-            if (!IsConnectedWMI)
+            connectionOpen = connectionsMgr.OpenConnection(inputParameters[0], "", null) == ConnectorInterface.LE_RESULT.SUCCESS;
+            if (!connectionOpen)
             {
                 LANDETROLog.LogError("ERROR connecting to {0}. Aborting MS firewall enabled check", new object[] { inputParameters[0] }); 
                 return results;
@@ -113,7 +113,7 @@ public class MSFirewallNotEnabled : ICheckInterface
         }
 
         // Releases only a connection that OpenConnection reported as opened.
-        if (IsConnectedWMI)
+        if (connectionOpen)
         {
             connectionsMgr.ReleaseConnection(inputParameters[0],"", false, false);
         }
