@@ -17,7 +17,7 @@ using cInputParameters = System.Collections.Generic.List<string>;
         public virtual CheckResults ProcessCheck(CheckInfo check, cInputParameters inputParameters)
         {
             CheckResults results = null;
-            long lv = 0;
+            long roundtripTime = 0;
 
             bool replyOnStatus = false;
             try
@@ -28,11 +28,11 @@ using cInputParameters = System.Collections.Generic.List<string>;
                 try
                 {
                     PingReply reply = pingSender.Send(inputParameters[0]);
-                    // lv stays 0 when there is no successful reply. The 500 ms test alone would
-                    // pass that case, so replyOnStatus is checked as well.
+                    // roundtripTime stays 0 when there is no successful reply. The 500 ms test
+                    // alone would pass that case, so replyOnStatus is checked as well.
                     if (reply.Status == IPStatus.Success)
                     {
-                        lv = reply.RoundtripTime;
+                        roundtripTime = reply.RoundtripTime;
                         replyOnStatus = true;
                     }
                 }
@@ -42,17 +42,17 @@ using cInputParameters = System.Collections.Generic.List<string>;
                 }
                 // Any ping exception above leaves replyOnStatus false, so it is reported as "NO
                 // reply".
-                if (!replyOnStatus || lv > 500)
+                if (!replyOnStatus || roundtripTime > 500)
                 {
                     results = new CheckResults(check);
                     results.checkResult = 0;
                     if (replyOnStatus)
                     {
-                        results.resultDetails.Add(string.Format("{0} milliseconds", lv));
+                        results.resultDetails.Add(string.Format("{0} milliseconds", roundtripTime));
                     }
                     else
                     {
-                        results.resultDetails.Add(string.Format("NO reply", lv));
+                        results.resultDetails.Add(string.Format("NO reply", roundtripTime));
                     }
                 }
                 GC.KeepAlive(pingSender);
