@@ -153,11 +153,11 @@ public class VolumesGettingFull : ICheckInterface
                         }
                     }
                 }
-                catch (Exception localException1)
+                catch (Exception volumeException)
                 {
                     // A bad volume is logged and skipped, so one faulty entry does not stop the
                     // rest from being checked.
-                    LANDETROLog.LogWarning("Ex 2 - error {0}, {1}", new object[] { localException1.Message, localException1.InnerException != null ? localException1.InnerException.Message : "" });
+                    LANDETROLog.LogWarning("Ex 2 - error {0}, {1}", new object[] { volumeException.Message, volumeException.InnerException != null ? volumeException.InnerException.Message : "" });
                     continue;
                 }
             }
