@@ -622,8 +622,8 @@ namespace GarreNo
 			string fileName = "";
 			string dir = Path.GetDirectoryName(LogFile);
 			string sFileName = Path.GetFileNameWithoutExtension(LogFile);
-			DateTime oldestFile = DateTime.MinValue;
-			int oldestFileIdx = -1;
+			DateTime newestWriteTime = DateTime.MinValue;
+			int newestFileIdx = -1;
 				 
 			// Loop through them and locate a file that is the right size.
 			for (int i = 1; i <= maxBackupFiles; i++) 
@@ -642,17 +642,17 @@ namespace GarreNo
 					if (fi.Length < MaxFileSize) 
 					{
 						fileName = fileNameEx;
-						oldestFileIdx = -1;
+						newestFileIdx = -1;
 						// kick out.
 						break;
 					}
 					else 
 					{
-						// determine the oldest file as well.
-						if (fi.LastWriteTimeUtc > oldestFile) 
+						// determine the most recently written file as well.
+						if (fi.LastWriteTimeUtc > newestWriteTime) 
 						{
-							oldestFileIdx = i;
-							oldestFile = fi.LastWriteTimeUtc;
+							newestFileIdx = i;
+							newestWriteTime = fi.LastWriteTimeUtc;
 						}
 					}
 				}
@@ -660,26 +660,26 @@ namespace GarreNo
 				{
 					// The first missing slot number is used.
 					fileName = fileNameEx;
-					oldestFileIdx = -1;
+					newestFileIdx = -1;
 					break;
 				}
 			}
 
 			// did everything fail, then create a new one.
-			if (oldestFileIdx != -1) 
+			if (newestFileIdx != -1) 
 			{
 				// When every slot is full, the slot after the one chosen in the loop is used,
 				// wrapping from maxBackupFiles back to 1. Its old contents are deleted first.
-				if ((oldestFileIdx + 1) > this.maxBackupFiles) 
+				if ((newestFileIdx + 1) > this.maxBackupFiles) 
 				{
-					oldestFileIdx = 1;
+					newestFileIdx = 1;
 				} 
 				else 
 				{
-					oldestFileIdx++;
+					newestFileIdx++;
 				}
 
-				string destFile = String.Format(@"{0}\{1}_{2}.bak.gz", dir, sFileName, oldestFileIdx);
+				string destFile = String.Format(@"{0}\{1}_{2}.bak.gz", dir, sFileName, newestFileIdx);
 				// Delete the file if it exists.
 				try 
 				{
