@@ -507,8 +507,7 @@ namespace GarreNo
 						// Skipping 3 frames (this method, the api method and LANDETROLog) omits the logging frames from the dumped stack.
 						StackTrace st = new StackTrace(3);
 						listener.WriteLine("Call Stack listing:");
-						string calStack = st.ToString();
-						listener.Write(calStack);
+						listener.Write(st.ToString());
 					}
 				}
 			} 
