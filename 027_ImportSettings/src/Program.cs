@@ -411,37 +411,37 @@ namespace ImportSettings
 
             // Parents are placed before their children in this list, and folders are saved in this
             // same order.
-            List<RuleFolder> rulesex = new List<RuleFolder>();
-            rulesex.Add(allRules);
-            rulesex.Add(winLogs);
-            rulesex.Add(mssql);
-            rulesex.Add(snmp);
-            rulesex.Add(oracle);
-            rulesex.Add(syslog);
-            rulesex.Add(textlogs);
+            List<RuleFolder> allFolders = new List<RuleFolder>();
+            allFolders.Add(allRules);
+            allFolders.Add(winLogs);
+            allFolders.Add(mssql);
+            allFolders.Add(snmp);
+            allFolders.Add(oracle);
+            allFolders.Add(syslog);
+            allFolders.Add(textlogs);
 
             Console.WriteLine("Converting windows rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.WindowsEvent, winLogs.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.WindowsEvent, winLogs.Id, opMap));
             Console.WriteLine("Converting sql rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Mssql, mssql.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Mssql, mssql.Id, opMap));
             Console.WriteLine("Converting snmp rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Snmp, snmp.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Snmp, snmp.Id, opMap));
             Console.WriteLine("Converting oracle rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Oracle, oracle.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Oracle, oracle.Id, opMap));
             Console.WriteLine("Converting syslog rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Syslog, syslog.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.Syslog, syslog.Id, opMap));
             Console.WriteLine("Converting w3c rules.");
-            rulesex.AddRange(ConvertRulesForType(profilesMgr, ProfileType.W3C, textlogs.Id, opMap));
+            allFolders.AddRange(ConvertRulesForType(profilesMgr, ProfileType.W3C, textlogs.Id, opMap));
 
             Console.WriteLine("Saving rules.");
             int i = 0;
-            foreach (RuleFolder rule in rulesex)
+            foreach (RuleFolder rule in allFolders)
             {
                 RulesConfig.SaveSingleFolder(rule);
                 // Progress is printed at 0, 10, 20 and so on. With 25 folders it prints "0 of 25",
                 // "10 of 25" and "20 of 25".
                 if (i % 10 == 0)
-                    Console.WriteLine("Saved {0} of {1} folders", i, rulesex.Count);
+                    Console.WriteLine("Saved {0} of {1} folders", i, allFolders.Count);
                 i++;
             }
             ConfigMgr.FlushSettings();
