@@ -944,9 +944,9 @@ namespace ImportSettings
         /// <summary>
         /// Processes the legacy alert string for blocks.
         /// </summary>
-        /// <param name="p">The begin and end blocks.</param>
+        /// <param name="text">The begin and end blocks.</param>
         /// <returns>The new processed string. </returns>
-        private static string ProcessString(string p)
+        private static string ProcessString(string text)
         {
             // Name blocks are in between % signs. Every pair of signs is a name block and will be redone with new names.
             try
@@ -954,7 +954,7 @@ namespace ImportSettings
                 // Splitting on "%" puts text inside a pair of signs at odd indexes. For example,
                 // "Host %a% at %b%" gives ["Host ", "a", " at ", "b", ""], and only indexes 1 and
                 // 3 are looked up. An unpaired sign shifts later text onto odd indexes.
-                string[] blocks = p.Split(new string[] { "%" }, StringSplitOptions.None);
+                string[] blocks = text.Split(new string[] { "%" }, StringSplitOptions.None);
                 for (int i = 0; i < blocks.Length; i++)
                 {
                     // The blocks that are of interest are the ones in the relative index 2 * n + 1 of the array.
@@ -969,7 +969,7 @@ namespace ImportSettings
             {
                 // A null template or any failure returns the input unchanged.
                 LANDETROLog.LogException(ex);
-                return p;
+                return text;
             }
         }
     }
