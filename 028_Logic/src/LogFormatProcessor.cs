@@ -748,9 +748,7 @@ namespace Logic
             {
                 DateTime tmpDate = ByteConverter.ToDateTime(evt.GetValue("date"));
                 DateTime tmpTime = ByteConverter.ToDateTime(evt.GetValue("time"));
-                DateTime result = new DateTime(tmpDate.Year, tmpDate.Month, tmpDate.Day, tmpTime.Hour, tmpTime.Minute, tmpTime.Second);
-
-                return result;
+                return new DateTime(tmpDate.Year, tmpDate.Month, tmpDate.Day, tmpTime.Hour, tmpTime.Minute, tmpTime.Second);
             }
             catch (Exception ex)
             {
@@ -767,9 +765,7 @@ namespace Logic
             {
                 DateTime tmpDate = (DateTime)evt.GetValue("date");
                 DateTime tmpTime = (DateTime)evt.GetValue("time");
-                DateTime result = new DateTime(tmpDate.Year, tmpDate.Month, tmpDate.Day, tmpTime.Hour, tmpTime.Minute, tmpTime.Second);
-
-                return result;
+                return new DateTime(tmpDate.Year, tmpDate.Month, tmpDate.Day, tmpTime.Hour, tmpTime.Minute, tmpTime.Second);
             }
             catch (Exception ex)
             {
