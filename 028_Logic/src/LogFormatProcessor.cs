@@ -511,10 +511,10 @@ namespace Logic
                         LANDETROLog.LogInfo(string.Format("Event matched rule {0}", rule.Name));
                     }
 
-                    ActionProfile aProf = rule.ActionProfile;
+                    ActionProfile actionProfile = rule.ActionProfile;
 
                     // Run action profile
-                    if (matched && aProf == null)
+                    if (matched && actionProfile == null)
                     {
                         matched = false;
 
@@ -543,7 +543,7 @@ namespace Logic
                             EvtManagers.GetGraphicsCacheMgr().AddImportantEvent((int)dataRow.GetValue("event id"), GetTimeStamp(dataRow), MachineProc.MachineName, rule.Name, LogFormat, (int)rule.Classification);
                         }
 
-                        if (aProf.Archive)
+                        if (actionProfile.Archive)
                         {
                             if (GlobalConfig.VerboseLogging)
                             {
@@ -554,10 +554,10 @@ namespace Logic
                             eventStored = true;
                         }
 
-                        if (aProf.RunFile)
+                        if (actionProfile.RunFile)
                         {
-                            string command = aProf.RunFilePath.Substring(0, aProf.RunFilePath.IndexOf('"', 1)+1);
-                            string args = aProf.RunFilePath.Substring(aProf.RunFilePath.IndexOf('"', 1)+1);
+                            string command = actionProfile.RunFilePath.Substring(0, actionProfile.RunFilePath.IndexOf('"', 1)+1);
+                            string args = actionProfile.RunFilePath.Substring(actionProfile.RunFilePath.IndexOf('"', 1)+1);
 
                             args = StringHelper.FormatString(args, dataRow);
 
@@ -570,28 +570,28 @@ namespace Logic
                             commands.Add(ci);
                         }
 
-                        if (aProf.SendEmailNotification)
+                        if (actionProfile.SendEmailNotification)
                         {
                             LANDETROLog.LogInfo("Preparing email alert for event.");
 
-                            alertStrings.Add(CreateAlertNode(dataRow, "email", alertStrings.Count, StringHelper.ListToString<Guid>(aProf.EmailNotificationUsers), StringHelper.ListToString<Guid>(aProf.EmailNotificationGroups)));
+                            alertStrings.Add(CreateAlertNode(dataRow, "email", alertStrings.Count, StringHelper.ListToString<Guid>(actionProfile.EmailNotificationUsers), StringHelper.ListToString<Guid>(actionProfile.EmailNotificationGroups)));
                         }
 
-                        if (aProf.SendNetMessage)
+                        if (actionProfile.SendNetMessage)
                         {
                             LANDETROLog.LogInfo("Preparing net alert for event.");
 
-                            alertStrings.Add(CreateAlertNode(dataRow, "network", alertStrings.Count, StringHelper.ListToString<Guid>(aProf.NetMessageUsers), StringHelper.ListToString<Guid>(aProf.NetMessageGroups)));
+                            alertStrings.Add(CreateAlertNode(dataRow, "network", alertStrings.Count, StringHelper.ListToString<Guid>(actionProfile.NetMessageUsers), StringHelper.ListToString<Guid>(actionProfile.NetMessageGroups)));
                         }
 
-                        if (aProf.SendSMSNotification)
+                        if (actionProfile.SendSMSNotification)
                         {
                             LANDETROLog.LogInfo("Preparing sms alert for event.");
 
-                            alertStrings.Add(CreateAlertNode(dataRow, "sms", alertStrings.Count, StringHelper.ListToString<Guid>(aProf.SmsMessageUsers), StringHelper.ListToString<Guid>(aProf.SmsMessageGroups)));
+                            alertStrings.Add(CreateAlertNode(dataRow, "sms", alertStrings.Count, StringHelper.ListToString<Guid>(actionProfile.SmsMessageUsers), StringHelper.ListToString<Guid>(actionProfile.SmsMessageGroups)));
                         }
 
-                        if (aProf.SendSNMPTrapsAlert)
+                        if (actionProfile.SendSNMPTrapsAlert)
                         {
                             LANDETROLog.LogInfo("Preparing snmp alert for event.");
 
