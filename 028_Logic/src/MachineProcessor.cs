@@ -46,9 +46,9 @@ namespace Logic
             // Get log processors
             //
             ComputersSettings.ComputersManager compMgr = new ComputersSettings.ComputersManager();
-            SQLServerAudit.SQLServerAuditSettings sqlMgr = SQLServerAudit.SQLServerAuditSettingsMgr.LoadSettings();
+            SQLServerAudit.SQLServerAuditSettings sqlSettings = SQLServerAudit.SQLServerAuditSettingsMgr.LoadSettings();
             ComputersSettings.ComputerInfo compInfo = compMgr.GetComputerByName(this.MachineName);
-            SQLServerAudit.SQLServerInfo sqlInfo = sqlMgr.LookupServerByName(this.MachineName);
+            SQLServerAudit.SQLServerInfo sqlInfo = sqlSettings.LookupServerByName(this.MachineName);
 
             LANDETROLog.LogInfo("Computer settings loaded.");
             // A machine known to neither settings store gets no processors at all, so every batch
@@ -89,7 +89,7 @@ namespace Logic
                 //
                 // Get sql server enabled status
                 //
-                sqlGrp = sqlMgr.LookupGroupByServerName(sqlInfo.Name);
+                sqlGrp = sqlSettings.LookupGroupByServerName(sqlInfo.Name);
                 SQLNOTEncoder = new NormalOpTimeEncoder(sqlGrp.NormalOperationTime);
                 sqlEnabled = sqlInfo.Enabled && sqlGrp.Enabled;
             }
