@@ -47,7 +47,7 @@ namespace monitorop
             try
             {
                 TimeSpan diff = DateTime.Now - m_lastSendTime;
-                if (m_messages.Count >= MaxMessages || diff.TotalSeconds >= MaxMessages) {
+                if (m_messages.Count >= MaxMessages || diff.TotalSeconds >= SendInterval) {
                     if (m_messages.Count > 0) {
                         string content = "";
                         foreach (Message msg in m_messages) {
