@@ -171,8 +171,8 @@ namespace monitorop
         {
             XMLStatisticsWriter writer = new XMLStatisticsWriter(true);
             MessageSender sender = new MessageSender(m_sp);
-            bool data = true;
-            while (data)
+            bool serverRunning = true;
+            while (serverRunning)
             {
                 Thread.Sleep(200);
                 
@@ -182,8 +182,8 @@ namespace monitorop
 
                 lock (typeof(MonitorDataManager))
                 {
-                    data = m_serverRunning;
-                    if (!data)
+                    serverRunning = m_serverRunning;
+                    if (!serverRunning)
                     {
                         LANDETROLog.LogInfo("Stopping processing thread ");
                         break;
