@@ -433,7 +433,7 @@ namespace MSSqlConnector
                 SqlDataAdapter dataAdapter = new SqlDataAdapter(BuildSelectQuery(columns), connection);
                 // The builder attaches itself to the adapter and generates the insert command
                 // Update needs from the select query; the variable itself is never read.
-                SqlCommandBuilder SqlCommand = new SqlCommandBuilder(dataAdapter);
+                SqlCommandBuilder commandBuilder = new SqlCommandBuilder(dataAdapter);
                 // Update inserts only rows in the Added state; rows already accepted are not sent.
                 dataAdapter.Update(table);
 
