@@ -83,7 +83,7 @@ namespace OracleCollector
                 orders = Hashtable.Synchronized(new Hashtable());
                 foreach (SQLServerAudit.SQLGroupInfo group in settings.Groups)
                 {
-                    if (group.SqlServerType != 1)
+                    if (group.SqlServerType != SQLType.Oracle)
                         continue;
                     if (!group.Enabled)
                         continue;
