@@ -47,7 +47,7 @@ public class OracleAuditEngine
 
     protected DataTable oracleAuditTable = null;
 
-    protected DTable esmConnection = null;
+    protected DTable eventsTable = null;
 
     protected List<DRow> esmRecordSet = null;
 
@@ -86,7 +86,7 @@ public class OracleAuditEngine
 
         try
         {
-            esmConnection = DLibConnector.DLibAPI.MainDBaseGetTable(@"events");
+            eventsTable = DLibConnector.DLibAPI.MainDBaseGetTable(@"events");
 
             esmRecordSet = new List<DRow>();
 
