@@ -187,7 +187,7 @@ public class OracleAuditEngine
     /// </summary>
     private OracleCollector.OracleServerSetting GetServerSettings()
     {
-        OracleCollector.OracleServerSetting ret = new OracleCollector.OracleServerSetting(); // create default settings
+        OracleCollector.OracleServerSetting serverSetting = new OracleCollector.OracleServerSetting(); // create default settings
 
         System.IO.StreamReader reader = null;
 
@@ -197,18 +197,18 @@ public class OracleAuditEngine
             {
                 LANDETROLog.LogInfo(@"There is no setting saved yet for server {0}", scheduledOrder.order.oracleServer);
 
-                return ret;
+                return serverSetting;
             }
 
             reader = new System.IO.StreamReader(settingsPath);
 
-            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
+            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
 
             // DTD processing is prohibited and no resolver is set, so the settings file cannot
             // pull in external content.
             using (System.Xml.XmlReader xmlReader = System.Xml.XmlReader.Create(reader, new System.Xml.XmlReaderSettings { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null }))
             {
-                ret = (OracleCollector.OracleServerSetting)xml.Deserialize(xmlReader);
+                serverSetting = (OracleCollector.OracleServerSetting)serializer.Deserialize(xmlReader);
             }
 
             LANDETROLog.LogInfo(@"Successfully read settings for server {0}", scheduledOrder.order.oracleServer);
@@ -224,7 +224,7 @@ public class OracleAuditEngine
             reader.Close();
         }
 
-        return ret;
+        return serverSetting;
     }
 
     private void SaveServerSettings()
@@ -235,9 +235,9 @@ public class OracleAuditEngine
         {
             writer = new System.IO.StreamWriter(settingsPath);
 
-            System.Xml.Serialization.XmlSerializer xml = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
+            System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(OracleCollector.OracleServerSetting));
 
-            xml.Serialize(writer, serverSettings);
+            serializer.Serialize(writer, serverSettings);
 
             LANDETROLog.LogInfo(@"Successfully saved settings for server {0} to {1}", scheduledOrder.order.oracleServer, settingsPath);
 
@@ -311,21 +311,21 @@ public class OracleAuditEngine
     private void UpdateMonitorStatistics(int eventsCollected, int rejectedEventsNo)
     {
         //update statistics
-        ServerMessageInfo s = new ServerMessageInfo();
+        ServerMessageInfo serverInfo = new ServerMessageInfo();
 
-        s.Machine = (scheduledOrder.order != null ? scheduledOrder.order.oracleServer : @"N/A");
+        serverInfo.Machine = (scheduledOrder.order != null ? scheduledOrder.order.oracleServer : @"N/A");
 
-        s.ArchivedMessagesCount = eventsCollected;
+        serverInfo.ArchivedMessagesCount = eventsCollected;
 
-        s.MessagesCount = eventsCollected;
+        serverInfo.MessagesCount = eventsCollected;
 
-        s.MessagesRejected = rejectedEventsNo;
+        serverInfo.MessagesRejected = rejectedEventsNo;
 
-        s.Source = MessageSource.oraCollector;
+        serverInfo.Source = MessageSource.oraCollector;
 
-        s.TimeStamp = System.DateTime.Now;
+        serverInfo.TimeStamp = System.DateTime.Now;
 
-        MonitorDataManager.AddNotificationObject(s);
+        MonitorDataManager.AddNotificationObject(serverInfo);
 
         LANDETROLog.LogInfo(@"Statistics to update {0} ; log {1}", eventsCollected, collector.sqlServerLogName);
 
@@ -336,7 +336,7 @@ public class OracleAuditEngine
         // Rejected events are counted as scanned but not as unclassified.
         ms.ScannedMessages = eventsCollected + rejectedEventsNo;
 
-        ms.Machine = s.Machine;
+        ms.Machine = serverInfo.Machine;
 
         ms.LogName = collector.sqlServerLogName;
 
@@ -796,7 +796,7 @@ public class OracleAuditEngine
 
         LANDETROLog.LogInfo(@"Delete querie to be executed is: {0}", sqlQuery);
 
-        OracleCommand myCom = new OracleCommand(sqlQuery, connection);
+        OracleCommand command = new OracleCommand(sqlQuery, connection);
 
         LANDETROLog.LogInfo(@"Start performing maintenance..");
 
@@ -804,7 +804,7 @@ public class OracleAuditEngine
 
         LANDETROLog.LogInfo(@"Delete events older then {0}", backInTime.ToString(@"yyyy-MM-dd HH:mm:ss"));
 
-        myCom.ExecuteNonQuery();
+        command.ExecuteNonQuery();
 
         SendToMonitor(string.Format(@"Maintenance complete on server {0}", scheduledOrder.order.oracleServer), MessageType.informational);
 
