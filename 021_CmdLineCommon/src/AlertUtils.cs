@@ -15,7 +15,7 @@ namespace CmdLineCommon
         {
             MailServer mailServer = new MailServer();
             C_Server oServer;
-            UsersManager m;
+            UsersManager usersManager;
             List<User> users;
 
             // Servers are tried in the order their ids come out of the collection; a server counts
@@ -27,8 +27,8 @@ namespace CmdLineCommon
 
                 // The user list is re-read for each server attempt, so a retry on the next server
                 // sends to the current users again from the first one.
-                m = new UsersManager();
-                users = m.GetUsers();
+                usersManager = new UsersManager();
+                users = usersManager.GetUsers();
                 mailServer.Id = oServer._DObj.Id;
                 mailServer.ServerName = oServer.Name;
                 mailServer.Port = oServer.Port.ToString();
