@@ -20,13 +20,13 @@ namespace ESMUpdateInstaller
             string esmBackupFolder = esmHomeFolder + @"\Data\AutoUpdate\Backup";
             string esmUpdateStatePath = esmHomeFolder + @"\Data\AutoUpdate\updaterState.xml";
             string backupFolderName;
-            string folderExtractedPath;
-            string folderZipPath;
+            string patchName;
+            string patchFolder;
             string dateFormat = "yyyyMd";
             DateTime date;
 
             Process esmUpdaterInstallerProcess = null;
-            bool upadaterFound = true;
+            bool processRunning = true;
             int counter = 60;
 
             #region ParseArgs
@@ -55,23 +55,23 @@ namespace ESMUpdateInstaller
             // has exited (Mono's lookup still answers for it), means the process has already
             // exited, so the loop stops early and nothing is killed. If the process still runs
             // after 60 polls, it is killed below.
-            while (upadaterFound && counter-- > 0)
+            while (processRunning && counter-- > 0)
             {
                 Thread.Sleep(1000);
                 try
                 {
                     esmUpdaterInstallerProcess = Process.GetProcessById(pid);
-                    upadaterFound = !esmUpdaterInstallerProcess.HasExited;
+                    processRunning = !esmUpdaterInstallerProcess.HasExited;
                 }
                 catch (Exception ex)
                 {
                     LANDETROLog.LogWarning("Cannot get process by id {0}, {1}", pid, ex.Message);
-                    upadaterFound = false;
+                    processRunning = false;
                     break;
                 }
             }
 
-            if (upadaterFound)
+            if (processRunning)
             {
                 try
                 {
@@ -94,38 +94,38 @@ namespace ESMUpdateInstaller
             // made at start-up. If the file is missing or unreadable, the exception is not caught
             // and the updater is not restarted.
             state = LoadUpdaterStateConfiguration(esmUpdateStatePath);
-            folderZipPath = state.UpdatePath;
+            patchFolder = state.UpdatePath;
             try
             {
                 // If the patch folder is absent, the update is still recorded as installed and
                 // Retries is lowered.
-                if (Directory.Exists(folderZipPath))
+                if (Directory.Exists(patchFolder))
                 {
-                    folderExtractedPath = Path.GetFileNameWithoutExtension(folderZipPath);
+                    patchName = Path.GetFileNameWithoutExtension(patchFolder);
                     date = DateTime.Now;
                     // The "yyyyMd" format does not pad month or day, so 2 Nov and 21 Jan both give
                     // "2021121". The current process id is appended to keep the backup folder name
                     // unique.
-                    backupFolderName = esmBackupFolder + @"\" + date.ToString(dateFormat) + folderExtractedPath + "_" + Process.GetCurrentProcess().Id;
+                    backupFolderName = esmBackupFolder + @"\" + date.ToString(dateFormat) + patchName + "_" + Process.GetCurrentProcess().Id;
                     // Errors are logged inside CopyFiles and rethrown, so the steps below are
                     // skipped after a partial move.
-                    CopyFiles(folderZipPath, esmHomeFolder, backupFolderName);
+                    CopyFiles(patchFolder, esmHomeFolder, backupFolderName);
 
                     if (File.Exists(esmHomeFolder + @"\ESMUpdateInstaller.bat"))
                     {
-                        LANDETROLog.LogInfo("Execute ESMUpdateInstaller.bat for patch {0}", folderZipPath);
+                        LANDETROLog.LogInfo("Execute ESMUpdateInstaller.bat for patch {0}", patchFolder);
                         ExecuteBat(esmHomeFolder + @"\ESMUpdateInstaller.bat");
                         LANDETROLog.LogInfo("Delete ESMUpdateInstaller.bat after execution from {0}", esmHomeFolder);
                         File.Delete(esmHomeFolder + @"\ESMUpdateInstaller.bat");
                     }
 
-                    LANDETROLog.LogInfo("Delete patch {0}", folderZipPath);
+                    LANDETROLog.LogInfo("Delete patch {0}", patchFolder);
                     // The patch folder is deleted only after its files have been moved and the
                     // script has run. The matching .cab beside it goes too; File.Delete does
                     // nothing if that file is absent.
-                    Directory.Delete(folderZipPath, true);
-                    LANDETROLog.LogInfo("Delete patch {0}.cab", folderZipPath);
-                    File.Delete(folderZipPath + ".cab");
+                    Directory.Delete(patchFolder, true);
+                    LANDETROLog.LogInfo("Delete patch {0}.cab", patchFolder);
+                    File.Delete(patchFolder + ".cab");
                 }
 
                 state.UpdateInstalled = true;
