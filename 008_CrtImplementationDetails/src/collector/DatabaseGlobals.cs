@@ -32,8 +32,6 @@ namespace collector
         /// </summary>
         public static void InitDatabaseGlobals()
         {
-            Exception exep = null;
-
             IsDatabaseInitialized = false;
 
             try
@@ -66,12 +64,10 @@ namespace collector
 
             catch (Exception e)
             {
-                exep = e;
-
                 LANDETROLog.LogError("ERROR: unexpected error initializing database, error {0}, {1}", new Object[] 
                     {
-                        exep.Message,
-                        (exep.InnerException != null) ? exep.InnerException.Message : ""
+                        e.Message,
+                        (e.InnerException != null) ? e.InnerException.Message : ""
                     }
                 );
             }
@@ -84,8 +80,6 @@ namespace collector
         /// </summary>
         public static void ReleaseDatabaseGlobals()
         {
-            Exception exep = null;
-
             if (IsDatabaseInitialized)
             {
                 try
@@ -96,12 +90,10 @@ namespace collector
                 }
                 catch (Exception e)
                 {
-                    exep = e;
-
                     LANDETROLog.LogError("ERROR: unexpected error releasing database, error {0}, {1}", new Object[] 
                     {
-                        exep.Message,
-                        (exep.InnerException != null) ? exep.InnerException.Message : "" 
+                        e.Message,
+                        (e.InnerException != null) ? e.InnerException.Message : "" 
                     }
                     );
                 }
