@@ -31,7 +31,6 @@ public class NoIPsecPolicyActive : ICheckInterface
         StringBuilder res = new StringBuilder();
         string user = "";
         string pwd = "";
-        Exception Ex = null;
         ConnectionsMgr cmgr = null;
         bool connectionOpen = false;
         bool isBad = false;
@@ -157,8 +156,7 @@ public class NoIPsecPolicyActive : ICheckInterface
         }
         catch (Exception E)
         {
-            Ex = E;
-            LANDETROLog.LogError("ERROR: unexpected error in checking for ipsec policies on machine: {2}; error: {0}, {1}", new object[] { Ex.Message, Ex.InnerException != null ? Ex.InnerException.Message : "", inputParameters[0] });
+            LANDETROLog.LogError("ERROR: unexpected error in checking for ipsec policies on machine: {2}; error: {0}, {1}", new object[] { E.Message, E.InnerException != null ? E.InnerException.Message : "", inputParameters[0] });
         }
 
         if (connectionOpen)
