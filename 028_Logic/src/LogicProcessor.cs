@@ -71,9 +71,9 @@ namespace Logic
             LANDETROLog.LogInfo("Starting {0} processing threads.", Environment.ProcessorCount);
             for (int i = 0; i < Environment.ProcessorCount; i++)
             {
-                Thread thrd = new Thread(ProcessingThread);
-                thrd.Name = string.Format("logic processor thread #{0}", i);
-                thrd.Start(i);
+                Thread thread = new Thread(ProcessingThread);
+                thread.Name = string.Format("logic processor thread #{0}", i);
+                thread.Start(i);
             }
         }
         #endregion
