@@ -22,12 +22,12 @@ namespace DLibServer
                 LANDETROLog.LogInfo("Server started.");
 
                 /// main method waiting the signal to finish
-                int ctr = 0;
+                int passCount = 0;
                 // Polled every 100 ms, so a stop request can take up to that long to be noticed.
                 while (ServerMgr.KeepRunning)
                 {
                     // pulse GC
-                    if ((ctr % 100) == 0)
+                    if ((passCount % 100) == 0)
                     {
                         // Collects on the first pass and then every 100 passes; with the 100 ms
                         // sleep that is roughly every 10 seconds.
@@ -35,7 +35,7 @@ namespace DLibServer
                     }
 
                     Thread.Sleep(100);
-                    ctr += 1;
+                    passCount += 1;
                 }
 
                 LANDETROLog.LogInfo("Stopping server.");
