@@ -50,13 +50,13 @@ namespace Synchronizer
             {
                 List<Computer> computers = new Domains().BrowseDomain(domain);
                 List<string> excluded = ComputersManager.ExcludedComputers.ConvertAll(name => name.ToUpperInvariant());
-                ComputersManager cMgr = new ComputersManager();
+                ComputersManager computersManager = new ComputersManager();
                 int queued = 0;
                 foreach (Computer computer in computers)
                 {
                     if (excluded.Contains(computer.Name.ToUpperInvariant()))
                         continue;
-                    ComputerInfo known = cMgr.GetComputerByName(computer.Name);
+                    ComputerInfo known = computersManager.GetComputerByName(computer.Name);
                     ComputerInformationOrder order = new ComputerInformationOrder();
                     order.computerForWhichToGetInfo = computer.Name;
                     order.computerGroup = param[1];

@@ -829,13 +829,13 @@ namespace Synchronizer
 
                 // Group names come from the results table. A name no longer known to the group
                 // manager is skipped and its file is left untouched.
-                selmcrmi.ComputersSettings.ComputersManager cMgr = new selmcrmi.ComputersSettings.ComputersManager();
+                selmcrmi.ComputersSettings.ComputersManager computersManager = new selmcrmi.ComputersSettings.ComputersManager();
 
                 while (groupNames.MoveNext())
                 {
                     groupName = (string)groupNames.Current;
 
-                    selmcrmi.ComputersSettings.ComputerGroupInfo groupInfo = cMgr.GetGroupByName(groupName);
+                    selmcrmi.ComputersSettings.ComputerGroupInfo groupInfo = computersManager.GetGroupByName(groupName);
                     if (groupInfo == null)
                     {
                         object[] p111 = { };
