@@ -267,7 +267,7 @@ public class OracleAuditEngine
 
         msg.JobId = @"N/A";
 
-        msg.LogName = collector.sqlServerLogName;
+        msg.LogName = collector.oracleLogName;
 
         msg.Machine = (scheduledOrder.order != null ? scheduledOrder.order.oracleServer : @"N/A");
 
@@ -327,7 +327,7 @@ public class OracleAuditEngine
 
         MonitorDataManager.AddNotificationObject(serverInfo);
 
-        LANDETROLog.LogInfo(@"Statistics to update {0} ; log {1}", eventsCollected, collector.sqlServerLogName);
+        LANDETROLog.LogInfo(@"Statistics to update {0} ; log {1}", eventsCollected, collector.oracleLogName);
 
         MachineStats ms = new MachineStats();
 
@@ -338,7 +338,7 @@ public class OracleAuditEngine
 
         ms.Machine = serverInfo.Machine;
 
-        ms.LogName = collector.sqlServerLogName;
+        ms.LogName = collector.oracleLogName;
 
         ms.IsScanning = true;
 

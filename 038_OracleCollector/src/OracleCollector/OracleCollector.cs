@@ -22,7 +22,7 @@ namespace OracleCollector
         protected Hashtable scheduledOrders = Hashtable.Synchronized(new Hashtable());
         private const string implementorName = "OracleCollector";
         private const int THREADS_NO = 10;
-        public string sqlServerLogName = "Oracle Server";
+        public string oracleLogName = "Oracle Server";
         private ConfigurationObject configurator;
         public ResStrings resStrings;
         public DateTime lastConfigChange = DateTime.Now;
