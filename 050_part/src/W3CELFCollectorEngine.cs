@@ -28,12 +28,11 @@ public partial class W3CELFCollectorEngine : IDisposable
         Cleanup();
     }
 
-    private unsafe W3CCollectorEngineNativeData* m_pND;
+    private unsafe W3CCollectorEngineNativeData* m_nativeData;
     private List<DRow> m_rows;
     
     private List<DRow> CreateNRows(int count)
     {
-        Exception ex = null;
         try
         {
             return DLibAPI.MainDBaseCreateNRows("events", count);
@@ -53,9 +52,8 @@ public partial class W3CELFCollectorEngine : IDisposable
             }
             catch (Exception ex2)
             {
-                ex = ex2;
                 LANDETROLog.LogError("Cannot create rows from table, reconnect failed.");
-                LANDETROLog.LogException(ex);
+                LANDETROLog.LogException(ex2);
                 // Null means both attempts failed, so callers must check for it.
                 return null;
             }
@@ -85,9 +83,9 @@ public partial class W3CELFCollectorEngine : IDisposable
     /// @brief	Releases the engine's resources
     /// @param	t	true when called from Dispose(), false when finalizing.
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose(bool t)
+    protected virtual void Dispose(bool disposing)
     {
-        if (t)
+        if (disposing)
         {
             Cleanup();
         }
