@@ -9,7 +9,7 @@
  * TO_DATE('text', 'mask') the text (dates are kept as 'YYYY-MM-DD HH24:MI:SS' texts), names such as
  * AUD$ or TIMESTAMP# are quoted. As Oracle's client does, rows come back with numbers as decimal
  * and dates as DateTime. A missing database is refused as a server that does not listen.
- * Compiled into OracleCollector.dll by 038_OracleCollector/OracleCollector.csproj.
+ * Compiled into OracleCollector.dll by OracleCollector/OracleCollector.csproj.
  */
 using System;
 using System.Data;

@@ -1,7 +1,7 @@
 /*
  * Stand-in for autocheck2.dll, the vendor's native call-home client; the vendor's service
  * cannot be reached, so every call fails (a negative result).
- * Built by 046_Nagware/Nagware.csproj into bin/libautocheck2.so, where Mono finds autocheck2.dll.
+ * Built by Nagware/Nagware.csproj into bin/libautocheck2.so, where Mono finds autocheck2.dll.
  */
 #include <stdint.h>
 

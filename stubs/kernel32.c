@@ -2,7 +2,7 @@
  * Stand-in for kernel32.dll, the Windows base API, for the one call the processor service makes
  * that Mono does not map itself: GetTickCount, the milliseconds since the system started (here
  * the monotonic clock, which counts from the boot), wrapping at 2^32 as on Windows.
- * Built by 023_SelmProcessor/SelmProcessor.csproj into bin/libkernel32.so, where Mono finds
+ * Built by SelmProcessor/SelmProcessor.csproj into bin/libkernel32.so, where Mono finds
  * kernel32.dll.
  */
 #include <time.h>

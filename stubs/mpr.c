@@ -8,7 +8,7 @@
  * answers ERROR_NOT_CONNECTED (2250).
  * WNetAddConnection2 takes the ANSI (UTF-8 under Mono) NETRESOURCE of 037, WNetAddConnection2W the
  * Unicode (UTF-16) one of 006 and 039.
- * Built by 039_Computers/Computers.csproj into bin/libmpr.so, where Mono finds mpr.dll.
+ * Built by Computers/Computers.csproj into bin/libmpr.so, where Mono finds mpr.dll.
  */
 #include <sys/stat.h>
 

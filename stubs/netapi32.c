@@ -4,7 +4,7 @@
  * NetQueryDisplayInformation and NetUserGetInfo answer
  * ERROR_BAD_NETPATH (53) and NetServerEnum ERROR_NO_BROWSER_SERVERS_FOUND (6118), with no buffer
  * to free; NetApiBufferFree accepts any pointer.
- * Built by 039_Computers/Computers.csproj into bin/libnetapi32.so, where Mono finds netapi32.dll
+ * Built by Computers/Computers.csproj into bin/libnetapi32.so, where Mono finds netapi32.dll
  * (and, through bin/plcomputers.dll.config, the code's other spelling Netapi32.dll).
  */
 
@@ -30,7 +30,7 @@ int NetApiBufferFree(void *buffer)
 
 /* The domain of a machine, the controller of a domain, the members of a machine's local group or
  * of a domain's group: none of them is reachable, ERROR_BAD_NETPATH (53) and NERR_DCNotFound
- * (2453), no buffer. Used by 001_CheckAdmin. */
+ * (2453), no buffer. Used by CheckAdmin. */
 int NetWkstaGetInfo(const void *serverName, int level, void **buffer)
 {
     *buffer = 0;

@@ -3,7 +3,7 @@
  * vendor's licence server and cannot be had. It validates no key: ProcessDataEx and
  * ProcessDataExOld fill in nothing, so the caller keeps its result (not valid, expired,
  * evaluation), and report failure; Initialize refuses.
- * Built by 046_Nagware/Nagware.csproj into bin/libplmodlop.so, where Mono finds plmodlop.dll.
+ * Built by Nagware/Nagware.csproj into bin/libplmodlop.so, where Mono finds plmodlop.dll.
  */
 
 int ProcessDataEx(const char *serial, void *exData)
