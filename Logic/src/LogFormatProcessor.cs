@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Security;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using DLibCommon.Row;
 using DTable = DLibCommon.Interfaces.IDTable;
@@ -329,6 +331,58 @@ namespace Logic
             return false;
         }
 
+        static Regex fieldPlaceholderRegex = new Regex(@"\G%[^%\s](?:[^%\r\n]*?[^%\s])?%");
+
+        /// <summary>
+        /// Parts a command line into the program and its arguments: blanks part them, double quotes
+        /// and %field% placeholders keep blanks inside one, and \" stands for a quote.
+        /// </summary>
+        private static List<string> SplitCommandLine(string commandLine)
+        {
+            List<string> parts = new List<string>();
+            StringBuilder part = null;
+            bool quoted = false;
+            for (int i = 0; i < commandLine.Length; i++)
+            {
+                char c = commandLine[i];
+                Match field = fieldPlaceholderRegex.Match(commandLine, i);
+                if (field.Success)
+                {
+                    (part = part ?? new StringBuilder()).Append(field.Value);
+                    i += field.Length - 1;
+                }
+                else if (c == '\\' && i + 1 < commandLine.Length && commandLine[i + 1] == '"')
+                {
+                    (part = part ?? new StringBuilder()).Append('"');
+                    i++;
+                }
+                else if (c == '"')
+                {
+                    part = part ?? new StringBuilder();
+                    quoted = !quoted;
+                }
+                else if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    if (part != null)
+                        parts.Add(part.ToString());
+                    part = null;
+                }
+                else
+                    (part = part ?? new StringBuilder()).Append(c);
+            }
+            if (part != null)
+                parts.Add(part.ToString());
+            return parts;
+        }
+
+        /// <summary>
+        /// Quotes an argument so that the started program reads it back whole, quotes and all.
+        /// </summary>
+        private static string QuoteArgument(string arg)
+        {
+            return "\"" + Regex.Replace(arg, @"(\\*)(""|\z)", m => m.Groups[1].Value + m.Groups[1].Value + (m.Groups[2].Length > 0 ? "\\\"" : "")) + "\"";
+        }
+
         #endregion
 
         /// <summary>
@@ -400,6 +454,7 @@ namespace Logic
                 DataRow dataRow = vRow.ToDataRow();
 
                 bool eventStored = false;
+                bool eventClassified = false;
 
                 foreach (Rule rule in m_rules)
                 {
@@ -526,6 +581,7 @@ namespace Logic
 
                     if (matched)
                     {
+                        eventClassified = true;
                         PerformanceAdjust.Delay();
                         if (GlobalConfig.VerboseLogging)
                         {
@@ -556,10 +612,11 @@ namespace Logic
 
                         if (actionProfile.RunFile)
                         {
-                            string command = actionProfile.RunFilePath.Substring(0, actionProfile.RunFilePath.IndexOf('"', 1)+1);
-                            string args = actionProfile.RunFilePath.Substring(actionProfile.RunFilePath.IndexOf('"', 1)+1);
-
-                            args = StringHelper.FormatString(args, dataRow);
+                            // The program and its arguments are parted before the event's values go in,
+                            // so that each value stays inside the argument that names it.
+                            List<string> runFileParts = SplitCommandLine(actionProfile.RunFilePath);
+                            string command = runFileParts[0];
+                            string args = string.Join(" ", runFileParts.Skip(1).Select(arg => QuoteArgument(StringHelper.FormatString(arg, dataRow))));
 
                             CommandInfo ci = new CommandInfo()
                             {
@@ -631,7 +688,7 @@ namespace Logic
 
                 if (eventStored == false)
                 {
-                    if (this.ArchiveUnclassified == true)
+                    if (this.ArchiveUnclassified == true && eventClassified == false)
                     {
                         PerformanceAdjust.Delay();
                         vRow.SetValue("rule name", "N/A");
@@ -653,8 +710,7 @@ namespace Logic
             LANDETROLog.LogInfo(string.Format("Running {0} commands ...", commands.Count));
             foreach (CommandInfo command in commands)
             {
-                // The program stands in quotes; Mono starts it by its bare path only.
-                Process.Start(command.Command.Trim('"'), command.Args);
+                Process.Start(command.Command, command.Args);
             }
 
             LANDETROLog.LogInfo(string.Format("Sending {0} alerts ...", alertStrings.Count));
@@ -910,8 +966,8 @@ namespace Logic
                             }
 
                             sb.Append(string.Format("<field>"));
-                            sb.Append(string.Format("<name>{0}</name>", key));
-                            sb.Append(string.Format("<value>{0}</value>", val));
+                            sb.Append(string.Format("<name>{0}</name>", SecurityElement.Escape(key)));
+                            sb.Append(string.Format("<value>{0}</value>", SecurityElement.Escape(val)));
                             sb.Append(string.Format("</field>\n"));
                         }
 

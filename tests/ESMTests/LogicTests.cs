@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Xml;
 using DLibCommon;
 using DLibCommon.Row;
 using DLibConnector;
@@ -138,10 +139,13 @@ namespace ESMTests
         public void RowsOfAComputerGetTheNameAndImportanceOfTheRuleTheyMatchAndLandInTheEventsTable()
         {
             string machine = NewMachine("logic-host1");
-            ComputerGroupInfo group = AddComputer(machine, EventIdRule("Failed logons", 4625));
+            Rule notArchived = EventIdRule("Logoffs", 4634);
+            notArchived.ActionProfile.Archive = false;
+            ComputerGroupInfo group = AddComputer(machine, EventIdRule("Failed logons", 4625), notArchived);
             try
             {
-                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4625, 4624)));
+                // The logoff's rule keeps it out of the database, also as an unclassified event.
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4625, 4624, 4634)));
                 Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10.AddHours(-3), 4625)));
 
                 List<string> stored = StoredEvents(machine);
@@ -188,8 +192,15 @@ namespace ESMTests
             rule.ActionProfile.RunFile = true;
             rule.ActionProfile.RunFilePath = "\"/bin/sh\" -c \"echo %event id% on %monitored machine% %no such field% at work %no other field% > " + output + "\"";
             rule.ActionProfile.SendEmailNotification = true;
+            // A program path without quotes; the rule's name, blanks and all, is one argument, and
+            // stays text in the SNMP alert's fields.
+            string output2 = output + "2";
+            Rule unlocked = EventIdRule("Account unlocked & enabled", 4767);
+            unlocked.ActionProfile.RunFile = true;
+            unlocked.ActionProfile.SendSNMPTrapsAlert = true;
+            unlocked.ActionProfile.RunFilePath = "/bin/sh -c \"echo \\\"$1\\\" > " + output2 + "\" sh %rule name%";
             string machine = NewMachine("logic-host3");
-            ComputerGroupInfo group = AddComputer(machine, rule);
+            ComputerGroupInfo group = AddComputer(machine, rule, unlocked);
             string depFile = Path.GetTempFileName();
             File.WriteAllLines(depFile, new[] { "ESMTests.dll" });
             AlertCatcherPlugin.Enabled = true;
@@ -198,16 +209,20 @@ namespace ESMTests
             try
             {
                 host.Initialize(depFile);
-                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4740)));
+                Assert.True(LogicProcessor.ProcessEventsSync(Events(machine, Monday10, 4740, 4767)));
 
                 // The command runs on its own: its line is there once it ends with its line end.
-                for (int i = 0; i < 300 && !(File.Exists(output) && File.ReadAllText(output).EndsWith("\n")); i++)
+                for (int i = 0; i < 300 && !(File.Exists(output) && File.ReadAllText(output).EndsWith("\n") && File.Exists(output2) && File.ReadAllText(output2).EndsWith("\n")); i++)
                     Thread.Sleep(100);
+                Assert.Equal("Account unlocked & enabled\n", File.ReadAllText(output2));
                 // Fields the event lacks are left out, and only they.
                 Assert.Equal("4740 on " + machine + " at work\n", File.ReadAllText(output));
                 string alert = Assert.Single(AlertCatcherPlugin.Alerts);
                 Assert.StartsWith("Logic Processor: <alert type=\"email\">", alert);
                 Assert.Contains("<message_subject><![CDATA[LANDETRO EventsManager alert: Account locked on " + machine + "]]></message_subject>", alert);
+                XmlDocument alerts = new XmlDocument();
+                alerts.LoadXml("<alerts>" + alert.Substring("Logic Processor: ".Length) + "</alerts>");
+                Assert.Equal("Account unlocked & enabled", alerts.SelectSingleNode("//alert[@type='snmp']//field[name='rule name']/value").InnerText);
             }
             finally
             {
@@ -215,6 +230,7 @@ namespace ESMTests
                 host.UnInitialize(null);
                 File.Delete(depFile);
                 File.Delete(output);
+                File.Delete(output2);
                 new ComputersManager().DeleteGroup(group.Id);
             }
         }
