@@ -57,7 +57,7 @@ namespace monitorop
                         properties["includeVersions"] = false;
                         properties["strictBinding"] = false;
                         properties["secure"] = false;
-                        SecurityIdentifier secIdentifier = new SecurityIdentifier("S-1-1-0");
+                        SecurityIdentifier secIdentifier = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
                         NTAccount user = (NTAccount)secIdentifier.Translate(typeof(NTAccount));
                         properties["authorizedGroup"] = user.Value;
 
