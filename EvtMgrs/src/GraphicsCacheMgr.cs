@@ -314,29 +314,32 @@ namespace EvtMgrs
 					userName = ntDomain + "\\" + userName;
 				
 				// Add to the cache
-				DataRow row = cache.AddRow();
-				if (row != null)
+				lock (cache)
 				{
-					row["EVENTID"] = _eventID;
-					row["IN_WORK_HOURS"] = (_inWorkHours ? 1 : 0);
+					DataRow row = cache.AddRow();
+					if (row != null)
+					{
+						row["EVENTID"] = _eventID;
+						row["IN_WORK_HOURS"] = (_inWorkHours ? 1 : 0);
 						
-					if (isSuccess)
-						row["CATEGORY"] = 1;
-					else
-						row["CATEGORY"] = 0;
+						if (isSuccess)
+							row["CATEGORY"] = 1;
+						else
+							row["CATEGORY"] = 0;
 							
-					row["SCANNED_COMPUTER"] = _computer;
+						row["SCANNED_COMPUTER"] = _computer;
 
-					if (userName.Length > 0)
-						row["USERNAME"] = userName;
-					else
-						row["USERNAME"] = "N/A";
+						if (userName.Length > 0)
+							row["USERNAME"] = userName;
+						else
+							row["USERNAME"] = "N/A";
 							
-					// Always fix up the date to be midday, which simplifies grouping in SQL
-					DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
-					DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
-					row["EVENT_DATE"] = eventDate;
-					row["EVENT_TIME"] = eventTime;
+						// Always fix up the date to be midday, which simplifies grouping in SQL
+						DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
+						DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
+						row["EVENT_DATE"] = eventDate;
+						row["EVENT_TIME"] = eventTime;
+					}
 				}
 			}
 			catch (Exception e)
@@ -367,47 +370,50 @@ namespace EvtMgrs
 				LANDETROLog.LogInfo("Processing critical event {0}", _eventID);
 
 				// Add to the cache
-				DataRow row = cache.AddRow();
-				if (row != null)
+				lock (cache)
 				{
-					row["EVENTID"] = _eventID;
-					row["PC_ALERT_LEVEL"] = _securityLevel;
+					DataRow row = cache.AddRow();
+					if (row != null)
+					{
+						row["EVENTID"] = _eventID;
+						row["PC_ALERT_LEVEL"] = _securityLevel;
 
-					// The format of the computer could be a DNS name or an IP address...
-					int firstDot = _computer.IndexOf('.');
-					// ... if there's no dot is an invalid DNS name or an IP, use an as-is name
-					if (firstDot < 0)
-					{
-						row["COMPUTER_NAME"] = _computer;
-					
-					}
-					else
-					{
-						// If there's a dot, and the input is an IP address, use the IP as the computer name
-						IPAddress ipAddressHolder;
-						if (IPAddress.TryParse(_computer, out ipAddressHolder))
+						// The format of the computer could be a DNS name or an IP address...
+						int firstDot = _computer.IndexOf('.');
+						// ... if there's no dot is an invalid DNS name or an IP, use an as-is name
+						if (firstDot < 0)
 						{
 							row["COMPUTER_NAME"] = _computer;
+					
 						}
 						else
 						{
-							// In any other case, use the host name
-							row["COMPUTER_NAME"] = _computer.Substring(0, firstDot);
+							// If there's a dot, and the input is an IP address, use the IP as the computer name
+							IPAddress ipAddressHolder;
+							if (IPAddress.TryParse(_computer, out ipAddressHolder))
+							{
+								row["COMPUTER_NAME"] = _computer;
+							}
+							else
+							{
+								// In any other case, use the host name
+								row["COMPUTER_NAME"] = _computer.Substring(0, firstDot);
+							}
 						}
+
+						row["TABLE_SOURCE"] = _tableSource;
+						row["RULE_NAME"] = _ruleName;
+						row["COMPUTER_GROUP"] = "N/A";
+						// The group lookup uses the full input string, not the shortened name stored
+						// above.
+						row["COMPUTER_GROUP"] = GetComputerGroupForComputer(_computer);
+
+						// Always fix up the date to be midday, which simplifies grouping in SQL
+						DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
+						DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
+						row["EVENT_DATE"] = eventDate;
+						row["EVENT_TIME"] = eventTime;
 					}
-
-					row["TABLE_SOURCE"] = _tableSource;
-					row["RULE_NAME"] = _ruleName;
-					row["COMPUTER_GROUP"] = "N/A";
-					// The group lookup uses the full input string, not the shortened name stored
-					// above.
-					row["COMPUTER_GROUP"] = GetComputerGroupForComputer(_computer);
-
-					// Always fix up the date to be midday, which simplifies grouping in SQL
-					DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
-					DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
-					row["EVENT_DATE"] = eventDate;
-					row["EVENT_TIME"] = eventTime;
 				}
 			}
 			catch (Exception e)
@@ -442,33 +448,36 @@ namespace EvtMgrs
 				LANDETROLog.LogInfo("Processing network event {0}", _eventID);
 
 				// Add to the cache
-				DataRow row = cache.AddRow();
-				if (row != null)
+				lock (cache)
 				{
-					int parsedNumber = 0;
+					DataRow row = cache.AddRow();
+					if (row != null)
+					{
+						int parsedNumber = 0;
 
-					row["EVENTID"] = _eventID;
+						row["EVENTID"] = _eventID;
 					
-					// A tag 2 value starting with "I" gives direction 0, anything else gives 1.
-					row["DIRECTION"] = (_relExtTags[2].StartsWith("I") ? 0 : 1);
-					// TryParse sets parsedNumber to 0 when parsing fails, so a port or protocol that
-					// cannot be read is stored as 0.
-					int.TryParse(_relExtTags[6], out parsedNumber);
-					row["PORT"] = parsedNumber;
-					int.TryParse(_relExtTags[7], out parsedNumber);
-					row["PROTOCOL"] = parsedNumber;
+						// A tag 2 value starting with "I" gives direction 0, anything else gives 1.
+						row["DIRECTION"] = (_relExtTags[2].StartsWith("I") ? 0 : 1);
+						// TryParse sets parsedNumber to 0 when parsing fails, so a port or protocol that
+						// cannot be read is stored as 0.
+						int.TryParse(_relExtTags[6], out parsedNumber);
+						row["PORT"] = parsedNumber;
+						int.TryParse(_relExtTags[7], out parsedNumber);
+						row["PROTOCOL"] = parsedNumber;
 
-					row["COMPUTER"] = _computer;
-					row["USERNAME"] = _userName;
-					row["SOURCEADDR"] = _relExtTags[3];
-					row["DESTADDR"] = _relExtTags[5];
-					row["APPNAME"] = _relExtTags[1];
+						row["COMPUTER"] = _computer;
+						row["USERNAME"] = _userName;
+						row["SOURCEADDR"] = _relExtTags[3];
+						row["DESTADDR"] = _relExtTags[5];
+						row["APPNAME"] = _relExtTags[1];
 
-					// Always fix up the date to be midday, which simplifies grouping in SQL
-					DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
-					DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
-					row["EVENT_DATE"] = eventDate;
-					row["EVENT_TIME"] = eventTime;
+						// Always fix up the date to be midday, which simplifies grouping in SQL
+						DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
+						DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
+						row["EVENT_DATE"] = eventDate;
+						row["EVENT_TIME"] = eventTime;
+					}
 				}
 			}
 			catch (Exception e)
@@ -560,19 +569,22 @@ namespace EvtMgrs
 				// Add to the cache
 				if (serviceName.Length > 0)
 				{
-					DataRow row = cache.AddRow();
-					if (row != null)
+					lock (cache)
 					{
-						row["EVENTID"] = _eventID;
-						row["FLAGS"] = serviceState;
-						row["SCANNED_COMPUTER"] = _computer;
-						row["SERVICENAME"] = serviceName;
+						DataRow row = cache.AddRow();
+						if (row != null)
+						{
+							row["EVENTID"] = _eventID;
+							row["FLAGS"] = serviceState;
+							row["SCANNED_COMPUTER"] = _computer;
+							row["SERVICENAME"] = serviceName;
 
-						// Always fix up the date to be midday, which simplifies grouping in SQL
-						DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
-						DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
-						row["EVENT_DATE"] = eventDate;
-						row["EVENT_TIME"] = eventTime;
+							// Always fix up the date to be midday, which simplifies grouping in SQL
+							DateTime eventDate = new DateTime(_eventTime.Year, _eventTime.Month, _eventTime.Day, 12, 0, 0);
+							DateTime eventTime = new DateTime(1980, 1, 1, _eventTime.Hour, _eventTime.Minute, _eventTime.Second);
+							row["EVENT_DATE"] = eventDate;
+							row["EVENT_TIME"] = eventTime;
+						}
 					}
 				}
 			}
@@ -599,24 +611,27 @@ namespace EvtMgrs
 				}
 
 				// Add to the cache
-				DataRow row = cache.AddRow();
-				if (row != null)
+				lock (cache)
 				{
-					// The cast to long keeps the bit pattern, so counts above long.MaxValue are
-					// stored as negative numbers.
-					row["CHECKS_EXECUTED"] = (long)_checks;
-					row["CHECKS_RESULT"] = (long)_checksResults;
-					row["FLAGS"] = _flags;
-					row["COMPUTER"] = _computer;
-					row["COMPUTER_GROUP"] = _computerGroup;
+					DataRow row = cache.AddRow();
+					if (row != null)
+					{
+						// The cast to long keeps the bit pattern, so counts above long.MaxValue are
+						// stored as negative numbers.
+						row["CHECKS_EXECUTED"] = (long)_checks;
+						row["CHECKS_RESULT"] = (long)_checksResults;
+						row["FLAGS"] = _flags;
+						row["COMPUTER"] = _computer;
+						row["COMPUTER_GROUP"] = _computerGroup;
 
-					// Always fix up the date to be midday, which simplifies grouping in SQL
-					DateTime eventDate = new DateTime(_checkTime.Year, _checkTime.Month, _checkTime.Day, 12, 0, 0);
-					DateTime eventTime = new DateTime(1980, 1, 1, _checkTime.Hour, _checkTime.Minute, _checkTime.Second);
-					row["EVENT_DATE"] = eventDate;
-					row["EVENT_TIME"] = eventTime;
+						// Always fix up the date to be midday, which simplifies grouping in SQL
+						DateTime eventDate = new DateTime(_checkTime.Year, _checkTime.Month, _checkTime.Day, 12, 0, 0);
+						DateTime eventTime = new DateTime(1980, 1, 1, _checkTime.Hour, _checkTime.Minute, _checkTime.Second);
+						row["EVENT_DATE"] = eventDate;
+						row["EVENT_TIME"] = eventTime;
 
-					success = true;
+						success = true;
+					}
 				}
 			}
 			catch (Exception e)

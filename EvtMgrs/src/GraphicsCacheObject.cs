@@ -50,8 +50,8 @@ namespace EvtMgrs
 
             try
             {
-                // Locking on this keeps AddRow from adding rows while a save is writing or
-                // replacing the table.
+                // Locking on this keeps AddRow from adding rows, and callers from filling them,
+                // while a save is writing or replacing the table.
                 lock (this)
                 {
                     if (this.dataTable == null)
@@ -88,8 +88,8 @@ namespace EvtMgrs
         }
 
         /// <summary>
-        /// The row is already in the batch when it is returned; the caller fills its columns, and
-        /// they are written at the next SaveData.
+        /// The row is already in the batch when it is returned; the caller fills its columns while
+        /// it holds the lock on this object, and they are written at the next SaveData.
         /// </summary>
         public DataRow AddRow()
         {
