@@ -287,6 +287,38 @@ namespace ESMTests
         }
 
         [Fact]
+        public void AColourRuleOnAnIntegerColumnTakesOnlyANumber()
+        {
+            DialogColorFilterCondition dialog = new DialogColorFilterCondition { FilterColor = new Filter() };
+            string warning = null;
+            bool clicked = false;
+            Dialogs.Drive(() =>
+            {
+                dialog.ColumnsList = new List<ColumnInfo> { new ColumnInfo { Name = "event id", DisplayName = "Event Id", Type = TypeCode.Int32 } };
+                dialog.ShowDialog();
+            }, () =>
+            {
+                Form box = Dialogs.MessageBox();
+                if (box != null)
+                {
+                    warning = Dialogs.MessageText(box);
+                    box.DialogResult = DialogResult.OK;
+                }
+                else if (dialog.Visible && !clicked)
+                {
+                    UiThread.Find<MultipleControl>(dialog).Value = "abc";
+                    Dialogs.ClickLater(dialog, "btnOk");
+                    clicked = true;
+                }
+                else if (dialog.Visible && warning != null)
+                    UiThread.Find<Button>(dialog, "btnCancel").PerformClick();
+                return clicked && !dialog.Visible && box == null;
+            });
+            Assert.Equal("The value must be a whole number.", warning);
+            Assert.Empty(dialog.FilterColor.Lines);
+        }
+
+        [Fact]
         public void TheQueryIsExportedToCsvHtmlAndAnHtmlReport()
         {
             Insert(9, 10);

@@ -390,8 +390,8 @@ namespace EventsBrowser.Dialogs
         }
 
         /// <summary>
-        /// Both checks run, so a duplicate name together with an empty value shows two warnings
-        /// before returning false.
+        /// The name check always runs, so a duplicate name together with an empty or non-numeric
+        /// value shows two warnings before returning false.
         /// </summary>
         private bool ValidateFilter()
         {
@@ -417,6 +417,14 @@ namespace EventsBrowser.Dialogs
             if (multipleControl.Value.Equals(""))
             {
                 MsgBox.Show(this, Resources.MissingValue, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                multipleControl.Focus();
+                return false;
+            }
+            // An integer column takes only a number that UpdateFilter can store as its value.
+            int number;
+            if (!FilteringConfig.DisplayValues.ContainsKey(columnInfo.Name) && FiltersUtils.GetFieldType(columnInfo) == FieldType.Int && !int.TryParse(multipleControl.Value, out number))
+            {
+                MsgBox.Show(this, Resources.InvalidNumber, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 multipleControl.Focus();
                 return false;
             }

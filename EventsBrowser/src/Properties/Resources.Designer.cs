@@ -531,6 +531,15 @@ namespace EventsBrowser.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The value must be a whole number..
+        /// </summary>
+        internal static string InvalidNumber {
+            get {
+                return ResourceManager.GetString("InvalidNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Database file location contains invalid characters.
         /// </summary>
         internal static string InvalidPath {
