@@ -109,6 +109,11 @@ namespace ESMTests
             Assert.True(Matches(table, row, Line("user", FieldOperator.CONTAINS, FieldType.STRING, "LIC")));
             Assert.True(Matches(table, row, Line("monitored machine", FieldOperator.LIKE, FieldType.STRING, "web%0?")));
             Assert.False(Matches(table, row, Line("monitored machine", FieldOperator.LIKE, FieldType.STRING, "web%2")));
+            // A value that does not parse matches no row, negated or not.
+            Assert.False(Matches(table, row, Line("event id", FieldOperator.GREATER_THAN, FieldType.INT, "abc")));
+            FilterLine badDate = Line("date", FieldOperator.EQUAL, FieldType.DATE, "not a date");
+            badDate.NegateResult = true;
+            Assert.False(Matches(table, row, badDate));
             // "*" looks in every column.
             Assert.True(Matches(table, row, Line("*", FieldOperator.CONTAINS, FieldType.STRING, "alice")));
             // Past the integer "event id", and an integer column matches only its number.

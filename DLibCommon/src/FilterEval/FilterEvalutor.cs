@@ -126,8 +126,8 @@ namespace DLibCommon.FilterEval
         }
 
         /// <summary>
-        /// Any exception, such as a failed number or date parse, is logged and swallowed, which
-        /// leaves the fields set before the failure in place.
+        /// Any exception, such as a failed number or date parse, is logged and swallowed, and the
+        /// expression then matches no row, negated or not.
         /// </summary>
         public void Initialize(FilterLine line)
         {
@@ -208,6 +208,8 @@ namespace DLibCommon.FilterEval
             catch(Exception exception)
             {
                 LANDETROLog.LogException(exception);
+                m_op = (FieldOperator)(-1);
+                base.NegateResult = false;
             }
         }
 
