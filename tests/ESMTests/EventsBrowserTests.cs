@@ -260,6 +260,7 @@ namespace ESMTests
             Insert(7, 8);
             Func<EventsBrowserMain, Color[]> colours = page => UiThread.Find<ListView>(View(page)).Items.Cast<ListViewItem>().Select(i => i.ForeColor).ToArray();
             Color[] coloured = null, afterRestart = null;
+            string warning = null;
             Browse(Query(machine, ids => ids.Count == 2), page =>
             {
                 UiThread.Click(Action(page, "Customize view"));
@@ -267,6 +268,21 @@ namespace ESMTests
                 UiThread.Find<RadioButton>(customize, "btnColors").Checked = true;
                 ComboBox column = UiThread.Find<ComboBox>(customize, "cbColumn");
                 column.SelectedIndex = column.Items.IndexOf("Event Id");
+                // An integer column takes only a number.
+                UiThread.Find<MultipleControl>(customize).Value = "abc";
+                customize.BeginInvoke(new Action(() => UiThread.Find<Button>(customize, "btnApply").PerformClick()));
+                return true;
+            }, page =>
+            {
+                Form box = Dialogs.MessageBox();
+                if (box == null)
+                    return false;
+                warning = Dialogs.MessageText(box);
+                box.DialogResult = DialogResult.OK;
+                return true;
+            }, page =>
+            {
+                CustomizeGeneralSettings customize = UiThread.Find<CustomizeGeneralSettings>(page);
                 UiThread.Find<MultipleControl>(customize).Value = "7";
                 UiThread.Find<ColorButton>(customize).Color = Color.Red;
                 UiThread.Find<Button>(customize, "btnApply").PerformClick();
@@ -282,6 +298,7 @@ namespace ESMTests
                 return true;
             });
 
+            Assert.Equal("The value must be a whole number.", warning);
             Assert.Equal(new[] { SystemColors.WindowText.ToArgb(), Color.Red.ToArgb() }, coloured.Select(c => c.ToArgb()));
             Assert.Equal(coloured, afterRestart);
         }

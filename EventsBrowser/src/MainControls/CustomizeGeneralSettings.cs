@@ -425,8 +425,7 @@ namespace EventsBrowser.MainControls
                     flConditionLine.StringValue = this.GetValueDefault(FilteringConfig.DisplayValues[col.Name], flConditionLine.DisplayValue);
                 else if (flConditionLine.FieldType == FieldType.Number)
                 {
-                    // StringValue is set only when the text parses as an int. For example, "abc"
-                    // or "3000000000" leave it unset, because the parse exception is swallowed.
+                    // ValidateFilter lets only a text that parses as an int come here.
                     try
                     {
                         int.Parse(flConditionLine.DisplayValue);
@@ -472,6 +471,15 @@ namespace EventsBrowser.MainControls
             if (this.multipleControl.Value.Equals(""))
             {
                 MsgBox.Show(Properties.Resources.MissingValue, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                this.multipleControl.Focus();
+                return false;
+            }
+            // An integer column takes only a number that CreateFilter can store as its value.
+            int number;
+            selmcrmi.FilteringConfig.ColumnInfo col = GetSelectedMappedColumn();
+            if (!FilteringConfig.DisplayValues.ContainsKey(col.Name) && FiltersUtils.GetFieldType(col) == FieldType.Number && !int.TryParse(this.multipleControl.Value, out number))
+            {
+                MsgBox.Show(Properties.Resources.InvalidNumber, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 this.multipleControl.Focus();
                 return false;
             }
