@@ -29,7 +29,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// <summary>
         /// Holds at most one item for each check whose flag in workingCheckIDs is true.
         /// </summary>
-        private readonly Queue<stackItem> workingQueue = new Queue<stackItem>();
+        private readonly ConcurrentQueue<stackItem> workingQueue = new ConcurrentQueue<stackItem>();
         
         // Both threads wait on it, so it stays set once Stop is called.
         private readonly ManualResetEvent stop = new ManualResetEvent(false);
@@ -148,7 +148,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                         newWaitTimeout = TimeSpan.FromMilliseconds(LOOP_EMPTY_QUEUE);
                         continue;
                     }
-                    item = workingQueue.Dequeue();
+                    workingQueue.TryDequeue(out item);
 
                     if (item == null) continue;
 
