@@ -139,6 +139,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
             {
                 newWaitTimeout = TimeSpan.FromMilliseconds(LOOP_RUNNER_MINOR_WAIT_MILLISECONDS);
                 stackItem item = null;
+                var executing = false;
                 try
                 {
                     if (workingQueue.Count == 0)
@@ -200,6 +201,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                             isWmiAttribute = (attr != null);
                         }
                     }
+                    executing = true;
                     if (isWmiAttribute)
                     {
                         var exec = new ExecuteHandler(Execute);
@@ -215,6 +217,9 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                 catch (Exception ex)
                 {
                     NSMLog.LogException(ex);
+                    // An item that did not reach Execute, whose finally re-queues it, is re-queued
+                    // here, so its check keeps circulating.
+                    if (!executing) Enqueue(item);
                 }
             }
             while (!stop.WaitOne(newWaitTimeout));
