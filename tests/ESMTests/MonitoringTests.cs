@@ -195,12 +195,10 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// The scheduler as the engine starts it, again after an earlier test's Stop (whose event
-        /// stays set).
+        /// The scheduler as the engine starts it, again after an earlier test's Stop.
         /// </summary>
         static void StartScheduler()
         {
-            ((ManualResetEvent)typeof(ActiveMonitorSheduler).GetField("stop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ActiveMonitorSheduler.Instance)).Reset();
             ActiveMonitorSheduler.Instance.Start();
         }
 
@@ -395,6 +393,12 @@ namespace ESMTests
                 Assert.Equal(2, DashboardRows(check).Length);
                 MonitoringRepository.DeleteExpiredEvents(DateTime.Today.AddDays(1));
                 Assert.Empty(MonitoringRepository.GetData());
+
+                // Started again after its Stop, it runs the check again.
+                int before = server.Connections;
+                StartScheduler();
+                Assert.True(server.WaitForConnections(before + 2) >= before + 2);
+                ActiveMonitorSheduler.Instance.Stop();
             }
         }
 

@@ -31,7 +31,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// </summary>
         private readonly ConcurrentQueue<stackItem> workingQueue = new ConcurrentQueue<stackItem>();
         
-        // Both threads wait on it, so it stays set once Stop is called.
+        // Both threads wait on it, so it stays set from Stop until the next Start.
         private readonly ManualResetEvent stop = new ManualResetEvent(false);
 
         private ActiveMonitorSheduler()
@@ -54,6 +54,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// </summary>
         public void Start()
         {
+            stop.Reset();
 
             var thread = new Thread(this.checkIdUpdater);
             thread.Start();
@@ -227,11 +228,16 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
 
         /// <summary>
         /// Re-queues only while not stopping and only if the check is still in workingCheckIDs.
-        /// Otherwise the item is gone for good.
+        /// Otherwise the item is gone for good; one dropped at a stop clears its check's flag, so
+        /// the next Start queues the check anew.
         /// </summary>
         private void Enqueue(stackItem item)
         {
-            if (stop.WaitOne(0)) return;
+            if (stop.WaitOne(0))
+            {
+                if (item != null) workingCheckIDs.TryUpdate(item.CheckId, false, true);
+                return;
+            }
 
             if ((item != null) && (workingCheckIDs.ContainsKey(item.CheckId)))
                 workingQueue.Enqueue(item);
