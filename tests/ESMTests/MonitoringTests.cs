@@ -13,6 +13,7 @@ using landetro.NSM;
 using landetro.NSM.CheckScheduler_DashboardCollector;
 using landetro.NSM.CustomProperties;
 using landetro.NSM.Properties;
+using landetro.NSM.SNMPLib;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 using SqliteCacheRepositories.Data;
@@ -336,6 +337,16 @@ namespace ESMTests
                 check.CustomProperties.Value = "0";
                 Assert.Equal("Check succeeded: -5", WaitForMessage(check.CustomProperties.TestWithTestProperties, m => m.StartsWith("Check ")));
             }
+        }
+
+        [Fact]
+        public void SnmpSetRequestCarriesItsValue()
+        {
+            SNMPPacket packet = new SNMPPacket { PacketType = SnmpType.SetRequestPDU, Community = "private", ObjectID = "1.3.6.1.2.1.1.5.0", ValueType = SnmpType.OctetString, Value = "host1" };
+            byte[] bytes = packet.GetBytes();
+            Assert.Equal(bytes.Length - 2, bytes[1]);
+            bytes[Array.IndexOf(bytes, (byte)0xA3)] = 0xA2;
+            Assert.Equal("host1", new SNMPPacket(ref bytes).Value);
         }
 
         [Fact]

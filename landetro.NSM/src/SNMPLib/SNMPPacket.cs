@@ -161,9 +161,9 @@ namespace landetro.NSM.SNMPLib
             byte[] ByteError = SNMPInteger(Error);
             byte[] ByteIndex = SNMPInteger(Index);
             byte[] ByteObjectID = SNMPObjectID(this.ObjectID);
-            // The varbind value is always encoded as Null, so this builds only requests that carry
-            // no value, such as Get and GetNext.
-            byte[] ByteObjectValue = SNMPNull();
+            // A SetRequest carries Value as ValueType; other requests, such as Get and GetNext,
+            // carry Null.
+            byte[] ByteObjectValue = (PacketType == SnmpType.SetRequestPDU) ? SNMPValue() : SNMPNull();
 
             // The 8 extra bytes are the tag-and-length pairs of the four sequences. This sizing
             // assumes every sequence length fits the one-byte short form, so each content length
@@ -172,12 +172,12 @@ namespace landetro.NSM.SNMPLib
 
             byte[] SNMPHeder = SNMPSequence(0x30, Buffer.Length - 2);
             // The PDU content is the three integers plus two nested sequence headers (4 bytes)
-            // plus the OID and the 2-byte Null value.
-            int Length = 6 + ByteRequestID.Length + ByteError.Length + ByteIndex.Length + ByteObjectID.Length;
+            // plus the OID and the value.
+            int Length = 4 + ByteRequestID.Length + ByteError.Length + ByteIndex.Length + ByteObjectID.Length + ByteObjectValue.Length;
             byte[] SNMPGetType = SNMPSequence((long)this.PacketType, Length);
-            Length = 4 + ByteObjectID.Length;
+            Length = 2 + ByteObjectID.Length + ByteObjectValue.Length;
             byte[] ByteValueKeyPairs = SNMPSequence(0x30, Length);
-            Length = 2 + ByteObjectID.Length;
+            Length = ByteObjectID.Length + ByteObjectValue.Length;
             byte[] ByteValueKeyPair = SNMPSequence(0x30, Length);
 
             int Pos = 0;
@@ -283,6 +283,30 @@ namespace landetro.NSM.SNMPLib
             Buffer[0] = 0x05;
             Buffer[1] = 0x00;
 	        return Buffer;
+        }
+
+        /// <summary>
+        /// Value encoded as its ValueType; the types that the reply parser reads as integers are
+        /// encoded as integers under their own tag.
+        /// </summary>
+        private byte[] SNMPValue ()
+        {
+            switch (ValueType)
+            {
+                case SnmpType.Null:
+                    return SNMPNull();
+                case SnmpType.OctetString:
+                    return SNMPString(Convert.ToString(Value));
+                case SnmpType.ObjectIdentifier:
+                    return SNMPObjectID(Convert.ToString(Value));
+                case SnmpType.IPAddress:
+                    byte[] Address = System.Net.IPAddress.Parse(Convert.ToString(Value)).GetAddressBytes();
+                    return new byte[] { (byte)SnmpType.IPAddress, (byte)Address.Length }.Concat(Address).ToArray();
+            }
+            // TimeTicks are read as a TimeSpan; 100000 TimeSpan ticks make one hundredth of a second.
+            byte[] Buffer = SNMPInteger(Value is TimeSpan ? ((TimeSpan)Value).Ticks / 100000 : Convert.ToInt64(Value));
+            Buffer[0] = (byte)ValueType;
+            return Buffer;
         }
 
         private byte[] SNMPObjectID (string Val)
