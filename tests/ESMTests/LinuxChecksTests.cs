@@ -182,7 +182,7 @@ namespace ESMTests
         {
             LinuxDaemonCheck_AllProperties check = new LinuxDaemonCheck_AllProperties();
             check.CustomProperties.DaemonName = "ssh";
-            check.CustomProperties.Status = DaemonStatusTypes.IsRunning;
+            Assert.Equal(DaemonStatusTypes.IsRunning, check.CustomProperties.Status);
             CheckResult result = Run(check, SSH.Instance.LinuxDaemonCheck);
             Assert.Contains("running", result.EndMessage);
             Assert.Equal(!result.EndMessage.Contains("not running"), result.Success);

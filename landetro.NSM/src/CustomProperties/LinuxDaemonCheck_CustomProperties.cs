@@ -21,9 +21,9 @@ namespace landetro.NSM.CustomProperties
         }
 
         /// <summary>
-        /// The default status is IsStopped.
+        /// The default status is IsRunning.
         /// </summary>
-        [DataMember, DefaultValue(DaemonStatusTypes.IsStopped)]
+        [DataMember, DefaultValue(DaemonStatusTypes.IsRunning)]
         public DaemonStatusTypes Status
         {
             get { return GetProperty(() => Status); }
