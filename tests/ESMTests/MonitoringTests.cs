@@ -13,6 +13,7 @@ using landetro.NSM;
 using landetro.NSM.CheckScheduler_DashboardCollector;
 using landetro.NSM.CustomProperties;
 using landetro.NSM.Properties;
+using landetro.NSM.SNMPLib;
 using selmcrmi;
 using selmcrmi.ComputersSettings;
 using SqliteCacheRepositories.Data;
@@ -195,12 +196,10 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// The scheduler as the engine starts it, again after an earlier test's Stop (whose event
-        /// stays set).
+        /// The scheduler as the engine starts it, again after an earlier test's Stop.
         /// </summary>
         static void StartScheduler()
         {
-            ((ManualResetEvent)typeof(ActiveMonitorSheduler).GetField("stop", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ActiveMonitorSheduler.Instance)).Reset();
             ActiveMonitorSheduler.Instance.Start();
         }
 
@@ -341,6 +340,16 @@ namespace ESMTests
         }
 
         [Fact]
+        public void SnmpSetRequestCarriesItsValue()
+        {
+            SNMPPacket packet = new SNMPPacket { PacketType = SnmpType.SetRequestPDU, Community = "private", ObjectID = "1.3.6.1.2.1.1.5.0", ValueType = SnmpType.OctetString, Value = "host1" };
+            byte[] bytes = packet.GetBytes();
+            Assert.Equal(bytes.Length - 2, bytes[1]);
+            bytes[Array.IndexOf(bytes, (byte)0xA3)] = 0xA2;
+            Assert.Equal("host1", new SNMPPacket(ref bytes).Value);
+        }
+
+        [Fact]
         public void WindowsServiceCheckFailsWithTheErrorOfTheWindowsCall()
         {
             Services_AllProperties check = new Services_AllProperties();
@@ -395,6 +404,12 @@ namespace ESMTests
                 Assert.Equal(2, DashboardRows(check).Length);
                 MonitoringRepository.DeleteExpiredEvents(DateTime.Today.AddDays(1));
                 Assert.Empty(MonitoringRepository.GetData());
+
+                // Started again after its Stop, it runs the check again.
+                int before = server.Connections;
+                StartScheduler();
+                Assert.True(server.WaitForConnections(before + 2) >= before + 2);
+                ActiveMonitorSheduler.Instance.Stop();
             }
         }
 

@@ -29,9 +29,9 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// <summary>
         /// Holds at most one item for each check whose flag in workingCheckIDs is true.
         /// </summary>
-        private readonly Queue<stackItem> workingQueue = new Queue<stackItem>();
+        private readonly ConcurrentQueue<stackItem> workingQueue = new ConcurrentQueue<stackItem>();
         
-        // Both threads wait on it, so it stays set once Stop is called.
+        // Both threads wait on it, so it stays set from Stop until the next Start.
         private readonly ManualResetEvent stop = new ManualResetEvent(false);
 
         private ActiveMonitorSheduler()
@@ -54,6 +54,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
         /// </summary>
         public void Start()
         {
+            stop.Reset();
 
             var thread = new Thread(this.checkIdUpdater);
             thread.Start();
@@ -139,6 +140,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
             {
                 newWaitTimeout = TimeSpan.FromMilliseconds(LOOP_RUNNER_MINOR_WAIT_MILLISECONDS);
                 stackItem item = null;
+                var executing = false;
                 try
                 {
                     if (workingQueue.Count == 0)
@@ -148,7 +150,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                         newWaitTimeout = TimeSpan.FromMilliseconds(LOOP_EMPTY_QUEUE);
                         continue;
                     }
-                    item = workingQueue.Dequeue();
+                    workingQueue.TryDequeue(out item);
 
                     if (item == null) continue;
 
@@ -200,6 +202,7 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                             isWmiAttribute = (attr != null);
                         }
                     }
+                    executing = true;
                     if (isWmiAttribute)
                     {
                         var exec = new ExecuteHandler(Execute);
@@ -215,6 +218,9 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
                 catch (Exception ex)
                 {
                     NSMLog.LogException(ex);
+                    // An item that did not reach Execute, whose finally re-queues it, is re-queued
+                    // here, so its check keeps circulating.
+                    if (!executing) Enqueue(item);
                 }
             }
             while (!stop.WaitOne(newWaitTimeout));
@@ -222,11 +228,16 @@ namespace landetro.NSM.CheckScheduler_DashboardCollector
 
         /// <summary>
         /// Re-queues only while not stopping and only if the check is still in workingCheckIDs.
-        /// Otherwise the item is gone for good.
+        /// Otherwise the item is gone for good; one dropped at a stop clears its check's flag, so
+        /// the next Start queues the check anew.
         /// </summary>
         private void Enqueue(stackItem item)
         {
-            if (stop.WaitOne(0)) return;
+            if (stop.WaitOne(0))
+            {
+                if (item != null) workingCheckIDs.TryUpdate(item.CheckId, false, true);
+                return;
+            }
 
             if ((item != null) && (workingCheckIDs.ContainsKey(item.CheckId)))
                 workingQueue.Enqueue(item);
