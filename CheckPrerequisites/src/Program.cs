@@ -104,7 +104,7 @@ namespace CheckPrerequisites
             m_prePath = dir + "\\Prerequisites";
             m_prePathVCRedist = m_prePath + "\\vcredist_x86.exe";
             m_prePathDotNetFx = m_prePath + "\\dotNetFx40_Full_x86_x64.exe";
-            m_prePathWic = m_prePath + "\\vcredist_x86.exe";
+            m_prePathWic = m_prePath + "\\wic_x86_enu.exe";
 
             // Only the SQL Native Client and SMO packages have separate x64 and x86 builds. The
             // other installers use one file for both.

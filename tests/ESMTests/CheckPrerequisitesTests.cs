@@ -37,5 +37,33 @@ namespace ESMTests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void TheImagingComponentsStepDoesNotRunTheCRuntimeInstallerAgain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "esmsetup-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Prerequisites"));
+            try
+            {
+                // A C runtime installer that succeeds; the imaging components' installer is missing.
+                string vcredist = Path.Combine(folder, "Prerequisites", "vcredist_x86.exe");
+                File.WriteAllText(vcredist, "#!/bin/sh\necho vcredist ran\n");
+                Process.Start("chmod", "+x \"" + vcredist + "\"").WaitForExit();
+                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(selmcrmi.Config.HomeFolder, "CheckPrerequisites.exe") + "\"");
+                psi.UseShellExecute = false;
+                psi.RedirectStandardOutput = true;
+                psi.WorkingDirectory = folder;
+                Process p = Process.Start(psi);
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+
+                Assert.Equal(255, p.ExitCode);
+                Assert.EndsWith("Installing C Runtime.\nvcredist ran\nInstalling Windows Imaging Components.\nThis step cannot run: Cannot find the specified file\n", output);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
