@@ -106,7 +106,8 @@ namespace Alerter
                             }
                             else
                             {
-                                retVal = false;
+                                // No credentials: the mail goes without AUTH, as a server may take it from allowed hosts.
+                                retVal = true;
                             }
                         }
                     }

@@ -324,6 +324,26 @@ namespace ESMTests
             }
         }
 
+        /// <summary>
+        /// Calls a method of the internal sender by name.
+        /// </summary>
+        private static object Call(object sender, string method, params object[] args)
+        {
+            return sender.GetType().GetMethod(method).Invoke(sender, args);
+        }
+
+        [Fact]
+        public void TheInternalSenderWithoutCredentialsConnectsAndSendsWithoutAuth()
+        {
+            using (SmtpListener smtp = new SmtpListener(true))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Assert.Equal(true, Call(sender, "Connect"));
+                Assert.Equal(true, Call(sender, "Send", new System.Net.Mail.MailMessage("esm@example.com", "ann@example.com", "Backup", "Backup failed")));
+                Assert.Equal("", Assert.Single(smtp.WaitForMails(1)).Login);
+            }
+        }
+
         [Fact]
         public void AHackedKeySendsTheLicenceMailInsteadOfTheAlert()
         {
