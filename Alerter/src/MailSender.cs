@@ -309,7 +309,8 @@ namespace Alerter
 
         public Boolean Disconnect()
         {
-            m_socket.Send(Encoding.ASCII.GetBytes("QUIT"));
+            m_socket.Send(Encoding.ASCII.GetBytes("QUIT" + CrLf));
+            m_socket.Close();
 
             return true;
         }

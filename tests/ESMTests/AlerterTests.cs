@@ -345,6 +345,19 @@ namespace ESMTests
         }
 
         [Fact]
+        public void TheInternalSenderClosesItsSocketOnDisconnect()
+        {
+            using (SmtpListener smtp = new SmtpListener(false))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Assert.Equal(true, Call(sender, "Connect"));
+                Socket socket = (Socket)sender.GetType().GetField("m_socket", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sender);
+                Assert.Equal(true, Call(sender, "Disconnect"));
+                Assert.Throws<ObjectDisposedException>(() => socket.Available);
+            }
+        }
+
+        [Fact]
         public void AHackedKeySendsTheLicenceMailInsteadOfTheAlert()
         {
             Licensing licensing = new Licensing();
