@@ -181,11 +181,11 @@ namespace Alerter
             {
                 if (null == encoding)
                 {
-                    dataToSend = Convert.ToBase64String(Encoding.ASCII.GetBytes(dataToSend));
+                    dataToSend = Convert.ToBase64String(Encoding.ASCII.GetBytes(dataToSend), Base64FormattingOptions.InsertLineBreaks);
                 }
                 else
                 {
-                    dataToSend = Convert.ToBase64String(encoding.GetBytes(dataToSend));
+                    dataToSend = Convert.ToBase64String(encoding.GetBytes(dataToSend), Base64FormattingOptions.InsertLineBreaks);
                 }
 
                 m_socket.Send(Encoding.ASCII.GetBytes(dataToSend));

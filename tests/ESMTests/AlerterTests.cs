@@ -358,6 +358,23 @@ namespace ESMTests
         }
 
         [Fact]
+        public void TheInternalSenderBreaksAUnicodeBodyIntoBase64LinesOf76Characters()
+        {
+            using (SmtpListener smtp = new SmtpListener(false))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Call(sender, "SendUnicode");
+                Assert.Equal(true, Call(sender, "Connect"));
+                string body = new StringBuilder().Insert(0, "Event 4625 logon failed. ", 40).ToString();
+                Assert.Equal(true, Call(sender, "Send", new System.Net.Mail.MailMessage("esm@example.com", "ann@example.com", "Logons", body)));
+
+                SmtpListener.Mail mail = Assert.Single(smtp.WaitForMails(1));
+                Assert.All(mail.Data.Split('\n'), line => Assert.InRange(line.Length, 0, 76));
+                Assert.Contains(body, mail.Decoded());
+            }
+        }
+
+        [Fact]
         public void AHackedKeySendsTheLicenceMailInsteadOfTheAlert()
         {
             Licensing licensing = new Licensing();
