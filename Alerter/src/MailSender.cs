@@ -106,7 +106,8 @@ namespace Alerter
                             }
                             else
                             {
-                                retVal = false;
+                                // No credentials: the mail goes without AUTH, as a server may take it from allowed hosts.
+                                retVal = true;
                             }
                         }
                     }
@@ -180,11 +181,11 @@ namespace Alerter
             {
                 if (null == encoding)
                 {
-                    dataToSend = Convert.ToBase64String(Encoding.ASCII.GetBytes(dataToSend));
+                    dataToSend = Convert.ToBase64String(Encoding.ASCII.GetBytes(dataToSend), Base64FormattingOptions.InsertLineBreaks);
                 }
                 else
                 {
-                    dataToSend = Convert.ToBase64String(encoding.GetBytes(dataToSend));
+                    dataToSend = Convert.ToBase64String(encoding.GetBytes(dataToSend), Base64FormattingOptions.InsertLineBreaks);
                 }
 
                 m_socket.Send(Encoding.ASCII.GetBytes(dataToSend));
@@ -308,7 +309,8 @@ namespace Alerter
 
         public Boolean Disconnect()
         {
-            m_socket.Send(Encoding.ASCII.GetBytes("QUIT"));
+            m_socket.Send(Encoding.ASCII.GetBytes("QUIT" + CrLf));
+            m_socket.Close();
 
             return true;
         }

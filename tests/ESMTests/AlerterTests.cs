@@ -324,6 +324,56 @@ namespace ESMTests
             }
         }
 
+        /// <summary>
+        /// Calls a method of the internal sender by name.
+        /// </summary>
+        private static object Call(object sender, string method, params object[] args)
+        {
+            return sender.GetType().GetMethod(method).Invoke(sender, args);
+        }
+
+        [Fact]
+        public void TheInternalSenderWithoutCredentialsConnectsAndSendsWithoutAuth()
+        {
+            using (SmtpListener smtp = new SmtpListener(true))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Assert.Equal(true, Call(sender, "Connect"));
+                Assert.Equal(true, Call(sender, "Send", new System.Net.Mail.MailMessage("esm@example.com", "ann@example.com", "Backup", "Backup failed")));
+                Assert.Equal("", Assert.Single(smtp.WaitForMails(1)).Login);
+            }
+        }
+
+        [Fact]
+        public void TheInternalSenderClosesItsSocketOnDisconnect()
+        {
+            using (SmtpListener smtp = new SmtpListener(false))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Assert.Equal(true, Call(sender, "Connect"));
+                Socket socket = (Socket)sender.GetType().GetField("m_socket", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sender);
+                Assert.Equal(true, Call(sender, "Disconnect"));
+                Assert.Throws<ObjectDisposedException>(() => socket.Available);
+            }
+        }
+
+        [Fact]
+        public void TheInternalSenderBreaksAUnicodeBodyIntoBase64LinesOf76Characters()
+        {
+            using (SmtpListener smtp = new SmtpListener(false))
+            {
+                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
+                Call(sender, "SendUnicode");
+                Assert.Equal(true, Call(sender, "Connect"));
+                string body = new StringBuilder().Insert(0, "Event 4625 logon failed. ", 40).ToString();
+                Assert.Equal(true, Call(sender, "Send", new System.Net.Mail.MailMessage("esm@example.com", "ann@example.com", "Logons", body)));
+
+                SmtpListener.Mail mail = Assert.Single(smtp.WaitForMails(1));
+                Assert.All(mail.Data.Split('\n'), line => Assert.InRange(line.Length, 0, 76));
+                Assert.Contains(body, mail.Decoded());
+            }
+        }
+
         [Fact]
         public void AHackedKeySendsTheLicenceMailInsteadOfTheAlert()
         {
