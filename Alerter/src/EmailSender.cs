@@ -316,6 +316,7 @@ namespace Alerter
                             {
                                 retVal = 4294967295UL;
                             }
+                            m_emailSender.Disconnect();
                         }
                         else
                         {

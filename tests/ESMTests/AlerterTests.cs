@@ -49,6 +49,10 @@ namespace ESMTests
         }
 
         public readonly List<Mail> Mails = new List<Mail>();
+        /// <summary>
+        /// Connections that the client ended with QUIT and then closed.
+        /// </summary>
+        public int Closed;
         private readonly TcpListener m_listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly bool m_logon;
 
@@ -151,7 +155,17 @@ namespace ESMTests
                     }
                     else if (upper == "QUIT")
                     {
-                        reply("221 bye");
+                        // The client's end closes after QUIT: the next read finds its end, or a reset.
+                        try
+                        {
+                            reply("221 bye");
+                            if (stream.ReadByte() < 0)
+                                Interlocked.Increment(ref Closed);
+                        }
+                        catch (IOException)
+                        {
+                            Interlocked.Increment(ref Closed);
+                        }
                         break;
                     }
                     else
@@ -321,6 +335,9 @@ namespace ESMTests
                 Assert.Equal(new[] { "ann@example.com" }, mail.To);
                 Assert.Contains("Subject: Licence\n", mail.Data);
                 Assert.EndsWith("\nLine one\n..dot line\n", mail.Data);
+                for (int i = 0; i < 100 && smtp.Closed == 0; i++)
+                    Thread.Sleep(100);
+                Assert.Equal(1, smtp.Closed);
             }
         }
 
@@ -341,19 +358,6 @@ namespace ESMTests
                 Assert.Equal(true, Call(sender, "Connect"));
                 Assert.Equal(true, Call(sender, "Send", new System.Net.Mail.MailMessage("esm@example.com", "ann@example.com", "Backup", "Backup failed")));
                 Assert.Equal("", Assert.Single(smtp.WaitForMails(1)).Login);
-            }
-        }
-
-        [Fact]
-        public void TheInternalSenderClosesItsSocketOnDisconnect()
-        {
-            using (SmtpListener smtp = new SmtpListener(false))
-            {
-                object sender = Activator.CreateInstance(typeof(Alerter.AlerterPlugin).Assembly.GetType("Alerter.MailSender"), "127.0.0.1", smtp.Port);
-                Assert.Equal(true, Call(sender, "Connect"));
-                Socket socket = (Socket)sender.GetType().GetField("m_socket", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sender);
-                Assert.Equal(true, Call(sender, "Disconnect"));
-                Assert.Throws<ObjectDisposedException>(() => socket.Available);
             }
         }
 
