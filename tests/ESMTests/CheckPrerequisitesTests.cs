@@ -17,16 +17,11 @@ namespace ESMTests
             Directory.CreateDirectory(Path.Combine(folder, "Prerequisites"));
             try
             {
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(selmcrmi.Config.HomeFolder, "CheckPrerequisites.exe") + "\"");
-                psi.UseShellExecute = false;
-                psi.RedirectStandardOutput = true;
-                psi.WorkingDirectory = folder;
-                Process p = Process.Start(psi);
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
+                string output;
+                int exitCode = ImportSettingsTests.Run("CheckPrerequisites.exe", "", out output, folder);
 
                 // -1: the VC++ runtime is not in the registry, and its installer is a Windows program.
-                Assert.Equal(255, p.ExitCode);
+                Assert.Equal(255, exitCode);
                 Assert.Contains("Prerequisites paths are:", output);
                 Assert.Contains("Installing C Runtime.", output);
                 Assert.Contains("This step cannot run: ", output);
@@ -49,15 +44,10 @@ namespace ESMTests
                 string vcredist = Path.Combine(folder, "Prerequisites", "vcredist_x86.exe");
                 File.WriteAllText(vcredist, "#!/bin/sh\necho vcredist ran\n");
                 Process.Start("chmod", "+x \"" + vcredist + "\"").WaitForExit();
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(selmcrmi.Config.HomeFolder, "CheckPrerequisites.exe") + "\"");
-                psi.UseShellExecute = false;
-                psi.RedirectStandardOutput = true;
-                psi.WorkingDirectory = folder;
-                Process p = Process.Start(psi);
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
+                string output;
+                int exitCode = ImportSettingsTests.Run("CheckPrerequisites.exe", "", out output, folder);
 
-                Assert.Equal(255, p.ExitCode);
+                Assert.Equal(255, exitCode);
                 Assert.EndsWith("Installing C Runtime.\nvcredist ran\nInstalling Windows Imaging Components.\nThis step cannot run: Cannot find the specified file\n", output);
             }
             finally

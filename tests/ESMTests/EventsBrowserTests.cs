@@ -112,6 +112,22 @@ namespace ESMTests
             });
         }
 
+        /// <summary>
+        /// A step that answers the message box once it shows, handing its text to read.
+        /// </summary>
+        static Func<EventsBrowserMain, bool> Answer(DialogResult result, Action<string> read)
+        {
+            return page =>
+            {
+                Form box = Dialogs.MessageBox();
+                if (box == null)
+                    return false;
+                read(Dialogs.MessageText(box));
+                box.DialogResult = result;
+                return true;
+            };
+        }
+
         static EventsMainView View(EventsBrowserMain page)
         {
             return UiThread.Find<EventsMainView>(page);
@@ -272,15 +288,7 @@ namespace ESMTests
                 UiThread.Find<MultipleControl>(customize).Value = "abc";
                 customize.BeginInvoke(new Action(() => UiThread.Find<Button>(customize, "btnApply").PerformClick()));
                 return true;
-            }, page =>
-            {
-                Form box = Dialogs.MessageBox();
-                if (box == null)
-                    return false;
-                warning = Dialogs.MessageText(box);
-                box.DialogResult = DialogResult.OK;
-                return true;
-            }, page =>
+            }, Answer(DialogResult.OK, text => warning = text), page =>
             {
                 CustomizeGeneralSettings customize = UiThread.Find<CustomizeGeneralSettings>(page);
                 UiThread.Find<MultipleControl>(customize).Value = "7";
@@ -374,15 +382,7 @@ namespace ESMTests
                 // The action asks in a message box of its own.
                 page.BeginInvoke(new Action(() => UiThread.Click(Action(page, "Delete events"))));
                 return true;
-            }, page =>
-            {
-                Form box = Dialogs.MessageBox();
-                if (box == null)
-                    return false;
-                question = Dialogs.MessageText(box);
-                box.DialogResult = DialogResult.Yes;
-                return true;
-            }, page =>
+            }, Answer(DialogResult.Yes, text => question = text), page =>
             {
                 progress |= UiThread.Form<DialogDeleteProgress>() != null;
                 Form box = Dialogs.MessageBox();

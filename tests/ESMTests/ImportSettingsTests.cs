@@ -46,15 +46,15 @@ namespace ESMTests
         }
 
         /// <summary>
-        /// Runs a program of the home folder, started there, until it ends: its exit code and
-        /// printed lines; the settings are read again afterwards.
+        /// Runs a program of the home folder, started there (or in the folder given), until it
+        /// ends: its exit code and printed lines; the settings are read again afterwards.
         /// </summary>
-        internal static int Run(string program, string arguments, out string output)
+        internal static int Run(string program, string arguments, out string output, string folder = null)
         {
             ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(Config.HomeFolder, program) + "\" " + arguments);
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
-            psi.WorkingDirectory = Config.HomeFolder;
+            psi.WorkingDirectory = folder ?? Config.HomeFolder;
             Process p = Process.Start(psi);
             output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
